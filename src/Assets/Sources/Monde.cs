@@ -1,0 +1,313 @@
+using UnityEngine;
+using static J;
+using static Constructions;
+using static Ciel;
+
+public static partial class C_monde {
+
+    // Touffe d'herbe : trois cartes croisées (la silhouette de chaque brin est dessinée dans la matière).
+    static Construction touffe_cartes(float larg, float haut) {
+        Construction c = new Construction();
+        for (int k = 0; k < 3; k++) {
+            float t = k * 3.14159265f / 3f + 0.2f;
+            v3 dos = V3(cosf_(t) * larg * 0.5f, 0, sinf_(t) * larg * 0.5f);
+            v3 au_sol = V3(0, -0.03f, 0);   // légèrement enfoncée : pas de liseré au sol
+            carte(c, au_sol, dos, V3(0, haut, 0), V3(0, -3f, 0), 0.85f, 0.55f, 1f);
+        }
+        return c;
+    }
+
+    // Le placement de la forêt est gardé dans un fichier, repéré par l'état du hasard au départ.
+    static bool foret_lire(string f, Tab<Instance>[] inst) {
+        try {
+            if (!System.IO.File.Exists(f)) return false;
+            using var r = new System.IO.BinaryReader(System.IO.File.OpenRead(f));
+            if (r.ReadUInt32() != rng) return false;
+            uint apres = r.ReadUInt32(); int n = r.ReadInt32();
+            Obstacle[] obs = new Obstacle[n];
+            for (int i = 0; i < n; i++) obs[i] = new Obstacle(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+            int nb = r.ReadInt32(); if (nb != inst.Length) return false;
+            var lu = new Instance[nb][];
+            for (int j = 0; j < nb; j++) { int k = r.ReadInt32(); lu[j] = new Instance[k]; for (int i = 0; i < k; i++) { Matrix4x4 mm = default; for (int t = 0; t < 16; t++) mm[t] = r.ReadSingle(); lu[j][i].modele = mm; lu[j][i].couleur = V4(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle()); } }
+            for (int i = 0; i < n; i++) obstacle(obs[i].x, obs[i].z, obs[i].r, obs[i].h, obs[i].y);
+            for (int j = 0; j < nb; j++) foreach (Instance ins in lu[j]) inst[j].Ajout(ins);
+            rng = apres;
+            return true;
+        } catch { return false; }
+    }
+    static void foret_ecrire(string f, Tab<Instance>[] inst, uint rng0, int n0) {
+        try {
+            using var w = new System.IO.BinaryWriter(System.IO.File.Create(f));
+            w.Write(rng0); w.Write(rng); w.Write(obstacles.n - n0);
+            for (int i = n0; i < obstacles.n; i++) { var o = obstacles.d[i]; w.Write(o.x); w.Write(o.z); w.Write(o.r); w.Write(o.h); w.Write(o.y); }
+            w.Write(inst.Length);
+            for (int j = 0; j < inst.Length; j++) { w.Write(inst[j].n); for (int i = 0; i < inst[j].n; i++) { Instance ins = inst[j].d[i]; for (int t = 0; t < 16; t++) w.Write(ins.modele[t]); w.Write(ins.couleur.x); w.Write(ins.couleur.y); w.Write(ins.couleur.z); w.Write(ins.couleur.w); } }
+        } catch { }
+    }
+
+    // Forêt 3.2.3 : les arbres, bande après bande, du camp vers le nord.
+    static void foret_placer(Tab<Instance>[] inst) {
+        int arbres = 0;
+        while (arbres < 3500) {
+            float x = rnd_entre(-820, 820), z = rnd_entre(-390, 420);
+            float l = minf(minf(810 - absf(x), 410 - z), z + 400);
+            bool pres = sqrtf_(x * x + z * z) < 32;       // le camp au centre doit rester dégagé
+            if (pres || !libre(x, z)) continue;
+            arbres++;
+            float y = hauteur(x, z); float s = 0.85f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
+            bool km = rnd() < 0.25f + 0.5f * lisser(260, 60, l);
+            var ins = new Instance();
+            ins.modele = m4_trs(V3(x, y, z), V3(0, yaw, 0), V3(s, s * rnd_entre(0.92f, 1.1f), s));
+            if (km) {
+                v3 col = hsv(0.30f + rnd() * 0.08f, 0.08f, 0.9f + rnd() * 0.15f);
+                ins.couleur = V4(col.x, col.y, col.z, 1);
+                int k = 4 + (int)(hasard_u32(ref rng) % 3);
+                inst[k].Ajout(ins);
+                obstacle(x, z, 0.4f * s, 8 * s, y);
+            } else {
+                v3 col = rnd() < 0.08f ? RVB(1.45f, 1f, 0.42f) : hsv(0.10f + rnd() * 0.14f, 0.1f, 0.88f + rnd() * 0.2f);
+                ins.couleur = V4(col.x, col.y, col.z, 1);
+                int k = (int)(hasard_u32(ref rng) % 4);
+                inst[k].Ajout(ins);
+                obstacle(x, z, 0.5f * s, 7 * s, y);
+            }
+        }
+        // Deuxième bande : grille dérobée, chaque point tiré au sort.
+        fg_raz();
+        for (int places = 0, tentes = 0; places < 5000 && tentes < 80000; tentes++) {
+            float cx = rnd_entre(-820, 820), cz = rnd_entre(-1220, -410);
+            bool pres = fg_pres(cx, cz, 6.5f);
+            if (pres || !libre(cx, cz) || sur_chemin_large(cx, cz)) continue;
+            if (cz > -570) continue;
+            pres = fg_pres(cx, cz, 6.5f);
+            if (pres) continue;
+            places++;
+            fg_ajout(cx, cz);
+            float y = hauteur(cx, cz); float s = 0.95f + rnd() * 0.55f; float yaw = rnd() * 6.2831855f;
+            bool kp = rnd() < 0.6f;
+            var ins = new Instance();
+            ins.modele = m4_trs(V3(cx, y, cz), V3(0, yaw, 0), V3(s, s * rnd_entre(0.95f, 1.15f), s));
+            if (kp) {
+                v3 col = hsv(0.33f + rnd() * 0.06f, 0.1f, 0.62f + rnd() * 0.12f);
+                ins.couleur = V4(col.x, col.y, col.z, 1);
+                int cle = 4 + (int)(hasard_u32(ref rng) % 3);
+                inst[cle].Ajout(ins);
+                obstacle(cx, cz, 0.4f * s, 8 * s, y);
+            } else {
+                v3 col = hsv(0.13f + rnd() * 0.08f, 0.22f, 0.58f + rnd() * 0.12f);
+                ins.couleur = V4(col.x, col.y, col.z, 1);
+                int cle = (int)(hasard_u32(ref rng) % 4);
+                inst[cle].Ajout(ins);
+                obstacle(cx, cz, 0.5f * s, 7 * s, y);
+            }
+        }
+        // Troisième bande : grille plus lâche, hors de l'eau.
+        fg_raz();
+        for (int places = 0, tentes = 0; places < 2600 && tentes < 60000; tentes++) {
+            float cx = rnd_entre(-820, 820), cz = rnd_entre(-2030, -1220);
+            bool pres = fg_pres(cx, cz, 7.5f);
+            if (pres || !libre(cx, cz) || sur_chemin_large(cx, cz)) continue;
+            if (cz > -1380) continue;
+            if (hauteur(cx, cz) < -0.19999999f) continue;        // pas dans l'eau
+            if (dist2d(cx, cz, 40, -1720) < 24) continue;
+            pres = fg_pres(cx, cz, 7.5f);
+            if (pres) continue;
+            places++;
+            fg_ajout(cx, cz);
+            float y = hauteur(cx, cz); float s = 0.80f + rnd() * 0.5f; float yaw = rnd() * 6.2831855f;
+            var ins = new Instance();
+            ins.modele = m4_trs(V3(cx, y - 0.10f, cz), V3(rnd_entre(-0.06f, 0.06f), yaw, rnd_entre(-0.06f, 0.06f)),
+                                V3(s * 1.15f, s * rnd_entre(0.80f, 0.95f), s * 1.15f));
+            bool kp = rnd() < 0.12f;   // pins rares
+            v3 col = kp ? hsv(0.36f, 0.06f, 0.55f + rnd() * 0.1f) : hsv(0.20f + rnd() * 0.06f, 0.05f, 0.7f + rnd() * 0.15f);
+            ins.couleur = V4(col.x, col.y, col.z, 1);
+            int kle = (int)(kp ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+            inst[kle].Ajout(ins);
+            obstacle(cx, cz, 0.45f * s, 7 * s, y);
+        }
+        // Quatrième bande, avec un bosquet serré autour de (-230, -2330).
+        fg_raz();
+        for (int places = 0, tentes = 0; places < 3400 && tentes < 90000; tentes++) {
+            float x = rnd_entre(-820, 820), z = rnd_entre(-2840, -2030);
+            bool dans = dist2d(x, z, -230, -2330) < 95;
+            if (tentes % 4 == 0) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * 95; x = -230 + cosf_(t) * d; z = -2330 + sinf_(t) * d; dans = true; }
+            if (fg_pres(x, z, dans ? 5f : 7f) || !libre(x, z) || sur_chemin_large(x, z)) continue;
+            if (z > -2200 && absf(x - 330) > 40) continue;
+            if (z > -2030) continue;
+            if (!dans && fbm2(x * 0.006f, z * 0.006f, 71, 2) < -0.08f) continue;
+            if (dans && dist2d(x, z, -230, -2330) < GRILLE_PAS) continue;   // le cœur du bosquet reste libre
+            float rep = dans ? 5f : 7f;
+            bool pres = fg_pres(x, z, rep);
+            if (pres) continue;
+            places++;
+            fg_ajout(x, z);
+            float y = hauteur(x, z); float s = 0.9f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
+            bool kp = rnd() < (dans ? 0.85f : 0.68f);
+            var ins = new Instance();
+            ins.modele = m4_trs(V3(x, y - 0.05f, z), V3(0, yaw, 0), V3(s, s * rnd_entre(1f, 1.25f), s));
+            v3 col = kp ? hsv(0.35f + rnd() * 0.05f, 0.12f, (dans ? 0.5f : 0.62f) + rnd() * 0.12f) : hsv(0.17f + rnd() * 0.05f, 0.05f, 0.92f + rnd() * 0.15f);
+            ins.couleur = V4(col.x, col.y, col.z, 1);
+            int kle = (int)(kp ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+            inst[kle].Ajout(ins);
+            obstacle(x, z, (kp ? 0.4f : 0.45f) * s, 8 * s, y);
+        }
+        // Trois dernières bandes (horde 5, 6, 7) : chacune son bosquet (centre px, pz, rayon pr)
+        // et, au-delà de son seuil, un seul couloir d'arbres autour de mi_x.
+        for (int horde = 5; horde <= 7; horde++) {
+            fg_raz();
+            int fh = horde == 6 ? 1700 : horde == 5 ? 3600 : 2600;
+            float cz0 = horde == 6 ? -3640 : horde == 5 ? -2830 : -4450, cz1 = horde == 6 ? -4450 : horde == 5 ? -3640 : -5260;
+            float mi_x = horde == 6 ? 250 : horde == 5 ? -200 : -100;
+            float seuil = horde == 6 ? -3850 : horde == 5 ? -3040 : -4660;
+            float px = horde == 6 ? -360 : horde == 5 ? -500 : -330, pz = horde == 6 ? -3900 : horde == 5 ? -3430 : -5070;
+            float pr = horde == 6 ? 150 : horde == 5 ? 165 : 125;
+            for (int places = 0, tentes = 0; places < fh && tentes < 90000; tentes++) {
+                float x = rnd_entre(-820, 820), z = rnd_entre(cz1 - 10, cz0 - 10);
+                if (tentes % 3 == 0) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * pr; x = px + cosf_(t) * d; z = pz + sinf_(t) * d; }
+                bool dans = dist2d(x, z, px, pz) < pr;
+                if (fg_pres(x, z, dans ? 5.5f : 7.5f) || !libre(x, z) || sur_chemin_large(x, z)) continue;
+                if (z > seuil + RETOUR_CHEF && absf(x - mi_x) > 40) continue;
+                if (z > cz0 - 10) continue;
+                if (!dans) { float f2 = fbm2(x * 0.006f, z * 0.006f, 73 + horde, 2); if (f2 < (horde == 6 ? 0.12f : horde == 5 ? 0.02f : 0.06f)) continue; }
+                float y = hauteur(x, z);
+                if (y < 0.6f) continue;    // pas dans les écuelles d'eau
+                float rep = dans ? 5.5f : 7.5f;
+                bool pres = fg_pres(x, z, rep);
+                if (pres) continue;
+                places++;
+                fg_ajout(x, z);
+                float s = 0.95f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
+                float hr0 = rnd(), hr = horde == 6 ? (dans ? 0.75f : 0.3f) : horde == 5 ? (dans ? 0.4f : 0.35f) : (dans ? 0.25f : 0.15f);
+                bool kq = hr0 < hr;
+                var ins = new Instance();
+                ins.modele = m4_trs(V3(x, y - 0.05f, z), V3(0, yaw, 0), V3(s * (horde != 6 && !kq ? 1.15f : 1), s * rnd_entre(1.0f, 1.2f), s * (horde != 6 && !kq ? 1.15f : 1)));
+                v3 col = horde == 7 ? (kq ? hsv(0.33f + rnd() * 0.04f, 0.10f, 0.62f + rnd() * 0.12f) : hsv(0.20f + rnd() * 0.08f, 0.14f, 0.80f + rnd() * 0.20f))
+                       : horde == 5 ? (kq ? hsv(0.34f + rnd() * 0.05f, 0.10f, 0.60f + rnd() * 0.14f) : hsv(0.15f + rnd() * 0.10f, 0.12f, 0.78f + rnd() * 0.20f))
+                       :              (kq ? hsv(0.25f, 0.08f, 0.40f + rnd() * 0.12f) : hsv(0.10f + rnd() * 0.05f, 0.30f, 0.48f + rnd() * 0.15f));
+                ins.couleur = V4(col.x, col.y, col.z, 1);
+                int kle = (int)(kq ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+                inst[kle].Ajout(ins);
+                obstacle(x, z, (kq ? 0.4f : 0.5f) * s, 8 * s, y);
+            }
+        }
+    }
+
+    // Arbres de la Forêt 3.2.3 : placement (lu dans le fichier ou tiré puis écrit), matières, groupes.
+    static void construire_foret() {
+        Tab<Instance>[] inst = nouveaux<Tab<Instance>>(7); raz(inst);
+        string f = System.IO.Path.Combine(dossier_jeu, "broceliande-foret-3.2.3.bin");
+        if (!foret_lire(f, inst)) { uint rng0 = rng; int n0 = obstacles.n; foret_placer(inst); foret_ecrire(f, inst, rng0, n0); }
+        Materiau mat_bois;
+        var m = mat_peint(RVB(0.34f, 0.29f, 0.24f), 2.2f, 0.45f);
+        m.bruit_etirement = 0.15f;
+        m.repere_objet = true;
+        m.rugosite = 0.9f; m.tex=14; m.tex_echelle=1.1f; m.tex_relief=1.3f; m.tex_teinte=0.3f;
+        mat_bois = nouveau_mat(m);
+        Materiau mat_feuilles;
+        var mf = mat_simple(RVB(1, 1, 1));
+        mf.vegetal = 1; mf.double_face = true; mf.enveloppe = 0.9f; mf.translucide = 0.6f; mf.vent = 0.012f; mf.rugosite = 0.85f;
+        mat_feuilles = nouveau_mat(mf);
+        Materiau mat_aiguilles;
+        var mp = mf.Clone(); mp.vegetal = 2; mp.translucide = 0.25f; mp.vent = 0.006f; mp.rugosite = 0.8f;
+        mat_aiguilles = nouveau_mat(mp);
+        for (int k = 0; k < 7; k++) {
+            Construction cb = new Construction(), cf = new Construction();
+            if (k < 4) arbre_feuillu(k, cb, cf); else arbre_sapin(k - 4, cb, cf);
+            if (inst[k].n == 0) { c_liberer(cb); c_liberer(cf); continue; }
+            Instance[] a = new Instance[inst[k].n];
+            for (int i = 0; i < inst[k].n; i++) { a[i] = inst[k].d[i]; a[i].couleur = V4(1, 1, 1, 1); }
+            g_bois[k] = groupe_creer(envoyer(cb), mat_bois, a, inst[k].n);
+            g_feuillage[k] = groupe_creer(envoyer(cf), k < 4 ? mat_feuilles : mat_aiguilles, inst[k].d, inst[k].n);
+        }
+    }
+
+    // Herbe par-dessus la lande : un disque dense autour du camp, puis un semis plus large ;
+    // quelques touffes de fleurs parmi elle.
+    static void construire_herbe() {
+        var herbe = new Tab<Instance>();
+        var fleurs = new Tab<Instance>();
+        for (int i = 0; i < 190000; i++) {
+            float x, z;
+            if (i < 110000) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * 240; x = cosf_(t) * d; z = sinf_(t) * d; }
+            else {
+                x = rnd_entre(-780, 780); z = rnd_entre(-370, 380);
+                // … hors du disque central, déjà semé.
+                if (x*x + z*z < 240f*240f) continue;
+            }
+            float y = hauteur(x, z);
+            if (y < -0.3f || monde_dans_lande(x, z) || monde_gaste(x, z) > 0.5f) continue;
+            // La ville et les lieux écartent l'herbe de leurs sols.
+            if (!C_ville.ville_herbe(x, z)) continue;
+            if (!C_lieux.lieux_herbe(x, z)) continue;
+            // Les chemins s'éclaircissent : l'herbe y est rare.
+            if (sur_chemin(x, z) && rnd() < 0.92f) continue;
+            float s = 0.6f + rnd() * 0.7f;
+            var ins = new Instance();
+            ins.modele = m4_trs(V3(x, y, z), V3(0, rnd() * 6.2831855f, 0), V3(s, s * rnd_entre(0.7f, 1.2f), s));
+            bool jaune = rnd() < 0.07f;
+            v3 col = jaune ? RVB(1.0f, 1.0f, 1.0f) : hsv(0.16f + rnd() * 0.12f, 0.1f, 0.8f + rnd() * 0.3f);
+            ins.couleur = V4(col.x, col.y, col.z, 1);
+            if (jaune) fleurs.Ajout(ins); else herbe.Ajout(ins);
+        }
+        var mh = mat_simple(RVB(1, 1, 1));
+        mh.vegetal = 3; mh.double_face = true; mh.sans_ombre_portee = true; mh.enveloppe = 0.8f; mh.translucide = 0.35f; mh.vent = 0.09f; mh.rugosite = 0.75f;
+        g_herbe = groupe_creer(envoyer(touffe_cartes(0.75f, 0.5f)), nouveau_mat(mh), herbe.d, herbe.n);
+        var mfl = mh.Clone(); mfl.vegetal = 4;
+        g_fleurs = groupe_creer(envoyer(touffe_cartes(0.7f, 0.45f)), nouveau_mat(mfl), fleurs.d, fleurs.n);
+    }
+
+    // Le cercle de pierres : onze pierres levées autour d'une pierre plate, un mât planté au centre.
+    static void construire_cercle() {
+		const float r = 10f;
+		for (int k = 0; k < 11; k++) {
+			float t = k / 11f * 6.2831855f; float x0 = 64 + cosf_(t) * r; float z0 = 52 + sinf_(t) * r;
+			float h0 = 2.6f + rnd() * 1.6f;
+			float y0 = hauteur(x0, z0);
+			poser_trs(1, c_roc(0.6f, h0 * 0.56f, 0.36f, (uint)(31 + k), 0.6f), V3(x0, y0 + h0 / 2 - 0.3f, z0), V3((rnd()-0.5f)*0.12f, -t, (rnd()-0.5f)*0.12f), V3(1, 1, 1), GRIS_PIERRE);
+			obstacle(x0, z0, 0.75f, h0, y0);
+		}
+		float jy = hauteur(64, 52);
+		poser_trs(1, c_roc(1.3f, 1.3f, 1.3f, 77, 0.45f), V3(64, jy + 0.45f, 52), V3(0, 0, 0), V3(1.2f, 0.6f, 1f), GRIS_PIERRE);
+		obstacle(64, 52, 1.4f, 1.5f, jy);
+		// Sur la pierre : un mât, sa traverse, une tige et une boule au sommet.
+		var gui = m4_trs(V3(64, jy + 0.6f, 52), V3(0, 0, 0.06f), V3(1, 1, 1));
+		poser(5, c_boite(V3(0.09f, 1.3f, 0.025f)), m4_mul(gui, m4_translation(V3(0, 0.65f, 0))), RVB(0.86f, 0.87f, 0.88f));
+		poser(6, c_boite(V3(0.5f, 0.07f, 0.08f)), m4_mul(gui, m4_translation(V3(0, 1.3f, 0))), RVB(1f, 1f, 1f));
+		poser(0, c_cylindre(0.03f, 0.03f, 0.3f, 8, true), m4_mul(gui, m4_translation(V3(0, 1.48f, 0))), RVB(0.23f, 0.14f, 0.09f));
+		poser(6, c_ellipsoide(0.06f, 0.06f, 0.06f, 12), m4_mul(gui, m4_translation(V3(0, 1.66f, 0))), RVB(1f, 1f, 1f));
+		pos_halo = V3(64, jy + 2.4f, 52);
+    }
+
+    // La tour : cylindre, créneaux épars au sommet, éboulis autour.
+    static void construire_tour() {
+		float y0 = hauteur(-80, 96);
+		poser_trs(4, c_cylindre(4.4f, 4.4f + 0.3f, 9, 18, false), V3(-80, y0 + 4.5f, 96), V3(0, 0, 0), V3(1, 1, 1), RVB(0.62f, 0.62f, 0.68f));
+		for (int k = 0; k < 18; k++) {
+			if (k % 2 == 1 || rnd() < 0.3f) continue;
+			float t = k / 18f * 6.2831855f;
+			float x0 = -80 + cosf_(t) * 4.4f, z0 = 96 + sinf_(t) * 4.4f;
+			poser_trs(1, c_boite(V3(1.2f, 1.0f, 0.8f)), V3(x0, y0 + 9.5f, z0), V3(0, -t, 0), V3(1, 1, 1), GRIS_PIERRE);
+		}
+		for (int k = 0; k < 14; k++) {
+			float t = rnd() * 6.2831855f, rr = 5.4f + rnd() * 4; float x0 = -80 + cosf_(t) * rr, z0 = 96 + sinf_(t) * rr;
+			v3 tp = V3(0.6f + rnd(), 0.4f + rnd() * 0.5f, 0.6f + rnd());
+			poser_trs(1, c_roc(tp.x*0.55f, tp.y*0.6f, tp.z*0.55f, (uint)(100 + k), 0.5f), V3(x0, hauteur(x0, z0) + 0.12f, z0), V3(rnd(), rnd() * 3, rnd()), V3(1, 1, 1), GRIS_PIERRE);
+		}
+		obstacle(-80, 96, 4.8f, 10, y0);
+    }
+
+    // Les six cibles : cinq ronds sur deux montants, chacune enregistrée pour les tirs.
+    static void construire_cibles() {
+		var bois = RVB(0.42f, 0.29f, 0.18f); var craie = RVB(0.78f, 0.69f, 0.42f); var blanc = RVB(0.91f, 0.86f, 0.69f); var rouge = RVB(0.71f, 0.27f, 0.18f); var jaune = RVB(0.83f, 0.68f, 0.24f);
+		v3[] couleurs = { craie, blanc, rouge, blanc, jaune };  // du rond extérieur au centre
+		for (int k = 0; k < 6; k++) {
+			float x0 = construire_cibles_pos[k, 0], z0 = construire_cibles_pos[k, 1];
+			float y0 = hauteur(x0, z0);
+			var m = m4_trs(V3(x0, y0, z0), V3(0, atan2f_(-x0, -z0), 0), V3(1, 1, 1));   // tournée vers l'origine
+			for (int r = 0; r < 5; r++) poser(0, c_cylindre(construire_cibles_r[r], construire_cibles_r[r], r == 0 ? 0.16f : 0.02f, 32, true), m4_mul(m, m4_trs(V3(0, 1.35f, 0.08f + r * 0.012f), V3(1.5707964f, 0, 0), V3(1, 1, 1))), couleurs[r]);
+			for (int s = 0; s < 2; s++) { float dx = s == 0 ? -0.5f : 0.5f; poser(0, c_boite(V3(0.1f, 1.9f, 0.1f)), m4_mul(m, m4_trs(V3(dx, 0.9f, -0.1f), V3(0, 0, -dx * 0.25f), V3(1, 1, 1))), bois); }
+			cibles[nb_cibles].t = m; cibles[nb_cibles].inv = m4_inverse_affine(m); nb_cibles++;
+			obstacle(x0, z0, 0.6f, 2.2f, y0);
+		}
+    }
+}

@@ -1,0 +1,524 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class J
+{
+    // ---- sscanf ----
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5, ref int a6)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        if (v > 6) a6 = (int)Convert.ToDouble(l[6]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5, ref int a6, ref int a7)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        if (v > 6) a6 = (int)Convert.ToDouble(l[6]);
+        if (v > 7) a7 = (int)Convert.ToDouble(l[7]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5, ref int a6, ref int a7, ref int a8)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        if (v > 6) a6 = (int)Convert.ToDouble(l[6]);
+        if (v > 7) a7 = (int)Convert.ToDouble(l[7]);
+        if (v > 8) a8 = (int)Convert.ToDouble(l[8]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5, ref int a6, ref int a7, ref int a8, ref int a9)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        if (v > 6) a6 = (int)Convert.ToDouble(l[6]);
+        if (v > 7) a7 = (int)Convert.ToDouble(l[7]);
+        if (v > 8) a8 = (int)Convert.ToDouble(l[8]);
+        if (v > 9) a9 = (int)Convert.ToDouble(l[9]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5, ref int a6, ref int a7, ref int a8, ref int a9, ref int a10)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        if (v > 6) a6 = (int)Convert.ToDouble(l[6]);
+        if (v > 7) a7 = (int)Convert.ToDouble(l[7]);
+        if (v > 8) a8 = (int)Convert.ToDouble(l[8]);
+        if (v > 9) a9 = (int)Convert.ToDouble(l[9]);
+        if (v > 10) a10 = (int)Convert.ToDouble(l[10]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5, ref int a6, ref int a7, ref int a8, ref int a9, ref int a10, ref int a11)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        if (v > 6) a6 = (int)Convert.ToDouble(l[6]);
+        if (v > 7) a7 = (int)Convert.ToDouble(l[7]);
+        if (v > 8) a8 = (int)Convert.ToDouble(l[8]);
+        if (v > 9) a9 = (int)Convert.ToDouble(l[9]);
+        if (v > 10) a10 = (int)Convert.ToDouble(l[10]);
+        if (v > 11) a11 = (int)Convert.ToDouble(l[11]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5, ref int a6, ref int a7, ref int a8, ref int a9, ref int a10, ref int a11, ref int a12)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        if (v > 6) a6 = (int)Convert.ToDouble(l[6]);
+        if (v > 7) a7 = (int)Convert.ToDouble(l[7]);
+        if (v > 8) a8 = (int)Convert.ToDouble(l[8]);
+        if (v > 9) a9 = (int)Convert.ToDouble(l[9]);
+        if (v > 10) a10 = (int)Convert.ToDouble(l[10]);
+        if (v > 11) a11 = (int)Convert.ToDouble(l[11]);
+        if (v > 12) a12 = (int)Convert.ToDouble(l[12]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5, ref int a6, ref int a7, ref int a8, ref int a9, ref int a10, ref int a11, ref int a12, ref int a13)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        if (v > 2) a2 = (int)Convert.ToDouble(l[2]);
+        if (v > 3) a3 = (int)Convert.ToDouble(l[3]);
+        if (v > 4) a4 = (int)Convert.ToDouble(l[4]);
+        if (v > 5) a5 = (int)Convert.ToDouble(l[5]);
+        if (v > 6) a6 = (int)Convert.ToDouble(l[6]);
+        if (v > 7) a7 = (int)Convert.ToDouble(l[7]);
+        if (v > 8) a8 = (int)Convert.ToDouble(l[8]);
+        if (v > 9) a9 = (int)Convert.ToDouble(l[9]);
+        if (v > 10) a10 = (int)Convert.ToDouble(l[10]);
+        if (v > 11) a11 = (int)Convert.ToDouble(l[11]);
+        if (v > 12) a12 = (int)Convert.ToDouble(l[12]);
+        if (v > 13) a13 = (int)Convert.ToDouble(l[13]);
+        return v; }
+
+    public static int sscanf(string s, string f, ref float a0)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (float)Convert.ToDouble(l[0]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5, ref float a6)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        if(v>6)a6=(float)Convert.ToDouble(l[6]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5, ref float a6, ref float a7)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        if(v>6)a6=(float)Convert.ToDouble(l[6]);
+        if(v>7)a7=(float)Convert.ToDouble(l[7]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5, ref float a6, ref float a7, ref float a8)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        if(v>6)a6=(float)Convert.ToDouble(l[6]);
+        if(v>7)a7=(float)Convert.ToDouble(l[7]);
+        if(v>8)a8=(float)Convert.ToDouble(l[8]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5, ref float a6, ref float a7, ref float a8, ref float a9)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        if(v>6)a6=(float)Convert.ToDouble(l[6]);
+        if(v>7)a7=(float)Convert.ToDouble(l[7]);
+        if(v>8)a8=(float)Convert.ToDouble(l[8]);
+        if(v>9)a9=(float)Convert.ToDouble(l[9]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5, ref float a6, ref float a7, ref float a8, ref float a9, ref float a10)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        if(v>6)a6=(float)Convert.ToDouble(l[6]);
+        if(v>7)a7=(float)Convert.ToDouble(l[7]);
+        if(v>8)a8=(float)Convert.ToDouble(l[8]);
+        if(v>9)a9=(float)Convert.ToDouble(l[9]);
+        if(v>10)a10=(float)Convert.ToDouble(l[10]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5, ref float a6, ref float a7, ref float a8, ref float a9, ref float a10, ref float a11)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        if(v>6)a6=(float)Convert.ToDouble(l[6]);
+        if(v>7)a7=(float)Convert.ToDouble(l[7]);
+        if(v>8)a8=(float)Convert.ToDouble(l[8]);
+        if(v>9)a9=(float)Convert.ToDouble(l[9]);
+        if(v>10)a10=(float)Convert.ToDouble(l[10]);
+        if(v>11)a11=(float)Convert.ToDouble(l[11]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5, ref float a6, ref float a7, ref float a8, ref float a9, ref float a10, ref float a11, ref float a12)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        if(v>6)a6=(float)Convert.ToDouble(l[6]);
+        if(v>7)a7=(float)Convert.ToDouble(l[7]);
+        if(v>8)a8=(float)Convert.ToDouble(l[8]);
+        if(v>9)a9=(float)Convert.ToDouble(l[9]);
+        if(v>10)a10=(float)Convert.ToDouble(l[10]);
+        if(v>11)a11=(float)Convert.ToDouble(l[11]);
+        if(v>12)a12=(float)Convert.ToDouble(l[12]);
+        return v; }
+
+    public static int sscanf(string s, string f,
+        ref float a0, ref float a1, ref float a2, ref float a3, ref float a4, ref float a5, ref float a6, ref float a7, ref float a8, ref float a9, ref float a10, ref float a11, ref float a12, ref float a13)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if(v>0)a0=(float)Convert.ToDouble(l[0]);
+        if(v>1)a1=(float)Convert.ToDouble(l[1]);
+        if(v>2)a2=(float)Convert.ToDouble(l[2]);
+        if(v>3)a3=(float)Convert.ToDouble(l[3]);
+        if(v>4)a4=(float)Convert.ToDouble(l[4]);
+        if(v>5)a5=(float)Convert.ToDouble(l[5]);
+        if(v>6)a6=(float)Convert.ToDouble(l[6]);
+        if(v>7)a7=(float)Convert.ToDouble(l[7]);
+        if(v>8)a8=(float)Convert.ToDouble(l[8]);
+        if(v>9)a9=(float)Convert.ToDouble(l[9]);
+        if(v>10)a10=(float)Convert.ToDouble(l[10]);
+        if(v>11)a11=(float)Convert.ToDouble(l[11]);
+        if(v>12)a12=(float)Convert.ToDouble(l[12]);
+        if(v>13)a13=(float)Convert.ToDouble(l[13]);
+        return v; }
+
+    public static int sscanf_valeurs(string s, string f, out List<object> valeurs)
+    {
+        valeurs = new List<object>();
+        if (s == null) return 0;
+        int i=0;
+        for(int k=0; k<f.Length; k++){
+            char fc=f[k];
+            if(fc=='%' && k+1<f.Length){
+                char spec=f[++k];
+                while(i<s.Length && char.IsWhiteSpace(s[i])) i++;
+                int dep=i;
+                if(i<s.Length && (s[i]=='-'||s[i]=='+')) i++;
+                while(i<s.Length && (char.IsDigit(s[i]) ||
+                   (spec=='f' && (s[i]=='.'||s[i]=='e'||s[i]=='E'
+                      || ((s[i]=='-'||s[i]=='+') && i>0 && (s[i-1]=='e'||s[i-1]=='E')))))
+                ) i++;
+                if(i==dep || (i==dep+1 && !char.IsDigit(s[dep]))) return valeurs.Count;
+                string tok=s.Substring(dep,i-dep);
+                if(spec=='d') valeurs.Add((object)atoi(tok));
+                else          valeurs.Add((object)atof(tok));
+            } else if(char.IsWhiteSpace(fc)){
+                while(i<s.Length && char.IsWhiteSpace(s[i])) i++;
+            } else {
+                if(i>=s.Length || s[i]!=fc) return valeurs.Count;
+                i++;
+            }
+        }
+        return valeurs.Count;
+    }
+
+    // Capture PNG du rendu. Sans banc actif (C_banc.dossier non initialise), aucun fichier sur disque.
+    public static void rendu_capture(string chemin)
+    {
+        if (C_banc.dossier == null) return;
+        UnityEngine.ScreenCapture.CaptureScreenshot(System.IO.Path.Combine(C_banc.dossier, System.IO.Path.ChangeExtension(chemin, ".png")));
+    }
+
+    // ---- fonctions standard ----
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static int MIN(int a,int b){ return a<b?a:b; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static int MAX(int a,int b){ return a>b?a:b; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float sinf_(float x)  { return (float)Math.Sin((double)x); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float cosf_(float x)  { return (float)Math.Cos((double)x); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float sqrtf_(float x) { return (float)Math.Sqrt((double)x); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float absf(float x)   { return x< 0f ? -x : x; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float atan2f_(float y,float x)
+        { return (float)Math.Atan2((double)y, (double)x); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float expf_(float x)  { return (float)Math.Exp((double)x); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float powf_(float a,float b)
+        { return (float)Math.Pow((double)a, (double)b); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float floorf_(float x){ return (float)Math.Floor((double)x); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float fmodf(float a,float b){ return a%b; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float clampf(float x,float a,float b)
+        { return x<a?a:(x>b?b:x); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float lerpf(float a,float b,float t)
+        { return a+(b-a)*t; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float minf(float a,float b){ return a<b?a:b; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float maxf(float a,float b){ return a>b?a:b; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float signf(float x){ return x<0f?-1f:1f; }
+
+    // smoothstep entre a et b
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float lisser(float a, float b, float t)
+        { t = clampf((t-a)/(b-a), 0f, 1f); return t*t*(3f-2f*t); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float gauss(float t){ return expf_(-t*t); }
+
+    // angle le plus court (dans [-PI,PI])
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float angle_vers(float de, float vers)
+    {
+        float d = (float)((vers-de + PI) % TAU);
+        if(d<0f) d+=TAU;
+        return d-PI;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float lerp_angle(float a, float b, float t)
+        { return a + angle_vers(a,b)*t; }
+
+    // PRNG xorshift32 local — pas la graine globale
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static uint hasard_u32(ref uint g)
+    {
+        uint x = g;
+        x ^= x<<13;
+        x ^= x>>17;
+        x ^= x<<5;
+        g   = x;
+        return x;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float hasard()
+        { return (hasard_u32(ref graine_globale) & 0xFFFFFFu)
+            / 16777216f; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float hasard_entre(float a, float b)
+        { return a + (b-a)*hasard(); }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v2 V2(float x, float y) => new v2(x, y);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 V3(float x, float y, float z) => new v3(x, y, z);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v4 V4(float x, float y, float z, float w) => new v4(x, y, z, w);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 add3(v3 a, v3 b)=>new v3(a.x+b.x,a.y+b.y,a.z+b.z);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 sub3(v3 a, v3 b)=>new v3(a.x-b.x,a.y-b.y,a.z-b.z);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 mul3(v3 a, float s)=>new v3(a.x*s,a.y*s,a.z*s);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 mul33(v3 a, v3 b)=>new v3(a.x*b.x,a.y*b.y,a.z*b.z);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float dot3(v3 a, v3 b)=>a.x*b.x+a.y*b.y+a.z*b.z;
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 cross3(v3 a, v3 b)=>new v3(
+        a.y*b.z-a.z*b.y,
+        a.z*b.x-a.x*b.z,
+        a.x*b.y-a.y*b.x);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float len3(v3 a)=>sqrtf_(dot3(a,a));
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 norm3(v3 a){
+        float l=len3(a);
+        return l>1e-9f ? mul3(a,1f/l) : new v3(0f,1f,0f);
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 lerp3(v3 a, v3 b, float t)
+        { return new v3(lerpf(a.x,b.x,t),
+                        lerpf(a.y,b.y,t),
+                        lerpf(a.z,b.z,t)); }
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float dist2d(float ax, float az, float bx, float bz)
+    {
+        float dx = ax - bx, dz = az - bz;
+        return sqrtf_(dx*dx + dz*dz);
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static float len2(v2 a) => sqrtf_(a.x * a.x + a.y * a.y);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static v3 RVB(float r, float g, float b) => new v3(r, g, b);
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static Coul4 C4(float r, float g, float b, float a) => new Coul4(r, g, b, a);
+
+    // HSV (h/s/v en 0..1) -> RGB
+    public static v3 hsv(float h, float s, float v)
+    {
+        h = h % 1f; if (h < 0f) h += 1f;
+        float h6 = floorf_(h * 6f), f = h * 6f - h6;
+        float p = v * (1f - s), q = v * (1f - f * s), t = v * (1f - (1f - f) * s);
+        switch ((int)h6 % 6)
+        {
+            case 0: return RVB(v, t, p);
+            case 1: return RVB(q, v, p);
+            case 2: return RVB(p, v, t);
+            case 3: return RVB(p, q, v);
+            case 4: return RVB(t, p, v);
+            default: return RVB(v, p, q);
+        }
+    }
+
+    // ---- primitives 4x4 (column-major Unity, multiplie la matrice gauche) ----
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static Matrix4x4 m4_id() { return Matrix4x4.identity; }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static Matrix4x4 m4_mul(Matrix4x4 a, Matrix4x4 b) { return a * b; }
+}
