@@ -120,6 +120,12 @@ public class Materiau
     }
 }
 
+// Un feu de l'image : position, couleur (linéaire) et portée.
+public struct Lumiere { public v3 pos, col; public float portee; }
+
+// Une copie d'un maillage dans un groupe : sa transformation et sa couleur.
+public struct Instance { public Matrix4x4 modele; public v4 couleur; }
+
 public class Scene
 {
     public v3    cam_pos;

@@ -9,11 +9,11 @@ public static partial class C_ennemis {
 
   const int ENNEMIS_MAX = 640;
   // espèces
-  const int SANGLIER = 0, GOBELIN = 1, LOUP_GRIS = 2, BRIGAND = 3, SQUELETTE = 4, SQUELETTE_ARCHER = 5,
+  public const int SANGLIER = 0, GOBELIN = 1, LOUP_GRIS = 2, BRIGAND = 3, SQUELETTE = 4, SQUELETTE_ARCHER = 5,
     GARDIEN_OS = 6, BREHUS = 7, ESPRIT_LOUP = 8, OURS = 9, CHEVALIER = 10, ACCOLON = 11;
   const int FAM_MORTS = 4;
   // états
-  const int E_IDLE = 0, E_WANDER = 1, E_CHARGE = 2, E_FLEE = 3, E_IDLE_HOSTILE = 4, E_WANDER_HOSTILE = 5,
+  public const int E_IDLE = 0, E_WANDER = 1, E_CHARGE = 2, E_FLEE = 3, E_IDLE_HOSTILE = 4, E_WANDER_HOSTILE = 5,
     E_AGGRO = 6, E_RETURN = 7, E_DYING = 8;
   // sons
   const int SON_TIR = 0, SON_IMPACT = 2, SON_LOUP = 17, SON_FRAPPE = 23, SON_DALLE = 25, SON_APPEL = 26,

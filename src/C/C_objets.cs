@@ -1085,7 +1085,7 @@ public static class C_objets
     static Coul4 teinte(v3 c, float k, float a) { return J.C4(J.minf(c.x * k, 1f), J.minf(c.y * k, 1f), J.minf(c.z * k, 1f), a); }
 
     // Dessine un pictogramme 16×16, un peu plus sombre vers le bas
-    public static void dessiner_picto(int type, float x, float y, float taille, v3 c, v3 accent, float alpha)
+    public static void dessiner_picto(int type, float x, float y, float taille, v3 c, v3 accent, float alpha = 1f)
     {
         if (type < 0 || type >= PICTOS.GetLength(0)) return;
         float px = taille / 16f;

@@ -374,12 +374,12 @@ public static class C_metiers
     // Un ennemi n'est dépeçable qu'une fois pour toutes.
 
     // Les espèces qu'on peut dépecer.
-    static bool bete(Ennemi e) { return e.espece == BRALANT || e.espece == ARAIGNEE || e.espece == ERRANT; }
+    static bool bete(Ennemi e) { return e.espece == C_ennemis.SANGLIER || e.espece == C_ennemis.LOUP_GRIS || e.espece == C_ennemis.OURS; }
 
     // Niveau minimal du métier « dépeçage » pour tirer la dépouille.
     static int niveau_depecage(Ennemi e)
     {
-        return e.espece == ERRANT ? 40 : (e.espece == ARAIGNEE ? 20 : 1);
+        return e.espece == C_ennemis.OURS ? 40 : (e.espece == C_ennemis.LOUP_GRIS ? 20 : 1);
     }
 
     static void terminer()
@@ -404,9 +404,9 @@ public static class C_metiers
         else
         {
             Ennemi e = ennemis[-1 - recolte];
-            if (e.actif && e.etat == ENNEMI_MORT)
+            if (e.actif && e.etat == C_ennemis.E_DYING)
             {
-                int id = e.espece == ERRANT ? 74 : (e.espece == ARAIGNEE ? 41 : 11);
+                int id = e.espece == C_ennemis.OURS ? 74 : (e.espece == C_ennemis.LOUP_GRIS ? 41 : 11);
                 int q = 1 + (hasard() < 0.5f ? 1 : 0);
                 int gagnes = 0;
                 for (int i = 0; i < q; i++) gagnes += inventaire_ajouter_n(id);
@@ -459,7 +459,7 @@ public static class C_metiers
         for (int i = 0; i < MAX_ENNEMIS; i++)
         {
             Ennemi e = ennemis[i];
-            if (!e.actif || e.etat != ENNEMI_MORT || !bete(e) || e.depece) continue;
+            if (!e.actif || e.etat != C_ennemis.E_DYING || !bete(e) || e.depece) continue;
             if (ennemi_a_butin(e) || e.instance != C_instance.en_instance
                 || dist2d(e.pos.x, e.pos.z, archer.pos.x, archer.pos.z) > 2.6f * maxf(e.echelle, 1)) continue;
             if (!metier_appris[2]) return false;     // il faut connaître l'art du dépeçage

@@ -4,6 +4,29 @@ using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.Controls;
 
 public static partial class J {
+	// La plateforme : fenêtre, entrées, son, réseau, textures photo.
+	public static Plateforme plat = new Plateforme();
+	static bool plein_ecran;
+	static readonly StringBuilder saisie_tampon = new StringBuilder();
+	static double horloge_banc;
+	static readonly Key[] codes_touches = construire_codes();
+	static Vector2 garde_souris;
+	static int fenetre_l = 1280, fenetre_h = 720;
+	static string dossier_fichiers_;
+	static int frequence_son;
+	static bool son_ok;
+	static readonly object verrou_son = new object();
+	static int a_ecrire, a_lire;                        // indices de l'anneau, pris modulo 65536
+	static readonly short[] anneau = new short[65536 * 2];
+	static readonly short[] tampon_remplir = new short[1024 * 2];
+	static System.Net.Sockets.Socket sock;
+	static System.Net.EndPoint de_qui = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+	static bool photos_ok;
+	static readonly Vector4[] photo_moy = new Vector4[42];
+	static Texture2DArray tex_photo_c, tex_photo_n;
+	static readonly Texture2D[] tex_couches = new Texture2D[2];
+	static bool couches_ok;
+
 
 	// Normales lissées : somme des normales des triangles, mise en commun entre sommets confondus.
 	public static void c_normales(Construction c) {

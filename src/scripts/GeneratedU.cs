@@ -230,6 +230,15 @@ public static partial class J
         }
         Debug.Log(J.fmt(f, a));
     }
+    // L'état du jeu : le joueur, la scène de l'image, les créatures, les obstacles.
+    public static Archer archer = new Archer();
+    public static Scene scene = new Scene();
+    public static Ennemi[] ennemis = creer_ennemis();
+    public static Tab<Obstacle> obstacles = new Tab<Obstacle>();
+    public static double temps_jeu;              // l'horloge du jeu, arrêtée par la pause
+    public static float poubelle;                // cible d'un ref dont on n'a que faire
+    public static int tetes_construites, tetes_partagees;
+    static Dictionary<Type, FieldInfo[]> champs_cache = new Dictionary<Type, FieldInfo[]>();
     public static void obstacle(float x, float z, float r, float h, float y)
     {
         obstacles.Ajout(new Obstacle(x, z, r, h, y));

@@ -5,7 +5,54 @@ using UnityEngine;
 
 public static partial class J
 {
+    // ---- constantes ----
+    public const float PI = 3.14159265f, TAU = 6.2831853f, HALF_PI = PI / 2, MP_PI = PI;
+    public const int MAX_ENNEMIS = 640;
+    public const int T_F11 = 87;                        // code de la touche F11 (construire_codes)
+    public const float EXPO_ACES = 0.5f;
+    // Niveaux d'eau : la mer, le lac, le marais.
+    public const float NIVEAU_MER = -0.8f, NIVEAU_EAU = -0.6f, NIVEAU_MARAIS = -0.35f;
+    public const float CHATEAU_DEMI = 120f, HAMEAU_Z = -10f, LAC_MORT_R = 156f;
+    public static readonly v3 BLANC = new v3(1, 1, 1);
+    public static readonly Coul4 OR_ = new Coul4(.95f, .78f, .35f, 1), PARCHEMIN = new Coul4(.92f, .87f, .76f, 1),
+        PARCHEMIN_PALE = new Coul4(.65f, .62f, .56f, 1);
+
+    // ---- à la manière du C : sortie d'erreur, variables, conversions ----
+    public static readonly Flux stderr = new Flux();
+    // Écrit sur la sortie d'erreur du processus.
+    public static void fprintf(Flux f, string format, params object[] a) { Console.Error.Write(fmt(format, a)); }
+    // Les variables données après -banc d'abord, puis l'environnement du processus.
+    public static Var getenv(string nom) { return Var.de(C_banc.variable(nom) ?? Environment.GetEnvironmentVariable(nom)); }
+    // Signe et chiffres en tête ; 0 s'il n'y en a pas.
+    public static int atoi(string s)
+    {
+        if (s == null) return 0;
+        int i = 0, signe = 1; long v = 0;
+        while (i < s.Length && char.IsWhiteSpace(s[i])) i++;
+        if (i < s.Length && (s[i] == '-' || s[i] == '+')) { if (s[i] == '-') signe = -1; i++; }
+        while (i < s.Length && s[i] >= '0' && s[i] <= '9' && v < int.MaxValue) v = v * 10 + (s[i++] - '0');
+        return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, signe * v));
+    }
+    public static double atof(string s)
+    {
+        if (s == null) return 0;
+        s = s.Trim();
+        for (int n = s.Length; n > 0; n--)
+            if (double.TryParse(s.Substring(0, n), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double v)) return v;
+        return 0;
+    }
+    public static string strstr(string s, string t) { int i = s == null || t == null ? -1 : s.IndexOf(t, StringComparison.Ordinal); return i < 0 ? null : s.Substring(i); }
+    public static string strchr(string s, char c) { int i = s == null ? -1 : s.IndexOf(c); return i < 0 ? null : s.Substring(i); }
+    // Fin du scénario de banc : le journal est vidé, la partie s'arrête à la fin de l'image.
+    public static void exit(int code) { C_banc.vider(); C_banc.sortir = true; plat.quitter = true; }
+
     // ---- sscanf ----
+    public static int sscanf(string s, string f, ref int a0, ref int a1)
+    { var v = sscanf_valeurs(s, f, out var l);
+        if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
+        if (v > 1) a1 = (int)Convert.ToDouble(l[1]);
+        return v; }
+
     public static int sscanf(string s, string f, ref int a0, ref int a1, ref int a2, ref int a3, ref int a4, ref int a5)
     { var v = sscanf_valeurs(s, f, out var l);
         if (v > 0) a0 = (int)Convert.ToDouble(l[0]);
@@ -416,6 +463,8 @@ public static partial class J
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static float lerp_angle(float a, float b, float t)
         { return a + angle_vers(a,b)*t; }
+
+    static uint graine_globale = 12345;
 
     // PRNG xorshift32 local — pas la graine globale
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

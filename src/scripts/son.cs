@@ -1,4 +1,3 @@
-using BlutpfeilBerg;
 
 public static class C_son
 {

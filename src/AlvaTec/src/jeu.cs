@@ -72,7 +72,6 @@ public static partial class J
         public v3[] n = new v3[58565];
     }
     public delegate float ReliefProfil(float y, float u, object donnees);
-    struct SdSeg { public v3 a, b; public float r1, r2, k; }
     struct SommetUI { public float x, y, u, v; public UnityEngine.Color c; public float mode; }
 }
 public static class C_barre

@@ -7,6 +7,32 @@ using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 
 public static partial class J {
+    // ---- État du rendu ---------------------------------------------------
+    static Tab<Maillage> collecte;
+    static bool collecte_arret;
+    static Vector3[] tmp_p = new Vector3[0], tmp_n = new Vector3[0];
+    static Shader sh_objet, sh_transp, sh_eau;
+    static Texture2D tex_vegetaux;
+    static int image_rendu;
+    static readonly Tab<Objet> objets = new Tab<Objet>();
+    static readonly Tab<Groupe> groupes = new Tab<Groupe>();
+    static readonly Plane[] plans_vue = new Plane[6];
+    static MaterialPropertyBlock mpb, mpb_inst;
+    static readonly Matrix4x4[] lot_m = new Matrix4x4[1023];
+    static readonly Vector4[] lot_c = new Vector4[1023];
+    static RenderTexture rt_portrait;
+    static Camera cam_portrait;
+    static int portrait_image;
+    static Transform racine_u;
+    static Camera cam;
+    static Light soleil;
+    static readonly Light[] feux_u = new Light[12];
+    static Material mat_ciel;
+    static Volume volume;
+    static Bloom bloom;
+    static Tonemapping tonemap;
+    static ColorAdjustments reglage;
+
     // ---- Construction de maillage --------------------------------------
 
     // Mode photo d'un matériau. 0 aucune, 1 monde, 2 objet, 3 couches du sol, 4 architecture.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using static J;
-using static Constructions;
-using static Ciel;
 
 public static partial class C_monde {
 

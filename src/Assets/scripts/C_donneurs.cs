@@ -13,8 +13,6 @@ using static J;
  * ============================================================================ */
 public static partial class C_donneurs
 {
-    private static readonly DefDonneur[] DEF;
-    private static Donneur[] D;
     private static int parle_a;
 
     /* ---------------------------------------------------------------- récompenses */

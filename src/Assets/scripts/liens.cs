@@ -474,3 +474,6 @@ public static class C_liens
         }
     }
 }
+
+// Les objets que nomment les liens : la pierre de rappel (C_objets.OBJ_CRISTAL).
+public enum E { OBJ_PIERRE_RAPPEL = 168 }

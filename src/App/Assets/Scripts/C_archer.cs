@@ -1,3 +1,5 @@
+using UnityEngine;
+
 public static partial class C_archer {
     static void construire_modele() {
         Apparence ap = AP;

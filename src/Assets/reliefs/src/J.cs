@@ -16,6 +16,13 @@ public static partial class J
     //  RENDU 3D (caméra, lumières, brume, tonemapping, reflet de ciel)
     // ===================================================================
 
+    static ReflectionProbe sonde;
+    static float sonde_t = -1f;                 // négatif : le reflet n'a jamais été rendu
+    static Vector3 sonde_soleil;
+    static int hd_etat;                         // 0 rien, 1 demandée, 2 à lire
+    static RenderTexture rt_hd;
+    static string hd_fichier;
+
     public static void rendu_fin_3d()
     {
         Scene sc = scene;

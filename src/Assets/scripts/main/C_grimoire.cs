@@ -199,3 +199,6 @@ public static class C_grimoire
         py = (int)(pyy + 86 * s + (place%4) * lignh + 6 * s + taille/2);
     }
 }
+
+// Les touches que le grimoire lit par leur nom (codes de J.plat.touche).
+public enum Touche { I = 23 }

@@ -114,7 +114,7 @@ public static class C_hud
     }
 
     // etiquette_monde : texte centré sur un point du monde, hauteur de police en mètres du monde
-    public static void etiquette_monde(v3 p, string t, float taille_m, Coul4 c, int police)
+    public static void etiquette_monde(v3 p, string t, float taille_m, Coul4 c, int police = 0)
     {
         bool devant = false;
         float ppm = pixels_par_metre(p, ref devant);

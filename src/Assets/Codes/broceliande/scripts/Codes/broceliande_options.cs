@@ -33,7 +33,7 @@ public static class C_options
 
     private static uint graine_globale = 12345u;
 
-    public static Reglages reglages = new Reglages{vol_musique = 0.8f, vol_effets = 0.9f, sensibilite = 1f, inverser_y = false, plein_ecran = false, resolution = 2, qualite = 2};
+    public static Reglages reglages = new Reglages(0.8f, 0.9f, 1f, false, false, 2, 2);
 
     public static int[] touches_jeu = new int[26];
 
