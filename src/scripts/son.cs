@@ -1,4 +1,10 @@
 
+// sons nommes : indices dans C_son.sons
+public enum E_son
+{
+    SON_LIEN = 6, // pierres de lien et de rappel : les 4 notes de la rune
+}
+
 public static class C_son
 {
     private static uint graine_globale = 12345;
@@ -586,6 +592,7 @@ public static class C_son
         voix[meilleur] = new Voix(e, 0, vitesse, volume * J.sqrtf_((1 - pan) * 0.5f), volume * J.sqrtf_((1 + pan) * 0.5f), true, musique);
     }
     public static void son_interface(int s, float volume) { if (s >= 0 && s < 32) lancer(sons[s], volume, 0, 1, false); }
+    public static void son_interface(int s) { son_interface(s, 1); }
     public static void son_jouer(int s, v3 pos, float volume)
     {
         if (s < 0 || s >= 32) return;

@@ -17,6 +17,7 @@ namespace UnityEngine
 		internal static void avancer(MonoBehaviour m, Coroutine c)
 		{
 			c.fin_image = false;
+			c.image = image;
 			if (!c.corps.MoveNext()) { m.coroutines.Remove(c); return; }
 			object y = c.corps.Current;
 			if (y is WaitForEndOfFrame) c.fin_image = true;

@@ -170,6 +170,7 @@ namespace UnityEngine
 	{
 		internal IEnumerator corps;
 		internal float reveil;
+		internal int image;                 // l'image où elle s'est arrêtée
 		internal bool fin_image;
 		internal Coroutine(IEnumerator e) { corps = e; }
 	}
