@@ -80,6 +80,8 @@ namespace UnityEngine
 		public void EnableKeyword(string k) { mots.Add(k); }
 		public void DisableKeyword(string k) { mots.Remove(k); }
 		public bool IsKeywordEnabled(string k) => mots.Contains(k);
+		// Le tracé immédiat (GL) prend ce matériau ; rien n'est dessiné.
+		public bool SetPass(int passe) { GL.materiau = this; return true; }
 	}
 
 	public class MaterialPropertyBlock

@@ -164,6 +164,206 @@ public static partial class J
     }
 
     // ===================================================================
+    //  INTERFACE 2D (rectangles, cadres, texte, carte, portrait)
+    // ===================================================================
+    // Pixels d'écran, origine en haut à gauche, y vers le bas. Chaque appel ajoute ses
+    // quadrilatères (HG, HD, BD, BG) à la liste de l'image : l'ordre d'appel fait l'empilement.
+    // rendu_fin_ui fige la liste, ui_tracer_ecran (Jeu.OnGUI) la trace en mode immédiat.
+
+    const int UI_UNI = 0, UI_GLYPHE = 1, UI_CARTE = 2, UI_PORTRAIT = 3;    // SommetUI.mode
+    static Tab<SommetUI> ui_liste = new Tab<SommetUI>();   // l'image en cours
+    static Tab<SommetUI> ui_figee = new Tab<SommetUI>();   // la dernière image finie
+    static Dictionary<int, int> ui_glyphes;                // (police, code) → indice dans GLYPHES
+    static Material ui_mat;
+    static Texture2D tex_blanc, tex_atlas, tex_carte;
+
+    static void ui_sommet(float x, float y, float u, float v, Color c, int mode)
+    {
+        ui_liste.Ajout(new SommetUI { x = x, y = y, u = u, v = v, c = c, mode = mode });
+    }
+    // Quadrilatère droit : (u0, v0) en haut à gauche, (u1, v1) en bas à droite.
+    static void ui_quad(float x, float y, float l, float h, float u0, float v0, float u1, float v1, Color c, int mode)
+    {
+        ui_sommet(x, y, u0, v0, c, mode); ui_sommet(x + l, y, u1, v0, c, mode);
+        ui_sommet(x + l, y + h, u1, v1, c, mode); ui_sommet(x, y + h, u0, v1, c, mode);
+    }
+
+    public static void ui_rect(float x, float y, float l, float h, Coul4 c)
+    {
+        if (l <= 0f || h <= 0f || c.a <= 0f) return;
+        ui_quad(x, y, l, h, 0.5f, 0.5f, 0.5f, 0.5f, c, UI_UNI);
+    }
+
+    // Fond, puis bord d'épaisseur e tout autour (le fond ne passe pas sous le bord).
+    public static void ui_cadre(float x, float y, float l, float h, Coul4 fond, Coul4 bord, float epaisseur)
+    {
+        float e = minf(epaisseur, minf(l, h) * 0.5f);
+        ui_rect(x + e, y + e, l - 2 * e, h - 2 * e, fond);
+        ui_rect(x, y, l, e, bord); ui_rect(x, y + h - e, l, e, bord);
+        ui_rect(x, y + e, e, h - 2 * e, bord); ui_rect(x + l - e, y + e, e, h - 2 * e, bord);
+    }
+
+    // Le glyphe d'un caractère ; '?' pour un caractère absent, -1 pour un caractère de contrôle.
+    static int glyphe(int police, int code)
+    {
+        if (ui_glyphes == null)
+        {
+            ui_glyphes = new Dictionary<int, int>();
+            for (int i = 0; i < GLYPHES.Length; i++) ui_glyphes[GLYPHES[i].police << 21 | GLYPHES[i].code] = i;
+        }
+        police = police == 1 ? 1 : 0;
+        if (ui_glyphes.TryGetValue(police << 21 | code, out int g)) return g;
+        return code < 32 ? -1 : ui_glyphes[police << 21 | '?'];
+    }
+
+    // Une ligne s[debut, fin) au stylo (x, y haut de ligne) ; trace si `tracer`. Renvoie sa largeur.
+    static float ui_ligne(float x, float y, string s, int debut, int fin, float taille, Color c, int police, bool tracer)
+    {
+        float k = taille / TAILLE_POLICE, px = x, a = 1f / ATLAS;
+        for (int i = debut; i < fin; i++)
+        {
+            int n = glyphe(police, s[i]);
+            if (n < 0) continue;
+            Glyphe g = GLYPHES[n];
+            if (tracer && g.w > 0)
+                ui_quad(px + g.xoff * k, y + g.yoff * k, g.w * k, g.h * k,
+                        g.x * a, 1f - g.y * a, (g.x + g.w) * a, 1f - (g.y + g.h) * a, c, UI_GLYPHE);
+            px += g.avance * k;
+        }
+        return px - x;
+    }
+
+    public static float ui_texte(float x, float y, string s, float taille, Coul4 c, int police = 0)
+    {
+        return string.IsNullOrEmpty(s) ? 0f : ui_ligne(x, y, s, 0, s.Length, taille, c, police, true);
+    }
+    public static void ui_texte_centre(float cx, float y, string s, float taille, Coul4 c, int police = 0)
+    {
+        ui_texte(cx - ui_mesure(s, taille, police) * 0.5f, y, s, taille, c, police);
+    }
+    public static float ui_mesure(string s, float taille, int police = 0)
+    {
+        return string.IsNullOrEmpty(s) ? 0f : ui_ligne(0f, 0f, s, 0, s.Length, taille, Color.white, police, false);
+    }
+
+    // Mise en page commune au tracé et à la mesure : coupe aux espaces pour tenir dans l,
+    // respecte les '\n', une ligne tous les taille × interligne. Renvoie la hauteur.
+    static float ui_mise_en_page(float x, float y, float l, string s, float taille, Color c, int police, float interligne, bool tracer)
+    {
+        if (string.IsNullOrEmpty(s)) return 0f;
+        float pas = taille * interligne;
+        int lignes = 0, n = s.Length;
+        for (int i = 0; i <= n; )
+        {
+            int fin_par = s.IndexOf('\n', i);
+            if (fin_par < 0) fin_par = n;
+            int deb = i;
+            do
+            {
+                int fin = deb;                  // les mots s'ajoutent tant que la ligne tient
+                for (int j = deb; j < fin_par; )
+                {
+                    int m = j; while (m < fin_par && s[m] == ' ') m++;
+                    int e = m; while (e < fin_par && s[e] != ' ') e++;
+                    if (fin > deb && ui_ligne(0f, 0f, s, deb, e, taille, c, police, false) > l) break;
+                    fin = j = e;
+                }
+                if (tracer) ui_ligne(x, y + lignes * pas, s, deb, fin, taille, c, police, true);
+                lignes++;
+                deb = fin; while (deb < fin_par && s[deb] == ' ') deb++;
+            } while (deb < fin_par);
+            i = fin_par + 1;
+        }
+        return lignes * pas;
+    }
+    public static float ui_paragraphe(float x, float y, float l, string s, float taille, Coul4 c, int police, float interligne)
+    {
+        return ui_mise_en_page(x, y, l, s, taille, c, police, interligne, true);
+    }
+    public static float ui_mesure_paragraphe(float l, string s, float taille, int police, float interligne)
+    {
+        return ui_mise_en_page(0f, 0f, l, s, taille, Color.white, police, interligne, false);
+    }
+
+    // La carte du monde ; coins = UV des quatre coins HG, HD, BD, BG.
+    public static void ui_carte(float x, float y, float l, float h, float[] coins)
+    {
+        Color c = Color.white;
+        ui_sommet(x, y, coins[0], coins[1], c, UI_CARTE); ui_sommet(x + l, y, coins[2], coins[3], c, UI_CARTE);
+        ui_sommet(x + l, y + h, coins[4], coins[5], c, UI_CARTE); ui_sommet(x, y + h, coins[6], coins[7], c, UI_CARTE);
+    }
+
+    // Le portrait rendu plus tôt dans l'image (rendu_portrait).
+    public static void ui_portrait(float x, float y, float l, float h)
+    {
+        if (!rt_portrait) return;
+        ui_quad(x, y, l, h, 0f, 1f, 1f, 0f, Color.white, UI_PORTRAIT);
+    }
+
+    // L'image de la carte (C_monde.construire_carte) : RGBA32, cote × cote, le pixel (i, j)
+    // à l'indice (j × cote + i) × 4, en u = (i + 0,5) / cote, v = (j + 0,5) / cote.
+    public static void rendu_carte(byte[] rgba, int cote)
+    {
+        if (rgba == null || cote <= 0 || rgba.Length < cote * cote * 4) return;
+        if (!tex_carte || tex_carte.width != cote)
+        {
+            if (tex_carte) UnityEngine.Object.Destroy(tex_carte);
+            tex_carte = new Texture2D(cote, cote, TextureFormat.RGBA32, false)
+                { wrapMode = TextureWrapMode.Clamp, filterMode = FilterMode.Bilinear };
+        }
+        tex_carte.SetPixelData(rgba, 0);
+        tex_carte.Apply();
+    }
+
+    // Fin de l'interface de l'image : la liste construite devient celle à tracer.
+    public static void rendu_fin_ui()
+    {
+        var t = ui_figee; ui_figee = ui_liste; ui_liste = t;
+        ui_liste.Vider();
+    }
+
+    // Trace la liste figée à l'écran (GL en pixels, y retourné), un lot par texture.
+    public static void ui_tracer_ecran()
+    {
+        if (ui_figee.n == 0) return;
+        if (!ui_mat)
+        {
+            ui_mat = new Material(Shader.Find("UI/Default"));
+            tex_blanc = new Texture2D(1, 1, TextureFormat.RGBA32, false);
+            tex_blanc.SetPixel(0, 0, Color.white); tex_blanc.Apply();
+            // L'atlas des polices : ses pixels sont de l'art à venir ; en attendant, blanc.
+            tex_atlas = new Texture2D(ATLAS, ATLAS, TextureFormat.RGBA32, false) { wrapMode = TextureWrapMode.Clamp };
+            var px = new Color32[ATLAS * ATLAS];
+            Array.Fill(px, new Color32(255, 255, 255, 255));
+            tex_atlas.SetPixels32(px); tex_atlas.Apply();
+        }
+        Texture[] tex = { tex_blanc, tex_atlas, tex_carte ? tex_carte : tex_blanc, rt_portrait ? rt_portrait : tex_blanc };
+        float H = Screen.height;
+        GL.PushMatrix();
+        GL.LoadPixelMatrix();
+        int mode = -1;
+        for (int i = 0; i + 3 < ui_figee.n; i += 4)
+        {
+            int m = (int)ui_figee.d[i].mode;
+            if (m != mode)
+            {
+                if (mode >= 0) GL.End();
+                mode = m;
+                ui_mat.mainTexture = tex[m];
+                ui_mat.SetPass(0);
+                GL.Begin(GL.QUADS);
+            }
+            for (int k = i; k < i + 4; k++)
+            {
+                SommetUI s = ui_figee.d[k];
+                GL.Color(s.c); GL.TexCoord2(s.u, s.v); GL.Vertex3(s.x, H - s.y, 0f);
+            }
+        }
+        if (mode >= 0) GL.End();
+        GL.PopMatrix();
+    }
+
+    // ===================================================================
     //  SDF — opérateurs géométriques (construction des formes)
     // ===================================================================
     // La forme est un champ de distance (<0 dedans, >0 dehors), que l'on maille
