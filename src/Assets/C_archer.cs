@@ -167,6 +167,25 @@ C_hud.hud_annoncer("Vous revenez à vous à Camelot.", 2.5f);
 for (int i = 0; i < 640; i++) if (J.ennemi_vivant(J.ennemis[i])) C_ennemis.ennemi_calmer(J.ennemis[i]);
 }
 }
+/* un coup reçu : l'écu levé du guerrier arrête 70 % des coups de face, l'armure le reste ; le joueur n'est pas repoussé */
+public static void archer_blesser(float degats, v3 source) {
+Archer a = J.archer;
+if (a.mort || degats <= 0.0f) return;
+v3 d = J.sub3(source, a.pos); d.y = 0.0f;
+bool de_face = J.len3(d) < 0.01f || J.dot3(J.norm3(d), J.V3(J.sinf_(a.cap), 0.0f, J.cosf_(a.cap))) > 0.3f;
+if (a.classe == 1 && a.visee > 0.5f && de_face) {
+degats *= 0.3f; a.parade = 0.55f; C_son.son_jouer(24, a.pos, 0.7f);
+C_hud.hud_chiffre(J.add3(a.pos, J.V3(0.0f, 2.1f, 0.0f)), "Paré", J.C4(0.7f, 0.75f, 0.85f, 1.0f), 0.9f, 0.6f, 0.26f); }
+degats *= 1.0f - archer_reduction_armure();
+a.pv -= degats; a.depuis_blessure = 0.0f; a.hors_combat = 0.0f;
+/* la rage du guerrier monte aussi sous les coups */
+if (a.classe == 1) a.rage = J.minf(PV_BASE, a.rage + 2.0f + 25.0f * degats / J.maxf(a.pv_max, 1.0f));
+C_hud.hud_blessure();
+C_hud.hud_chiffre(J.add3(a.pos, J.V3(0.0f, 1.8f, 0.0f)), J.fmt("-%d", (int)(degats + 0.5f)), J.C4(1.0f, 0.3f, 0.25f, 1.0f), 0.9f, 0.7f, 0.3f);
+if (a.pv <= 0.0f) {
+a.pv = 0.0f; a.mort = true; a.temps_mort = 0.0f; a.charge_t = a.attaque = a.tourbillon = 0.0f; a.vel = J.V3(0.0f, 0.0f, 0.0f); a.vitesse = 0.0f;
+C_hud.hud_annoncer("Vous êtes tombé au combat.", 3.0f); }
+}
 public static void archer_maj(float dt) {
 Archer a = J.archer;
 if (C_creation.creation_ouverte || C_personnages.liste_ouverte) {
@@ -288,6 +307,31 @@ if (a.au_sol && a.allure > 0.8f && archer_maj_pas_prec < 0.0f != ach < 0.0f)
 C_son.son_jouer(C_instance.en_instance ? 28 : 3, a.pos, 0.35f + 0.08f * a.allure);
 archer_maj_pas_prec = ach;
 }
+/* le déplacement avance par pas de 30 cm au plus : aucun mur ne se traverse d'un coup */
+public static v3 archer_deplacer(v3 depart, v3 deplacement) {
+int n = 1 + (int)(J.sqrtf_(deplacement.x * deplacement.x + deplacement.z * deplacement.z) / 0.3f);
+v3 p = depart, pas = J.mul3(deplacement, 1.0f / n);
+for (int k = 0; k < n; k++) {
+v3 q = archer_collisions(J.add3(p, pas));
+if (J.dans_instance(p) && C_instance.instance_passage_interdit(p, q)) break;
+p = q; }
+return p;
+}
+/* le corps (35 cm de rayon) repoussé hors des obstacles, des murs des maisons et du donjon, et gardé dans le monde */
+public static v3 archer_collisions(v3 p) {
+const float r = 0.35f;
+if (J.dans_instance(p)) return C_instance.instance_collision(p, r);
+for (int passe = 0; passe < 2; passe++) {
+Liste l; int n = C_monde.obstacles_proches(p.x, p.z, out l);
+for (int q = 0; q < n; q++) {
+ref Obstacle o = ref J.obstacles.d[l[q]];
+if (p.y > o.y + o.h) continue;
+float dx = p.x - o.x, dz = p.z - o.z, rr = o.r + r, d2 = dx * dx + dz * dz;
+if (d2 >= rr * rr || d2 < 1e-8f) continue;
+float d = J.sqrtf_(d2); p.x = o.x + dx / d * rr; p.z = o.z + dz / d * rr; } }
+p = C_ville.ville_collision(p, r);
+return C_monde.monde_limiter(p, 2.0f);
+}
 public static void archer_dessiner_modele() {
 J.mo_calculer(C.mo, J.m4_translation(J.archer.pos)); J.mo_dessiner(C.mo, null, null); }
 public static void archer_dessiner() {
@@ -325,6 +369,23 @@ for (int i = 0; i < 640; i++) if (J.ennemi_vivant(J.ennemis[i])) C_ennemis.ennem
 public static void archer_fixer_niveau(int niveau, int xp) {
 J.archer.niveau = J.MIN(J.MAX(niveau, 1), NIVEAU_MAX); J.archer.pv_max = pv_de_base(); J.archer.pv = J.archer.pv_max;
 J.archer.xp = J.archer.niveau >= NIVEAU_MAX ? 0 : J.MIN(J.MAX(xp, 0), xp_requis() - 1); }
+/* l'expérience qu'il faut pour passer au niveau suivant */
+public static int xp_requis() { return 30 + 35 * J.MAX(J.archer.niveau, 1); }
+/* points de vie : base, niveau, endurance des objets (+10 le point) ; le guerrier en a 30 % de plus */
+static float pv_de_base() {
+float pv = PV_BASE + PV_PAR_NIVEAU * (J.MAX(J.archer.niveau, 1) - 1) + 10.0f * endurance_eq;
+return J.archer.classe == 1 ? pv * 1.3f : pv; }
+/* les montants des créatures et des quêtes sont convertis par J.xp_gagne, comme le promettent les textes des quêtes */
+public static void archer_gagner_xp(int xp) {
+Archer a = J.archer; int avant = a.niveau;
+if (a.niveau >= NIVEAU_MAX) { a.xp = 0; return; }
+a.xp += J.xp_gagne(xp);
+while (a.niveau < NIVEAU_MAX && a.xp >= xp_requis()) { a.xp -= xp_requis(); a.niveau++; }
+if (a.niveau >= NIVEAU_MAX) a.xp = 0;
+if (a.niveau > avant) {
+a.pv_max = pv_de_base(); a.pv = a.pv_max; a.eclat = 1.0f;
+C_hud.hud_annoncer(J.fmt("Niveau %d !", a.niveau), 2.5f); C_son.son_interface(14, 1.0f); }
+}
 public static Corps corps_creer(Apparence ap, int[] equipement_porte) {
 Corps c=new Corps(); if(!c) return null;
 c.clignement=2.0f; c.cligne_t=-1.0f;
@@ -333,6 +394,16 @@ C=c; AP=ap; J.collecte_debut(C.maillages_modele); construire_modele(); J.collect
 C=k; AP=a; return c;
 }
 public static void corps_habiller(Corps c, int[] equipement_porte) { Corps k=C; C=c; habiller(equipement_porte); C=k; }
+/* l'équipement porté : ses bonus, les points de vie, et le corps rhabillé (les appelants remettent pv = pv_max s'il le faut) */
+public static void archer_maj_equipement() {
+C_objets.inventaire_stats(ref armure_eq, ref endurance_eq, ref agilite_eq);
+J.archer.pv_max = pv_de_base(); J.archer.pv = J.minf(J.archer.pv, J.archer.pv_max);
+corps_habiller(corps_joueur, C_objets.equipement); }
+/* l'apparence choisie (création, sauvegarde, scénario) : le corps est refait, comme C_reseau.maj_corps */
+public static void archer_appliquer_apparence() {
+corps_liberer(corps_joueur);
+corps_joueur = C = corps_creer(apparence, C_objets.equipement); AP = apparence;
+C.cap_ok = false; C.pos_avant = J.archer.pos; }
 public static void corps_liberer(Corps c) { if(c==null) return; J.collecte_liberer(c.maillages_modele); J.mo_liberer(c.mo); }
 public static void corps_animer(Corps c, Archer etat, float dt) {
 Corps k=C; Archer a=A; C=c; A=etat; animer(dt); Noeud r=J.N(C.mo,C.modele);

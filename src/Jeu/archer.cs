@@ -307,6 +307,55 @@ public static partial class C_archer
     C.mt_cape_galon.flottement = C.mt_cape.flottement;
   }
 
+  // ==== CAMÉRA ====
+  // orbite à la troisième personne autour des épaules : hauteur amortie, épaule droite et champ
+  // serrés en visée, rapprochée par les murs (maisons, donjon), sous le plafond et au-dessus du sol
+  static void maj_camera(float dt)
+  {
+    Archer a = J.archer;
+    if (a.cam_dist <= 0f) a.cam_dist = 6f;
+    if (a.fov <= 0f) a.fov = 50f;
+    float ct = J.cosf_(a.cam_tangage), st = J.sinf_(a.cam_tangage);
+    v3 vue = J.V3(J.sinf_(a.cam_lacet) * ct, -st, J.cosf_(a.cam_lacet) * ct);
+    v3 ecart = J.mul3(J.V3(-J.cosf_(a.cam_lacet), 0f, J.sinf_(a.cam_lacet)), 0.5f * a.visee);
+    if (a.cam_saut) { a.cam_y = a.pos.y + 1.55f; a.cam_vy = 0f; a.cam_ecart = ecart; }
+    else { J.amortir(ref a.cam_y, ref a.cam_vy, a.pos.y + 1.55f, 12f, dt); a.cam_ecart = J.lerp3(a.cam_ecart, ecart, J.taux(8, dt)); }
+    v3 cible = J.add3(J.V3(a.pos.x, a.cam_y, a.pos.z), a.cam_ecart);
+    float plafond = 1e9f, d = C_ville.ville_camera(cible, vue, a.cam_dist * (1f - 0.35f * a.visee), ref plafond);
+    if (C_instance.en_instance)
+      for (float t = 0.3f; t <= d; t += 0.15f)
+        if (C_instance.instance_solide(J.sub3(cible, J.mul3(vue, t)))) { d = J.maxf(0.3f, t - 0.3f); break; }
+    // un mur rapproche la caméra d'un coup, elle recule en douceur
+    a.cam_zoom = a.cam_saut || d < a.cam_zoom ? d : J.lerpf(a.cam_zoom, d, J.taux(3, dt));
+    v3 p = J.sub3(cible, J.mul3(vue, a.cam_zoom));
+    a.cam_plancher = (C_instance.en_instance ? 0f : C_monde.hauteur(p.x, p.z)) + 0.35f;
+    p.y = J.minf(J.maxf(p.y, a.cam_plancher), plafond);
+    a.fov = J.lerpf(a.fov, 50f - 8f * a.visee, J.taux(8, dt));
+    a.cam_pos = p; a.cam_dir = J.norm3(J.sub3(cible, p)); a.cam_saut = false;
+    J.scene.cam_pos = p; J.scene.cam_cible = cible; J.scene.fov = a.fov;
+  }
+
+  // la créature hostile sous le pointeur (au centre de l'écran quand la souris tient la caméra)
+  static Ennemi ennemi_sous_pointeur()
+  {
+    v3 o;
+    v3 d = J.plat.souris_capturee ? J.rayon_ecran(J.plat.largeur / 2f, J.plat.hauteur / 2f, out o) : J.rayon_ecran(J.plat.souris_x, J.plat.souris_y, out o);
+    Ennemi meilleur = null;
+    float mieux = 150f;
+    for (int i = 0; i < 640; i++)
+    {
+      Ennemi e = J.ennemis[i];
+      if (!cible_valide(e)) continue;
+      float r = 0.45f + 0.45f * (e.echelle > 0f ? e.echelle : 1f);
+      v3 oc = J.sub3(o, C_ennemis.ennemi_centre(e));
+      float b = J.dot3(oc, d), disc = b * b - (J.dot3(oc, oc) - r * r);
+      if (disc < 0f) continue;
+      float t = -b - J.sqrtf_(disc);
+      if (t > 0f && t < mieux) { mieux = t; meilleur = e; }
+    }
+    return meilleur;
+  }
+
   static void souris_jeu()
   {
     for (int k = 0; k < 2; k++)

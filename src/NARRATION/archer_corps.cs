@@ -85,6 +85,18 @@ public static partial class C_archer
             if(f.plantee && f.sur >= 0) f.local = J.m4_mul(J.m4_inverse_affine(C_ennemis.ennemi_repere(J.ennemis[f.sur])), f.monde);
         }
     }
+    /* une cible d'entraînement touchée en p : distance au centre rapportée au rayon (0 au centre,
+       1 au bord), -1 à côté ; le disque de 80 cm est à (0, 1.35, 0.1) dans le repère de la cible */
+    private static float cible_touchee(v3 p)
+    {
+        for(int k = 0; k < C_monde.nb_cibles; k++)
+        {
+            v3 l = J.m4_point(C_monde.cibles[k].inv, p);
+            float dy = l.y - 1.35f, r = J.sqrtf_(l.x * l.x + dy * dy);
+            if(J.absf(l.z - 0.1f) < 0.3f && r < 0.8f) return r / 0.8f;
+        }
+        return -1.0f;
+    }
     private static float lisse(float x) { x = clampf(x, 0.0f, 1.0f); return x * x * (3.0f - 2.0f * x); }
     /* interpole entre les clés d'un tableau cyclique de période PV_BASE */
     private static float courbe(PointC[] p, int n, float t)

@@ -10,6 +10,29 @@ public static partial class C_archer {
         J.c_ajouter(c, k, J.m4_trs(J.V3(0, 0.08f, 0), J.V3(0, J.PI / 2f, 0), J.V3(1, 1, 1)), J.RVB(0.71f, 0.27f, 0.18f)); J.c_liberer(k);
         return c;
     }
+    // ---------- mise en place, le monde construit ----------------
+    // Flèche, colonne d'éclat et piège, le corps du joueur, son niveau, son équipement, sa caméra et sa place.
+    public static void archer_init() {
+        bool precedent = J.collecte_suspendre(true);
+        m_fleche = J.envoyer(fleche_maillage());
+        m_colonne = J.envoyer(J.c_cylindre(0.55f, 0.55f, 3f, 24, false));
+        m_piege_base = J.envoyer(J.c_cylindre(0.26f, 0.28f, 0.04f, 20, true));
+        Construction dent = new Construction(), k = J.c_cylindre(0f, 0.022f, 0.11f, 4, true);
+        J.c_ajouter(dent, k, J.m4_translation(J.V3(0, 0.055f, 0)), J.RVB(1, 1, 1)); J.c_liberer(k);
+        m_piege_dent = J.envoyer(dent);
+        J.collecte_suspendre(precedent);
+        mt_fleche = J.mat_simple(J.RVB(1, 1, 1));
+        mt_piege = J.mat_simple(J.RVB(0.50f, 0.51f, 0.55f)); mt_piege.brillant = true;
+        mt_colonne = J.mat_simple(J.RVB(1f, 0.8f, 0.4f)); mt_colonne.emission = J.RVB(1f, 0.6f, 0.2f);
+        mt_colonne.sans_eclairage = true; mt_colonne.sans_ombre_portee = true; mt_colonne.double_face = true; mt_colonne.alpha = 0f;
+        archer_appliquer_apparence();
+        archer_maj_equipement();
+        archer_fixer_niveau(J.MAX(J.archer.niveau, 1), J.archer.xp);
+        if (J.archer.cam_dist <= 0f) J.archer.cam_dist = 6f;
+        J.archer.fov = 50f;
+        float cap = 0f;
+        archer_teleporter(archer_point_depart(ref cap), cap);
+    }
     // ---------- mains réelles (doigts de C_silhouette) ----------------
     static void construire_main(int parent, v3 poignet, float cote, float serre, Materiau peau) {
         int h = J.mo_pivot(C.mo, parent, poignet);

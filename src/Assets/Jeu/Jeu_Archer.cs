@@ -14,6 +14,8 @@ public static partial class C_archer
 
     const float PV_BASE = 100, PV_PAR_NIVEAU = 15, DEGATS_PAR_NIVEAU = 0.12f; const int NIVEAU_MAX = 70;
     const float DEGATS_FLECHE = 34f;
+    // Les classes et les emplacements de personnages (écran des personnages).
+    public const int MAX_PERSONNAGES = 8, CLASSE_ARCHER = 0, CLASSE_CHEVALIER = 1, CLASSE_MAGE = 2, NB_CLASSES = 3;
 
     const int MAX_NE = 64;
     static Corps corps_joueur = new Corps { clignement = 3f, cligne_t = -1f };
@@ -194,6 +196,10 @@ public static partial class C_archer
         cap = MathF.PI * 0.5f;
         return C_ville.ville_point(14f, -3f);
     }
+
+    // Le nom affiché d'une classe.
+    public static string nom_classe(int classe)
+        => classe == CLASSE_CHEVALIER ? "Guerrier" : classe == CLASSE_MAGE ? "Druide" : "Archer";
     
     static void noter(Noeuds l, int i) { if (l.nb < MAX_NE) l.n[l.nb++] = i; }
 

@@ -122,6 +122,25 @@ static void toucher_ennemi(Ennemi sg, float degats, v3 pos, int zone, v3 dir) {
 public static void archer_toucher(Ennemi e, float degats, v3 pos, int zone, v3 dir) {
     toucher_ennemi(e, degats, pos, zone, dir);
 }
+// Le point visé : le centre de la cible, sinon le premier sol ou roc sur l'axe de la caméra (80 m au plus).
+static v3 point_vise() {
+    Archer a = J.archer;
+    if (cible_valide(ennemi_cible)) {
+        return C_ennemis.ennemi_centre(ennemi_cible);
+    }
+    if (J.len3(a.cam_dir) < 0.5f) {
+        return J.add3(a.pos, J.V3(J.sinf_(a.cap) * 30.0f, 1.4f, J.cosf_(a.cap) * 30.0f));
+    }
+    v3 p = J.add3(a.cam_pos, J.mul3(a.cam_dir, a.cam_zoom + 0.5f));
+    for (int k=0; k < 160; k++) {
+        bool dedans = J.dans_instance(p) ? p.y < 0.0f || C_instance.instance_solide(p) : p.y < C_monde.hauteur(p.x, p.z);
+        if (dedans) {
+            break;
+        }
+        p = J.add3(p, J.mul3(a.cam_dir, 0.5f));
+    }
+    return p;
+}
 public static v3 archer_point_vise() {
     return point_vise();
 }
@@ -153,6 +172,96 @@ static Ennemi adversaire_proche(float portee) {
         m = d;
     }
     return meilleur;
+}
+// Une cible utilisable : vivante, hostile, du même monde, à moins de 100 m.
+static bool cible_valide(Ennemi e) {
+    return J.ennemi_hostile(e) && meme_monde(e) && J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) < 100.0f;
+}
+// La cible est gardée tant qu'elle reste valide (archer_maj la lâche 1,2 s après).
+static void choisir_cible(Ennemi e) {
+    ennemi_cible = e;
+    cible_t = e != null ? 1e6f : 0.0f;
+}
+// Vue dégagée vers la créature : seuls les murs du donjon la cachent.
+static bool a_vue(Ennemi e) {
+    return !C_instance.en_instance || C_instance.instance_vue_libre(J.add3(J.archer.pos, J.V3(0.0f, 1.2f, 0.0f)), J.add3(e.pos, J.V3(0.0f, 1.0f, 0.0f)));
+}
+// Sans « suivante » : la plus proche devant soi. Avec : Tab passe à la suivante,
+// de la plus proche à la plus lointaine (de gauche à droite à distance égale).
+static Ennemi cible_suivante(bool suivante) {
+    if (!suivante) {
+        Ennemi p = adversaire_proche(PORTEE_TAB);
+        return p != null && a_vue(p) ? p : null;
+    }
+    v3 face = J.V3(J.sinf_(J.archer.cam_lacet), 0.0f, J.cosf_(J.archer.cam_lacet)), droite = J.V3(-face.z, 0.0f, face.x);
+    int n = 0, courant = -1;
+    for (int i=0; i < 640; i++) {
+        Ennemi e = J.ennemis[i];
+        if (!cible_valide(e) || !a_vue(e)) {
+            continue;
+        }
+        v3 dd = J.sub3(e.pos, J.archer.pos);
+        dd.y = 0.0f;
+        float d = J.len3(dd);
+        if (d > PORTEE_TAB || (d > 0.01f && J.dot3(J.mul3(dd, 1.0f / d), face) < 0.2f)) {
+            continue;
+        }
+        float ang = J.atan2f_(J.dot3(dd, droite), J.dot3(dd, face));
+        int j = n++;
+        while (j > 0 && (d < cible_suivante_dist[j - 1] - 0.5f || (d < cible_suivante_dist[j - 1] + 0.5f && ang < cible_suivante_ang[j - 1]))) {
+            cible_suivante_liste[j] = cible_suivante_liste[j - 1];
+            cible_suivante_dist[j] = cible_suivante_dist[j - 1];
+            cible_suivante_ang[j] = cible_suivante_ang[j - 1];
+            j--;
+        }
+        cible_suivante_liste[j] = e;
+        cible_suivante_dist[j] = d;
+        cible_suivante_ang[j] = ang;
+    }
+    if (n == 0) {
+        return null;
+    }
+    for (int k=0; k < n; k++) {
+        if (cible_suivante_liste[k] == ennemi_cible) {
+            courant = k;
+        }
+    }
+    return cible_suivante_liste[(courant + 1) % n];
+}
+// Avant un tir ou un coup : la cible (prise devant soi s'il n'y en a pas) doit être à portée
+// et en vue ; la pose de combat tourne le corps vers elle et lève l'arc. Sans créature, le tir
+// part vers le point visé (les cibles d'entraînement).
+static bool preparer_attaque(float portee) {
+    if (!cible_valide(ennemi_cible)) {
+        Ennemi c = cible_suivante(false);
+        if (c != null) {
+            choisir_cible(c);
+        }
+    }
+    Ennemi e = ennemi_cible;
+    if (cible_valide(e)) {
+        if (J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) > portee) {
+            C_hud.hud_annoncer("Votre cible est trop loin.", 1.0f);
+            return false;
+        }
+        if (portee < 1000.0f && !a_vue(e)) {
+            C_hud.hud_annoncer("Votre cible n'est pas en vue.", 1.0f);
+            return false;
+        }
+    }
+    pose_combat = 1.5f;
+    return true;
+}
+// La cible courante si elle est à portée (prise devant soi s'il n'y en a pas), sinon rien.
+public static Ennemi archer_cible(float portee) {
+    if (!cible_valide(ennemi_cible)) {
+        Ennemi c = cible_suivante(false);
+        if (c != null) {
+            choisir_cible(c);
+        }
+    }
+    Ennemi e = ennemi_cible;
+    return cible_valide(e) && J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) <= portee ? e : null;
 }
 static int porter_coup(float mult, float portee, float cos_max) {
     v3 face = face_a();
@@ -523,6 +632,23 @@ static float cri_bonus() {
         return 1.0f;
     }
     return 1.2f;
+}
+// Dégâts d'une flèche, base aussi des sorts du druide : niveau, agilité (+2 % le point), arme portée.
+public static float archer_degats_fleche() {
+    return DEGATS_FLECHE * (1.0f + DEGATS_PAR_NIVEAU * (J.MAX(J.archer.niveau, 1) - 1)) * (1.0f + 0.02f * agilite_eq) * C_objets.bonus_arme();
+}
+// Dégâts d'un coup d'épée : un peu plus qu'une flèche, +20 % sous le cri de guerre.
+public static float archer_degats_coup() {
+    return archer_degats_fleche() * 1.1f * cri_bonus();
+}
+// Armure de la classe : celle du guerrier est renforcée.
+public static int archer_armure_classe() {
+    return J.archer.classe == 1 ? 10 + 5 * J.MAX(J.archer.niveau, 1) : 0;
+}
+// Part des dégâts arrêtée par l'armure (objets et classe), 75 % au plus.
+public static float archer_reduction_armure() {
+    float arm = armure_eq + archer_armure_classe();
+    return J.minf(0.75f, arm / (arm + 100.0f + 20.0f * J.MAX(J.archer.niveau, 1)));
 }
 static void maj_pluie(float dt) {
     if (!pluie.actif) {

@@ -521,4 +521,50 @@ public static partial class C_archer {
             J.mo_piece(C.mo, C.ecu, m_on, mt_acier, J.V3(J.cosf_(angle_c) * 0.29f, 0.022f, J.sinf_(angle_c) * 0.29f));
         }
     }
+    // Habille le corps C : pièces montrées selon les objets portés (12 emplacements) et la
+    // classe, détails selon le rang de l'objet (palier_de), teinte prise à l'objet.
+    static void habiller(int[] equipement_porte) {
+        if (C.mo.n.n <= C.pv_capuchon) return;
+        DefObjet[] o = new DefObjet[12];
+        for (int e = 0; e < 12; e++) o[e] = equipement_porte != null && e < equipement_porte.Length ? C_objets.objet(equipement_porte[e]) : null;
+        int classe = J.MIN(J.MAX(A.classe, 0), 2);
+        void montrer(int i, bool v) { J.N(C.mo, i).visible = v; }
+        void liste(Noeuds l, bool v) { for (int k = 0; k < l.nb; k++) montrer(l.n[k], v); }
+        // la teinte rapporte la couleur de l'objet à celle de la matière
+        v3 rapport(v3 c, v3 b) { return J.V3(c.x / J.maxf(b.x, 0.02f), c.y / J.maxf(b.y, 0.02f), c.z / J.maxf(b.z, 0.02f)); }
+        void teindre(Noeuds l, DefObjet d, bool accent) {
+            if (l.nb == 0) return;
+            v3 t = d == null ? J.V3(1f, 1f, 1f) : rapport(accent ? d.accent : d.coul, J.N(C.mo, l.n[0]).mat.teinte);
+            for (int k = 0; k < l.nb; k++) J.N(C.mo, l.n[k]).teinte = t;
+        }
+        // la tête : casque ouvert, heaume fermé sur un camail, ou capuchon d'étoffe
+        DefObjet tete = o[0];
+        bool metal = tete != null && tete.matiere >= 3, etoffe = tete != null && !metal;
+        bool heaume = metal && tete.nom.StartsWith("Heaume", System.StringComparison.Ordinal);
+        montrer(C.pv_casque, metal); montrer(C.pv_heaume, heaume); montrer(C.pv_casque_ouvert, metal && !heaume); montrer(C.pv_camail, heaume);
+        liste(C.nd_ca_p1, palier_de(tete) >= 1); liste(C.nd_ca_p2, palier_de(tete) >= 2);
+        teindre(C.nd_casque, tete, false); teindre(C.nd_casque_gemme, tete, true);
+        montrer(C.cheveux, tete == null); montrer(C.pv_cheveux_tasses, metal && !heaume);
+        montrer(C.pv_capuchon, etoffe); montrer(C.pv_capuche_archer, classe == 0 && !etoffe);
+        // la classe : robe et mantelet du druide, charge de la cape (étoile, croix, croissant)
+        montrer(C.pv_druide, classe == 2); montrer(C.pv_robe_av, classe == 2); montrer(C.pv_robe_ar, classe == 2);
+        for (int k = 0; k < 3; k++) montrer(C.pv_cape_charge[k], k == classe);
+        // cou, épaules, poignets, mains, taille, pieds
+        montrer(C.pv_collier, o[1] != null); teindre(C.nd_chaine, o[1], false); teindre(C.nd_gemmes, o[1], true);
+        liste(C.nd_epaules, o[2] != null); liste(C.nd_ep_p1, palier_de(o[2]) >= 1); liste(C.nd_ep_p2, palier_de(o[2]) >= 2); teindre(C.nd_domes, o[2], false);
+        liste(C.nd_brassards, o[4] != null); liste(C.nd_br_p1, o[4] != null && palier_de(o[4]) >= 1); liste(C.nd_br_p2, o[4] != null && palier_de(o[4]) >= 2);
+        teindre(C.nd_brassards, o[4], false);
+        liste(C.nd_gants, o[5] != null); teindre(C.nd_gants, o[5], false);
+        liste(C.nd_bande, o[6] != null); liste(C.nd_boucle, o[6] != null); teindre(C.nd_bande, o[6], false); teindre(C.nd_boucle, o[6], true);
+        liste(C.nd_bottes, o[8] != null); liste(C.nd_orteils, o[8] == null); teindre(C.nd_bottes, o[8], false);
+        // sans bottes, les pieds sont nus : couleur de la peau
+        for (int k = 0; k < C.nd_pieds.nb; k++) { Noeud n = J.N(C.mo, C.nd_pieds.n[k]); n.teinte = o[8] == null ? rapport(C.mt_peau_archer.teinte, n.mat.teinte) : J.V3(1f, 1f, 1f); }
+        // torse, jambes et capuchon : les matières du corps prennent la couleur de l'objet
+        for (int i = 0; i < C.mo.n.n; i++) {
+            Noeud n = J.N(C.mo, i);
+            int e = n.mat == null ? -1 : n.mat == C.mt_tunique || n.mat == C.mt_tunique_fonce ? 3 : n.mat == C.mt_chausses ? 7 : n.mat == C.mt_capuchon ? 0 : -1;
+            if (e < 0) continue;
+            n.teinte = o[e] == null ? J.V3(1f, 1f, 1f) : rapport(J.mul3(o[e].coul, n.mat == C.mt_tunique_fonce ? 0.65f : 1f), n.mat.teinte);
+        }
+    }
 }

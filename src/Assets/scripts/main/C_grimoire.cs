@@ -109,7 +109,7 @@ public static class C_grimoire
         int desus = -1;
         for (int k = 0; k < 8; k = k + 1)
         {
-            C_archer.Competence c = C_archer.competence(k);
+            Competence c = C_archer.competence(k);
             int place = place_de(k);
             float x0 = px + cote + ((int)(place / 4)) * (colw + cote);
             float y0 = py + 86 * s + ((int)(place % 4)) * lignh;
