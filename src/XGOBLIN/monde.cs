@@ -129,6 +129,112 @@ public static partial class C_monde
         J.obstacle(x, z, 0.35f * taille, 4f * taille, hh);
     }
 
+    /* la lande du Val : bruyère et herbe rase, quelques blocs ; l'entrée des catacombes et ses deux torches ;
+       le camp des brigands et son feu ; la tanière du bois des loups */
+    static void construire_lande()
+    {
+        Tab<Instance> t_herbe = new Tab<Instance>(), t_bruyere = new Tab<Instance>();
+        for (int i = 0; i < 16000; i++)
+        {
+            float a = rnd() * 6.2831855f, d = J.sqrtf_(rnd()) * 68f;
+            float x = 36f + J.cosf_(a) * d, z = 272f + J.sinf_(a) * d;
+            if (sur_chemin(x, z) && rnd() < 0.9f) continue;
+            if (J.dist2d(x, z, 48f, 328f) < 8f) continue;          /* rien dans la bouche des catacombes */
+            float hh = hauteur(x, z), e = rnd_entre(0.6f, 1.15f);
+            Instance ins = new Instance();
+            ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
+            bool b = J.fbm2(x * 0.05f, z * 0.05f, 41, 3) > -0.05f && rnd() < 0.7f;
+            v3 c = b ? J.hsv(0.86f + rnd() * 0.08f, 0.12f, 0.8f + rnd() * 0.25f)      /* bruyère en touffes */
+                     : J.mul3(J.RVB(0.85f, 0.8f, 0.58f), 0.65f + rnd() * 0.3f);       /* herbe rase, roussie */
+            ins.couleur = J.V4(c.x, c.y, c.z, 1f);
+            (b ? t_bruyere : t_herbe).Ajout(ins);
+        }
+        Materiau mat = J.mat_simple(J.RVB(1f, 1f, 1f)); mat.vegetal = 3;
+        mat.double_face = true; mat.sans_ombre_portee = true;
+        mat.enveloppe = 0.8f; mat.translucide = 0.3f; mat.vent = 0.1f; mat.rugosite = 0.8f;
+        g_herbe_lande = J.groupe_creer(J.envoyer(touffe_cartes(0.7f, 0.42f)), J.nouveau_mat(mat), t_herbe.d, t_herbe.n);
+        Materiau mat_b = mat.Clone(); mat_b.vegetal = 5; mat_b.vent = 0.04f; mat_b.translucide = 0.15f;
+        g_bruyere = J.groupe_creer(J.envoyer(touffe_cartes(0.6f, 0.38f)), J.nouveau_mat(mat_b), t_bruyere.d, t_bruyere.n);
+        for (int i = 0; i < 40; i++)
+        {   /* des blocs gris sur la lande */
+            float a = rnd() * 6.2831855f, d = rnd_entre(12f, 62f);
+            float x = 36f + J.cosf_(a) * d, z = 272f + J.sinf_(a) * d;
+            if (sur_chemin_large(x, z) || J.dist2d(x, z, 48f, 328f) < 14f || gene(x, z, 3f)) continue;
+            rocher(x, z, rnd_entre(0.6f, 1.6f), rnd_entre(0.5f, 1.2f), GRIS_PIERRE);
+        }
+
+        /* l'entrée des catacombes : un tertre de roche, deux montants, un linteau et la bouche noire, face au sud */
+        float dx = -12f, dz = -56f, dl = J.sqrtf_(dx * dx + dz * dz);
+        dx /= dl; dz /= dl;
+        float px = -dz, pz = dx, cap = J.atan2f_(dx, dz), hc = hauteur(48f, 328f);
+        v3 roche = J.RVB(0.42f, 0.41f, 0.39f), bois = J.RVB(0.32f, 0.22f, 0.14f);
+        poser_trs(1, J.c_roc(6f, 4.2f, 4.5f, 961, 0.45f), J.V3(48f - dx * 4.5f, hc - 0.4f, 328f - dz * 4.5f), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), roche);
+        for (int i = -2; i <= 2; i++)
+            J.obstacle(48f - dx * (4.5f + J.absf(i) * 0.5f) + px * i * 2.4f, 328f - dz * (4.5f + J.absf(i) * 0.5f) + pz * i * 2.4f, 3f, 4f, hc);
+        for (int s = -1; s <= 1; s += 2)
+        {
+            float mx = 48f + px * s * 1.4f + dx * 0.3f, mz = 328f + pz * s * 1.4f + dz * 0.3f, hm = hauteur(mx, mz);
+            poser_trs(1, J.c_roc(0.55f, 1.6f, 0.6f, (uint)(965 + s), 0.3f), J.V3(mx, hm + 1.2f, mz), J.V3(0f, cap, s * 0.04f), J.V3(1f, 1f, 1f), GRIS_PIERRE);
+            J.obstacle(mx, mz, 0.6f, 2.8f, hm);
+        }
+        poser_trs(1, J.c_roc(2.1f, 0.5f, 0.7f, 968, 0.3f), J.V3(48f + dx * 0.3f, hc + 2.9f, 328f + dz * 0.3f), J.V3(0.03f, cap, 0f), J.V3(1f, 1f, 1f), roche);
+        poser_trs(7, J.c_ellipsoide(1.1f, 2f, 0.9f, 18), J.V3(48f - dx * 0.3f, hc + 0.6f, 328f - dz * 0.3f), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), J.RVB(0f, 0f, 0f));
+        for (int k = 0; k < 2; k++)
+        {   /* les deux torches : leur flamme (plus petite) est dessinée avec celles de la lande */
+            v3 t = devant_caverne(1.6f, k == 0 ? -2.4f : 2.4f);
+            poser_trs(2, J.c_cylindre(0.04f, 0.06f, 1.8f, 6, true), J.V3(t.x, t.y + 0.9f, t.z), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois);
+            poser_trs(5, J.c_cylindre(0.12f, 0.07f, 0.18f, 8, true), J.V3(t.x, t.y + 1.85f, t.z), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.25f, 0.25f, 0.27f));
+            pos_torches_caverne[k] = J.V3(t.x, t.y + 1.9f, t.z);
+            pos_flammes_lande[4 + k] = pos_torches_caverne[k];
+            J.obstacle(t.x, t.z, 0.15f, 1.9f, t.y);
+        }
+        /* le poteau du panneau (le texte est une étiquette du HUD) */
+        float sx = 48f + px * 5f + dx * 2.6f, sz = 328f + pz * 5f + dz * 2.6f, hs = hauteur(sx, sz);
+        poser_trs(2, J.c_cylindre(0.06f, 0.07f, 1.5f, 6, true), J.V3(sx, hs + 0.75f, sz), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois);
+        poser_trs(2, J.c_boite(J.V3(0.9f, 0.45f, 0.05f)), J.V3(sx, hs + 1.35f, sz), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), J.RVB(0.45f, 0.33f, 0.2f));
+        J.obstacle(sx, sz, 0.2f, 1.5f, hs);
+
+        /* le camp des brigands : cinq tentes basses autour du feu, des caisses et des tonneaux */
+        float cx = -224f, cz = -104f, h_c = hauteur(cx, cz);
+        for (int i = 0; i < 5; i++)
+        {
+            float a = i * 6.2831855f / 5f + 0.3f;
+            float tx = cx + J.cosf_(a) * 11f, tz = cz + J.sinf_(a) * 11f, hh = hauteur(tx, tz);
+            v3 toile = i % 2 == 0 ? J.RVB(0.42f, 0.38f, 0.26f) : J.RVB(0.30f, 0.33f, 0.22f);
+            poser_trs(3, J.PROFIL(6, 3, new float[][] { J.K(0f, 1.5f, 1.5f, 1.5f, 0f), J.K(0.9f, 1.0f, 1.0f, 1.0f, 0f), J.K(2.1f, 0.05f, 0.05f, 0.05f, 0f) }), J.V3(tx, hh - 0.05f, tz), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(1f, 1f, 1f), toile);
+            J.obstacle(tx, tz, 1.5f, 2.1f, hh);
+        }
+        for (int k = 0; k < 6; k++)
+        {   /* bûches du foyer */
+            float a = k * 6.2831855f / 6f;
+            poser_trs(2, J.c_cylindre(0.08f, 0.10f, 1.0f, 6, true), J.V3(cx + J.cosf_(a) * 0.30f, h_c + 0.18f, cz + J.sinf_(a) * 0.30f), J.V3(0f, -a, 1.1f), J.V3(1f, 1f, 1f), J.RVB(0.3f, 0.2f, 0.12f));
+        }
+        for (int k = 0; k < 8; k++)
+        {   /* un cercle de pierres autour du foyer */
+            float a = k * 6.2831855f / 8f;
+            poser_trs(1, J.c_roc(0.18f, 0.12f, 0.15f, (uint)(980 + k), 0.5f), J.V3(cx + J.cosf_(a) * 0.75f, h_c + 0.05f, cz + J.sinf_(a) * 0.75f), J.V3(0f, a, 0f), J.V3(1f, 1f, 1f), GRIS_PIERRE);
+        }
+        for (int i = 0; i < 4; i++) pos_flammes_lande[i] = J.V3(cx + (i % 2) * 0.12f - 0.06f, h_c + 0.15f, cz + (i / 2) * 0.12f - 0.06f);
+        pos_feu_brigands = J.V3(cx, h_c + 1.2f, cz);
+        J.obstacle(cx, cz, 0.9f, 1.0f, h_c);
+        for (int k = 0; k < 6; k++)
+        {   /* caisses et tonneaux du butin */
+            float a = rnd() * 6.2831855f, r = rnd_entre(4f, 8f);
+            float x = cx + J.cosf_(a) * r, z = cz + J.sinf_(a) * r, hh = hauteur(x, z);
+            poser_trs(2, k % 2 == 0 ? J.c_boite(J.V3(0.7f, 0.6f, 0.7f)) : J.c_cylindre(0.32f, 0.32f, 0.8f, 10, true), J.V3(x, hh + (k % 2 == 0 ? 0.3f : 0.4f), z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.36f, 0.25f, 0.15f));
+            J.obstacle(x, z, 0.5f, 0.8f, hh);
+        }
+
+        /* le bois des loups : une tanière de rochers */
+        for (int i = 0; i < 7; i++)
+        {
+            float a = i * 0.8f + rnd() * 0.3f, r = rnd_entre(9f, 16f);
+            float x = 208f + J.cosf_(a) * r, z = -156f + J.sinf_(a) * r;
+            if (sur_chemin_large(x, z)) continue;
+            rocher(x, z, rnd_entre(1.2f, 2.2f), rnd_entre(0.9f, 1.8f), GRIS_PIERRE);
+        }
+    }
+
     static void construire_gaste()
     {
         v3 gris = J.RVB(0.42f, 0.42f, 0.40f), gris_fonce = J.RVB(0.32f, 0.32f, 0.31f), bois_fonce = J.RVB(0.30f, 0.21f, 0.13f);

@@ -15,6 +15,83 @@ public static partial class C_monde {
         return c;
     }
 
+    // Une carte de végétal : un quad de `pied` à `pied + haut`, large de deux `demi_larg`. Ses normales penchent
+    // vers la sphère de centre `centre` (courbe 0 : plates, 1 : sphériques). La couleur porte les UV de
+    // l'atlas des végétaux (carte_uv : rouge u, vert v) et la lumière (bleu : ombre_pied au pied, ombre_haut en haut).
+    static void carte(Construction c, v3 pied, v3 demi_larg, v3 haut, v3 centre, float courbe, float ombre_pied, float ombre_haut) {
+        v3 nf = norm3(cross3(demi_larg, haut));
+        bool retourne = dot3(nf, sub3(add3(pied, mul3(haut, 0.5f)), centre)) < 0;
+        if (retourne) nf = mul3(nf, -1);
+        uint o = (uint)c.s.n;
+        for (int q = 0; q < 4; q++) {
+            float u = carte_uv[q, 0], v = carte_uv[q, 1];
+            v3 p = add3(add3(pied, mul3(demi_larg, u * 2 - 1)), mul3(haut, 1 - v));
+            c_sommet(c, p, norm3(lerp3(nf, norm3(sub3(p, centre)), courbe)), V3(u, v, lerpf(ombre_haut, ombre_pied, v)));
+        }
+        if (retourne) { c_tri(c, o, o + 2, o + 1); c_tri(c, o, o + 3, o + 2); }
+        else { c_tri(c, o, o + 1, o + 2); c_tri(c, o, o + 2, o + 3); }
+    }
+
+    // Les quatre feuillus : hauteur du fût, rayon du tronc, hauteur et rayons (large, haut) de la couronne, bouquets.
+    static readonly float[,] arbre_feuillu_F = {
+        { 2.6f, 0.30f, 4.6f, 2.6f, 1.9f, 30 },    // le chêne
+        { 3.2f, 0.24f, 5.0f, 1.9f, 2.3f, 28 },    // le hêtre, élancé
+        { 2.2f, 0.34f, 4.2f, 3.0f, 1.7f, 32 },    // le châtaignier, large
+        { 2.8f, 0.17f, 4.4f, 1.6f, 2.2f, 22 } };  // le bouleau
+    // Les trois sapins : hauteur, rayon du tronc, bas des branches, rayon en bas, étages, cartes par étage.
+    static readonly float[,] arbre_sapin_F = {
+        { 8.2f, 0.26f, 1.2f, 2.4f, 8, 6 },
+        { 7.4f, 0.22f, 1.6f, 1.9f, 7, 6 },        // élancé
+        { 8.8f, 0.30f, 1.0f, 2.8f, 9, 7 } };      // trapu
+    static float rnd_veg() { return (hasard_u32(ref rng_veg) & 0xFFFFFF) / (float)0x1000000; }
+    // un axe au hasard, pour tourner les cartes d'un bouquet
+    static v3 arbre_axe() { float t = rnd_veg() * 6.2831855f, e = (rnd_veg() * 2 - 1) * 1.5f; return V3(cosf_(e) * cosf_(t), sinf_(e), cosf_(e) * sinf_(t)); }
+
+    // Un feuillu, pied à l'origine, haut d'environ 7 m : tronc et branches dans `bois`, bouquets de feuilles
+    // (trois cartes croisées chacun) sur la couronne dans `feuillage`.
+    static void arbre_feuillu(int variante, Construction bois, Construction feuillage) {
+        rng_veg = 101u + (uint)variante * 7919u;
+        float ft = arbre_feuillu_F[variante, 0], r = arbre_feuillu_F[variante, 1], cy = arbre_feuillu_F[variante, 2];
+        float rx = arbre_feuillu_F[variante, 3], ry = arbre_feuillu_F[variante, 4];
+        v3 centre = V3(0, cy, 0), blanc = V3(1, 1, 1);
+        c_ajouter(bois, PROFIL(8, 2, K(0, r * 1.4f, r * 1.4f, r * 1.4f), K(0.5f, r, r, r), K(ft, r * 0.8f, r * 0.8f, r * 0.8f), K(cy + ry * 0.5f, r * 0.3f, r * 0.3f, r * 0.3f)), m4_id(), blanc);
+        for (int b = 0; b < 5; b++) {   // les maîtresses branches
+            float l = rx * (0.7f + rnd_veg() * 0.3f);
+            Matrix4x4 m = m4_euler(V3(0, b * 2.4f + rnd_veg(), 0.6f + rnd_veg() * 0.5f));
+            v3 d = m4_dir(m, V3(0, 1, 0)), a = V3(0, ft + rnd_veg() * (cy - ft), 0);
+            c_ajouter(bois, c_cylindre(r * 0.15f, r * 0.4f, l, 5, false), m4_mul(m4_translation(add3(a, mul3(d, l * 0.5f))), m), blanc);
+        }
+        int nb = (int)arbre_feuillu_F[variante, 5];
+        for (int b = 0; b < nb; b++) {   // les bouquets : plus sombres au creux et dessous
+            float t = rnd_veg() * 6.2831855f, e = (rnd_veg() * 2 - 1) * 1.3f, f = 0.55f + 0.45f * sqrtf_(rnd_veg());
+            v3 p = add3(centre, V3(cosf_(e) * cosf_(t) * rx * f, sinf_(e) * ry * f, cosf_(e) * sinf_(t) * rx * f));
+            float s = 1.2f + rx * 0.25f + rnd_veg() * 0.5f, ombre = 0.35f + 0.4f * f + 0.15f * sinf_(e);
+            for (int k = 0; k < 3; k++) {
+                v3 dl = arbre_axe(), h = norm3(cross3(dl, arbre_axe()));
+                carte(feuillage, sub3(p, mul3(h, s * 0.5f)), mul3(dl, s * 0.5f), mul3(h, s), centre, 0.85f, ombre, minf(1, ombre + 0.25f));
+            }
+        }
+    }
+
+    // Un sapin, pied à l'origine, haut d'environ 8 m : le fût dans `bois` ; dans `feuillage`, des étages de
+    // branches (cartes qui partent du fût et retombent), plus courtes vers la flèche.
+    static void arbre_sapin(int variante, Construction bois, Construction feuillage) {
+        rng_veg = 307u + (uint)variante * 7919u;
+        float H = arbre_sapin_F[variante, 0], r = arbre_sapin_F[variante, 1], y0 = arbre_sapin_F[variante, 2], R = arbre_sapin_F[variante, 3];
+        int ne = (int)arbre_sapin_F[variante, 4], nc = (int)arbre_sapin_F[variante, 5];
+        c_ajouter(bois, PROFIL(7, 2, K(0, r * 1.3f, r * 1.3f, r * 1.3f), K(0.4f, r, r, r), K(H * 0.85f, r * 0.25f, r * 0.25f, r * 0.25f), K(H, 0.02f, 0.02f, 0.02f)), m4_id(), V3(1, 1, 1));
+        for (int e = 0; e < ne; e++) {
+            float t = e / (ne - 1f), y = lerpf(y0, H - 0.9f, t), re = lerpf(R, 0.45f, t) * (0.9f + rnd_veg() * 0.2f);
+            for (int k = 0; k < nc; k++) {
+                float a = (k + rnd_veg() * 0.4f) * 6.2831855f / nc + e * 0.7f;
+                v3 dir = V3(cosf_(a), 0, sinf_(a)), cote = V3(-sinf_(a), 0, cosf_(a));
+                carte(feuillage, V3(0, y + re * 0.2f, 0), mul3(cote, re * 0.45f), add3(mul3(dir, re), V3(0, -re * 0.45f, 0)), V3(0, y - 1, 0), 0.7f, 0.4f, 1);
+            }
+        }
+        for (int k = 0; k < 2; k++)   // la flèche : deux cartes croisées
+            carte(feuillage, V3(0, H - 1.5f, 0), V3(k * 0.35f, 0, (1 - k) * 0.35f), V3(0, 1.6f, 0), V3(0, H - 2.5f, 0), 0.7f, 0.6f, 1);
+    }
+
     // Le placement de la forêt est gardé dans un fichier, repéré par l'état du hasard au départ.
     static bool foret_lire(string f, Tab<Instance>[] inst) {
         try {
@@ -293,6 +370,11 @@ public static partial class C_monde {
 		}
 		obstacle(-80, 96, 4.8f, 10, y0);
     }
+
+    // Une cible d'entraînement : son repère (pied au sol, tournée vers l'origine) et son inverse, pour juger les tirs.
+    public struct Cible { public Matrix4x4 t, inv; }
+    public static Cible[] cibles = new Cible[6];
+    public static int nb_cibles;
 
     // Les six cibles : cinq ronds sur deux montants, chacune enregistrée pour les tirs.
     static void construire_cibles() {

@@ -527,4 +527,207 @@ public static partial class C_monde
     {
         get { return couches_sol_t ?? (couches_sol_t = new float[8]); }
     }
+
+    /// <summary>Mêle la couche de sol `couche` (0..7) au point en cours : elle gagne `poids`, les autres cèdent d'autant.</summary>
+    public static void sol_couche(int couche, float poids)
+    {
+        float[] w = couches_sol;
+        poids = J.clampf(poids, 0f, 1f);
+        for (int i = 0; i < 8; i++) w[i] *= 1f - poids;
+        w[couche] += poids;
+    }
+
+    // l'index des routes : par case de 32 m, les segments de CHEMINS qui passent à moins de 10 m
+    const float CHEMIN_CASE = 32f, CHEMIN_MARGE = 10f;
+    const int CHEMIN_NX = 61, CHEMIN_NZ = 187;
+    static int[][] chemins_cases;
+    static void chemins_indexer()
+    {
+        var l = new List<int>[CHEMIN_NX * CHEMIN_NZ];
+        for (int k = 0; k < NB_CHEMINS; k++)
+        {
+            int i0 = J.MAX(0, (int)((J.minf(CHEMINS[k, 0], CHEMINS[k, 2]) - CHEMIN_MARGE - GRILLE_X0) / CHEMIN_CASE));
+            int i1 = J.MIN(CHEMIN_NX - 1, (int)((J.maxf(CHEMINS[k, 0], CHEMINS[k, 2]) + CHEMIN_MARGE - GRILLE_X0) / CHEMIN_CASE));
+            int j0 = J.MAX(0, (int)((J.minf(CHEMINS[k, 1], CHEMINS[k, 3]) - CHEMIN_MARGE - GRILLE_Z0) / CHEMIN_CASE));
+            int j1 = J.MIN(CHEMIN_NZ - 1, (int)((J.maxf(CHEMINS[k, 1], CHEMINS[k, 3]) + CHEMIN_MARGE - GRILLE_Z0) / CHEMIN_CASE));
+            for (int j = j0; j <= j1; j++)
+                for (int i = i0; i <= i1; i++) (l[j * CHEMIN_NX + i] ??= new List<int>()).Add(k);
+        }
+        var t = new int[l.Length][];
+        for (int c = 0; c < l.Length; c++) t[c] = l[c] == null ? System.Array.Empty<int>() : l[c].ToArray();
+        chemins_cases = t;
+    }
+    // distance à la route la plus proche : exacte sous CHEMIN_MARGE, au moins autant au-delà
+    static float dist_chemin(float x, float z)
+    {
+        if (chemins_cases == null) chemins_indexer();
+        float fx = (x - GRILLE_X0) / CHEMIN_CASE, fz = (z - GRILLE_Z0) / CHEMIN_CASE;
+        if (fx < 0f || fz < 0f || fx >= CHEMIN_NX || fz >= CHEMIN_NZ) return 1e9f;
+        float d = 1e9f;
+        foreach (int k in chemins_cases[(int)fz * CHEMIN_NX + (int)fx])
+            d = J.minf(d, dist_segment(x, z, CHEMINS[k, 0], CHEMINS[k, 1], CHEMINS[k, 2], CHEMINS[k, 3]));
+        return d;
+    }
+    /// <summary>Sur une route (3 m de part et d'autre de l'axe).</summary>
+    static bool sur_chemin(float x, float z) { return dist_chemin(x, z) < 3f; }
+    /// <summary>Sur une route ou son bas-côté (7 m) : ni arbre ni rocher.</summary>
+    static bool sur_chemin_large(float x, float z) { return dist_chemin(x, z) < 7f; }
+
+    // le niveau de l'eau dessinée en (x, z) (lac, marais, Drège, mers, mer morte), -99 s'il n'y en a pas
+    static float niveau_eau(float x, float z)
+    {
+        if (J.dist2d(x, z, -96f, -76f) < 48f) return -0.6f;                             // le lac de la Dame
+        if (J.absf(x) < 910f && J.absf(z + 1670f) < 465f) return -0.35f;                // les marais d'Avalon
+        if (z < -2020f && z > -2830f && J.absf(z - riviere_z(x)) < 18f) return -1f;      // la Drège
+        if ((x > 280f && z < -2800f && z > -3670f) || (x > 380f && z < -4410f && z > -5300f)) return -0.8f;   // les mers
+        if (J.dist2d(x, z, 600f, -4040f) < 156f) return -1.2f;                          // la mer morte
+        return -99f;
+    }
+
+    // la teinte du sol en (x, z) : la zone, la lande, les plages, la vase, la roche des pentes, les routes,
+    // puis la ville et les lieux ; ses huit couches vont dans couches_sol
+    static v3 sol_teinte(float x, float z, float h, float pente)
+    {
+        float[] w = couches_sol;
+        System.Array.Clear(w, 0, 8); w[0] = 1f;
+        float n = J.fbm2(x * 0.02f, z * 0.02f, 11, 3), f = J.fbm2(x * 0.17f, z * 0.17f, 12, 2);
+        v3 c = J.lerp3(J.RVB(0.29f, 0.41f, 0.15f), J.RVB(0.43f, 0.49f, 0.21f), J.clampf(n * 2f + 0.5f, 0f, 1f));   // la prairie
+        float k = J.lisser(0.05f, 0.25f, n) * (1f - monde_gaste(x, z)) * 0.6f;          // le sous-bois de Brocéliande
+        c = J.lerp3(c, J.RVB(0.30f, 0.29f, 0.17f), k); sol_couche(3, k);
+        k = monde_gaste(x, z) * (1f - monde_avalon(x, z)) * 0.75f;                      // la Gaste Forêt
+        c = J.lerp3(c, J.RVB(0.31f, 0.29f, 0.18f), k); sol_couche(3, k);
+        k = monde_avalon(x, z) * (1f - monde_gorre(x, z));                              // les marais
+        c = J.lerp3(c, J.RVB(0.26f, 0.33f, 0.19f), k); sol_couche(4, k * 0.8f);
+        k = monde_gorre(x, z) * (1f - monde_norgales(x, z));                            // Gorre : herbe sèche
+        c = J.lerp3(c, J.RVB(0.44f, 0.43f, 0.27f), k * 0.8f); sol_couche(0, k);
+        k = monde_norgales(x, z) * (1f - monde_terre_gaste(x, z));                      // Norgales
+        c = J.lerp3(c, J.RVB(0.36f, 0.45f, 0.22f), k * 0.8f); sol_couche(0, k);
+        k = monde_terre_gaste(x, z) * (1f - monde_douvres(x, z));                       // la terre gaste, brune
+        c = J.lerp3(c, J.RVB(0.46f, 0.40f, 0.26f), k); sol_couche(1, k * 0.45f);
+        k = monde_douvres(x, z);                                                        // Douvres
+        c = J.lerp3(c, J.RVB(0.45f, 0.47f, 0.29f), k * 0.8f); sol_couche(0, k);
+        k = J.lisser(68f, 50f, J.dist2d(x, z, 36f, 272f)) * (0.7f + f * 0.5f);          // la lande du Val
+        c = J.lerp3(c, J.RVB(0.40f, 0.33f, 0.27f), k); sol_couche(6, k * 0.6f);
+        k = x > 300f && z < -2830f ? J.lisser(1.4f, 0.5f, h) : 0f;                     // les plages
+        c = J.lerp3(c, J.RVB(0.62f, 0.57f, 0.42f), k); sol_couche(1, k);
+        k = J.lisser(-0.1f, 0.5f, niveau_eau(x, z) - h);                                // la vase sous l'eau
+        c = J.lerp3(c, J.RVB(0.24f, 0.22f, 0.15f), k); sol_couche(6, k);
+        k = J.lisser(0.45f, 0.9f, pente);                                               // la roche des pentes
+        c = J.lerp3(c, J.RVB(0.46f, 0.44f, 0.40f), k); sol_couche(5, k);
+        k = J.lisser(3.4f, 1.8f, dist_chemin(x, z)) * 0.9f;                             // les routes
+        c = J.lerp3(c, J.RVB(0.47f, 0.40f, 0.28f), k); sol_couche(1, k);
+        c = J.mul3(c, 0.92f + f * 0.25f);
+        C_ville.ville_sol(x, z, ref c);
+        C_lieux.lieux_sol(x, z, ref c);
+        return c;
+    }
+
+    // le terrain : une grille de 4 m sur tout le monde, bords compris
+    const float SOL_PAS = 4f, SOL_X0 = -944f, SOL_Z0 = -5384f;
+    const int SOL_NX = 473, SOL_NZ = 1485;
+    static float[] sol_h;                          // hauteurs et teintes de la grille, reprises par la carte
+    static v3[] sol_c;
+
+    /// <summary>Le terrain : la grille des hauteurs, sa teinte par sommet, ses huit couches de sol
+    ///  (envoyées au rendu) ; le seul matériau « sol ». Calculé par rangées, en parallèle.</summary>
+    static void construire_terrain()
+    {
+        int n = SOL_NX * SOL_NZ;
+        sol_h = new float[n]; sol_c = new v3[n];
+        var poids = new byte[n * 8];
+        var c = new Construction();
+        c.s.d = new Sommet[n]; c.s.n = n;
+        // ce qui s'initialise au premier appel (plan de la ville, index des routes, bruit) se fait avant les fils
+        v3 c0 = J.RVB(1f, 1f, 1f);
+        C_ville.ville_sol(540f, 180f, ref c0); dist_chemin(0f, 0f); J.fbm2(0f, 0f, 11, 1); J.bruit2(0f, 0f, 3);
+        System.Threading.Tasks.Parallel.For(0, SOL_NZ, j =>
+        {
+            for (int i = 0; i < SOL_NX; i++) sol_h[j * SOL_NX + i] = hauteur(SOL_X0 + i * SOL_PAS, SOL_Z0 + j * SOL_PAS);
+        });
+        System.Threading.Tasks.Parallel.For(0, SOL_NZ, j =>
+        {
+            float[] w = couches_sol;
+            for (int i = 0; i < SOL_NX; i++)
+            {
+                int k = j * SOL_NX + i;
+                float x = SOL_X0 + i * SOL_PAS, z = SOL_Z0 + j * SOL_PAS;
+                float gx = (sol_h[j * SOL_NX + J.MIN(i + 1, SOL_NX - 1)] - sol_h[j * SOL_NX + J.MAX(i - 1, 0)]) / (2f * SOL_PAS);
+                float gz = (sol_h[J.MIN(j + 1, SOL_NZ - 1) * SOL_NX + i] - sol_h[J.MAX(j - 1, 0) * SOL_NX + i]) / (2f * SOL_PAS);
+                sol_c[k] = sol_teinte(x, z, sol_h[k], J.sqrtf_(gx * gx + gz * gz));
+                for (int q = 0; q < 8; q++) poids[k * 8 + q] = (byte)(J.clampf(w[q], 0f, 1f) * 255f + 0.5f);
+                c.s.d[k] = new Sommet(J.V3(x, sol_h[k], z), J.norm3(J.V3(-gx, 1f, -gz)), sol_c[k]);
+            }
+        });
+        c.i.d = new uint[(SOL_NX - 1) * (SOL_NZ - 1) * 6];
+        for (int j = 0; j < SOL_NZ - 1; j++)
+            for (int i = 0; i < SOL_NX - 1; i++)
+            {
+                uint a = (uint)(j * SOL_NX + i), b = a + 1, d = a + SOL_NX;
+                J.c_tri(c, a, d, b);
+                J.c_tri(c, b, d, d + 1);
+            }
+        m_terrain = J.envoyer(c);
+        Materiau m = J.mat_simple(J.RVB(1f, 1f, 1f));
+        m.sol = true; m.rugosite = 0.95f;
+        mt_terrain = J.nouveau_mat(m);
+        J.rendu_sol_couches(poids, SOL_NX, SOL_NZ, SOL_X0, SOL_Z0, SOL_X0 + (SOL_NX - 1) * SOL_PAS, SOL_Z0 + (SOL_NZ - 1) * SOL_PAS);
+    }
+
+    /// <summary>Le lac de la Dame : un disque d'eau de 48 m, posé à -0,6 en (-96, -76) par monde_dessiner.</summary>
+    static void construire_lac()
+    {
+        m_eau = J.envoyer(J.c_cylindre(48f, 48f, 0.02f, 48, true));
+        Materiau m = J.mat_simple(J.RVB(0.07f, 0.12f, 0.11f));
+        m.alpha = 0.88f; m.eau = true; m.sans_ombre_portee = true;
+        mt_eau = J.nouveau_mat(m);
+    }
+
+    // la carte du monde : CARTE_COTE² pixels RGBA ; le pixel (i, j) couvre u = (x + 2950) / 5900, v = (z + 5380) / 5900
+    const int CARTE_COTE = 1024;
+
+    /// <summary>La carte du monde (minicarte, grande carte, journal) : le sol du terrain ombré par le relief,
+    ///  l'eau, les routes, la ville, un point sombre par arbre ; remise au rendu (J.rendu_carte).</summary>
+    static void construire_carte()
+    {
+        const int N = CARTE_COTE;
+        carte_monde = new byte[N * N * 4];
+        System.Threading.Tasks.Parallel.For(0, N, j =>
+        {
+            for (int i = 0; i < N; i++)
+            {
+                v3 c = carte_teinte(-2950f + (i + 0.5f) * 5900f / N, -5380f + (j + 0.5f) * 5900f / N);
+                int o = (j * N + i) * 4;
+                carte_monde[o] = (byte)(J.clampf(c.x, 0f, 1f) * 255f);
+                carte_monde[o + 1] = (byte)(J.clampf(c.y, 0f, 1f) * 255f);
+                carte_monde[o + 2] = (byte)(J.clampf(c.z, 0f, 1f) * 255f);
+                carte_monde[o + 3] = 255;
+            }
+        });
+        for (int k = 0; k < J.obstacles.n; k++)      // les arbres
+        {
+            Obstacle ob = J.obstacles.d[k];
+            if (ob.h < 5.5f || ob.r > 1f) continue;
+            int i = (int)((ob.x + 2950f) / 5900f * N), j = (int)((ob.z + 5380f) / 5900f * N);
+            if (i < 0 || j < 0 || i >= N || j >= N) continue;
+            for (int q = 0; q < 3; q++) carte_monde[(j * N + i) * 4 + q] = (byte)(carte_monde[(j * N + i) * 4 + q] * 0.8f);
+        }
+        J.rendu_carte(carte_monde, N);
+    }
+
+    // la couleur d'un point de la carte, d'après la grille du terrain
+    static v3 carte_teinte(float x, float z)
+    {
+        int i = (int)J.floorf_((x - SOL_X0) / SOL_PAS + 0.5f), j = (int)J.floorf_((z - SOL_Z0) / SOL_PAS + 0.5f);
+        if (i < 1 || j < 1 || i >= SOL_NX - 1 || j >= SOL_NZ - 1) return J.RVB(0.30f, 0.28f, 0.23f);   // hors du monde
+        int k = j * SOL_NX + i;
+        float h = sol_h[k];
+        float ombre = 1f + (sol_h[k + 1] - sol_h[k - 1] + sol_h[k + SOL_NX] - sol_h[k - SOL_NX]) * 0.06f;   // le jour vient du nord-ouest
+        v3 c = J.mul3(sol_c[k], J.clampf(ombre, 0.6f, 1.35f));
+        float fond = niveau_eau(x, z) - h;
+        if (fond > 0f) c = J.lerp3(J.RVB(0.25f, 0.40f, 0.48f), J.RVB(0.12f, 0.24f, 0.34f), J.clampf(fond * 0.25f, 0f, 1f));   // l'eau
+        else c = J.lerp3(c, J.RVB(0.66f, 0.56f, 0.38f), J.lisser(4f, 2f, dist_chemin(x, z)));
+        if (J.absf(x) > 810f || z > 410f || z < -5260f) c = J.mul3(c, 0.7f);             // au-delà des bords
+        if (monde_dans_chateau(x, z, 4f)) C_ville.ville_carte(x, z, ref c);
+        return c;
+    }
 }
