@@ -1523,6 +1523,9 @@ public static partial class C_ennemis {
   }
 
   // --- les boss de crypte --------------------------------------------------------
+  /// <summary>La définition du boss : Accolon au Sanctuaire, sinon Bréhus.</summary>
+  public static DefBoss boss_de(Ennemi e) { return BOSS[e.espece == ACCOLON ? 1 : 0]; }
+
   /// <summary>Le boss relève trois morts autour de lui (le troisième est un archer).</summary>
   static void invoquer(Ennemi b) {
     DefBoss D = boss_de(b);
