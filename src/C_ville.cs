@@ -1864,6 +1864,30 @@ public static class C_ville {
         return ville_point(at_u(k, ville_atelier_POS[k, 0]), at_w(k, ville_atelier_POS[k, 1]));
     }
 
+    // Place du marchand d'un etal, derriere la table, tourne vers la place.
+    public static v3 ville_etal(int k, ref float rot) {
+        float zu = place_E[k, 2];
+        float zw = place_E[k, 3];
+        rot = J.atan2f_(-zu, -zw);
+        return ville_point(place_E[k, 0] + zu * 1.25f, place_E[k, 1] + zw * 1.25f);
+    }
+
+    // Place de l'aubergiste, derriere le comptoir, tournee vers la salle.
+    public static v3 ville_comptoir(ref float rot) {
+        for (int k = 0; k < nb_interieurs; k++) {
+            Interieur I = interieurs[k];
+            if (J.absf(I.ox - 540f - AUBERGE.u) > 0.5f || J.absf(I.oz - 180f - AUBERGE.w) > 0.5f) continue;
+            float sens = I.px > 0f ? 1f : -1f;
+            float x = 0f;
+            float z = 0f;
+            vers_monde(I, -sens * (I.W / 2f - MUR_T - 0.65f), 2.8f, ref x, ref z);
+            rot = J.atan2f_(sens * I.zw, -sens * I.zu);
+            return J.V3(x, I.y0, z);
+        }
+        rot = 3.1415927f;
+        return ville_point(AUBERGE.u, AUBERGE.w - AUBERGE.hw - 1.5f);
+    }
+
     public static v3 ville_enseigne(int metier) {
         int k = atelier_de(metier);
         v3 p = ville_point(at_u(k, -7.55f), at_w(k, 1.2f));
