@@ -16,9 +16,15 @@ public static partial class C_donneurs
 
     static readonly DefDonneur[] DEF;
 
-    static Donneur[] D;
+    static Donneur[] D = J.nouveaux<Donneur>(NB_DONNEURS);
 
-    static readonly (string cle, v3 fond, v3 meuble, int figure)[] ARMES;
+    // Armes des chevaliers que décrivent les objets ; les autres gardent celles de leur tenue.
+    static readonly (string cle, v3 fond, v3 meuble, int figure)[] ARMES = {
+        ("lancelot", J.RVB(0.90f, 0.90f, 0.88f), J.RVB(0.65f, 0.09f, 0.07f), 3),  // d'argent, à trois bandes de gueules
+        ("galaad", J.RVB(0.92f, 0.92f, 0.90f), J.RVB(0.65f, 0.09f, 0.07f), 2),    // d'argent, à la croix de gueules
+        ("bohort", J.RVB(0.16f, 0.26f, 0.62f), J.RVB(0.88f, 0.70f, 0.22f), 0),    // d'azur et d'or
+        ("palamede", J.RVB(0.12f, 0.12f, 0.13f), J.RVB(0.90f, 0.90f, 0.88f), 0),  // d'argent et de sable
+    };
 
     static float hasard()
     {
@@ -52,7 +58,7 @@ public static partial class C_donneurs
         return D[i].index >= DEF[i].nbq || (D[i].index == DEF[i].nbq - 1 && D[i].etat != Q_DISPONIBLE);
     }
 
-    static int i_arthur, i_arthur7, i_lucan;
+    static int i_arthur = -2, i_arthur7, i_lucan;
     public static bool donneur_absent(int i)
     {
         if (blaise_absent(i)) return true;
