@@ -570,4 +570,68 @@ public static partial class J
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static Matrix4x4 m4_mul(Matrix4x4 a, Matrix4x4 b) { return a * b; }
+
+    // ---- bruit de valeur : hasard aux nœuds d'une grille entière, interpolé en douceur ----
+    // Valeur d'un nœud dans [0, 1[ ; periode > 0 replie la grille (texture tuilable).
+    static float bruit_noeud(int x, int y, int z, uint graine, int periode)
+    {
+        if (periode > 0)
+        {
+            x = ((x % periode) + periode) % periode;
+            y = ((y % periode) + periode) % periode;
+        }
+        uint h = (uint)x * 73856093u ^ (uint)y * 19349663u ^ (uint)z * 83492791u ^ (graine + 1u) * 2654435761u;
+        if (h == 0)
+            h = 0x9E3779B9u;
+        hasard_u32(ref h);
+        return (hasard_u32(ref h) & 0xFFFFFFu) / 16777216f;
+    }
+    static float bruit2_p(float x, float z, int graine, int periode)
+    {
+        float fx = floorf_(x), fz = floorf_(z);
+        int ix = (int)fx, iz = (int)fz;
+        float u = x - fx, w = z - fz;
+        u = u * u * (3f - 2f * u);
+        w = w * w * (3f - 2f * w);
+        uint g = (uint)graine;
+        float a = lerpf(bruit_noeud(ix, iz, 0, g, periode), bruit_noeud(ix + 1, iz, 0, g, periode), u);
+        float b = lerpf(bruit_noeud(ix, iz + 1, 0, g, periode), bruit_noeud(ix + 1, iz + 1, 0, g, periode), u);
+        return lerpf(a, b, w) - 0.5f;
+    }
+    // Bruit 2D signé dans [-0.5, 0.5], pas de 1.
+    public static float bruit2(float x, float z, int graine)
+    {
+        return bruit2_p(x, z, graine, 0);
+    }
+    // Octaves de bruit2 (fréquence doublée, amplitude moitié), normalisées : environ [-0.5, 0.5].
+    public static float fbm2(float x, float z, int graine, int octaves)
+    {
+        float s = 0f, a = 1f, t = 0f;
+        for (int o = 0; o < octaves; o++)
+        {
+            s += a * bruit2(x, z, graine + o * 101);
+            t += a;
+            x = x * 2.03f + 17.1f;
+            z = z * 2.03f - 9.7f;
+            a *= 0.5f;
+        }
+        return t > 0f ? s / t : 0f;
+    }
+    // Bruit 3D dans [0, 1], pas de 1.
+    public static float bruit3c(v3 p, uint graine)
+    {
+        float fx = floorf_(p.x), fy = floorf_(p.y), fz = floorf_(p.z);
+        int ix = (int)fx, iy = (int)fy, iz = (int)fz;
+        float u = p.x - fx, v = p.y - fy, w = p.z - fz;
+        u = u * u * (3f - 2f * u);
+        v = v * v * (3f - 2f * v);
+        w = w * w * (3f - 2f * w);
+        float plan(int k)
+        {
+            float a = lerpf(bruit_noeud(ix, iy, iz + k, graine, 0), bruit_noeud(ix + 1, iy, iz + k, graine, 0), u);
+            float b = lerpf(bruit_noeud(ix, iy + 1, iz + k, graine, 0), bruit_noeud(ix + 1, iy + 1, iz + k, graine, 0), u);
+            return lerpf(a, b, v);
+        }
+        return lerpf(plan(0), plan(1), w);
+    }
 }

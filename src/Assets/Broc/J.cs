@@ -322,7 +322,53 @@ public static partial class J {
         if (m == null || mat == null || m.mesh == null) return;
         objets.Ajout(new Objet { m = m, mat = mat, modele = modele, teinte = teinte, pied = pied });
     }
+    public static void dessiner(Maillage m, Materiau mat, Matrix4x4 modele) { dessiner(m, mat, modele, BLANC); }
     public static void dessiner_groupe(Groupe g) { if (g != null && g.nb > 0) groupes.Ajout(g); }
+
+    // ---- Modèles ---------------------------------------------------------
+    // Les pièces visibles d'un modèle (après mo_calculer), au pied de sa racine ; `cherche` est
+    // remplacé par `remplace` (éclair des coups). Les pièces souples proches de la caméra plient.
+    public static void mo_dessiner(Modele m, Materiau cherche, Materiau remplace) {
+        if (m == null || m.n.n == 0) return;
+        float pied = m.n.d[0].monde.m13;
+        for (int i = 0; i < m.n.n; i++) {
+            Noeud o = m.n.d[i];
+            if (!o.vis_monde || o.m == null || o.mat == null) continue;
+            Maillage ma = o.m;
+            if (o.souple != null && o.souple.nb > 0 &&
+                len3(sub3(new v3(o.monde.m03, o.monde.m13, o.monde.m23), scene.cam_pos)) < 40f)
+                ma = mo_plier(m, o);
+            dessiner_perso(ma, cherche != null && o.mat == cherche ? remplace : o.mat, o.monde, o.teinte, pied);
+        }
+    }
+    // Sommets pliés d'une pièce souple : mélange de son repère et de ceux de ses os partenaires,
+    // chacun pris relativement à la pose de repos (Souplesse.relatif).
+    static Maillage mo_plier(Modele m, Noeud o) {
+        Souplesse sp = o.souple;
+        Maillage src = o.m;
+        if (o.dyn == null || !o.dyn.mesh) { o.dyn = maillage_dynamique(src); o.dyn.cpu = (Sommet[])src.cpu.Clone(); }
+        Matrix4x4 inv = m4_inverse_affine(o.monde);
+        Matrix4x4 m0 = sp.partenaire[0] >= 0 ? inv * m.n.d[sp.partenaire[0]].monde * sp.relatif[0] : Matrix4x4.identity;
+        Matrix4x4 m1 = sp.partenaire[1] >= 0 ? inv * m.n.d[sp.partenaire[1]].monde * sp.relatif[1] : Matrix4x4.identity;
+        Sommet[] s = src.cpu, d = o.dyn.cpu;
+        int n = Math.Min(sp.nb_sommets, src.nb_sommets);
+        for (int k = 0; k < n; k++) {
+            float w0 = sp.poids[2 * k], w1 = sp.poids[2 * k + 1];
+            if (w0 + w1 <= 0f) continue;
+            float w = 1f - w0 - w1;
+            v3 p = s[k].pos, nr = s[k].nor;
+            // w·p + w0·(m0·p) + w1·(m1·p), de même pour la normale (sans translation)
+            float x = w + w0 * m0.m00 + w1 * m1.m00, y = w0 * m0.m01 + w1 * m1.m01, z = w0 * m0.m02 + w1 * m1.m02;
+            float x1 = w0 * m0.m10 + w1 * m1.m10, y1 = w + w0 * m0.m11 + w1 * m1.m11, z1 = w0 * m0.m12 + w1 * m1.m12;
+            float x2 = w0 * m0.m20 + w1 * m1.m20, y2 = w0 * m0.m21 + w1 * m1.m21, z2 = w + w0 * m0.m22 + w1 * m1.m22;
+            d[k].pos = new v3(x * p.x + y * p.y + z * p.z + w0 * m0.m03 + w1 * m1.m03,
+                              x1 * p.x + y1 * p.y + z1 * p.z + w0 * m0.m13 + w1 * m1.m13,
+                              x2 * p.x + y2 * p.y + z2 * p.z + w0 * m0.m23 + w1 * m1.m23);
+            d[k].nor = norm3(new v3(x * nr.x + y * nr.y + z * nr.z, x1 * nr.x + y1 * nr.y + z1 * nr.z, x2 * nr.x + y2 * nr.y + z2 * nr.z));
+        }
+        maillage_maj_sommets(o.dyn, d, n);
+        return o.dyn;
+    }
 
     static bool sphere_visible(Vector3 c, float r) {
         for (int k = 0; k < 6; k++) if (plans_vue[k].GetDistanceToPoint(c) < -r) return false;
@@ -527,6 +573,25 @@ public static partial class J {
         objets.Vider(); groupes.Vider();
         // Un portrait pas redessiné depuis une image ne sert plus à rien.
         if (cam_portrait && portrait_image < image_rendu - 1) cam_portrait.enabled = false;
+    }
+
+    // Texture de détail des végétaux (_VegTex), tuilable : R grain fin, G nervures, B taches larges.
+    static Texture2D vegetaux_texture() {
+        const int T = 128;
+        var px = new Color32[T * T];
+        for (int y = 0; y < T; y++)
+            for (int x = 0; x < T; x++) {
+                float u = x / (float)T, v = y / (float)T;
+                float fin = bruit2_p(u * 32f, v * 32f, 11, 32) + 0.5f * bruit2_p(u * 64f, v * 64f, 12, 64);
+                float large = bruit2_p(u * 4f, v * 4f, 23, 4) + 0.5f * bruit2_p(u * 8f, v * 8f, 24, 8);
+                float nerv = MathF.Abs(MathF.Sin((u + 0.25f * large) * PI * 8f));
+                px[y * T + x] = new Color32((byte)(255f * Mathf.Clamp01(0.5f + fin)), (byte)(255f * Mathf.Clamp01(nerv * nerv)),
+                                            (byte)(255f * Mathf.Clamp01(0.5f + large)), 255);
+            }
+        var t = new Texture2D(T, T, TextureFormat.RGBA32, true) { wrapMode = TextureWrapMode.Repeat, filterMode = FilterMode.Bilinear };
+        t.SetPixels32(px);
+        t.Apply(true);
+        return t;
     }
 
     // Couleur de sommet : linéaire, lueur multipliée.
