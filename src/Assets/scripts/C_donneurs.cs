@@ -187,6 +187,18 @@ public static partial class C_donneurs
         for (int i = 0; i < NB_DONNEURS; i++)
         {
             Donneur d = D[i];
+            /* le compte d'objets récupérés (le joueur peut déposer ou reprendre) */
+            QueteD q = courante(i);
+            if (q != null && q.collecte != 0 && (d.etat == 1 || d.etat == 2))
+            {
+                int nb = C_objets.inventaire_compter(q.collecte);
+                int ne = (nb >= q.objectif) ? 2 : 1;
+                if (nb != d.compte || ne != d.etat)
+                {
+                    if (ne == 2 && d.etat == 1) objectif_atteint(i);
+                    d.compte = nb; d.etat = ne; maj_suivi(i);
+                }
+            }
             if (!d.construit) continue;
             d.temps += dt;
             float facing = 0; v3 p = position_de(i, ref facing);
@@ -220,18 +232,6 @@ public static partial class C_donneurs
             v3 face = V3(-sinf_(facing), 0, -cosf_(facing));
             d.cape.flottement = add3(mul3(face, 0.012f), V3(0.006f, 0, 0));
             d.cheveux.flottement = V3(0.003f, 0, 0.002f);
-            /* le compte d'objets récupérés (le joueur peut déposer ou reprendre) */
-            QueteD q = courante(i);
-            if (q != null && q.collecte != 0 && (d.etat == 1 || d.etat == 2))
-            {
-                int nb = C_objets.inventaire_compter(q.collecte);
-                int ne = (nb >= q.objectif) ? 2 : 1;
-                if (nb != d.compte || ne != d.etat)
-                {
-                    if (ne == 2 && d.etat == 1) objectif_atteint(i);
-                    d.compte = nb; d.etat = ne; maj_suivi(i);
-                }
-            }
         }
     }
     public static void donneurs_dessiner()
