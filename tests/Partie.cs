@@ -30,6 +30,9 @@ public sealed class Partie
 	// Le banc d'essai : SCENARIO=nom et ses variables ; les fichiers du jeu vont dans le dossier du banc.
 	public static Partie banc(string scenario, params string[] variables) =>
 		lancer(nouveau_dossier(scenario), null, d => new[] { "-banc", d, "SCENARIO=" + scenario }.Concat(variables).ToArray());
+	// Le même, avec des fichiers posés d'abord dans le dossier du banc (des sauvegardes…).
+	public static Partie banc(string scenario, Action<string> preparer, params string[] variables) =>
+		lancer(nouveau_dossier(scenario), preparer, d => new[] { "-banc", d, "SCENARIO=" + scenario }.Concat(variables).ToArray());
 
 	// L'essai : un scenario.txt ; les fichiers du jeu vont dans DIR/Partie, que preparer peut remplir avant.
 	public static Partie essai(string nom, string scenario, Action<string> preparer = null) =>

@@ -268,7 +268,7 @@ public static bool sauvegarde_charger_fichier(string FICHIER) {
     if ((px != -999999999) && (pz != -999999999)) {
         v3 ep = C_monde.monde_limiter(J.V3(px / 100f, 0f, pz / 100f), 1f);
         // Au-delà de x = 950, le personnage retombe sur le point de départ.
-        if ((ep.x > 950f)) {
+        if ((px / 100f > 950f)) {
             float tmp_cap = 0f;
             ep = C_archer.archer_point_depart(ref tmp_cap);
         }

@@ -19,7 +19,7 @@ public class Jeu : MonoBehaviour
 	private static bool profiler;
 
 	private int etape;
-	private float t_partie;
+	private float t_partie, t_avant;
 	private float t_mesure;
 	private int nb_images;
 	private string dossier_essai;
@@ -181,6 +181,7 @@ public class Jeu : MonoBehaviour
 		if (film_actif) dt = 1f / 30f;
 		float dt_reel = dt;
 
+		t_avant = t_partie;
 		t_partie += dt_reel;
 		profiler = scenario.Count > 0;
 		if (scenario.Count > 0)
@@ -384,10 +385,10 @@ E(C_reseau.reseau_dessiner, nameof(C_reseau.reseau_dessiner));
 		foreach (string[] ligne in scenario)
 		{
 			if (dossier_essai != null && ligne[0] == "capture" && t_partie >= F(ligne[1])
-					&& t_partie - Time.unscaledDeltaTime < F(ligne[1]))
+					&& t_avant < F(ligne[1]))
 				ScreenCapture.CaptureScreenshot(Path.Combine(dossier_essai, ligne[2] + ".png"));
 			if (ligne[0] == "capture_hd" && t_partie >= F(ligne[1])
-					&& t_partie - Time.unscaledDeltaTime < F(ligne[1]))
+					&& t_avant < F(ligne[1]))
 				J.rendu_capture_hd(Path.Combine(dossier_essai ?? Path.Combine(Application.dataPath, "..", "Journal"),
 					ligne[2] + ".png"));
 			if (dossier_essai != null && ligne[0] == "quitter" && t_partie >= F(ligne[1]))
@@ -399,7 +400,7 @@ E(C_reseau.reseau_dessiner, nameof(C_reseau.reseau_dessiner));
 				J.plat.touche[t] = true;
 			}
 			// Le clic ne vaut que pour son image.
-			if (ligne[0] == "clic" && t_partie >= F(ligne[3]) && t_partie - Time.unscaledDeltaTime < F(ligne[3]))
+			if (ligne[0] == "clic" && t_partie >= F(ligne[3]) && t_avant < F(ligne[3]))
 			{
 				J.plat.souris_x = int.Parse(ligne[1]);
 				J.plat.souris_y = int.Parse(ligne[2]);
