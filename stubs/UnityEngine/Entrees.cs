@@ -18,9 +18,7 @@ namespace UnityEngine.InputSystem
 		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, OEM1, OEM2, OEM3, OEM4, OEM5
 	}
 
-	public class InputDevice { }
-
-	public class Keyboard : InputDevice
+	public class Keyboard
 	{
 		public static Keyboard current { get; } = new Keyboard();
 		readonly KeyControl[] touches;
@@ -33,11 +31,9 @@ namespace UnityEngine.InputSystem
 		public KeyControl this[Key k] => touches[(int)k];
 		public KeyControl leftShiftKey => this[Key.LeftShift];
 		public KeyControl rightShiftKey => this[Key.RightShift];
-		// Texte saisi, tel que le système le livrerait.
-		internal void saisir(char c) => onTextInput?.Invoke(c);
 	}
 
-	public class Mouse : InputDevice
+	public class Mouse
 	{
 		public static Mouse current { get; } = new Mouse();
 		public ButtonControl leftButton { get; } = new ButtonControl();
@@ -57,7 +53,6 @@ namespace UnityEngine.InputSystem.Controls
 		internal bool appui, appui_image;
 		public bool isPressed => appui;
 		public bool wasPressedThisFrame => appui_image;
-		public bool wasReleasedThisFrame => false;
 	}
 	public class KeyControl : ButtonControl
 	{

@@ -4,7 +4,7 @@ namespace UnityEngine
 {
 	public static class GL
 	{
-		public const int LINES = 1, LINE_STRIP = 2, TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7;
+		public const int QUADS = 7;
 		public static int traces, sommets, pile, mode = -1;
 		public static bool pixels;
 		public static Color couleur = UnityEngine.Color.white;
@@ -14,12 +14,10 @@ namespace UnityEngine
 		public static void PushMatrix() { pile++; }
 		public static void PopMatrix() { pile--; pixels = false; }
 		public static void LoadPixelMatrix() { pixels = true; }
-		public static void LoadPixelMatrix(float gauche, float droite, float bas, float haut) { pixels = true; }
 		public static void Begin(int m) { mode = m; }
 		public static void End() { if (mode >= 0) traces++; mode = -1; }
 		public static void Color(Color c) { couleur = c; }
 		public static void TexCoord2(float u, float v) { coord = new Vector2(u, v); }
 		public static void Vertex3(float x, float y, float z) { dernier = new Vector3(x, y, z); sommets++; }
-		public static void Vertex(Vector3 v) { Vertex3(v.x, v.y, v.z); }
 	}
 }

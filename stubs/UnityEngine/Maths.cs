@@ -8,12 +8,6 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public float magnitude => MathF.Sqrt(x * x + y * y);
-		public static Vector2 zero => new Vector2(0, 0);
-		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator *(Vector2 a, float s) => new Vector2(a.x * s, a.y * s);
-		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public override string ToString() => $"({x:0.00}, {y:0.00})";
 	}
 
@@ -21,29 +15,14 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
-		public float this[int i]
-		{
-			get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException();
-			set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException(); }
-		}
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
-		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
-		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
 		// Angle en degrés entre deux directions.
@@ -57,12 +36,7 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float s) => new Vector3(a.x * s, a.y * s, a.z * s);
-		public static Vector3 operator *(float s, Vector3 a) => new Vector3(a.x * s, a.y * s, a.z * s);
 		public static Vector3 operator /(Vector3 a, float s) => new Vector3(a.x / s, a.y / s, a.z / s);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
-		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-		public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
-		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
 	}
 
@@ -70,20 +44,11 @@ namespace UnityEngine
 	{
 		public float x, y, z, w;
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public Vector4(float x, float y, float z) { this.x = x; this.y = y; this.z = z; w = 0; }
-		public float this[int i]
-		{
-			get => i == 0 ? x : i == 1 ? y : i == 2 ? z : i == 3 ? w : throw new IndexOutOfRangeException();
-			set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else if (i == 3) w = value; else throw new IndexOutOfRangeException(); }
-		}
 		public static Vector4 zero => new Vector4(0, 0, 0, 0);
-		public static Vector4 one => new Vector4(1, 1, 1, 1);
-		public float magnitude => MathF.Sqrt(x * x + y * y + z * z + w * w);
 		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0);
 		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
 		public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
 		public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-		public static Vector4 operator *(Vector4 a, float s) => new Vector4(a.x * s, a.y * s, a.z * s, a.w * s);
 		public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00}, {w:0.00})";
 	}
 
@@ -103,22 +68,13 @@ namespace UnityEngine
 			Vector3 t = Vector3.Cross(u, v) * 2f;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-		public static Quaternion AngleAxis(float angle, Vector3 axe)
-		{
-			axe = axe.normalized;
-			float a = angle * Mathf.Deg2Rad * 0.5f, s = MathF.Sin(a);
-			return new Quaternion(axe.x * s, axe.y * s, axe.z * s, MathF.Cos(a));
-		}
-		// Ordre de Unity : z, puis x, puis y.
-		public static Quaternion Euler(float x, float y, float z) =>
-			AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		// Rotation qui amène +z sur « avant » et +y au plus près de « haut ».
 		public static Quaternion LookRotation(Vector3 avant, Vector3 haut)
 		{
 			Vector3 f = avant.normalized;
 			if (f.sqrMagnitude < 1e-12f) return identity;
 			Vector3 r = Vector3.Cross(haut, f);
-			if (r.sqrMagnitude < 1e-12f) r = Vector3.Cross(MathF.Abs(f.y) < 0.99f ? Vector3.up : Vector3.right, f);
+			if (r.sqrMagnitude < 1e-12f) r = Vector3.Cross(MathF.Abs(f.y) < 0.99f ? Vector3.up : new Vector3(1, 0, 0), f);
 			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
 			Matrix4x4 m = Matrix4x4.identity;
@@ -127,7 +83,6 @@ namespace UnityEngine
 			m.m02 = f.x; m.m12 = f.y; m.m22 = f.z;
 			return m.rotation;
 		}
-		public static Quaternion LookRotation(Vector3 avant) => LookRotation(avant, Vector3.up);
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 	}
 
@@ -186,8 +141,6 @@ namespace UnityEngine
 
 		public Vector4 GetColumn(int c) => new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]);
 		public Vector4 GetRow(int l) => new Vector4(this[l, 0], this[l, 1], this[l, 2], this[l, 3]);
-		public void SetColumn(int c, Vector4 v) { this[0, c] = v.x; this[1, c] = v.y; this[2, c] = v.z; this[3, c] = v.w; }
-		public void SetRow(int l, Vector4 v) { this[l, 0] = v.x; this[l, 1] = v.y; this[l, 2] = v.z; this[l, 3] = v.w; }
 
 		public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
 			m00 * p.x + m01 * p.y + m02 * p.z + m03,
@@ -199,16 +152,7 @@ namespace UnityEngine
 			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
 			return Mathf.Abs(w) > 1e-12f ? r / w : r;
 		}
-		public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-			m00 * v.x + m01 * v.y + m02 * v.z,
-			m10 * v.x + m11 * v.y + m12 * v.z,
-			m20 * v.x + m21 * v.y + m22 * v.z);
 
-		public Matrix4x4 transpose
-		{
-			get { Matrix4x4 r = new Matrix4x4(); for (int l = 0; l < 4; l++) for (int c = 0; c < 4; c++) r[l, c] = this[c, l]; return r; }
-		}
-		public float determinant => Determinant(this);
 		public static float Determinant(Matrix4x4 m)
 		{
 			float d = 0;
@@ -235,7 +179,6 @@ namespace UnityEngine
 				return r;
 			}
 		}
-		public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
 		public static Matrix4x4 Translate(Vector3 t) { Matrix4x4 m = identity; m.m03 = t.x; m.m13 = t.y; m.m23 = t.z; return m; }
 		public static Matrix4x4 Scale(Vector3 s) { Matrix4x4 m = identity; m.m00 = s.x; m.m11 = s.y; m.m22 = s.z; return m; }
 		public static Matrix4x4 Rotate(Quaternion q)
@@ -283,15 +226,8 @@ namespace UnityEngine
 		public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
 		public static Color black => new Color(0, 0, 0, 1);
 		public static Color white => new Color(1, 1, 1, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
 		static float vers_srgb(float c) => c <= 0.0031308f ? 12.92f * c : 1.055f * MathF.Pow(c, 1f / 2.4f) - 0.055f;
-		static float vers_lin(float c) => c <= 0.04045f ? c / 12.92f : MathF.Pow((c + 0.055f) / 1.055f, 2.4f);
 		public Color gamma => new Color(vers_srgb(r), vers_srgb(g), vers_srgb(b), a);
-		public Color linear => new Color(vers_lin(r), vers_lin(g), vers_lin(b), a);
-		public static Color operator *(Color c, float s) => new Color(c.r * s, c.g * s, c.b * s, c.a * s);
-		public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
-		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 		public override string ToString() => $"RGBA({r:0.000}, {g:0.000}, {b:0.000}, {a:0.000})";
 	}
 
@@ -300,42 +236,20 @@ namespace UnityEngine
 		public const float PI = MathF.PI;
 		public const float Deg2Rad = MathF.PI / 180f;
 		public const float Rad2Deg = 180f / MathF.PI;
-		public const float Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity;
 		public static float Sqrt(float x) => MathF.Sqrt(x);
 		public static float Abs(float x) => MathF.Abs(x);
-		public static int Abs(int x) => Math.Abs(x);
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Clamp(float x, float a, float b) => x < a ? a : x > b ? b : x;
-		public static int Clamp(int x, int a, int b) => x < a ? a : x > b ? b : x;
 		public static float Clamp01(float x) => Clamp(x, 0f, 1f);
 		public static float Sin(float x) => MathF.Sin(x);
 		public static float Cos(float x) => MathF.Cos(x);
-		public static float Tan(float x) => MathF.Tan(x);
-		public static float Asin(float x) => MathF.Asin(x);
-		public static float Acos(float x) => MathF.Acos(x);
-		public static float Atan(float x) => MathF.Atan(x);
-		public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-		public static float Pow(float a, float b) => MathF.Pow(a, b);
-		public static float Exp(float x) => MathF.Exp(x);
-		public static float Log(float x) => MathF.Log(x);
 		public static float Log(float x, float b) => MathF.Log(x) / MathF.Log(b);
-		public static float Floor(float x) => MathF.Floor(x);
-		public static float Ceil(float x) => MathF.Ceiling(x);
 		// Les scripts écrivent Ceiling comme System.Math.
 		public static float Ceiling(float x) => MathF.Ceiling(x);
-		public static float Round(float x) => MathF.Round(x);
 		public static int FloorToInt(float x) => (int)MathF.Floor(x);
-		public static int CeilToInt(float x) => (int)MathF.Ceiling(x);
-		public static int RoundToInt(float x) => (int)MathF.Round(x);
-		public static float Sign(float x) => x >= 0f ? 1f : -1f;
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-		public static float SmoothStep(float a, float b, float t) { t = Clamp01(t); t = t * t * (3f - 2f * t); return a + (b - a) * t; }
-		public static float Repeat(float t, float l) => Clamp(t - MathF.Floor(t / l) * l, 0f, l);
 	}
 
 	public struct Bounds
@@ -346,16 +260,12 @@ namespace UnityEngine
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 		public void SetMinMax(Vector3 a, Vector3 b) { extents = (b - a) * 0.5f; center = a + extents; }
-		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
 	}
 
 	public struct Plane
 	{
 		public Vector3 normal;
 		public float distance;
-		public Plane(Vector3 n, float d) { normal = n.normalized; distance = d; }
-		public Plane(Vector3 n, Vector3 point) { normal = n.normalized; distance = -Vector3.Dot(normal, point); }
 		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(normal, p) + distance;
 	}
 
@@ -363,15 +273,12 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 o, Vector3 d) { origin = o; direction = d.normalized; }
-		public Vector3 GetPoint(float t) => origin + direction * t;
 	}
 
 	public struct Rect
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float l, float h) { this.x = x; this.y = y; width = l; height = h; }
-		public float xMin => x; public float yMin => y; public float xMax => x + width; public float yMax => y + height;
-		public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
 	}
 
 	public static class GeometryUtility
@@ -389,6 +296,5 @@ namespace UnityEngine
 				plans[k] = new Plane { normal = n / lg, distance = p[k].w / lg };
 			}
 		}
-		public static Plane[] CalculateFrustumPlanes(Camera c) { var p = new Plane[6]; CalculateFrustumPlanes(c, p); return p; }
 	}
 }

@@ -35,19 +35,12 @@ namespace UnityEngine
 	{
 		// Comme un lecteur Unity : les données à côté de l'exécutable, dans <nom>_Data.
 		public static string dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Broceliande_Data");
-		public static string persistentDataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Persistant");
 		public static bool isEditor => false;
 		public static bool isFocused = true;
-		public static bool isPlaying => true;
 		public static bool runInBackground;
 		public static int targetFrameRate = -1;
-		public static string productName = "Brocéliande";
-		public static string version = "1.0";
-		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static void Quit() { Moteur.quitter = true; }
-		public static void Quit(int code) { Moteur.quitter = true; }
 	}
-	public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WindowsEditor }
 
 	// Le temps, lu sur une vraie horloge ; le joueur fixe l'écart de chaque image.
 	public static class Time
@@ -57,7 +50,6 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float timeScale = 1f;
-		public static int frameCount => Moteur.image;
 		public static float realtimeSinceStartup => (float)Moteur.horloge.Elapsed.TotalSeconds;
 		public static double realtimeSinceStartupAsDouble => Moteur.horloge.Elapsed.TotalSeconds;
 	}
@@ -83,16 +75,12 @@ namespace UnityEngine
 	{
 		public static int width = 1920, height = 1080;
 		public static bool fullScreen;
-		public static FullScreenMode fullScreenMode = FullScreenMode.Windowed;
-		public static float dpi => 96f;
 		public static Resolution currentResolution => new Resolution { width = 1920, height = 1080 };
-		public static Resolution[] resolutions => new[] { currentResolution };
 		public static void SetResolution(int l, int h, FullScreenMode mode)
 		{
-			width = l; height = h; fullScreenMode = mode;
+			width = l; height = h;
 			fullScreen = mode != FullScreenMode.Windowed;
 		}
-		public static void SetResolution(int l, int h, bool plein) => SetResolution(l, h, plein ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
 	}
 
 	public enum CursorLockMode { None, Locked, Confined }
@@ -105,33 +93,21 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		public static int vSyncCount;
-		public static int antiAliasing;
-		public static float shadowDistance;
-		static int niveau = 2;
-		public static int GetQualityLevel() => niveau;
-		public static void SetQualityLevel(int n) { niveau = n; }
-		public static void SetQualityLevel(int n, bool cher) { niveau = n; }
 	}
 
 	// Pas de carte son : le joueur tient lieu de périphérique et appelle OnAudioFilterRead.
 	public struct AudioConfiguration
 	{
-		public int sampleRate, dspBufferSize;
-		public AudioSpeakerMode speakerMode;
+		public int sampleRate;
 	}
-	public enum AudioSpeakerMode { Mono = 1, Stereo = 2 }
 	public static class AudioSettings
 	{
-		static AudioConfiguration config = new AudioConfiguration { sampleRate = 48000, dspBufferSize = 1024, speakerMode = AudioSpeakerMode.Stereo };
+		static AudioConfiguration config = new AudioConfiguration { sampleRate = 48000 };
 		public static int outputSampleRate => config.sampleRate;
-		public static AudioSpeakerMode speakerMode => config.speakerMode;
 		public static AudioConfiguration GetConfiguration() => config;
 		public static bool Reset(AudioConfiguration c) { config = c; return true; }
 	}
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-	}
+	public sealed class AudioListener : Behaviour { }
 
 	// Captures d'écran : rien n'est dessiné, l'image est vide mais valide.
 	public static class ScreenCapture
@@ -149,6 +125,5 @@ namespace UnityEngine
 	{
 		public EventType type;
 		public static Event current { get; internal set; } = new Event { type = EventType.Layout };
-		public void Use() { type = EventType.Used; }
 	}
 }

@@ -10,7 +10,6 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
 	public enum FindObjectsInactive { Exclude, Include }
-	public enum FindObjectsSortMode { None, InstanceID }
 
 	public class Object
 	{
@@ -31,7 +30,6 @@ namespace UnityEngine
 
 		internal virtual void detruire() { detruit = true; }
 		public static void Destroy(Object o) { if (!(o is null)) o.detruire(); }
-		public static void DestroyImmediate(Object o) => Destroy(o);
 		public static void DontDestroyOnLoad(Object o) { }
 
 		// Les composants de la scène, actifs seulement sauf demande contraire.
@@ -46,11 +44,8 @@ namespace UnityEngine
 			}
 		}
 		public static T FindAnyObjectByType<T>() where T : Object { foreach (T t in composants<T>(false)) return t; return null; }
-		public static T FindFirstObjectByType<T>() where T : Object => FindAnyObjectByType<T>();
 		public static T[] FindObjectsByType<T>(FindObjectsInactive inactifs) where T : Object =>
 			new List<T>(composants<T>(inactifs == FindObjectsInactive.Include)).ToArray();
-		public static T[] FindObjectsByType<T>(FindObjectsSortMode tri) where T : Object => FindObjectsByType<T>(FindObjectsInactive.Exclude);
-		public static T[] FindObjectsByType<T>(FindObjectsInactive inactifs, FindObjectsSortMode tri) where T : Object => FindObjectsByType<T>(inactifs);
 	}
 
 	public class GameObject : Object
@@ -59,7 +54,6 @@ namespace UnityEngine
 		internal readonly List<Component> composants = new List<Component>();
 		bool actif = true;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; }
 
 		public GameObject() : this("GameObject") { }
@@ -72,7 +66,6 @@ namespace UnityEngine
 			tous.Add(this);
 		}
 		public GameObject gameObject => this;
-		public bool activeSelf => actif;
 		public bool activeInHierarchy => actif && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool oui) { actif = oui; }
 
@@ -103,8 +96,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 		internal virtual void Reveil() { name = gameObject.name; }
 		internal override void detruire()
 		{
@@ -117,9 +108,8 @@ namespace UnityEngine
 	{
 		internal readonly List<Transform> enfants = new List<Transform>();
 		public Transform parent { get; private set; }
-		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
+		internal Vector3 localPosition;
+		internal Quaternion localRotation = Quaternion.identity;
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool garder)
@@ -130,31 +120,24 @@ namespace UnityEngine
 			p?.enfants.Add(this);
 			if (garder) { position = pos; rotation = rot; }
 		}
-		public Matrix4x4 localToWorldMatrix
+		internal Matrix4x4 localToWorldMatrix
 		{
 			get
 			{
-				Matrix4x4 m = Matrix4x4.TRS(localPosition, localRotation, localScale);
+				Matrix4x4 m = Matrix4x4.TRS(localPosition, localRotation, Vector3.one);
 				return parent == null ? m : parent.localToWorldMatrix * m;
 			}
 		}
-		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 		public Vector3 position
 		{
 			get => parent == null ? localPosition : parent.localToWorldMatrix.MultiplyPoint3x4(localPosition);
-			set => localPosition = parent == null ? value : parent.worldToLocalMatrix.MultiplyPoint3x4(value);
+			set => localPosition = parent == null ? value : parent.localToWorldMatrix.inverse.MultiplyPoint3x4(value);
 		}
 		public Quaternion rotation
 		{
 			get => parent == null ? localRotation : parent.rotation * localRotation;
 			set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
 		}
-		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
-		public int childCount => enfants.Count;
-		public Transform GetChild(int i) => enfants[i];
-		public void LookAt(Vector3 cible) { rotation = Quaternion.LookRotation(cible - position, Vector3.up); }
 	}
 
 	public class Behaviour : Component
@@ -189,8 +172,6 @@ namespace UnityEngine
 			Moteur.avancer(this, c);
 			return c;
 		}
-		public void StopCoroutine(Coroutine c) { coroutines.Remove(c); }
-		public void StopAllCoroutines() { coroutines.Clear(); }
 		internal override void detruire() { base.detruire(); vivants.Remove(this); }
 	}
 
@@ -207,6 +188,4 @@ namespace UnityEngine
 		public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType t) { loadType = t; }
 	}
 	public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
-
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 }

@@ -63,16 +63,11 @@ namespace UnityEngine.Rendering
 			components.Add(c);
 			return c;
 		}
-		public bool TryGet<T>(out T c) where T : VolumeComponent
-		{
-			foreach (VolumeComponent v in components) if (v is T t) { c = t; return true; }
-			c = null; return false;
-		}
 	}
 	public class Volume : Behaviour
 	{
 		public bool isGlobal = true;
-		public float priority, weight = 1f;
+		public float priority;
 		public VolumeProfile profile;
 	}
 }
@@ -108,7 +103,6 @@ namespace UnityEngine.Rendering.Universal
 	public sealed class ShadowsMidtonesHighlights : VolumeComponent
 	{
 		public Vector4Parameter shadows = new Vector4Parameter(new Vector4(1f, 1f, 1f, 0f));
-		public Vector4Parameter midtones = new Vector4Parameter(new Vector4(1f, 1f, 1f, 0f));
 		public Vector4Parameter highlights = new Vector4Parameter(new Vector4(1f, 1f, 1f, 0f));
 	}
 	public sealed class Vignette : VolumeComponent

@@ -12,11 +12,9 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public Vector3[] normals = new Vector3[0];
 		public Color[] colors = new Color[0];
-		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds;
 		public bool dynamique;
-		public int vertexCount => vertices.Length;
 		public void MarkDynamic() { dynamique = true; }
 		public void RecalculateBounds()
 		{
@@ -25,7 +23,6 @@ namespace UnityEngine
 			foreach (Vector3 v in vertices) { a = Vector3.Min(a, v); b = Vector3.Max(b, v); }
 			bounds.SetMinMax(a, b);
 		}
-		public void RecalculateNormals() { }
 		public void SetVertices(Vector3[] v, int debut, int n)
 		{
 			if (vertices.Length != n) vertices = new Vector3[n];
@@ -36,11 +33,6 @@ namespace UnityEngine
 			if (normals.Length != n) normals = new Vector3[n];
 			Array.Copy(v, debut, normals, 0, n);
 		}
-		public void SetVertices(Vector3[] v) => SetVertices(v, 0, v.Length);
-		public void SetNormals(Vector3[] v) => SetNormals(v, 0, v.Length);
-		public void SetColors(Color[] c) { colors = (Color[])c.Clone(); }
-		public void SetTriangles(int[] t, int sous) { triangles = (int[])t.Clone(); }
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; colors = new Color[0]; triangles = new int[0]; }
 	}
 
 	public class Shader : Object
@@ -53,7 +45,6 @@ namespace UnityEngine
 		public static void SetGlobalFloat(string n, float v) { globaux[n] = v; }
 		public static void SetGlobalFloatArray(string n, float[] v) { globaux[n] = v.Clone(); }
 		public static void SetGlobalVectorArray(string n, Vector4[] v) { globaux[n] = v.Clone(); }
-		public static void SetGlobalMatrix(string n, Matrix4x4 m) { globaux[n] = m; }
 	}
 
 	public class Material : Object
@@ -61,25 +52,15 @@ namespace UnityEngine
 		public Shader shader;
 		public int renderQueue = 2000;
 		public bool enableInstancing;
-		public Color color = Color.white;
 		public Texture mainTexture;
 		readonly Dictionary<string, object> valeurs = new Dictionary<string, object>();
 		readonly HashSet<string> mots = new HashSet<string>();
 		public Material(Shader s) { shader = s; name = s != null ? s.name : ""; }
-		public Material(Material m) { shader = m.shader; renderQueue = m.renderQueue; foreach (var kv in m.valeurs) valeurs[kv.Key] = kv.Value; }
 		public void SetFloat(string n, float v) { valeurs[n] = v; }
-		public void SetInt(string n, int v) { valeurs[n] = (float)v; }
 		public void SetVector(string n, Vector4 v) { valeurs[n] = v; }
-		public void SetColor(string n, Color c) { valeurs[n] = (Vector4)c; }
 		public void SetTexture(string n, Texture t) { valeurs[n] = t; }
-		public void SetMatrix(string n, Matrix4x4 m) { valeurs[n] = m; }
-		public float GetFloat(string n) => valeurs.TryGetValue(n, out object v) && v is float f ? f : 0f;
-		public Vector4 GetVector(string n) => valeurs.TryGetValue(n, out object v) && v is Vector4 f ? f : Vector4.zero;
-		public Texture GetTexture(string n) => valeurs.TryGetValue(n, out object v) ? v as Texture : null;
-		public bool HasProperty(string n) => valeurs.ContainsKey(n);
 		public void EnableKeyword(string k) { mots.Add(k); }
 		public void DisableKeyword(string k) { mots.Remove(k); }
-		public bool IsKeywordEnabled(string k) => mots.Contains(k);
 		// Le tracé immédiat (GL) prend ce matériau ; rien n'est dessiné.
 		public bool SetPass(int passe) { GL.materiau = this; return true; }
 	}
@@ -89,14 +70,8 @@ namespace UnityEngine
 		readonly Dictionary<string, object> valeurs = new Dictionary<string, object>();
 		public void SetFloat(string n, float v) { valeurs[n] = v; }
 		public void SetVector(string n, Vector4 v) { valeurs[n] = v; }
-		public void SetColor(string n, Color c) { valeurs[n] = (Vector4)c; }
-		public void SetTexture(string n, Texture t) { valeurs[n] = t; }
 		public void SetVectorArray(string n, Vector4[] v) { valeurs[n] = v.Clone(); }
-		public void SetFloatArray(string n, float[] v) { valeurs[n] = v.Clone(); }
-		public void SetMatrix(string n, Matrix4x4 m) { valeurs[n] = m; }
-		public Vector4 GetVector(string n) => valeurs.TryGetValue(n, out object v) && v is Vector4 f ? f : Vector4.zero;
 		public void Clear() { valeurs.Clear(); }
-		public bool isEmpty => valeurs.Count == 0;
 	}
 
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, R8 = 63, DXT1 = 10, DXT5 = 12, BC4 = 26, BC5 = 27, BC7 = 25, RGBAHalf = 17, RGBAFloat = 20 }
@@ -127,12 +102,8 @@ namespace UnityEngine
 			width = l; height = h; format = f; mipmapCount = mip ? 1 + (int)Math.Log2(Math.Max(1, Math.Max(l, h))) : 1;
 			pixels = new Color32[l * h];
 		}
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-		public void SetPixels(Color[] c) { for (int i = 0; i < pixels.Length && i < c.Length; i++) pixels[i] = c[i]; }
-		public Color[] GetPixels() { var c = new Color[pixels.Length]; for (int i = 0; i < c.Length; i++) c[i] = pixels[i]; return c; }
 		public void SetPixels32(Color32[] c) { Array.Copy(c, pixels, Math.Min(c.Length, pixels.Length)); }
-		public Color32[] GetPixels32() => (Color32[])pixels.Clone();
+		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public void SetPixelData(byte[] d, int mip, int debut = 0)
 		{
 			int n = (format == TextureFormat.RGBA32 || format == TextureFormat.ARGB32) ? width * height * 4
@@ -167,7 +138,6 @@ namespace UnityEngine
 		public TextureFormat format;
 		internal readonly Dictionary<(int, int), byte[]> donnees = new Dictionary<(int, int), byte[]>();
 		public Texture2DArray(int l, int h, int n, TextureFormat f, int mips, bool lineaire) { width = l; height = h; depth = n; format = f; }
-		public Texture2DArray(int l, int h, int n, TextureFormat f, bool mip) : this(l, h, n, f, 1, false) { }
 		public void SetPixelData(byte[] d, int mip, int couche, int debut = 0)
 		{
 			int cote = Math.Max(1, width >> mip);
@@ -177,7 +147,6 @@ namespace UnityEngine
 			donnees[(mip, couche)] = copie;
 		}
 		public void Apply(bool mips, bool figer) { }
-		public void Apply() { }
 	}
 
 	public class RenderTexture : Texture
@@ -186,12 +155,8 @@ namespace UnityEngine
 		public int depth;
 		public RenderTextureFormat format;
 		public int antiAliasing = 1;
-		bool cree;
 		public RenderTexture(int l, int h, int profondeur, RenderTextureFormat f) { width = l; height = h; depth = profondeur; format = f; }
-		public RenderTexture(int l, int h, int profondeur) : this(l, h, profondeur, RenderTextureFormat.Default) { }
-		public bool Create() { cree = true; return true; }
-		public bool IsCreated() => cree;
-		public void Release() { cree = false; }
+		public void Release() { }
 	}
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -204,8 +169,6 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public float depth;
 		public RenderTexture targetTexture;
-		public bool orthographic;
-		public float orthographicSize = 5f;
 		internal readonly Rendering.Universal.UniversalAdditionalCameraData donnees_urp = new Rendering.Universal.UniversalAdditionalCameraData();
 
 		public static Camera main
@@ -223,7 +186,6 @@ namespace UnityEngine
 		public Matrix4x4 projectionMatrix => Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
 		// La vue regarde vers -z, comme dans OpenGL.
 		public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-		public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
@@ -239,7 +201,6 @@ namespace UnityEngine
 			Vector3 a = inv.MultiplyPoint(new Vector3(nx, ny, -1f)), b = inv.MultiplyPoint(new Vector3(nx, ny, 1f));
 			return new Ray(a, b - a);
 		}
-		public void Render() { }
 	}
 
 	public enum LightType { Spot, Directional, Point, Area }
@@ -296,7 +257,6 @@ namespace UnityEngine
 		public static int appels, instances;
 		public static void RenderMesh(in RenderParams rp, Mesh m, int sous, Matrix4x4 t) { appels++; instances++; }
 		public static void RenderMeshInstanced(in RenderParams rp, Mesh m, int sous, Matrix4x4[] t, int n) { appels++; instances += n; }
-		public static void RenderMeshInstanced(in RenderParams rp, Mesh m, int sous, Matrix4x4[] t) { appels++; instances += t.Length; }
 	}
 
 	public struct Color32
