@@ -8,11 +8,6 @@ using Xunit;
 
 public class CombatTests
 {
-	// La première ligne du banc qui commence ainsi.
-	static string ligne(Partie p, string debut) => p.erreurs.Split('\n').First(l => l.StartsWith(debut));
-	// Les nombres d'une ligne, dans l'ordre.
-	static double[] nombres(string l) =>
-		Regex.Matches(l, @"-?\d+(\.\d+)?").Select(m => double.Parse(m.Value, CultureInfo.InvariantCulture)).ToArray();
 	// Un dégât affiché (entier tronqué d'une différence de flottants) : la valeur des règles, à l'unité près.
 	static void degats(double attendu, double mesure) => Assert.InRange(mesure, Math.Floor(attendu) - 1, Math.Floor(attendu));
 
@@ -39,13 +34,13 @@ public class CombatTests
 		Assert.Equal("milieu", tab[0]);
 		Assert.Equal("gauche", tab[1]);        // à distance égale, la gauche d'abord
 		Assert.Equal(new[] { "droite", "gauche", "milieu" }, tab.Distinct().OrderBy(s => s));
-		Assert.StartsWith("clic : cible gauche, souris capturée 0", ligne(p, "clic :"));
+		Assert.StartsWith("clic : cible gauche, souris capturée 0", p.ligne("clic :"));
 		// F : une flèche, sur la cible choisie au clic, et sur elle seule.
-		double[] f = nombres(ligne(p, "flèche :"));
+		double[] f = Partie.nombres(p.ligne("flèche :"));
 		degats(900 - fleche(6, 3), f[0]);
 		Assert.Equal(new double[] { 900, 900, 900 }, new[] { f[1], f[2], f[3] });   // PV max, milieu, droite
 		// Échap avec une cible : la cible est lâchée, sans ouvrir le menu.
-		Assert.StartsWith("Échap : cible aucune, menu 0", ligne(p, "Échap :"));
+		Assert.StartsWith("Échap : cible aucune, menu 0", p.ligne("Échap :"));
 		Assert.Equal(1, Partie.valeur(p.fichier("broceliande-perso-1.txt"), "fleches_tirees"));
 	}
 
@@ -55,22 +50,22 @@ public class CombatTests
 		Partie p = Partie.banc("guerrier", "FIN=276", "CRITIQUE=1");
 		Assert.Equal(0, p.code);
 		// Niveau 6 : PV (100 + 15×5) × 1,3 ; armure de classe 10 + 5×6 ; coup = flèche × 1,1.
-		double[] g = nombres(ligne(p, "guerrier niv."));
+		double[] g = Partie.nombres(p.ligne("guerrier niv."));
 		Assert.Equal(new double[] { 6, (int)((100 + 15 * 5) * 1.3), 10 + 5 * 6, (int)(34 * 1.6 * 1.1) }, g);
 		double coup = fleche(6, 3) * 1.1;
-		double[] c1 = nombres(ligne(p, "coup 26 :")), c2 = nombres(ligne(p, "coup 42 :")), c3 = nombres(ligne(p, "coup 62 :"));
+		double[] c1 = Partie.nombres(p.ligne("coup 26 :")), c2 = Partie.nombres(p.ligne("coup 42 :")), c3 = Partie.nombres(p.ligne("coup 62 :"));
 		Assert.Equal(new double[] { 0, 1, 2 }, new[] { c1[1], c2[1], c3[1] });    // combo 0, 1, 2
 		degats(coup, c1[2]); degats(coup, c2[2]); degats(coup * 1.6, c3[2]);    // le 3e coup × 1,6
 		Assert.Equal(new double[] { 7, 14, 21 }, new[] { c1[3], c2[3], c3[3] }); // +5 de rage, +2 par créature touchée
 		// Un gobelin frappe pour 8 × (1 − 40/260) : l'écu levé de face n'en laisse passer que 30 %.
-		int ecu = (int)nombres(ligne(p, "écu levé :"))[0], sans = (int)nombres(ligne(p, "sans l'écu :"))[0];
+		int ecu = (int)Partie.nombres(p.ligne("écu levé :"))[0], sans = (int)Partie.nombres(p.ligne("sans l'écu :"))[0];
 		Assert.True(sans >= 6, "sans l'écu : " + sans);
 		Assert.True(ecu > 0 && ecu <= 0.3 * sans + 1, $"écu levé : {ecu}, sans : {sans}");
-		degats(coup * 2.5, nombres(ligne(p, "frappe héroïque :"))[0]);
+		degats(coup * 2.5, Partie.nombres(p.ligne("frappe héroïque :"))[0]);
 		// Charge : de 13,7 m au contact, le loup étourdi ; tourbillon : les quatre loups autour.
-		double[] ch = nombres(ligne(p, "après la charge :"));
-		Assert.True(ch[0] < 2.5 && ch[1] > 0, ligne(p, "après la charge :"));
-		Assert.StartsWith("tourbillon : 4 loups touchés sur 4", ligne(p, "tourbillon :"));
+		double[] ch = Partie.nombres(p.ligne("après la charge :"));
+		Assert.True(ch[0] < 2.5 && ch[1] > 0, p.ligne("après la charge :"));
+		Assert.StartsWith("tourbillon : 4 loups touchés sur 4", p.ligne("tourbillon :"));
 	}
 
 	[Fact]
@@ -81,9 +76,9 @@ public class CombatTests
 		Assert.Equal(0, p.code);
 		var (n, x) = gagner(1, 0, 2000);
 		Assert.Equal((5, 30), (n, x));
-		Assert.StartsWith($"niveau {n},", ligne(p, "niveau "));
+		Assert.StartsWith($"niveau {n},", p.ligne("niveau "));
 		// Le tir puissant (×3) abat le gobelin ; sa recharge de 4 s est entamée de 20 images.
-		Assert.StartsWith("après tir puissant : 0 PV, recharge 3.3 s", ligne(p, "après tir puissant"));
+		Assert.StartsWith("après tir puissant : 0 PV, recharge 3.3 s", p.ligne("après tir puissant"));
 		// Le gobelin vaut 45 × (1 + 0,1 × (3 − 5)) points bruts.
 		(n, x) = gagner(n, x, (int)(45 * 0.8 + 0.5));
 		string s = p.fichier("broceliande-perso-1.txt");
@@ -105,7 +100,7 @@ public class CombatTests
 		// Les dégâts sur g0 / g1 / g2 (g1, au milieu, est la cible) et l'entrave de la cible.
 		double[] sort(string nom)
 		{
-			Match m = Regex.Match(ligne(p, nom + " :"), @"dégâts (\d+) / (\d+) / (\d+).*entrave ([\d.]+)");
+			Match m = Regex.Match(p.ligne(nom + " :"), @"dégâts (\d+) / (\d+) / (\d+).*entrave ([\d.]+)");
 			return Enumerable.Range(1, 4).Select(k => double.Parse(m.Groups[k].Value, CultureInfo.InvariantCulture)).ToArray();
 		}
 		// La touche « 6 » lance la flèche enflammée (160 %) sur la cible seule.
@@ -126,10 +121,10 @@ public class CombatTests
 		Partie p = Partie.banc("druide", "FIN=71");
 		Assert.Equal(0, p.code);
 		// PV 100 + 15×5 ; 40 % puis +30 % ; mana 100 + 8×5, moins les 30 du soin.
-		Assert.Equal(new double[] { (int)(175 * 0.7), 175, 140 - 30, 140 }, nombres(ligne(p, "après le soin :")));
-		Assert.True(nombres(ligne(p, "trait de lune :"))[0] < 800, ligne(p, "trait de lune :"));
-		Assert.InRange(nombres(ligne(p, "ronces :"))[0], 3.5, 4.0);
-		Assert.StartsWith("esprit : 1 ;", ligne(p, "esprit :"));
+		Assert.Equal(new double[] { (int)(175 * 0.7), 175, 140 - 30, 140 }, Partie.nombres(p.ligne("après le soin :")));
+		Assert.True(Partie.nombres(p.ligne("trait de lune :"))[0] < 800, p.ligne("trait de lune :"));
+		Assert.InRange(Partie.nombres(p.ligne("ronces :"))[0], 3.5, 4.0);
+		Assert.StartsWith("esprit : 1 ;", p.ligne("esprit :"));
 	}
 
 	[Fact]
@@ -138,8 +133,8 @@ public class CombatTests
 		// Tombé à (−300, 40) : 3,5 s plus tard, debout au point de départ de Camelot (554, 177).
 		Partie p = Partie.banc("position", "FIN=161");
 		Assert.Equal(0, p.code);
-		Assert.StartsWith("départ : 554.0 177.0", ligne(p, "départ :"));
-		Assert.StartsWith("après la mort : 554.0 177.0, mort 0", ligne(p, "après la mort :"));
+		Assert.StartsWith("départ : 554.0 177.0", p.ligne("départ :"));
+		Assert.StartsWith("après la mort : 554.0 177.0, mort 0", p.ligne("après la mort :"));
 		string s = p.fichier("broceliande-perso-1.txt");
 		Assert.Equal(55400, Partie.valeur(s, "pos_x"));
 		Assert.Equal(17700, Partie.valeur(s, "pos_z"));

@@ -2,16 +2,12 @@
 // expérience, ligne « donjon N », murs ; le coup reçu ne repousse pas. J27 (l'épée dans le rocher) n'est
 // pas testé : sa seule trace est un message à l'écran (hud_annoncer), ni journal, ni fichier, ni mesure.
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class DonjonsTests
 {
-	static string ligne(Partie p, string debut) => p.erreurs.Split('\n').First(l => l.StartsWith(debut));
-	static double[] nombres(string l) =>
-		Regex.Matches(l, @"-?\d+(\.\d+)?").Select(m => double.Parse(m.Value, CultureInfo.InvariantCulture)).ToArray();
 
 	// La sortie des catacombes dans le monde : 6 m devant la bouche (48, 328), vers (−12, −56).
 	static readonly double SORTIE_X = 48 - 12 / Math.Sqrt(12 * 12 + 56 * 56) * 6, SORTIE_Z = 328 - 56 / Math.Sqrt(12 * 12 + 56 * 56) * 6;
@@ -22,13 +18,13 @@ public class DonjonsTests
 		// Personnage de niveau 5 dans la crypte, quête de Bréhus (Viviane, n° 2) en cours ; le boss (niveau 10) est abattu.
 		Partie p = Partie.banc("boss", "TUER=1", "QUETE_VAL=1", "NIVEAU=5", "FIN=155");
 		Assert.Equal(0, p.code);
-		Assert.StartsWith("dans les catacombes : 1, position 48.0 6.0", ligne(p, "dans les catacombes"));
+		Assert.StartsWith("dans les catacombes : 1, position 48.0 6.0", p.ligne("dans les catacombes"));
 		Assert.Contains("boss : état 6 (réveillé : 1)", p.erreurs);
 		Assert.Contains("boss à 55 % : phase 1", p.erreurs);
 		Assert.Contains("squelettes invoqués : 3", p.erreurs);
 		Assert.Contains("boss à 25 % : phase 2", p.erreurs);
 		// Butin : deux pièces de la parure, deux potions, 120 à 179 deniers.
-		double[] v = nombres(ligne(p, "boss vaincu :"));
+		double[] v = Partie.nombres(p.ligne("boss vaincu :"));
 		Assert.Equal(new double[] { 1, 4 }, v.Take(2));
 		Assert.InRange(v[2], 120, 179);
 		// 1500 points bruts × (1 + 0,1 × 5) au niveau 5 → 563 convertis : niveaux 6 et 7, reste 118.
@@ -37,7 +33,7 @@ public class DonjonsTests
 		Assert.Contains("quête de Viviane : index 2, état 2", p.erreurs);
 		// La dalle ouverte : invite au passage, puis retour au monde devant la caverne.
 		Assert.Contains("invite sortie : 1", p.erreurs);
-		Assert.StartsWith($"après le passage : dans les catacombes 0, position {SORTIE_X:0} {SORTIE_Z:0}", ligne(p, "après le passage"));
+		Assert.StartsWith($"après le passage : dans les catacombes 0, position {SORTIE_X:0} {SORTIE_Z:0}", p.ligne("après le passage"));
 		string s = p.fichier("broceliande-perso-1.txt");
 		Assert.Equal(7, Partie.valeur(s, "niveau"));
 		Assert.Equal(118, Partie.valeur(s, "experience"));
@@ -58,12 +54,12 @@ public class DonjonsTests
 		Assert.Contains("sanctuaire : Accolon état 6 (réveillé 1), lieu « Le chœur d'Accolon »", p.erreurs);
 		Assert.Contains("sanctuaire : phase 2, noyés appelés 3", p.erreurs);
 		// Le fourreau, deux pièces de parure, deux potions majeures, 400 à 549 deniers.
-		string b = ligne(p, "sanctuaire : Accolon vaincu");
+		string b = p.ligne("sanctuaire : Accolon vaincu");
 		Assert.StartsWith("sanctuaire : Accolon vaincu 1, butin : Fourreau d'Excalibur ;", b);
 		Assert.Equal(2, Regex.Matches(b, "Potion de soin majeure").Count);
-		Assert.InRange(nombres(b).Last(), 400, 549);
+		Assert.InRange(Partie.nombres(b).Last(), 400, 549);
 		Assert.Contains("sanctuaire : invite du passage 1", p.erreurs);
-		Assert.StartsWith("sanctuaire : sorti 1, position 0 -1923", ligne(p, "sanctuaire : sorti"));
+		Assert.StartsWith("sanctuaire : sorti 1, position 0 -1923", p.ligne("sanctuaire : sorti"));
 	}
 
 	[Fact]
@@ -72,10 +68,10 @@ public class DonjonsTests
 		// Niveau 8 : à 9 m pas d'invite ; à la bouche, l'invite ; E ouvre la question au lieu de descendre.
 		Partie p = Partie.banc("caverne", "ENTRER=1", "FIN=63");
 		Assert.Equal(0, p.code);
-		Assert.StartsWith("invite caverne : 0", ligne(p, "invite caverne"));
-		Assert.True(nombres(ligne(p, "devant la bouche"))[0] < 4.5, ligne(p, "devant la bouche"));
-		Assert.EndsWith("invite 1", ligne(p, "devant la bouche").Trim());
-		Assert.StartsWith("après E : catacombes 0, dialogue 1", ligne(p, "après E"));
+		Assert.StartsWith("invite caverne : 0", p.ligne("invite caverne"));
+		Assert.True(Partie.nombres(p.ligne("devant la bouche"))[0] < 4.5, p.ligne("devant la bouche"));
+		Assert.EndsWith("invite 1", p.ligne("devant la bouche").Trim());
+		Assert.StartsWith("après E : catacombes 0, dialogue 1", p.ligne("après E"));
 	}
 
 	[Fact]
@@ -110,6 +106,6 @@ public class DonjonsTests
 		// En suivant instance_chemin pas à pas, sans jamais rester bloqué 2 s.
 		Partie p = Partie.banc("parcours");
 		Assert.Equal(0, p.code);
-		Assert.Matches(@"parcours : crypte atteinte 1 en \d+ s \(bloqué 0\)", ligne(p, "parcours :"));
+		Assert.Matches(@"parcours : crypte atteinte 1 en \d+ s \(bloqué 0\)", p.ligne("parcours :"));
 	}
 }

@@ -6,9 +6,6 @@ using Xunit;
 
 public class MondeTests
 {
-	// Une sauvegarde valable (en-tête, « niveau », « sacq_23 ») avec les clés données ; les autres cases du sac sont vides.
-	static string sauvegarde(params string[] cles) =>
-		"# Brocéliande - sauvegarde\r\nversion 2\r\nnom Testeur\r\ninventaire 1\r\nquetes_v 2\r\n" + string.Join("\r\n", cles) + "\r\nsacq_23 0\r\n";
 
 	static string perso(Partie p) => p.fichier("Partie/broceliande-perso-1.txt");
 
@@ -27,7 +24,7 @@ public class MondeTests
 			"clic 1460 287 4.4\nclic 1460 287 4.7\n" +                           // la pile de 2 cuirs (5 l'un) : 10
 			"clic 340 718 5.3\nclic 340 718 5.6\nclic 340 718 5.9\n" +          // rachat des 2 cuirs pour 10
 			"quitter 6.5\n",
-			d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), sauvegarde("niveau 1", "bourse 10",
+			d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), Partie.sauvegarde("niveau 1", "bourse 10",
 				"sac_0 168", "sacq_0 1", "sac_1 10", "sacq_1 13", "sac_2 25", "sacq_2 1", "sac_3 11", "sacq_3 2")));
 		Assert.Equal(0, p.code);
 		string s = perso(p);
@@ -58,7 +55,7 @@ public class MondeTests
 		Partie p = Partie.essai("maitre",
 			"jeu\npos_ville -99 -83\ntouche 18 0.5 0.6\nclic 860 640 1.0\nclic 860 640 1.3\n" +
 			"touche 18 2.0 2.1\nclic 860 640 2.5\nclic 860 640 2.8\nquitter 3.5\n",
-			d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), sauvegarde("niveau 5",
+			d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), Partie.sauvegarde("niveau 5",
 				"metier_0 30", "appris_0 1", "metier_3 25", "appris_3 1", "sac_0 168", "sacq_0 1")));
 		string s = perso(p);
 		Assert.Equal(1, Partie.valeur(s, "appris_3"));

@@ -3,21 +3,15 @@
 // glisser, vers la barre).
 using System.IO;
 using System.Linq;
-using System.Text;
 using Xunit;
 
 public class ObjetsTests
 {
-	static string ligne(Partie p, string debut) => p.erreurs.Split('\n').First(l => l.StartsWith(debut));
 
 	// Une sauvegarde de niveau n dont le sac est donné (les cases absentes sont vides).
-	static string sauvegarde(int niveau, int bourse, params (int id, int q)[] sac)
-	{
-		var t = new StringBuilder($"# Brocéliande - sauvegarde\r\nversion 2\r\nniveau {niveau}\r\nexperience 0\r\nclasse 0\r\nnom Testeur\r\ninventaire 1\r\nbourse {bourse}\r\n");
-		for (int c = 0; c < 24; c++)
-			t.Append($"sac_{c} {(c < sac.Length ? sac[c].id : 0)}\r\nsacq_{c} {(c < sac.Length ? sac[c].q : 0)}\r\n");
-		return t.ToString();
-	}
+	static string sauvegarde(int niveau, int bourse, params (int id, int q)[] sac) =>
+		Partie.sauvegarde(new[] { "niveau " + niveau, "bourse " + bourse, "sac_0 0", "sacq_0 0" }
+			.Concat(sac.SelectMany((o, c) => new[] { $"sac_{c} {o.id}", $"sacq_{c} {o.q}" })).ToArray());
 
 	[Fact]
 	public void tout_prendre_vide_la_depouille_dans_le_sac_et_la_bourse()
@@ -27,7 +21,7 @@ public class ObjetsTests
 		Assert.Equal(0, p.code);
 		Assert.Contains("dépouille proche : oui", p.erreurs);
 		Assert.Contains("butin ouvert : 1", p.erreurs);
-		Assert.Contains("bourse 9, butin ouvert 0, dépouille à fouiller non", ligne(p, "après « Tout prendre »"));
+		Assert.Contains("bourse 9, butin ouvert 0, dépouille à fouiller non", p.ligne("après « Tout prendre »"));
 		string s = p.fichier("broceliande-perso-1.txt");
 		Assert.Equal(9, Partie.valeur(s, "bourse"));
 		Assert.Equal(168, Partie.valeur(s, "sac_0"));      // la pierre de rappel de départ
@@ -42,7 +36,7 @@ public class ObjetsTests
 		var sac = new[] { (168, 1) }.Concat(Enumerable.Repeat((1, 1), 22)).ToArray();
 		Partie p = Partie.banc("butin", d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), sauvegarde(1, 4, sac)), "FIN=19");
 		Assert.Equal(0, p.code);
-		Assert.Contains("bourse 13, butin ouvert 1, dépouille à fouiller oui", ligne(p, "après « Tout prendre »"));
+		Assert.Contains("bourse 13, butin ouvert 1, dépouille à fouiller oui", p.ligne("après « Tout prendre »"));
 		string s = p.fichier("broceliande-perso-1.txt");
 		Assert.Equal(13, Partie.valeur(s, "bourse"));
 		Assert.Equal(19, Partie.valeur(s, "sac_23"));
@@ -56,7 +50,7 @@ public class ObjetsTests
 		Partie p = Partie.banc("fiche", "FIN=20");
 		Assert.Equal(0, p.code);
 		// PV 100 + 10 × endurance (4 + 2) ; armure 18 + 12 : 30 / (30 + 100 + 20 × 1).
-		Assert.StartsWith("porté : casque 23 torse 0 mains 0 ; PV 160 armure-réduction 0.20", ligne(p, "porté :"));
+		Assert.StartsWith("porté : casque 23 torse 0 mains 0 ; PV 160 armure-réduction 0.20", p.ligne("porté :"));
 		string s = p.fichier("broceliande-perso-1.txt");
 		Assert.Equal(168, Partie.valeur(s, "sac_0"));      // « ne se porte pas » : la pierre reste
 		Assert.Equal(19, Partie.valeur(s, "sac_1"));
@@ -71,11 +65,11 @@ public class ObjetsTests
 	{
 		Partie p = Partie.banc("sac", "FIN=18");
 		Assert.Equal(0, p.code);
-		Assert.StartsWith("avant tri : 168×1 10×2 13×1 26×2 19×1 11×1 12×1 8×1 27×1 0×0", ligne(p, "avant tri"));
+		Assert.StartsWith("avant tri : 168×1 10×2 13×1 26×2 19×1 11×1 12×1 8×1 27×1 0×0", p.ligne("avant tri"));
 		// Tête (casque 12), torse (19), mains (gants 8 puis gantelets 13, le plus rare d'abord), potions (27 puis 26),
 		// matériau (cuir 11), divers (pierre 168, rare, puis défense 10), les cases vides à la fin.
-		Assert.StartsWith("après tri : 12×1 19×1 8×1 13×1 27×1 26×2 11×1 168×1 10×2 0×0", ligne(p, "après tri"));
-		Assert.StartsWith("après glisser 0 → 11 : case 0 = 0, case 11 = 12", ligne(p, "après glisser"));
+		Assert.StartsWith("après tri : 12×1 19×1 8×1 13×1 27×1 26×2 11×1 168×1 10×2 0×0", p.ligne("après tri"));
+		Assert.StartsWith("après glisser 0 → 11 : case 0 = 0, case 11 = 12", p.ligne("après glisser"));
 		string s = p.fichier("broceliande-perso-1.txt");
 		Assert.Equal(12, Partie.valeur(s, "sac_11"));
 		Assert.Equal(2, Partie.valeur(s, "sacq_8"));
@@ -87,7 +81,7 @@ public class ObjetsTests
 		// Deux potions mineures (26) en case 0, glissées sur la case 8 de la barre : elle quitte la case 4.
 		Partie p = Partie.banc("sac_barre", "FIN=18");
 		Assert.Equal(0, p.code);
-		Assert.StartsWith("barre : 0 1 2 -1 127 268 -1 126 -1 -1 · sac[0] = 26×2", ligne(p, "barre :"));
+		Assert.StartsWith("barre : 0 1 2 -1 127 268 -1 126 -1 -1 · sac[0] = 26×2", p.ligne("barre :"));
 		string s = p.fichier("broceliande-perso-1.txt");
 		Assert.Equal(126, Partie.valeur(s, "barre_7"));
 		Assert.Equal(-1, Partie.valeur(s, "barre_3"));
@@ -102,7 +96,7 @@ public class ObjetsTests
 		Assert.Contains("camelot_boulanger : PV avant le pain 20", p.erreurs);
 		Assert.Contains("manger : 1", p.erreurs);
 		// PV au plein (100 au niveau 1), le repas fini.
-		var m = System.Text.RegularExpressions.Regex.Match(ligne(p, "camelot_boulanger : PV 360"), @"après (\d+) \(repas restant (-?[\d.]+) s\)");
+		var m = System.Text.RegularExpressions.Regex.Match(p.ligne("camelot_boulanger : PV 360"), @"après (\d+) \(repas restant (-?[\d.]+) s\)");
 		Assert.Equal("100", m.Groups[1].Value);
 		Assert.InRange(double.Parse(m.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture), -0.05, 0.05);
 		string s = p.fichier("broceliande-perso-1.txt");

@@ -1,9 +1,12 @@
 // Lance le jeu par le joueur (stubs/Joueur), comme un lecteur Unity, dans un dossier à part,
 // et rend ce qu'il a imprimé et écrit.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 public sealed class Partie
 {
@@ -19,6 +22,32 @@ public sealed class Partie
 	// La valeur entière d'une clé d'une sauvegarde « cle valeur ».
 	public static int valeur(string texte, string cle) =>
 		int.Parse(texte.Split('\n').First(l => l.StartsWith(cle + " ")).Substring(cle.Length + 1).Trim());
+
+	// La première ligne du banc (sortie d'erreur) qui commence ainsi.
+	public string ligne(string debut) => erreurs.Split('\n').First(l => l.StartsWith(debut));
+	// Les nombres d'une ligne, dans l'ordre.
+	public static double[] nombres(string l) =>
+		Regex.Matches(l, @"-?\d+(\.\d+)?").Select(m => double.Parse(m.Value, CultureInfo.InvariantCulture)).ToArray();
+	// Combien de fois le motif paraît dans le texte.
+	public static int compte(string texte, string motif) => Regex.Matches(texte, Regex.Escape(motif)).Count;
+
+	// Une sauvegarde valable (v. sauvegarde_ecrire) : Testeur, archer de niveau 1 au départ de Camelot, la pierre
+	// de rappel en sac_0 ; les lignes « cle valeur » données remplacent ou s'ajoutent.
+	public static string sauvegarde(params string[] lignes)
+	{
+		var l = new List<string> { "# Brocéliande - sauvegarde", "version 2", "niveau 1", "experience 0", "classe 0",
+			"nom Testeur", "inventaire 1", "bourse 0", "quetes_v 2", "pos_x 55400", "pos_z 17700", "cap 1570" };
+		for (int e = 0; e < 12; e++) l.Add("porte_" + e + " 0");
+		for (int c = 0; c < 24; c++) { l.Add("sac_" + c + " " + (c == 0 ? 168 : 0)); l.Add("sacq_" + c + " " + (c == 0 ? 1 : 0)); }
+		foreach (string a in lignes)
+		{
+			int i = l.FindIndex(x => x.StartsWith(a.Split(' ')[0] + " "));
+			if (i >= 0) l[i] = a; else l.Add(a);
+		}
+		return string.Join("\r\n", l) + "\r\n";
+	}
+	// Pose un fichier dans un dossier avant la partie.
+	public static void poser(string dossier, string nom, string texte) => File.WriteAllText(Path.Combine(dossier, nom), texte);
 
 	static string nouveau_dossier(string nom)
 	{

@@ -10,24 +10,9 @@ using Xunit;
 
 public class PersonnageTests
 {
-	// Une sauvegarde valable (v. sauvegarde_ecrire) ; les lignes « cle valeur » données remplacent ou s'ajoutent.
-	internal static string sauvegarde(string nom, int classe, int niveau, params string[] lignes)
-	{
-		var l = new List<string> { "# Brocéliande - sauvegarde", "version 2", "niveau " + niveau, "experience 0", "classe " + classe,
-			"nom " + nom, "inventaire 1", "bourse 0", "quetes_v 2", "pos_x 55400", "pos_z 17700", "cap 1570" };
-		for (int e = 0; e < 12; e++) l.Add("porte_" + e + " 0");
-		for (int c = 0; c < 24; c++) { l.Add("sac_" + c + " " + (c == 0 ? 168 : 0)); l.Add("sacq_" + c + " " + (c == 0 ? 1 : 0)); }
-		foreach (string a in lignes)
-		{
-			int i = l.FindIndex(x => x.StartsWith(a.Split(' ')[0] + " "));
-			if (i >= 0) l[i] = a; else l.Add(a);
-		}
-		return string.Join("\r\n", l) + "\r\n";
-	}
-
-	internal static void poser(string dossier, string nom, string texte) => File.WriteAllText(Path.Combine(dossier, nom), texte);
-
-	static int compte(string texte, string motif) => Regex.Matches(texte, Regex.Escape(motif)).Count;
+	// Une sauvegarde de ce nom, de cette classe et de ce niveau.
+	internal static string perso(string nom, int classe, int niveau, params string[] lignes) =>
+		Partie.sauvegarde(new[] { "nom " + nom, "classe " + classe, "niveau " + niveau }.Concat(lignes).ToArray());
 
 	static float reel(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
@@ -35,12 +20,12 @@ public class PersonnageTests
 	public void liste_relit_les_fiches_choisit_et_entre_sans_ecrire()
 	{
 		// Perceval : principal abîmé, copie de secours valable ; Gauvain : sauvé hors du monde (z = 500).
-		string perceval = sauvegarde("Perceval", 0, 3), abime = "# Brocéliande - sauvegarde\r\nniv";
+		string perceval = perso("Perceval", 0, 3), abime = "# Brocéliande - sauvegarde\r\nniv";
 		Partie p = Partie.banc("liste", d =>
 		{
-			poser(d, "broceliande-perso-1.txt", abime);
-			poser(d, "broceliande-perso-1-secours.txt", perceval);
-			poser(d, "broceliande-perso-2.txt", sauvegarde("Gauvain", 1, 7, "pos_z 50000"));
+			Partie.poser(d, "broceliande-perso-1.txt", abime);
+			Partie.poser(d, "broceliande-perso-1-secours.txt", perceval);
+			Partie.poser(d, "broceliande-perso-2.txt", perso("Gauvain", 1, 7, "pos_z 50000"));
 		}, "FIN=17");
 		Assert.Equal(0, p.code);
 		Assert.Contains("liste : ouverte 1, 2 personnages, joué 0 (Perceval, Archer niv. 3)", p.erreurs);
@@ -53,7 +38,7 @@ public class PersonnageTests
 		Assert.Contains("Sauvegarde broceliande-perso-1.txt abîmée : copie de secours utilisée.", journal);
 		Assert.True(journal.IndexOf("Sauvegarde chargée : niveau 3.") < journal.IndexOf("Sauvegarde chargée : niveau 7."), journal);
 		// Entrer n'écrit rien ; seule la sortie écrit, et le seul personnage joué.
-		Assert.Equal(1, compte(journal, "Partie sauvegardée"));
+		Assert.Equal(1, Partie.compte(journal, "Partie sauvegardée"));
 		Assert.Contains("Partie sauvegardée (niveau 7).", journal);
 		Assert.Equal(abime, p.fichier("broceliande-perso-1.txt"));
 		Assert.Equal(perceval, p.fichier("broceliande-perso-1-secours.txt"));
@@ -73,9 +58,9 @@ public class PersonnageTests
 			"clic 413 893 1.2\n" +        // Quitter le jeu
 			"capture 2.5 encore\nquitter 3\n", d =>
 			{
-				poser(d, "broceliande-perso-1.txt", sauvegarde("Perceval", 0, 3));
-				poser(d, "broceliande-perso-2.txt", sauvegarde("Gauvain", 1, 7));
-				poser(d, "broceliande-perso-2-secours.txt", sauvegarde("Gauvain", 1, 6));
+				Partie.poser(d, "broceliande-perso-1.txt", perso("Perceval", 0, 3));
+				Partie.poser(d, "broceliande-perso-2.txt", perso("Gauvain", 1, 7));
+				Partie.poser(d, "broceliande-perso-2-secours.txt", perso("Gauvain", 1, 6));
 			});
 		Assert.Equal(0, p.code);
 		Assert.Contains("Sauvegarde chargée : niveau 7.", p.sortie);
@@ -83,7 +68,7 @@ public class PersonnageTests
 		Assert.Equal("", p.fichier("Partie/broceliande-perso-2.txt"));
 		Assert.Equal("", p.fichier("Partie/broceliande-perso-2-secours.txt"));
 		// La liste revient sur Perceval ; « Quitter le jeu » sort aussitôt, en sauvant celui-ci.
-		Assert.Equal(2, compte(p.sortie, "Sauvegarde chargée : niveau 3."));
+		Assert.Equal(2, Partie.compte(p.sortie, "Sauvegarde chargée : niveau 3."));
 		Assert.Contains("Partie sauvegardée (niveau 3).", p.sortie);
 		Assert.False(File.Exists(Path.Combine(p.dossier, "encore.png")), "le jeu tournait encore à 2,5 s");
 		Assert.Contains("nom Perceval", p.fichier("Partie/broceliande-perso-1.txt"));
@@ -96,7 +81,7 @@ public class PersonnageTests
 	[Fact]
 	public void creation_a_l_ecran_ecrit_le_personnage_dans_la_premiere_place_libre()
 	{
-		string perceval = sauvegarde("Perceval", 0, 3);
+		string perceval = perso("Perceval", 0, 3);
 		Partie p = Partie.essai("creation",
 			"clic 305 835 0.3\n" +        // Créer un nouveau personnage
 			"clic 305 517 0.5\n" +        // la carte du guerrier
@@ -108,7 +93,7 @@ public class PersonnageTests
 			"clic 497 579 1.7\n" +        // Coiffure »
 			"clic 496 254 1.9\n" +        // « ? » : un nom de femme
 			"clic 413 901 2.1\n" +        // Commencer
-			"quitter 2.5\n", d => poser(d, "broceliande-perso-1.txt", perceval));
+			"quitter 2.5\n", d => Partie.poser(d, "broceliande-perso-1.txt", perceval));
 		Assert.Equal(0, p.code);
 		string s = p.fichier("Partie/broceliande-perso-2.txt");
 		Assert.NotNull(s);
@@ -125,7 +110,7 @@ public class PersonnageTests
 		Assert.Equal(168, Partie.valeur(s, "sac_0"));
 		Assert.Equal(new[] { 0, 1, 2, 126, 127, 268 }, Enumerable.Range(0, 6).Select(k => Partie.valeur(s, "barre_" + k)));
 		// Écrit à la création, puis à la sortie (la première écriture passe en copie de secours).
-		Assert.Equal(2, compte(p.sortie, "Partie sauvegardée (niveau 1)."));
+		Assert.Equal(2, Partie.compte(p.sortie, "Partie sauvegardée (niveau 1)."));
 		Assert.Contains("nom " + nom, p.fichier("Partie/broceliande-perso-2-secours.txt"));
 		Assert.Equal(perceval, p.fichier("Partie/broceliande-perso-1.txt"));
 	}
@@ -133,7 +118,7 @@ public class PersonnageTests
 	[Fact]
 	public void nouveau_nom_tape_avec_retour_arriere_et_entree()
 	{
-		Partie p = Partie.banc("nouveau", d => poser(d, "broceliande-perso-1.txt", sauvegarde("Perceval", 0, 3)), "FIN=25");
+		Partie p = Partie.banc("nouveau", d => Partie.poser(d, "broceliande-perso-1.txt", perso("Perceval", 0, 3)), "FIN=25");
 		Assert.Equal(0, p.code);
 		Assert.Contains("création : ouverte 1, joué -1", p.erreurs);
 		// « Lancelot » tapé, Retour arrière, puis « t ».
@@ -150,7 +135,7 @@ public class PersonnageTests
 	{
 		// L'ancien format : ni classe, ni nom, ni inventaire, quêtes de la Dame d'avant « quetes_v 2 ».
 		const string ancien = "# Archer de Brocéliande\r\nniveau 4\r\nexperience 50\r\nfleches_tirees 9\r\ndame_numero 4\r\ndame_etat 1\r\npos_x 2000\r\npos_z 3000\r\ncap 0\r\n";
-		Partie p = Partie.essai("ancienne", "jeu\nquitter 0.5\n", d => poser(d, "broceliande-sauvegarde.txt", ancien));
+		Partie p = Partie.essai("ancienne", "jeu\nquitter 0.5\n", d => Partie.poser(d, "broceliande-sauvegarde.txt", ancien));
 		Assert.Equal(0, p.code);
 		Assert.Contains("Ancienne sauvegarde reprise comme premier personnage.", p.sortie);
 		Assert.Contains("Sauvegarde chargée : niveau 4.", p.sortie);

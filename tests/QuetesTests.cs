@@ -5,9 +5,6 @@ using Xunit;
 
 public class QuetesTests
 {
-	// Une sauvegarde valable (en-tête, « niveau », « sacq_23 ») avec les clés données ; les autres cases du sac sont vides.
-	static string sauvegarde(params string[] cles) =>
-		"# Brocéliande - sauvegarde\r\nversion 2\r\nnom Testeur\r\ninventaire 1\r\nquetes_v 2\r\n" + string.Join("\r\n", cles) + "\r\nsacq_23 0\r\n";
 
 	static Partie essai(string nom, string scenario, string save) =>
 		Partie.essai(nom, scenario, d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), save));
@@ -20,7 +17,7 @@ public class QuetesTests
 	{
 		Partie p = essai("keu", "jeu\npos_ville -104 6\ntouche 18 0.5 0.6\nclic 960 631 1.0\nclic 960 631 1.3\n" +
 			"clic 866 729 2.0\nclic 866 729 2.3\nquitter 3\n",
-			sauvegarde("niveau 1", "experience 0", "quete_numero 0", "quete_etat 2", "quete_abattus 10", "sac_0 168", "sacq_0 1"));
+			Partie.sauvegarde("niveau 1", "experience 0", "quete_numero 0", "quete_etat 2", "quete_abattus 10", "sac_0 168", "sacq_0 1"));
 		Assert.Contains("Objet reçu (quête) : Anneau du sénéchal", p.sortie);
 		string s = p.fichier("Partie/broceliande-perso-1.txt");
 		Assert.Equal(1, Partie.valeur(s, "quete_numero"));
@@ -38,7 +35,7 @@ public class QuetesTests
 	public void essai_abattre_des_brigands_ne_compte_que_pour_la_bonne_espece_le_bon_chef_et_la_bonne_zone()
 	{
 		Partie p = essai("brigands", "jeu\nface 3 8\ntouche 33 0.5 5\nquitter 5\n",
-			sauvegarde("niveau 30", "quete_numero 0", "quete_etat 1", "quete_abattus 9", "dodinel_numero 0", "dodinel_etat 1",
+			Partie.sauvegarde("niveau 30", "quete_numero 0", "quete_etat 1", "quete_abattus 9", "dodinel_numero 0", "dodinel_etat 1",
 				"yvain_numero 0", "yvain_etat 1", "bedoier_numero 0", "bedoier_etat 1", "blaise_numero 0", "blaise_etat 1", "sac_0 168", "sacq_0 1"));
 		string s = p.fichier("Partie/broceliande-perso-1.txt");
 		int tues = Partie.valeur(s, "ennemis_abattus");

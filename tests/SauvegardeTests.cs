@@ -1,12 +1,10 @@
 // J21, J22, J23, J28, J29 (J30, J31 : par -essai et -banc) : menu Pause, Options et leur fichier, sauvegarde et
 // chargement (copie de secours, position ramenée), sortie du jeu.
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class SauvegardeTests
 {
-	static int compte(string texte, string motif) => Regex.Matches(texte, Regex.Escape(motif)).Count;
 
 	[Fact]
 	public void menu_pause_echap_reprendre_et_changer_de_personnage()
@@ -19,7 +17,7 @@ public class SauvegardeTests
 		Assert.Contains("image 62 : menu 0,", p.erreurs);
 		Assert.Contains("image 82 : menu 0, souris capturée 0, quitter 0", p.erreurs);
 		// « Changer de personnage » sauve, puis la sortie : la première écriture devient la copie de secours.
-		Assert.Equal(2, compte(p.fichier("banc.txt"), "Partie sauvegardée (niveau 1)."));
+		Assert.Equal(2, Partie.compte(p.fichier("banc.txt"), "Partie sauvegardée (niveau 1)."));
 		Assert.Contains("nom Testeur", p.fichier("broceliande-perso-1-secours.txt"));
 	}
 
@@ -58,7 +56,7 @@ public class SauvegardeTests
 			"clic 656 609 2.5\n" +                     // Plein écran
 			"clic 857 727 2.7\n" +                     // Qualité >
 			"clic 960 889 2.9\n" +                     // Fermer
-			"quitter 3.2\n", d => PersonnageTests.poser(d, "broceliande-options.txt", options));
+			"quitter 3.2\n", d => Partie.poser(d, "broceliande-options.txt", options));
 		Assert.Equal(0, p.code);
 		string o = p.fichier("Partie/broceliande-options.txt");
 		Assert.Equal(0, Partie.valeur(o, "volume_musique"));
@@ -97,11 +95,11 @@ public class SauvegardeTests
 	[Fact]
 	public void reprise_relit_la_sauvegarde_et_la_reecrit()
 	{
-		string seme = PersonnageTests.sauvegarde("Yvain", 0, 5, "experience 80", "fleches_tirees 42", "ennemis_abattus 13",
+		string seme = PersonnageTests.perso("Yvain", 0, 5, "experience 80", "fleches_tirees 42", "ennemis_abattus 13",
 			"quete_numero 1", "quete_etat 2", "quete_abattus 10", "dame_numero 1", "dame_etat 1", "dodinel_numero 0",
 			"dodinel_etat 1", "dodinel_compte 5", "bourse 77", "porte_0 19", "porte_3 19", "sac_1 26", "sacq_1 50",
 			"pos_x 120000", "pos_z -5000", "cap 2000");
-		Partie p = Partie.banc("reprise", d => PersonnageTests.poser(d, "broceliande-perso-1.txt", seme), "FIN=9", "CAPTURES=999");
+		Partie p = Partie.banc("reprise", d => Partie.poser(d, "broceliande-perso-1.txt", seme), "FIN=9", "CAPTURES=999");
 		Assert.Equal(0, p.code);
 		Assert.Contains("repris : niveau 5 xp 80 tirs 42", p.erreurs);
 		Assert.Contains("repris : Viviane quête 1 état 1 ; dodinel_numero 0  dodinel_etat 1  dodinel_compte 5 ", p.erreurs);
