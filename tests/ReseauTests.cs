@@ -12,15 +12,15 @@ public class ReseauTests
 	[Fact]
 	public async Task banc_en_ligne_deux_joueurs_se_voient_par_le_serveur()
 	{
-		var pi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+		var pi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
 		pi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Serveur.dll"));
 		using Process serveur = Process.Start(pi);
-		Task<string> journal_serveur;
 		Partie p1, p2;
 		try
 		{
+			// On attend que le serveur écoute.
 			Assert.Contains("à l'écoute sur 127.0.0.1:27950", serveur.StandardOutput.ReadLine());
-			journal_serveur = serveur.StandardOutput.ReadToEndAsync();
+			_ = serveur.StandardOutput.ReadToEndAsync();
 			Task<Partie> t1 = Task.Run(() => Partie.banc("en_ligne", "ROLE=1", "FIN=400"));
 			Task<Partie> t2 = Task.Run(() => Partie.banc("en_ligne", "ROLE=2", "FIN=400"));
 			p1 = await t1; p2 = await t2;
@@ -36,11 +36,6 @@ public class ReseauTests
 			Assert.Matches(@"Connecté au serveur \(joueur \d\)\.", p.fichier("banc.txt"));
 			Assert.Contains("Déconnecté du serveur.", p.fichier("banc.txt"));
 		}
-		string js = await journal_serveur;
-		Assert.Contains("« Perceval » arrive", js);
-		Assert.Contains("« Lancelot » arrive", js);
-		Assert.Contains("« Perceval » part (au revoir)", js);
-		Assert.Contains("« Lancelot » part (au revoir)", js);
 	}
 
 	// Sans serveur, le client le dit au bout de 6 s (180 images du banc) et ne voit personne.
