@@ -1,5 +1,4 @@
 // J11, J12, J16, J19, J20, J25 : marchands, habitants et maîtres de Camelot, pierres de lien et de rappel, métiers, cartes, son.
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -24,7 +23,7 @@ public class MondeTests
 			"clic 1460 287 4.4\nclic 1460 287 4.7\n" +                           // la pile de 2 cuirs (5 l'un) : 10
 			"clic 340 718 5.3\nclic 340 718 5.6\nclic 340 718 5.9\n" +          // rachat des 2 cuirs pour 10
 			"quitter 6.5\n",
-			d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), Partie.sauvegarde("niveau 1", "bourse 10",
+			d => Partie.poser(d, "broceliande-perso-1.txt", Partie.sauvegarde("niveau 1", "bourse 10",
 				"sac_0 168", "sacq_0 1", "sac_1 10", "sacq_1 13", "sac_2 25", "sacq_2 1", "sac_3 11", "sacq_3 2")));
 		Assert.Equal(0, p.code);
 		string s = perso(p);
@@ -55,7 +54,7 @@ public class MondeTests
 		Partie p = Partie.essai("maitre",
 			"jeu\npos_ville -99 -83\ntouche 18 0.5 0.6\nclic 860 640 1.0\nclic 860 640 1.3\n" +
 			"touche 18 2.0 2.1\nclic 860 640 2.5\nclic 860 640 2.8\nquitter 3.5\n",
-			d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), Partie.sauvegarde("niveau 5",
+			d => Partie.poser(d, "broceliande-perso-1.txt", Partie.sauvegarde("niveau 5",
 				"metier_0 30", "appris_0 1", "metier_3 25", "appris_3 1", "sac_0 168", "sacq_0 1")));
 		string s = perso(p);
 		Assert.Equal(1, Partie.valeur(s, "appris_3"));
@@ -151,7 +150,7 @@ public class MondeTests
 	public void essai_son_et_volumes_des_options()
 	{
 		Partie p = Partie.essai("son", "jeu\nquitter 1\n",
-			d => File.WriteAllText(Path.Combine(d, "broceliande-options.txt"), "volume_musique 0\r\nvolume_effets 400\r\n"));
+			d => Partie.poser(d, "broceliande-options.txt", "volume_musique 0\r\nvolume_effets 400\r\n"));
 		Assert.Contains("Son : 44100 Hz, stéréo.", p.sortie);
 		string o = p.fichier("Partie/broceliande-options.txt");
 		Assert.Equal(0, Partie.valeur(o, "volume_musique"));

@@ -1,7 +1,6 @@
 // J7, J9, J10 : consommables (potions et repas, recharge des potions, la pierre de rappel ne s'utilise pas
 // depuis le sac), fouiller une dépouille (sac plein compris), sac et feuille de personnage (équiper, trier,
 // glisser, vers la barre).
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -34,7 +33,7 @@ public class ObjetsTests
 	{
 		// Une seule case libre : la cotte y entre, l'os ne trouve plus de place ; la fenêtre reste ouverte.
 		var sac = new[] { (168, 1) }.Concat(Enumerable.Repeat((1, 1), 22)).ToArray();
-		Partie p = Partie.banc("butin", d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), sauvegarde(1, 4, sac)), "FIN=19");
+		Partie p = Partie.banc("butin", d => Partie.poser(d, "broceliande-perso-1.txt", sauvegarde(1, 4, sac)), "FIN=19");
 		Assert.Equal(0, p.code);
 		Assert.Contains("bourse 13, butin ouvert 1, dépouille à fouiller oui", p.ligne("après « Tout prendre »"));
 		string s = p.fichier("broceliande-perso-1.txt");
@@ -109,7 +108,7 @@ public class ObjetsTests
 		// Niveau 10 au milieu du camp des gobelins, trois potions mineures ; « 4 » (case 4 : 126) à 3 s puis à 5 s,
 		// blessé les deux fois : la seconde tombe dans les 20 s de recharge et ne boit rien.
 		Partie p = Partie.essai("potion", "jeu\npos 160 124\ntouche 5 3 3.05\ntouche 5 5 5.05\nquitter 6\n",
-			d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), sauvegarde(10, 0, (168, 1), (26, 3))));
+			d => Partie.poser(d, "broceliande-perso-1.txt", sauvegarde(10, 0, (168, 1), (26, 3))));
 		Assert.Equal(0, p.code);
 		Assert.Contains("Sauvegarde chargée : niveau 10.", p.sortie);
 		string s = p.fichier("Partie/broceliande-perso-1.txt");

@@ -1,5 +1,4 @@
 // J13, J14, J15, J17 : Sire Keu, Viviane, les donneurs de quêtes et le journal ; états 0 offerte, 1 en cours, 2 à rendre, 3 finie.
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -7,7 +6,7 @@ public class QuetesTests
 {
 
 	static Partie essai(string nom, string scenario, string save) =>
-		Partie.essai(nom, scenario, d => File.WriteAllText(Path.Combine(d, "broceliande-perso-1.txt"), save));
+		Partie.essai(nom, scenario, d => Partie.poser(d, "broceliande-perso-1.txt", save));
 
 	// J13. Dix sangliers faits (état 2) : E près de Keu, « Terminer la quête » (un bouton, centré en (960,631)) rend
 	// 400 → 100 points (xp_gagne) et l'anneau 22 ; Keu offre aussitôt la quête 2, « Accepter » en (866,729).
