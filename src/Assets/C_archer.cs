@@ -172,7 +172,7 @@ public static void archer_blesser(float degats, v3 source) {
 Archer a = J.archer;
 if (a.mort || degats <= 0.0f) return;
 v3 d = J.sub3(source, a.pos); d.y = 0.0f;
-bool de_face = J.len3(d) < 0.01f || J.dot3(J.norm3(d), J.V3(J.sinf_(a.cap), 0.0f, J.cosf_(a.cap))) > 0.3f;
+bool de_face = J.len3(d) < 0.01f || J.dot3(J.norm3(d), face_a()) > 0.3f;
 if (a.classe == 1 && a.visee > 0.5f && de_face) {
 degats *= 0.3f; a.parade = 0.55f; C_son.son_jouer(24, a.pos, 0.7f);
 C_hud.hud_chiffre(J.add3(a.pos, J.V3(0.0f, 2.1f, 0.0f)), "Paré", J.C4(0.7f, 0.75f, 0.85f, 1.0f), 0.9f, 0.6f, 0.26f); }

@@ -313,8 +313,6 @@ public static partial class C_archer
   static void maj_camera(float dt)
   {
     Archer a = J.archer;
-    if (a.cam_dist <= 0f) a.cam_dist = 6f;
-    if (a.fov <= 0f) a.fov = 50f;
     float ct = J.cosf_(a.cam_tangage), st = J.sinf_(a.cam_tangage);
     v3 vue = J.V3(J.sinf_(a.cam_lacet) * ct, -st, J.cosf_(a.cam_lacet) * ct);
     v3 ecart = J.mul3(J.V3(-J.cosf_(a.cam_lacet), 0f, J.sinf_(a.cam_lacet)), 0.5f * a.visee);

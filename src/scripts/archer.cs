@@ -27,7 +27,7 @@ public static partial class C_archer {
         mt_colonne.sans_eclairage = true; mt_colonne.sans_ombre_portee = true; mt_colonne.double_face = true; mt_colonne.alpha = 0f;
         archer_appliquer_apparence();
         archer_maj_equipement();
-        archer_fixer_niveau(J.MAX(J.archer.niveau, 1), J.archer.xp);
+        archer_fixer_niveau(J.archer.niveau, J.archer.xp);
         if (J.archer.cam_dist <= 0f) J.archer.cam_dist = 6f;
         J.archer.fov = 50f;
         float cap = 0f;

@@ -591,8 +591,7 @@ public static class C_son
         if (!musique) volume *= C_options.reglages.vol_effets;
         voix[meilleur] = new Voix(e, 0, vitesse, volume * J.sqrtf_((1 - pan) * 0.5f), volume * J.sqrtf_((1 + pan) * 0.5f), true, musique);
     }
-    public static void son_interface(int s, float volume) { if (s >= 0 && s < 32) lancer(sons[s], volume, 0, 1, false); }
-    public static void son_interface(int s) { son_interface(s, 1); }
+    public static void son_interface(int s, float volume = 1) { if (s >= 0 && s < 32) lancer(sons[s], volume, 0, 1, false); }
     public static void son_jouer(int s, v3 pos, float volume)
     {
         if (s < 0 || s >= 32) return;

@@ -232,13 +232,7 @@ static Ennemi cible_suivante(bool suivante) {
 // et en vue ; la pose de combat tourne le corps vers elle et lève l'arc. Sans créature, le tir
 // part vers le point visé (les cibles d'entraînement).
 static bool preparer_attaque(float portee) {
-    if (!cible_valide(ennemi_cible)) {
-        Ennemi c = cible_suivante(false);
-        if (c != null) {
-            choisir_cible(c);
-        }
-    }
-    Ennemi e = ennemi_cible;
+    Ennemi e = cible_ou_proche();
     if (cible_valide(e)) {
         if (J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) > portee) {
             C_hud.hud_annoncer("Votre cible est trop loin.", 1.0f);
@@ -254,13 +248,7 @@ static bool preparer_attaque(float portee) {
 }
 // La cible courante si elle est à portée (prise devant soi s'il n'y en a pas), sinon rien.
 public static Ennemi archer_cible(float portee) {
-    if (!cible_valide(ennemi_cible)) {
-        Ennemi c = cible_suivante(false);
-        if (c != null) {
-            choisir_cible(c);
-        }
-    }
-    Ennemi e = ennemi_cible;
+    Ennemi e = cible_ou_proche();
     return cible_valide(e) && J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) <= portee ? e : null;
 }
 static int porter_coup(float mult, float portee, float cos_max) {
@@ -280,7 +268,7 @@ static int porter_coup(float mult, float portee, float cos_max) {
         if (d > 0.3f && J.dot3(J.mul3(dd, 1.0f / d), face) < cos_max) {
             continue;
         }
-        if (C_instance.en_instance && !C_instance.instance_vue_libre(J.add3(J.archer.pos, J.V3(0.0f, 1.2f, 0.0f)), J.add3(e.pos, J.V3(0.0f, 1.0f, 0.0f)))) {
+        if (!a_vue(e)) {
             continue;
         }
         float m = mult;
@@ -353,14 +341,18 @@ static void maj_coups(float dt) {
         }
     }
 }
-static Ennemi cible_de_charge() {
+// La cible courante ; sans cible valide, la plus proche devant soi.
+static Ennemi cible_ou_proche() {
     if (!cible_valide(ennemi_cible)) {
         Ennemi c = cible_suivante(false);
         if (c != null) {
             choisir_cible(c);
         }
     }
-    Ennemi e = ennemi_cible;
+    return ennemi_cible;
+}
+static Ennemi cible_de_charge() {
+    Ennemi e = cible_ou_proche();
     if (!cible_valide(e)) {
         return null;
     }

@@ -552,7 +552,7 @@ public static partial class C_archer {
         // cou, épaules, poignets, mains, taille, pieds
         montrer(C.pv_collier, o[1] != null); teindre(C.nd_chaine, o[1], false); teindre(C.nd_gemmes, o[1], true);
         liste(C.nd_epaules, o[2] != null); liste(C.nd_ep_p1, palier_de(o[2]) >= 1); liste(C.nd_ep_p2, palier_de(o[2]) >= 2); teindre(C.nd_domes, o[2], false);
-        liste(C.nd_brassards, o[4] != null); liste(C.nd_br_p1, o[4] != null && palier_de(o[4]) >= 1); liste(C.nd_br_p2, o[4] != null && palier_de(o[4]) >= 2);
+        liste(C.nd_brassards, o[4] != null); liste(C.nd_br_p1, palier_de(o[4]) >= 1); liste(C.nd_br_p2, palier_de(o[4]) >= 2);
         teindre(C.nd_brassards, o[4], false);
         liste(C.nd_gants, o[5] != null); teindre(C.nd_gants, o[5], false);
         liste(C.nd_bande, o[6] != null); liste(C.nd_boucle, o[6] != null); teindre(C.nd_bande, o[6], false); teindre(C.nd_boucle, o[6], true);
