@@ -1323,8 +1323,7 @@ public static partial class J
         forme_marque = v.marque;
         forme_barbe = v.barbe;
         tt_cour = tete_table(v.femme, v.marque);
-        string cle = fmt("%d %d %d %.3f %.3f %.3f %.3f %.3f %.3f", (int)(v.femme * 100f + 0.5f), (int)(v.marque * 100f + 0.5f), v.barbe,
-            v.peau.x, v.peau.y, v.peau.z, v.poil.x, v.poil.y, v.poil.z);
+        string cle = tete_cle() + fmt(" %.3f %.3f %.3f %.3f %.3f %.3f", v.peau.x, v.peau.y, v.peau.z, v.poil.x, v.poil.y, v.poil.z);
         if (tetes_maillages.TryGetValue(cle, out Maillage visage))
             tetes_partagees++;
         else
