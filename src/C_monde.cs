@@ -430,7 +430,7 @@ public static partial class C_monde
 	}
 
 	/* Point devant la caverne, en avance et de côté. */
-	private static v3 devant_caverne(float avance, float cote)
+	internal static v3 devant_caverne(float avance, float cote)
 	{
 		float dx = -12f, dz = -56f;
 		float l = J.sqrtf_(dx * dx + dz * dz);

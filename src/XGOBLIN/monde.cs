@@ -164,21 +164,23 @@ public static partial class C_monde
         }
 
         /* l'entrée des catacombes : un tertre de roche, deux montants, un linteau et la bouche noire, face au sud */
-        float dx = -12f, dz = -56f, dl = J.sqrtf_(dx * dx + dz * dz);
-        dx /= dl; dz /= dl;
-        float px = -dz, pz = dx, cap = J.atan2f_(dx, dz), hc = hauteur(48f, 328f);
+        float cap = J.atan2f_(-12f, -56f), hc = hauteur(48f, 328f);
         v3 roche = J.RVB(0.42f, 0.41f, 0.39f), bois = J.RVB(0.32f, 0.22f, 0.14f);
-        poser_trs(1, J.c_roc(6f, 4.2f, 4.5f, 961, 0.45f), J.V3(48f - dx * 4.5f, hc - 0.4f, 328f - dz * 4.5f), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), roche);
+        v3 tertre = devant_caverne(-4.5f, 0f), linteau = devant_caverne(0.3f, 0f), bouche = devant_caverne(-0.3f, 0f);
+        poser_trs(1, J.c_roc(6f, 4.2f, 4.5f, 961, 0.45f), J.V3(tertre.x, hc - 0.4f, tertre.z), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), roche);
         for (int i = -2; i <= 2; i++)
-            J.obstacle(48f - dx * (4.5f + J.absf(i) * 0.5f) + px * i * 2.4f, 328f - dz * (4.5f + J.absf(i) * 0.5f) + pz * i * 2.4f, 3f, 4f, hc);
+        {
+            v3 o = devant_caverne(-(4.5f + J.absf(i) * 0.5f), i * 2.4f);
+            J.obstacle(o.x, o.z, 3f, 4f, hc);
+        }
         for (int s = -1; s <= 1; s += 2)
         {
-            float mx = 48f + px * s * 1.4f + dx * 0.3f, mz = 328f + pz * s * 1.4f + dz * 0.3f, hm = hauteur(mx, mz);
-            poser_trs(1, J.c_roc(0.55f, 1.6f, 0.6f, (uint)(965 + s), 0.3f), J.V3(mx, hm + 1.2f, mz), J.V3(0f, cap, s * 0.04f), J.V3(1f, 1f, 1f), GRIS_PIERRE);
-            J.obstacle(mx, mz, 0.6f, 2.8f, hm);
+            v3 m = devant_caverne(0.3f, s * 1.4f);
+            poser_trs(1, J.c_roc(0.55f, 1.6f, 0.6f, (uint)(965 + s), 0.3f), J.V3(m.x, m.y + 1.2f, m.z), J.V3(0f, cap, s * 0.04f), J.V3(1f, 1f, 1f), GRIS_PIERRE);
+            J.obstacle(m.x, m.z, 0.6f, 2.8f, m.y);
         }
-        poser_trs(1, J.c_roc(2.1f, 0.5f, 0.7f, 968, 0.3f), J.V3(48f + dx * 0.3f, hc + 2.9f, 328f + dz * 0.3f), J.V3(0.03f, cap, 0f), J.V3(1f, 1f, 1f), roche);
-        poser_trs(7, J.c_ellipsoide(1.1f, 2f, 0.9f, 18), J.V3(48f - dx * 0.3f, hc + 0.6f, 328f - dz * 0.3f), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), J.RVB(0f, 0f, 0f));
+        poser_trs(1, J.c_roc(2.1f, 0.5f, 0.7f, 968, 0.3f), J.V3(linteau.x, hc + 2.9f, linteau.z), J.V3(0.03f, cap, 0f), J.V3(1f, 1f, 1f), roche);
+        poser_trs(7, J.c_ellipsoide(1.1f, 2f, 0.9f, 18), J.V3(bouche.x, hc + 0.6f, bouche.z), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), J.RVB(0f, 0f, 0f));
         for (int k = 0; k < 2; k++)
         {   /* les deux torches : leur flamme (plus petite) est dessinée avec celles de la lande */
             v3 t = devant_caverne(1.6f, k == 0 ? -2.4f : 2.4f);
@@ -189,10 +191,10 @@ public static partial class C_monde
             J.obstacle(t.x, t.z, 0.15f, 1.9f, t.y);
         }
         /* le poteau du panneau (le texte est une étiquette du HUD) */
-        float sx = 48f + px * 5f + dx * 2.6f, sz = 328f + pz * 5f + dz * 2.6f, hs = hauteur(sx, sz);
-        poser_trs(2, J.c_cylindre(0.06f, 0.07f, 1.5f, 6, true), J.V3(sx, hs + 0.75f, sz), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois);
-        poser_trs(2, J.c_boite(J.V3(0.9f, 0.45f, 0.05f)), J.V3(sx, hs + 1.35f, sz), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), J.RVB(0.45f, 0.33f, 0.2f));
-        J.obstacle(sx, sz, 0.2f, 1.5f, hs);
+        v3 sg = devant_caverne(2.6f, 5f);
+        poser_trs(2, J.c_cylindre(0.06f, 0.07f, 1.5f, 6, true), J.V3(sg.x, sg.y + 0.75f, sg.z), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois);
+        poser_trs(2, J.c_boite(J.V3(0.9f, 0.45f, 0.05f)), J.V3(sg.x, sg.y + 1.35f, sg.z), J.V3(0f, cap, 0f), J.V3(1f, 1f, 1f), J.RVB(0.45f, 0.33f, 0.2f));
+        J.obstacle(sg.x, sg.z, 0.2f, 1.5f, sg.y);
 
         /* le camp des brigands : cinq tentes basses autour du feu, des caisses et des tonneaux */
         float cx = -224f, cz = -104f, h_c = hauteur(cx, cz);

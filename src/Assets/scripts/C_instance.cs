@@ -226,7 +226,7 @@ public static class C_instance
             boite(c, o + BLOCS[b, 0] - 0.15f, PLAFOND - 0.4f, BLOCS[b, 1] - 0.15f, o + BLOCS[b, 2] + 0.15f, PLAFOND, BLOCS[b, 3] + 0.15f, J.mul3(mur, 0.8f));
         }
         v3 tr = J.mul3(mur, 0.6f);    // le trône : assise, dossier, accoudoirs
-        boite(c, o + 46.8f, 0f, 94.1f, o + 49.2f, 0.55f, 95.7f, tr);
+        boite(c, o + BLOCS[4, 0], 0f, BLOCS[4, 1], o + BLOCS[4, 2], 0.55f, BLOCS[4, 3], tr);
         boite(c, o + 47.1f, 0.55f, 95.2f, o + 48.9f, 3.2f, 95.7f, tr);
         boite(c, o + 46.8f, 0.55f, 94.2f, o + 47.2f, 1.0f, 95.5f, tr);
         boite(c, o + 48.8f, 0.55f, 94.2f, o + 49.2f, 1.0f, 95.5f, tr);
@@ -355,15 +355,13 @@ public static class C_instance
     // dans le monde, devant l'entrée de l'instance courante, dos à elle
     public static v3 instance_sortie_monde(ref float cap)
     {
-        float x = 0f, z = -1923f;
         cap = 0f;
         if (instance_courante == 0)
         {
-            float dx = -12f, dz = -56f, l = J.sqrtf_(dx * dx + dz * dz);
-            dx /= l; dz /= l;
-            x = 48f + dx * 6f; z = 328f + dz * 6f; cap = J.atan2f_(dx, dz);
+            cap = J.atan2f_(-12f, -56f);
+            return C_monde.devant_caverne(6f, 0f);
         }
-        return J.V3(x, C_monde.hauteur(x, z), z);
+        return J.V3(0f, C_monde.hauteur(0f, -1923f), -1923f);
     }
 
     public static void instance_boss_vaincu()
