@@ -26,6 +26,7 @@ static class Joueur
 		foreach (var (m, _) in amorces) appeler(null, m);
 
 		double avant = Time.realtimeSinceStartupAsDouble, audio = 0;
+		var tampon = new float[1024 * 2];
 		while (!Moteur.quitter)
 		{
 			double maintenant = Time.realtimeSinceStartupAsDouble;
@@ -40,23 +41,23 @@ static class Joueur
 			MonoBehaviour[] vivants = MonoBehaviour.vivants.ToArray();
 			foreach (MonoBehaviour m in vivants)
 				if (m.isActiveAndEnabled && !m.demarre) { m.demarre = true; message(m, "Start"); }
-			foreach (MonoBehaviour m in vivants) if (m.isActiveAndEnabled && m.demarre) message(m, "Update");
+			a_tous(vivants, "Update");
 			coroutines(vivants, false);
-			foreach (MonoBehaviour m in vivants) if (m.isActiveAndEnabled && m.demarre) message(m, "LateUpdate");
+			a_tous(vivants, "LateUpdate");
 
 			// Le périphérique audio : des paquets de 1024 trames stéréo au rythme de sortie.
 			audio += dt * AudioSettings.outputSampleRate;
 			while (audio >= 1024)
 			{
 				audio -= 1024;
-				var tampon = new float[1024 * 2];
+				Array.Clear(tampon);
 				foreach (MonoBehaviour m in vivants) if (m.isActiveAndEnabled) message(m, "OnAudioFilterRead", tampon, 2);
 			}
 
 			foreach (EventType e in new[] { EventType.Layout, EventType.Repaint })
 			{
 				Event.current = new Event { type = e };
-				foreach (MonoBehaviour m in vivants) if (m.isActiveAndEnabled && m.demarre) message(m, "OnGUI");
+				a_tous(vivants, "OnGUI");
 			}
 			coroutines(vivants, true);
 			Graphics.appels = Graphics.instances = 0;
@@ -72,6 +73,12 @@ static class Joueur
 		foreach (MonoBehaviour m in MonoBehaviour.vivants.ToArray()) message(m, "OnApplicationQuit");
 		Console.Out.Flush();
 		return 0;
+	}
+
+	// Un message aux scripts actifs et démarrés.
+	static void a_tous(MonoBehaviour[] vivants, string nom)
+	{
+		foreach (MonoBehaviour m in vivants) if (m.isActiveAndEnabled && m.demarre) message(m, nom);
 	}
 
 	// Les coroutines en attente : celles de l'image (après Update) ou celles de la fin d'image.

@@ -161,7 +161,7 @@ namespace UnityEngine
 		}
 		static float Mineur(Matrix4x4 m, int l0, int c0)
 		{
-			float[] t = new float[9]; int k = 0;
+			Span<float> t = stackalloc float[9]; int k = 0;
 			for (int l = 0; l < 4; l++) { if (l == l0) continue; for (int c = 0; c < 4; c++) { if (c == c0) continue; t[k++] = m[l, c]; } }
 			return t[0] * (t[4] * t[8] - t[5] * t[7]) - t[1] * (t[3] * t[8] - t[5] * t[6]) + t[2] * (t[3] * t[7] - t[4] * t[6]);
 		}

@@ -112,11 +112,7 @@ namespace UnityEngine
 	// Captures d'écran : rien n'est dessiné, l'image est vide mais valide.
 	public static class ScreenCapture
 	{
-		public static void CaptureScreenshot(string fichier)
-		{
-			var t = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-			System.IO.File.WriteAllBytes(fichier, t.EncodeToPNG());
-		}
+		public static void CaptureScreenshot(string fichier) => System.IO.File.WriteAllBytes(fichier, CaptureScreenshotAsTexture().EncodeToPNG());
 		public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 	}
 

@@ -95,7 +95,6 @@ namespace UnityEngine
 		public int mipmapCount;
 		internal Color32[] pixels;
 		internal readonly Dictionary<int, byte[]> donnees = new Dictionary<int, byte[]>();
-		public Texture2D(int l, int h) : this(l, h, TextureFormat.RGBA32, true) { }
 		public Texture2D(int l, int h, TextureFormat f, bool mip) : this(l, h, f, mip, false) { }
 		public Texture2D(int l, int h, TextureFormat f, bool mip, bool lineaire)
 		{
@@ -120,7 +119,6 @@ namespace UnityEngine
 		}
 		public void Apply() { }
 		public void Apply(bool mips) { }
-		public void Apply(bool mips, bool figer) { }
 		// Rien n'est rendu : les pixels lus sont noirs.
 		public void ReadPixels(Rect r, int x, int y)
 		{
@@ -129,7 +127,6 @@ namespace UnityEngine
 		}
 		public byte[] EncodeToPNG() => Images.png(width, height, pixels);
 		public byte[] EncodeToJPG(int qualite = 75) => Images.jpg(width, height, pixels);
-		public byte[] EncodeToJPG() => EncodeToJPG(75);
 	}
 
 	public class Texture2DArray : Texture
