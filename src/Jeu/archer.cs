@@ -164,6 +164,7 @@ public static partial class C_archer
     J.N(C.mo, C.epee).visible = epee;
     J.N(C.mo, C.ecu).visible = epee;
     J.N(C.mo, C.baton).visible = baton;
+    habiller_classe();
 
     // pans de robe qui suivent les jambes
     if (baton)

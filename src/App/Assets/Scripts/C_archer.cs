@@ -527,7 +527,6 @@ public static partial class C_archer {
         if (C.mo.n.n <= C.pv_capuchon) return;
         DefObjet[] o = new DefObjet[12];
         for (int e = 0; e < 12; e++) o[e] = equipement_porte != null && e < equipement_porte.Length ? C_objets.objet(equipement_porte[e]) : null;
-        int classe = J.MIN(J.MAX(A.classe, 0), 2);
         void montrer(int i, bool v) { J.N(C.mo, i).visible = v; }
         void liste(Noeuds l, bool v) { for (int k = 0; k < l.nb; k++) montrer(l.n[k], v); }
         // la teinte rapporte la couleur de l'objet à celle de la matière
@@ -545,10 +544,7 @@ public static partial class C_archer {
         liste(C.nd_ca_p1, palier_de(tete) >= 1); liste(C.nd_ca_p2, palier_de(tete) >= 2);
         teindre(C.nd_casque, tete, false); teindre(C.nd_casque_gemme, tete, true);
         montrer(C.cheveux, tete == null); montrer(C.pv_cheveux_tasses, metal && !heaume);
-        montrer(C.pv_capuchon, etoffe); montrer(C.pv_capuche_archer, classe == 0 && !etoffe);
-        // la classe : robe et mantelet du druide, charge de la cape (étoile, croix, croissant)
-        montrer(C.pv_druide, classe == 2); montrer(C.pv_robe_av, classe == 2); montrer(C.pv_robe_ar, classe == 2);
-        for (int k = 0; k < 3; k++) montrer(C.pv_cape_charge[k], k == classe);
+        montrer(C.pv_capuchon, etoffe); habiller_classe();
         // cou, épaules, poignets, mains, taille, pieds
         montrer(C.pv_collier, o[1] != null); teindre(C.nd_chaine, o[1], false); teindre(C.nd_gemmes, o[1], true);
         liste(C.nd_epaules, o[2] != null); liste(C.nd_ep_p1, palier_de(o[2]) >= 1); liste(C.nd_ep_p2, palier_de(o[2]) >= 2); teindre(C.nd_domes, o[2], false);
@@ -566,5 +562,14 @@ public static partial class C_archer {
             if (e < 0) continue;
             n.teinte = o[e] == null ? J.V3(1f, 1f, 1f) : rapport(J.mul3(o[e].coul, n.mat == C.mt_tunique_fonce ? 0.65f : 1f), n.mat.teinte);
         }
+    }
+    // la classe du corps (A, l'état que animer lui donne à chaque image) : capuche de l'archer
+    // sans capuchon d'étoffe, robe et mantelet du druide, charge de la cape (étoile, croix, croissant)
+    static void habiller_classe() {
+        int classe = J.MIN(J.MAX(A.classe, 0), 2);
+        void montrer(int i, bool v) { J.N(C.mo, i).visible = v; }
+        montrer(C.pv_capuche_archer, classe == 0 && !J.N(C.mo, C.pv_capuchon).visible);
+        montrer(C.pv_druide, classe == 2); montrer(C.pv_robe_av, classe == 2); montrer(C.pv_robe_ar, classe == 2);
+        for (int k = 0; k < 3; k++) montrer(C.pv_cape_charge[k], k == classe);
     }
 }
