@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
 	public enum FindObjectsInactive { Exclude, Include }
+	public enum FindObjectsSortMode { None, InstanceID }
 
 	public class Object
 	{
@@ -44,7 +45,7 @@ namespace UnityEngine
 			}
 		}
 		public static T FindAnyObjectByType<T>() where T : Object { foreach (T t in composants<T>(false)) return t; return null; }
-		public static T[] FindObjectsByType<T>(FindObjectsInactive inactifs) where T : Object =>
+		public static T[] FindObjectsByType<T>(FindObjectsInactive inactifs, FindObjectsSortMode tri) where T : Object =>
 			new List<T>(composants<T>(inactifs == FindObjectsInactive.Include)).ToArray();
 	}
 

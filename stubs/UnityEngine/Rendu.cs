@@ -172,7 +172,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera c in FindObjectsByType<Camera>(FindObjectsInactive.Exclude))
+				foreach (Camera c in FindObjectsByType<Camera>(FindObjectsInactive.Exclude, FindObjectsSortMode.None))
 					if (c.enabled && c.gameObject.tag == "MainCamera") return c;
 				return null;
 			}

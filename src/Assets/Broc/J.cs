@@ -506,10 +506,10 @@ public static partial class J {
         cd.antialiasing = AntialiasingMode.SubpixelMorphologicalAntiAliasing;
 
         // Le jeu construit sa propre lumière : on coupe celles de la scène d'amorçage.
-        foreach (Light l in UnityEngine.Object.FindObjectsByType<Light>(FindObjectsInactive.Exclude))
+        foreach (Light l in UnityEngine.Object.FindObjectsByType<Light>(FindObjectsInactive.Exclude, FindObjectsSortMode.None))
             l.gameObject.SetActive(false);
         // Un autre volume de post-traitement outrepasserait le nôtre.
-        foreach (Volume v0 in UnityEngine.Object.FindObjectsByType<Volume>(FindObjectsInactive.Exclude))
+        foreach (Volume v0 in UnityEngine.Object.FindObjectsByType<Volume>(FindObjectsInactive.Exclude, FindObjectsSortMode.None))
             v0.gameObject.SetActive(false);
 
         soleil = new GameObject("Soleil").AddComponent<Light>();
