@@ -587,7 +587,7 @@ public static partial class J
     {
         SdSeg[] segs = sd_main_segments(clampf(serre, 0f, 1f));
         float S = echelle;
-        v3 pmin = V3(-0.075f * S, -0.205f * S, -0.050f * S), pmax = V3(0.075f * S, 0.016f, 0.090f * S);
+        v3 pmin = V3(-0.075f * S, -0.205f * S, -0.050f * S), pmax = V3(0.075f * S, 0.016f * S, 0.090f * S);
         return sd_mailler(p => sd_main(V3(-cote * p.x / S, p.y / S, p.z / S), segs) * S,
             pmin, pmax, 0.0025f);
     }
