@@ -565,7 +565,7 @@ public static bool archer_competence(int i) {
     case 2: {
         int slot = 0;
         for (int j=1; j < 3; j++) {
-            if (!pieges[j].actif || pieges[j].vie < pieges[slot].vie) {
+            if (pieges[slot].actif && (!pieges[j].actif || pieges[j].vie > pieges[slot].vie)) {
                 slot = j;
             }
         }
