@@ -109,6 +109,8 @@ public class MondeTests
 		string s = p.fichier("broceliande-perso-1.txt");
 		// tous progressent d'un point, sauf le travail du cuir (4), que le scénario n'exerce pas
 		Assert.Equal(new[] { 2, 2, 2, 2, 1, 2 }, Enumerable.Range(0, 6).Select(m => Partie.valeur(s, "metier_" + m)));
+		// la bête du premier emplacement d'ennemi (indice 0) se dépèce aussi
+		Assert.Matches(@"cuir : [12], dépeçage 2\s", Partie.banc("metiers", "PREMIER=1", "FIN=227").erreurs);
 	}
 
 	// J19. Deux métiers au plus ; sans le métier, ni minerai, ni cuir, ni forge, et le métier ne progresse pas.

@@ -368,7 +368,7 @@ public static class C_metiers
     // ============================================================
 
     const float DUREE_RECOLTE = 1.6f;
-    static int recolte = -1;             // -1 pas de récolte ; >=0 : indice de gisement ; <0 : -(indice d'ennemi)-1
+    static int recolte = -1;             // -1 pas de récolte ; >=0 : indice de gisement ; <=-2 : -(indice d'ennemi)-2
     static float recolte_t;
 
     // Un ennemi n'est dépeçable qu'une fois pour toutes.
@@ -403,7 +403,7 @@ public static class C_metiers
         }
         else
         {
-            Ennemi e = ennemis[-1 - recolte];
+            Ennemi e = ennemis[-2 - recolte];
             if (e.actif && e.etat == C_ennemis.E_DYING)
             {
                 int id = e.espece == C_ennemis.OURS ? 74 : (e.espece == C_ennemis.LOUP_GRIS ? 41 : 11);
@@ -466,7 +466,7 @@ public static class C_metiers
             bool okd = metiers[2] >= niveau_depecage(e);
             C_hud.hud_invite(true, okd ? fmt("%s  ·  Dépecer : %s", toucheS, C_ennemis.ennemi_nom(e))
                                          : fmt("%s : Dépeçage %d requis", C_ennemis.ennemi_nom(e), niveau_depecage(e)));
-            if (agir && okd) { recolte = -1 - i; recolte_t = 0; }
+            if (agir && okd) { recolte = -2 - i; recolte_t = 0; }
             return true;
         }
         return false;

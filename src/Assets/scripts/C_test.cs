@@ -923,6 +923,7 @@ public static class C_test {
             if (i == 134) {
                 J.fprintf(J.stderr, "cuivre : %d, minage %d\n", C_objets.inventaire_compter(64), C_metiers.metiers[1]);
                 var ps = J.add3(J.archer.pos, J.V3(0f, 0f, 3f)); ps.y = C_monde.hauteur(ps.x, ps.z);
+                if (J.getenv("PREMIER")) { J.ennemis[0].actif = false; }   // la bête prend le premier emplacement
                 test_entrees_s = C_ennemis.ennemi_creer(0, ps, ps);
                 C_ennemis.ennemi_blesser(test_entrees_s, 1e6f); test_entrees_s.nb_butin = 0; test_entrees_s.deniers = 0;
             }
