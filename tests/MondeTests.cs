@@ -8,7 +8,7 @@ public class MondeTests
 
 	static string perso(Partie p) => p.fichier("Partie/broceliande-perso-1.txt");
 
-	// J11. Anseau (ville_point(-104,-9)), fenêtre de S_marchand à 1080p : accueil de 2 lignes, donc la potion mineure (8 deniers)
+	// J11. Anseau (ville_point(-104,-9)), fenêtre de C_marchand à 1080p : accueil de 2 lignes, donc la potion mineure (8 deniers)
 	// en (238,350), « Vendre les objets gris » en (340,622), la ligne de rachat en (340,718) ; case s du sac en (1244+72s, 287).
 	// Chaque clic est répété : une fois fait, le suivant ne peut plus rien (bourse trop maigre, plus de gris, case vide, rachat pris).
 	[Fact]

@@ -3,7 +3,7 @@
 //   dotnet run --project stubs/Serveur [-- PORT]
 // PROFIL → ACCUEIL (id 0..9) ou COMPLET ; chaque profil est relayé aux autres en PROFIL_DE ; chacun reçoit
 // les ETATS des autres à 20 Hz ; DEPART sur AUREVOIR ou après 10 s de silence. Aucune logique de jeu :
-// tout vient des paquets reçus. Nombres en petit-boutiste, entête « BRC1 » + type (shenmue_6_rpg_input_system.cs).
+// tout vient des paquets reçus. Nombres en petit-boutiste, entête « BRC1 » + type (src/C_reseau.cs).
 using System;
 using System.Buffers.Binary;
 using System.Diagnostics;

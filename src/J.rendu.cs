@@ -1,4 +1,4 @@
-// J.cs — la frontière du rendu : les sommets de la simulation, des maillages
+// J.rendu.cs — la frontière du rendu : les sommets de la simulation, des maillages
 // Unity, les matériaux du shader Broceliande/Objet et la caméra.
 using System;
 using System.Collections.Generic;

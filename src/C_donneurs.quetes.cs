@@ -5,7 +5,7 @@ using UnityEngine;
 using static J;
 
 /* ============================================================================
- *  C_donneurs.cs — les quêtes des figures du conte.
+ *  C_donneurs.quetes.cs — les quêtes des figures du conte.
  *
  *  Chaque figure a une série de quêtes, proposées selon le niveau du joueur.
  *  Les récompenses sont les pièces de 161 à 412 de C_objets, selon le niveau
