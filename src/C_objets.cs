@@ -818,17 +818,17 @@ public static class C_objets
     static readonly int[] butin_generer_norgales = new int[] { 271, 272, 273, 274, 271, 272, 273, 274, 275, 276 };
     static readonly int[] butin_generer_douvres = new int[] { 409, 410, 409, 410, 411 };
     static readonly int[] butin_generer_terre_gaste = new int[] { 322, 323, 324, 325, 326, 322, 323, 324 };
-    static readonly int[] butin_generer_p = new int[] { 165, 166, 167, 152, 155 };
-    static readonly int[] butin_generer_l = new int[] { 150, 151, 153, 155, 152 };
+    static readonly int[] butin_generer_sanctuaire = new int[] { 165, 166, 167, 152, 155 };
+    static readonly int[] butin_generer_avalon = new int[] { 150, 151, 153, 155, 152 };
     // Monstres ordinaires
     static readonly int[] butin_generer_simple = new int[] { 4, 5, 6, 7, 8, 24, 2, 1 };
-    static readonly int[] butin_generer_l_ = new int[] { 37, 38, 20, 30 };
-    static readonly int[] butin_generer_l__ = new int[] { 81, 82, 85, 85, 82 };
-    static readonly int[] butin_generer_liste = new int[] { 79, 80, 79, 80, 77, 78, 83, 84, 82 };
-    static readonly int[] butin_generer_liste_ = new int[] { 35, 37, 38, 35, 37, 38, 16, 17, 14, 18, 39, 36, 21 };
-    static readonly int[] butin_generer_liste__ = new int[] { 43, 44, 45, 46, 36, 39, 40, 19 };
+    static readonly int[] butin_generer_loup = new int[] { 37, 38, 20, 30 };
+    static readonly int[] butin_generer_ours = new int[] { 81, 82, 85, 85, 82 };
+    static readonly int[] butin_generer_chevalier = new int[] { 79, 80, 79, 80, 77, 78, 83, 84, 82 };
+    static readonly int[] butin_generer_brigand = new int[] { 35, 37, 38, 35, 37, 38, 16, 17, 14, 18, 39, 36, 21 };
+    static readonly int[] butin_generer_squelette = new int[] { 43, 44, 45, 46, 36, 39, 40, 19 };
     static readonly int[] butin_generer_parure = new int[] { 48, 49, 50, 51, 52 };
-    static readonly int[] butin_generer_liste___ = new int[] { 12, 13, 15, 24, 12, 13, 15, 24, 16, 17, 20, 21, 9, 14, 18, 19 };
+    static readonly int[] butin_generer_commun = new int[] { 12, 13, 15, 24, 12, 13, 15, 24, 16, 17, 20, 21, 9, 14, 18, 19 };
 
     // Entre dans le sac (message si plein)
     public static void objet_recu(int id, string origine)
@@ -1014,7 +1014,7 @@ public static class C_objets
         if (e.espece == 3 && J.dist2d(cx, cz, 40, -5010) < 90 && tirage() < 0.40f) ajouter_butin(e, 372);
         if (J.dist2d(cx, cz, -120, -5130) < 110 && tirage() < (e.espece == 10 ? 0.35f : 0.25f)) ajouter_butin(e, 373);
         if (e.espece == 10 && J.dist2d(cx, cz, -120, -5130) < 110 && tirage() < 0.20f) ajouter_butin(e, 374);
-        if (e.instance && C_instance.instance_courante == 1 && tirage() < 0.08f) ajouter_butin(e, au_choix(butin_generer_p, butin_generer_p.Length));
+        if (e.instance && C_instance.instance_courante == 1 && tirage() < 0.08f) ajouter_butin(e, au_choix(butin_generer_sanctuaire, butin_generer_sanctuaire.Length));
         if (e.niveau >= 21 && !J.est_boss(e.espece))
         {
             if (tirage() < 0.06f) // équipement de la zone (ordinaires seulement)
@@ -1023,7 +1023,7 @@ public static class C_objets
                 else if (e.niveau >= 51) ajouter_butin(e, au_choix(butin_generer_terre_gaste, butin_generer_terre_gaste.Length));
                 else if (e.niveau >= 41) ajouter_butin(e, au_choix(butin_generer_norgales, butin_generer_norgales.Length));
                 else if (e.niveau >= 31) ajouter_butin(e, au_choix(butin_generer_gorre, butin_generer_gorre.Length));
-                else ajouter_butin(e, au_choix(butin_generer_l, butin_generer_l.Length));
+                else ajouter_butin(e, au_choix(butin_generer_avalon, butin_generer_avalon.Length));
             }
             if (tirage() < 0.2f) ajouter_butin(e, 86); // potion de soin majeure
         }
@@ -1038,22 +1038,22 @@ public static class C_objets
                 if (tirage() < 0.5f) ajouter_butin(e, 41);
                 if (tirage() < 0.4f) ajouter_butin(e, 42);
                 if (tirage() < 0.06f) ajouter_butin(e, 40);
-                if (tirage() < 0.1f) ajouter_butin(e, au_choix(butin_generer_l_, butin_generer_l_.Length));
+                if (tirage() < 0.1f) ajouter_butin(e, au_choix(butin_generer_loup, butin_generer_loup.Length));
                 break;
             case 9: // ours
                 if (tirage() < 0.45f) ajouter_butin(e, 74);
                 if (tirage() < 0.45f) ajouter_butin(e, 75);
-                if (tirage() < 0.14f) ajouter_butin(e, au_choix(butin_generer_l__, butin_generer_l__.Length));
+                if (tirage() < 0.14f) ajouter_butin(e, au_choix(butin_generer_ours, butin_generer_ours.Length));
                 break;
             case 10:
                 e.deniers = 14 + (int)(tirage() * 24f);
                 if (tirage() < 0.55f) ajouter_butin(e, 76);
-                if (tirage() < 0.30f) ajouter_butin(e, au_choix(butin_generer_liste, butin_generer_liste.Length));
+                if (tirage() < 0.30f) ajouter_butin(e, au_choix(butin_generer_chevalier, butin_generer_chevalier.Length));
                 if (tirage() < 0.18f) ajouter_butin(e, (tirage() < 0.70f) ? 27 : 86); // potion, le plus souvent ordinaire
                 break;
             case 3:
                 e.deniers = 8 + (int)(tirage() * 18f);
-                if (tirage() < 0.35f) ajouter_butin(e, au_choix(butin_generer_liste_, butin_generer_liste_.Length));
+                if (tirage() < 0.35f) ajouter_butin(e, au_choix(butin_generer_brigand, butin_generer_brigand.Length));
                 if (tirage() < 0.20f) ajouter_butin(e, (tirage() < 0.70f) ? 26 : 27); // potion mineure / de soin
                 break;
             case 4:
@@ -1061,7 +1061,7 @@ public static class C_objets
             case 6:
                 e.deniers = (e.espece == 6 ? 18 : 10) + (int)(tirage() * 20f);
                 if (tirage() < 0.40f) ajouter_butin(e, 47);
-                if (tirage() < ((e.espece == 6) ? 0.40f : 0.22f)) ajouter_butin(e, au_choix(butin_generer_liste__, butin_generer_liste__.Length));
+                if (tirage() < ((e.espece == 6) ? 0.40f : 0.22f)) ajouter_butin(e, au_choix(butin_generer_squelette, butin_generer_squelette.Length));
                 if (tirage() < 0.25f) ajouter_butin(e, 27); // une potion de soin
                 break;
             case 7: // deux pièces de la parure du Val sans Retour
@@ -1071,7 +1071,7 @@ public static class C_objets
             default:
                 e.deniers = 3 + (int)(tirage() * 12);
                 if (tirage() < 0.25f) ajouter_butin(e, 25);
-                if (tirage() < 0.4f) ajouter_butin(e, au_choix(butin_generer_liste___, butin_generer_liste___.Length));
+                if (tirage() < 0.4f) ajouter_butin(e, au_choix(butin_generer_commun, butin_generer_commun.Length));
                 if (tirage() < 0.05f) ajouter_butin(e, 3);
                 if (tirage() < 0.15f) ajouter_butin(e, 26);
                 break;
