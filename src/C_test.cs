@@ -5,21 +5,21 @@ using System;
 public static class C_test {
     private static int image;
     private static string scenario;
-    private static Ennemi test_entrees_g;
-    private static Ennemi test_entrees_b;
-    private static Ennemi test_entrees_g_;
+    private static Ennemi gobelin_bourse;
+    private static Ennemi boss_accolon;
+    private static Ennemi gobelin_cible;
     private static Ennemi test_entrees_chef;
-    private static Ennemi test_entrees_g__;
-    private static Ennemi test_entrees_v;
-    private static Ennemi test_entrees_g___;
+    private static Ennemi cible_photo;
+    private static Ennemi chevalier_vert;
+    private static Ennemi gobelin_mannequin;
     private static float test_entrees_pv0;
     private static float test_entrees_pv_a;
-    private static Ennemi test_entrees_l;
-    private static Ennemi test_entrees_s;
-    private static Ennemi test_entrees_s_;
+    private static Ennemi loup_charge;
+    private static Ennemi sanglier_a_depecer;
+    private static Ennemi squelette_poursuivant;
     private static float test_entrees_d0;
-    private static Ennemi test_entrees_b_;
-    private static Ennemi test_entrees_b__;
+    private static Ennemi brehus_porte;
+    private static Ennemi brehus_combat;
     private static int test_camera_nv;
 
     /// Simule les entrées clavier/souris du scénario courant pour l'image en cours.
@@ -93,7 +93,7 @@ public static class C_test {
         }
         if (J.streq(scenario, "butin")) {
             if (i == 6) {
-                for (int k = 0; k < 640; k++) {
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) {
                     if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 1) {
                         var g = J.ennemis[k]; g.pos = J.add3(J.archer.pos, J.V3(0.8f, 0f, 1.6f));
                         g.pos.y = C_monde.hauteur(g.pos.x, g.pos.z);
@@ -124,11 +124,11 @@ public static class C_test {
         }
         if (J.streq(scenario, "bourse") || J.streq(scenario, "bourse_souris")) {
             if (i == 6) {
-                for (int k = 0; k < 640; k++) {
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) {
                     if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 1) {
-                        test_entrees_g = J.ennemis[k];
-                        C_ennemis.ennemi_blesser(test_entrees_g, 10000f);
-                        test_entrees_g.nb_butin = 1; test_entrees_g.butin[0] = 13; test_entrees_g.deniers = 5;
+                        gobelin_bourse = J.ennemis[k];
+                        C_ennemis.ennemi_blesser(gobelin_bourse, 10000f);
+                        gobelin_bourse.nb_butin = 1; gobelin_bourse.butin[0] = 13; gobelin_bourse.deniers = 5;
                         break;
                     }
                 }
@@ -137,21 +137,21 @@ public static class C_test {
             if (i == 6) {
                 J.archer.cam_tangage = 0.45f; J.archer.cam_dist = 5f;
             }
-            if (i >= 9 && test_entrees_g != null) {
+            if (i >= 9 && gobelin_bourse != null) {
                 if (J.streq(scenario, "bourse")) {
                     /* Point visé au centre de l'écran, le long du rayon souris. */
                     v3 o = default; var d = J.rayon_ecran(J.plat.largeur / 2f, J.plat.hauteur / 2f, out o);
                     for (float t = 1f; t < 60f; t += 0.05f) {
                         var p = J.add3(o, J.mul3(d, t));
-                        if (p.y < C_monde.hauteur(p.x, p.z)) { test_entrees_g.pos = p; break; }
+                        if (p.y < C_monde.hauteur(p.x, p.z)) { gobelin_bourse.pos = p; break; }
                     }
                 } else {
                     if (J.plat.souris_capturee) {
                         J.plat_capturer_souris(false);
                     }
-                    test_entrees_g.pos = J.add3(J.archer.pos, J.V3(J.sinf_(J.archer.cam_lacet) * 5f, 0f, J.cosf_(J.archer.cam_lacet) * 5f));
-                    test_entrees_g.pos.y = C_monde.hauteur(test_entrees_g.pos.x, test_entrees_g.pos.z);
-                    var e = J.projeter_ecran(J.add3(test_entrees_g.pos, J.V3(0f, 0.3f, 0f)), out var derr);
+                    gobelin_bourse.pos = J.add3(J.archer.pos, J.V3(J.sinf_(J.archer.cam_lacet) * 5f, 0f, J.cosf_(J.archer.cam_lacet) * 5f));
+                    gobelin_bourse.pos.y = C_monde.hauteur(gobelin_bourse.pos.x, gobelin_bourse.pos.z);
+                    var e = J.projeter_ecran(J.add3(gobelin_bourse.pos, J.V3(0f, 0.3f, 0f)), out var derr);
                     J.plat.souris_x = (int)e.x; J.plat.souris_y = (int)e.y;
                 }
             }
@@ -167,9 +167,9 @@ public static class C_test {
             if (i == 8) {
                 var cpt = new int[12, 40];
                 int total = 0;
-                for (int k = 0; k < 640; k++) {
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) {
                     if (J.ennemis[k].actif && J.ennemis[k].instance) { total++; cpt[J.ennemis[k].espece, J.ennemis[k].niveau % 40]++;
-                        if (J.ennemis[k].espece == 11) { test_entrees_b = J.ennemis[k]; }
+                        if (J.ennemis[k].espece == 11) { boss_accolon = J.ennemis[k]; }
                     }
                 }
                 J.fprintf(J.stderr, "sanctuaire : dans l'instance %d (n° %d), %d créatures, lieu « %s »\n",
@@ -177,12 +177,12 @@ public static class C_test {
                 for (int e = 0; e < 12; e++) {
                     for (int nv = 0; nv < 40; nv++) { if (cpt[e, nv] != 0) { J.fprintf(J.stderr, "  espèce %d niv. %d × %d\n", e, nv, cpt[e, nv]); } }
                 }
-                if (test_entrees_b != null) { J.fprintf(J.stderr, "sanctuaire : Accolon niv. %d, %.0f PV\n", test_entrees_b.niveau, test_entrees_b.pv_max); }
+                if (boss_accolon != null) { J.fprintf(J.stderr, "sanctuaire : Accolon niv. %d, %.0f PV\n", boss_accolon.niveau, boss_accolon.pv_max); }
                 J.archer.cam_tangage = 0.2f; J.archer.cam_dist = 7f;
             }
             if (i >= 8) { J.archer.pv = J.archer.pv_max; }
             if (i >= 9 && J.getenv("PAISIBLE")) {
-                for (int k = 0; k < 640; k++) {
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) {
                     if (J.ennemi_vivant(J.ennemis[k]) && !J.est_boss(J.ennemis[k].espece)) { J.ennemis[k].etat = 4; J.ennemis[k].minuterie = 999f; }
                 }
             }
@@ -190,27 +190,27 @@ public static class C_test {
                 if (i == 20) { J.archer.cam_lacet = 0f; J.archer.cap = 0f; }
                 return;
             }
-            if (i == 20 && test_entrees_b != null) {
-                for (int k = 0; k < 640; k++) {
-                    if (J.ennemis[k].actif && J.ennemis[k].instance && J.ennemis[k] != test_entrees_b) { J.ennemis[k].actif = false; }
+            if (i == 20 && boss_accolon != null) {
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) {
+                    if (J.ennemis[k].actif && J.ennemis[k].instance && J.ennemis[k] != boss_accolon) { J.ennemis[k].actif = false; }
                 }
                 C_archer.archer_teleporter(J.V3(1248f, 0f, 76f), 0f);
                 J.archer.cam_tangage = 0.25f; J.archer.cam_dist = 8f;
             }
-            if (i == 26 && test_entrees_b != null) {
-                J.fprintf(J.stderr, "sanctuaire : Accolon état %d (réveillé %d), lieu « %s »\n", test_entrees_b.etat, test_entrees_b.etat == 6, C_instance.instance_lieu(J.archer.pos));
+            if (i == 26 && boss_accolon != null) {
+                J.fprintf(J.stderr, "sanctuaire : Accolon état %d (réveillé %d), lieu « %s »\n", boss_accolon.etat, boss_accolon.etat == 6, C_instance.instance_lieu(J.archer.pos));
             }
-            if (i == 40 && test_entrees_b != null) { C_ennemis.ennemi_blesser(test_entrees_b, test_entrees_b.pv_max * 0.40f); }
-            if (i == 41 && test_entrees_b != null) {
-                int adds = 0; for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].invoque) { adds++; } }
-                J.fprintf(J.stderr, "sanctuaire : phase %d, noyés appelés %d\n", test_entrees_b.phase_boss, adds);
+            if (i == 40 && boss_accolon != null) { C_ennemis.ennemi_blesser(boss_accolon, boss_accolon.pv_max * 0.40f); }
+            if (i == 41 && boss_accolon != null) {
+                int adds = 0; for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].invoque) { adds++; } }
+                J.fprintf(J.stderr, "sanctuaire : phase %d, noyés appelés %d\n", boss_accolon.phase_boss, adds);
             }
-            if (i == 60 && test_entrees_b != null) {
-                bool ab = C_ennemis.ennemi_blesser(test_entrees_b, 1e6f);
-                if (ab) { C_donneurs.donneurs_ennemi_abattu(test_entrees_b); C_archer.archer_gagner_xp(C_ennemis.ennemi_xp(test_entrees_b)); C_objets.butin_generer(test_entrees_b); }
+            if (i == 60 && boss_accolon != null) {
+                bool ab = C_ennemis.ennemi_blesser(boss_accolon, 1e6f);
+                if (ab) { C_donneurs.donneurs_ennemi_abattu(boss_accolon); C_archer.archer_gagner_xp(C_ennemis.ennemi_xp(boss_accolon)); C_objets.butin_generer(boss_accolon); }
                 J.fprintf(J.stderr, "sanctuaire : Accolon vaincu %d, butin :", ab);
-                for (int k = 0; k < test_entrees_b.nb_butin; k++) { J.fprintf(J.stderr, " %s ;", C_objets.objet(test_entrees_b.butin[k]).nom); }
-                J.fprintf(J.stderr, " %d deniers\n", test_entrees_b.deniers);
+                for (int k = 0; k < boss_accolon.nb_butin; k++) { J.fprintf(J.stderr, " %s ;", C_objets.objet(boss_accolon.butin[k]).nom); }
+                J.fprintf(J.stderr, " %d deniers\n", boss_accolon.deniers);
             }
             if (i == 70) { C_archer.archer_teleporter(J.V3(1248f, 0f, 82f), 0f); }
             if (i == 72) { J.fprintf(J.stderr, "sanctuaire : invite du passage %d\n", C_instance.instance_invite(false) ? 1 : 0); }
@@ -223,14 +223,14 @@ public static class C_test {
             int pour = J.getenv("LIEU") ? J.atoi((string)J.getenv("LIEU")) : 0;
             if (i == 6) {
                 C_archer.archer_fixer_niveau(25, 0);
-                C_archer.archer_teleporter(J.V3(test_entrees_L[pour, 0], 0f, test_entrees_L[pour, 1]), test_entrees_L[pour, 2]);
-                J.archer.cam_lacet = test_entrees_L[pour, 2];
+                C_archer.archer_teleporter(J.V3(cadres_lieux[pour, 0], 0f, cadres_lieux[pour, 1]), cadres_lieux[pour, 2]);
+                J.archer.cam_lacet = cadres_lieux[pour, 2];
                 J.archer.cam_tangage = 0.22f;
-                J.archer.cam_dist = test_entrees_L[pour, 3];
+                J.archer.cam_dist = cadres_lieux[pour, 3];
             }
             if (i > 6) {
                 J.archer.pv = J.archer.pv_max;
-                for (int k = 0; k < 640; k++) if (J.ennemi_vivant(J.ennemis[k])) { J.ennemis[k].etat = 4; J.ennemis[k].minuterie = 999f; }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) if (J.ennemi_vivant(J.ennemis[k])) { J.ennemis[k].etat = 4; J.ennemis[k].minuterie = 999f; }
             }
         }
         if (J.streq(scenario, "camelot_maison")) {
@@ -238,13 +238,13 @@ public static class C_test {
             if (i == 6) {
                 var pas = default(v3);
                 float cx = 0, cy = 0, ch = 0;
-                test_entrees_n = C_ville.test_interieur(num, ref pas, ref cx, ref cy, ref ch);
+                nb_maisons_ouvertes = C_ville.test_interieur(num, ref pas, ref cx, ref cy, ref ch);
                 C_archer.archer_teleporter(pas, cx);
                 J.archer.cam_lacet = cx;
                 J.archer.cam_tangage = 0.30f;
                 J.archer.cam_dist = 6.5f;
-                J.fprintf(J.stderr, "camelot_maison : %d maisons ouvertes ; maison %d (%.1f × %.1f m)\n", test_entrees_n, num, cy, ch);
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+                J.fprintf(J.stderr, "camelot_maison : %d maisons ouvertes ; maison %d (%.1f × %.1f m)\n", nb_maisons_ouvertes, num, cy, ch);
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
             }
             if (i >= 8 && i < (J.getenv("PAS") ? J.atoi((string)J.getenv("PAS")) : 260)) { J.plat.touche[J.TJ(0)] = true; } else { J.plat.touche[J.TJ(0)] = false; }
             if (i % 30 == 0 && i > 6) {
@@ -259,7 +259,7 @@ public static class C_test {
                 J.archer.cam_lacet = (float)Math.PI;
                 J.archer.cam_tangage = 0.25f; J.archer.cam_dist = 5;
                 J.archer.deniers = 50;
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
             }
             if (i == 10) { J.plat.touche[18] = J.plat.frappe[18] = true; }
             if (i == 11) { J.plat.touche[18] = false; J.fprintf(J.stderr, "camelot_boulanger : boutique ouverte %d (%s)\n", C_marchand.marchand_ouvert(), C_marchand.marchand_nom()); }
@@ -274,7 +274,7 @@ public static class C_test {
             bool pres = J.getenv("PRES");
             C_archer.archer_teleporter(C_ville.ville_point(-40f, pres ? -4.4f : -9.5f), 0);
             J.archer.cam_lacet = 0; J.archer.cam_tangage = pres ? 0.42f : 0.12f; J.archer.cam_dist = pres ? 4 : 6;
-            for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+            for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
         }
         if (J.streq(scenario, "marchand")) {
             if (i == 6) {
@@ -325,28 +325,28 @@ public static class C_test {
         if (J.streq(scenario, "competences")) {
             if (i == 6) {
                 C_archer.archer_gagner_xp(2000);
-                for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 1 && !J.ennemis[k].elite) { test_entrees_g_ = J.ennemis[k]; break; } }
-                test_entrees_g_.pos = J.add3(J.archer.pos, J.V3(0f, 0f, 9f));
-                test_entrees_g_.pos.y = C_monde.hauteur(test_entrees_g_.pos.x, test_entrees_g_.pos.z);
-                test_entrees_g_.etat = 4; test_entrees_g_.camp = test_entrees_g_.pos;
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 1 && !J.ennemis[k].elite) { gobelin_cible = J.ennemis[k]; break; } }
+                gobelin_cible.pos = J.add3(J.archer.pos, J.V3(0f, 0f, 9f));
+                gobelin_cible.pos.y = C_monde.hauteur(gobelin_cible.pos.x, gobelin_cible.pos.z);
+                gobelin_cible.etat = 4; gobelin_cible.camp = gobelin_cible.pos;
                 J.archer.cam_lacet = 0f; J.archer.cam_tangage = 0.05f; J.archer.cap = 0f;
-                J.fprintf(J.stderr, "niveau %d, gobelin %d PV\n", J.archer.niveau, (int)test_entrees_g_.pv);
+                J.fprintf(J.stderr, "niveau %d, gobelin %d PV\n", J.archer.niveau, (int)gobelin_cible.pv);
             }
             if (i == 10) { J.plat.touche[2] = J.plat.frappe[2] = true; }
-            if (i == 30) { J.fprintf(J.stderr, "après tir puissant : %d PV, recharge %.1f s\n", (int)test_entrees_g_.pv, C_archer.competence_recharge(0)); }
+            if (i == 30) { J.fprintf(J.stderr, "après tir puissant : %d PV, recharge %.1f s\n", (int)gobelin_cible.pv, C_archer.competence_recharge(0)); }
             if (i == 32) { J.plat.touche[4] = J.plat.frappe[4] = true; }
             if (i == 33 || i == 39) {
-                 for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 1 && !J.ennemis[k].elite) { test_entrees_g_ = J.ennemis[k]; test_entrees_g_.etat = 4; break; } }
+                 for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 1 && !J.ennemis[k].elite) { gobelin_cible = J.ennemis[k]; gobelin_cible.etat = 4; break; } }
             }
-            if (i == 34) { test_entrees_g_.pv = test_entrees_g_.pv_max; test_entrees_g_.pos = J.add3(J.archer.pos, J.V3(0.3f, 0f, 0.3f)); }
-            if (i == 37) { J.fprintf(J.stderr, "piège : gobelin %d PV, entravé %.1f s\n", (int)test_entrees_g_.pv, test_entrees_g_.entrave); }
+            if (i == 34) { gobelin_cible.pv = gobelin_cible.pv_max; gobelin_cible.pos = J.add3(J.archer.pos, J.V3(0.3f, 0f, 0.3f)); }
+            if (i == 37) { J.fprintf(J.stderr, "piège : gobelin %d PV, entravé %.1f s\n", (int)gobelin_cible.pv, gobelin_cible.entrave); }
             if (i == 40) {
-                test_entrees_g_.pos = J.add3(J.archer.pos, J.V3(0f, 0f, 10f));
-                test_entrees_g_.pos.y = C_monde.hauteur(test_entrees_g_.pos.x, test_entrees_g_.pos.z);
-                test_entrees_g_.pv = test_entrees_g_.pv_max;
+                gobelin_cible.pos = J.add3(J.archer.pos, J.V3(0f, 0f, 10f));
+                gobelin_cible.pos.y = C_monde.hauteur(gobelin_cible.pos.x, gobelin_cible.pos.z);
+                gobelin_cible.pv = gobelin_cible.pv_max;
             }
             if (i == 42) { J.plat.touche[3] = J.plat.frappe[3] = true; }
-            if (i == 55) { J.fprintf(J.stderr, "après volée : gobelin %d / %d PV\n", (int)test_entrees_g_.pv, (int)test_entrees_g_.pv_max); }
+            if (i == 55) { J.fprintf(J.stderr, "après volée : gobelin %d / %d PV\n", (int)gobelin_cible.pv, (int)gobelin_cible.pv_max); }
         }
         if (J.streq(scenario, "dame")) {
             if (i == 6) {
@@ -361,7 +361,7 @@ public static class C_test {
                 C_hud.test_bouton_centre(0, ref J.plat.souris_x, ref J.plat.souris_y); J.plat.bouton[0] = J.plat.bouton_clic[0] = true;
             }
             if (i == 13) {
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].elite) { test_entrees_chef = J.ennemis[k]; } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].elite) { test_entrees_chef = J.ennemis[k]; } }
                 if (test_entrees_chef == null) {
                     float cx = 160f, cz = 124f;
                     test_entrees_chef = C_ennemis.ennemi_creer_chef(J.V3(cx, C_monde.hauteur(cx, cz), cz), J.V3(cx, 0f, cz));
@@ -400,13 +400,13 @@ public static class C_test {
         if (J.streq(scenario, "photo_combat")) {
             if (i == 5) { C_archer.archer_fixer_niveau(7, 0); }
             if (i == 6) {
-                for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == (J.getenv("ESPECE") ? J.atoi((string)J.getenv("ESPECE")) : 1) && !J.ennemis[k].elite) { test_entrees_g__ = J.ennemis[k]; break; } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == (J.getenv("ESPECE") ? J.atoi((string)J.getenv("ESPECE")) : 1) && !J.ennemis[k].elite) { cible_photo = J.ennemis[k]; break; } }
                 float cap = J.getenv("CAP") ? (float)J.atof((string)J.getenv("CAP")) : 0f;
-                var a = J.sub3(test_entrees_g__.pos, J.V3(J.sinf_(cap) * 11f, 0f, J.cosf_(cap) * 11f));
+                var a = J.sub3(cible_photo.pos, J.V3(J.sinf_(cap) * 11f, 0f, J.cosf_(cap) * 11f));
                 C_archer.archer_teleporter(J.V3(a.x, C_monde.hauteur(a.x, a.z), a.z), cap);
                 J.archer.cam_tangage = 0.12f;
             }
-            if (i == 8) { test_entrees_g__.etat = 4; test_entrees_g__.pv = test_entrees_g__.pv_max * 3f; }
+            if (i == 8) { cible_photo.etat = 4; cible_photo.pv = cible_photo.pv_max * 3f; }
             if (i == 12) { J.plat.touche[2] = J.plat.frappe[2] = true; }
             if (i == 26) { J.plat.touche[3] = J.plat.frappe[3] = true; }
         }
@@ -483,7 +483,7 @@ public static class C_test {
             if (i == 30) { J.plat.bouton[1] = true; J.plat.bouton_clic[1] = true; }
             if (i == 45 && C_hud.dialogue_ouvert) { C_hud.test_bouton_centre(0, ref J.plat.souris_x, ref J.plat.souris_y); J.plat.bouton[0] = J.plat.bouton_clic[0] = true; }
             if (i >= 50 && i < 60) {
-                for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 0) { C_ennemis.ennemi_blesser(J.ennemis[k], 1000f); J.archer.abattus += 1; C_pnj.pnj_ennemi_abattu(0); C_archer.archer_gagner_xp(20); break; } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 0) { C_ennemis.ennemi_blesser(J.ennemis[k], 1000f); J.archer.abattus += 1; C_pnj.pnj_ennemi_abattu(0); C_archer.archer_gagner_xp(20); break; } }
             }
             if (i == 70) { J.plat.bouton[1] = true; J.plat.bouton_clic[1] = true; }
             if (i == 85 && C_hud.dialogue_ouvert) { C_hud.test_bouton_centre(0, ref J.plat.souris_x, ref J.plat.souris_y); J.plat.bouton[0] = J.plat.bouton_clic[0] = true; }
@@ -522,7 +522,7 @@ public static class C_test {
                 J.archer.cam_lacet = 0.4f; J.archer.cam_tangage = 0.1f; J.archer.cam_dist = 4f;
                 for (int t2 = 0; t2 < 2; t2++) {
                     Ennemi ss = null;
-                    for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].espece == t2) { ss = J.ennemis[k]; break; } }
+                    for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].espece == t2) { ss = J.ennemis[k]; break; } }
                     if (ss) {
                         ss.pos = J.V3(J.archer.pos.x + (t2 != 0 ? -1.6f : 1.2f), 0, J.archer.pos.z + 4.5f);
                         ss.pos.y = C_monde.hauteur(ss.pos.x, ss.pos.z);
@@ -555,10 +555,10 @@ public static class C_test {
                 J.archer.cam_lacet = c ? J.atan2f_(-dx, -dz) : J.atan2f_(-224f - lx, -104f - lz) - 0.5f;
                 J.archer.cam_tangage = c ? 0.12f : 0.15f; J.archer.cam_dist = c ? 6 : 8;
                 C_archer.archer_fixer_niveau(8, 0);
-                for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k])) { J.ennemis[k].etat = J.ennemis[k].espece == 0 ? 0 : 4; J.ennemis[k].minuterie = 99f; } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k])) { J.ennemis[k].etat = J.ennemis[k].espece == 0 ? 0 : 4; J.ennemis[k].minuterie = 99f; } }
             }
             if (i == 7 && J.streq(scenario, "caverne")) {
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.dist2d(J.ennemis[k].pos.x, J.ennemis[k].pos.z, J.archer.pos.x, J.archer.pos.z) < 30) { J.ennemis[k].actif = false; } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.dist2d(J.ennemis[k].pos.x, J.ennemis[k].pos.z, J.archer.pos.x, J.archer.pos.z) < 30) { J.ennemis[k].actif = false; } }
             }
             if (i == 12) { J.fprintf(J.stderr, "invite caverne : %d (distance %.1f)\n", C_instance.instance_invite(false) ? 1 : 0, J.dist2d(J.archer.pos.x, J.archer.pos.z, 48f, 328f)); }
             if (J.streq(scenario, "caverne") && J.getenv("ENTRER")) {
@@ -593,15 +593,15 @@ public static class C_test {
         if (J.streq(scenario, "scenario")) {
             if (i == 4) {
                 int[] cpt = new int[6]; string[] noms = { "Loup ensorcelé", "Pillard du ravin", "Mercenaire de Morgane", "Mort sans repos", "Archer sans repos", "Loup noir de la Gaste" };
-                for (int k = 0; k < 640; k++) {
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) {
                     if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].nom_special != null) {
                         for (int c = 0; c < 6; c++) { if (J.streq(J.ennemis[k].nom_special, noms[c])) { cpt[c]++; } }
                     }
                 }
                 for (int c = 0; c < 6; c++) { J.fprintf(J.stderr, "camp « %s » : %d\n", noms[c], cpt[c]); }
                 int actifs = 0;
-                for (int k = 0; k < 640; k++) { actifs += J.ennemis[k].actif ? 1 : 0; }
-                J.fprintf(J.stderr, "créatures actives : %d / %d\n", actifs, 640);
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { actifs += J.ennemis[k].actif ? 1 : 0; }
+                J.fprintf(J.stderr, "créatures actives : %d / %d\n", actifs, J.MAX_ENNEMIS);
                 for (int d = 0; d < C_donneurs.donneurs_nombre(); d++) { var jp = C_donneurs.donneur_position(d); J.fprintf(J.stderr, "donneur %d %s : %.0f %.0f (sol %.1f)\n", d, C_donneurs.donneur_nom(d), jp.x, jp.z, jp.y); }
                 C_donneurs.test_scenario();
             }
@@ -610,7 +610,7 @@ public static class C_test {
         if (J.streq(scenario, "rappel")) {
             int jLien = J.getenv("LIEN") ? J.atoi((string)J.getenv("LIEN")) : 8;
             if (i == 4) { C_liens.test_liens(); C_archer.archer_fixer_niveau(15, 0);
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; } }
             if (i == 6) {
                 var lp = C_liens.lien_position(jLien);
                 C_donneurs.donneur_rotation(0); C_archer.archer_teleporter(J.V3(lp.x + 1.6f, C_monde.hauteur(lp.x + 1.6f, lp.z + 1.6f), lp.z + 1.6f), (float)Math.PI + 0.8f);
@@ -632,7 +632,7 @@ public static class C_test {
             if (i == 960) { float cap = 0f; var dep = C_archer.archer_point_depart(ref cap); J.fprintf(J.stderr, "rappel : après l'interruption, à %.0f m de Camelot\n", J.dist2d(J.archer.pos.x, J.archer.pos.z, dep.x, dep.z)); var ed = new System.Text.StringBuilder(); C_liens.liens_ecrire(ed); var es = ed.ToString(); J.fprintf(J.stderr, "sauvegarde : %s", es); }
         }
         if (J.streq(scenario, "scenario") && i == 300) {
-            for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].elite) { J.fprintf(J.stderr, "chef : %s niv. %d en %.0f %.0f\n", C_ennemis.ennemi_nom(J.ennemis[k]), J.ennemis[k].niveau, J.ennemis[k].pos.x, J.ennemis[k].pos.z); } }
+            for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].elite) { J.fprintf(J.stderr, "chef : %s niv. %d en %.0f %.0f\n", C_ennemis.ennemi_nom(J.ennemis[k]), J.ennemis[k].niveau, J.ennemis[k].pos.x, J.ennemis[k].pos.z); } }
         }
         if (J.streq(scenario, "donneurs")) {
             if (i == 5) { C_archer.archer_fixer_niveau(10, 0); }
@@ -672,14 +672,14 @@ public static class C_test {
                     C_pnj.pnj_restaurer(1, 1, 4); C_dame.dame_restaurer(2, 1, 0);
                     C_donneurs.donneurs_restaurer("dodinel_numero 0\ndodinel_etat 1\ndodinel_compte 3\nyvain_numero 1\nyvain_etat 2\nyvain_compte 1\nblaise_numero 1\nblaise_etat 1\nblaise_compte 0\n");
                 }
-                if (i >= 100) { for (int k = 0; k < 640; k++)
+                if (i >= 100) { for (int k = 0; k < J.MAX_ENNEMIS; k++)
                         if (J.ennemi_vivant(J.ennemis[k])) { J.ennemis[k].etat = 4; J.ennemis[k].minuterie = 999f; J.ennemis[k].jauge_visible = true; } }
                 if (i == 100) {
                     float cap = J.getenv("CAP") ? (float)J.atof((string)J.getenv("CAP")) : 0f;
                     C_archer.archer_teleporter(J.V3(vx, C_monde.hauteur(vx, vz), vz), cap);
                     J.archer.cam_lacet = cap;
                 }
-                if (i == 104) { for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].elite) { J.fprintf(J.stderr, "chef : %s à %.0f m\n", C_ennemis.ennemi_nom(J.ennemis[k]), J.dist2d(J.ennemis[k].pos.x, J.ennemis[k].pos.z, J.archer.pos.x, J.archer.pos.z)); } } }
+                if (i == 104) { for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].elite) { J.fprintf(J.stderr, "chef : %s à %.0f m\n", C_ennemis.ennemi_nom(J.ennemis[k]), J.dist2d(J.ennemis[k].pos.x, J.ennemis[k].pos.z, J.archer.pos.x, J.archer.pos.z)); } } }
             }
         }
         if (J.streq(scenario, "camelot")) {
@@ -705,18 +705,18 @@ public static class C_test {
             if (i == 100) {
                 C_archer.archer_fixer_niveau(19, 0);
                 C_donneurs.donneurs_restaurer("gauvain_numero 3\ngauvain_etat 1\ngauvain_compte 0\n");
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].chef == 5) { test_entrees_v = J.ennemis[k]; } }
-                int[] camp = new int[12]; for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k])) { camp[J.ennemis[k].espece]++; } }
-                J.fprintf(J.stderr, "gaste : ours %d, félons %d, Chevalier Vert %s (niv. %d, %d PV)\n", camp[9], camp[10], test_entrees_v != null ? "présent" : "absent", test_entrees_v != null ? test_entrees_v.niveau : 0, test_entrees_v != null ? (int)test_entrees_v.pv_max : 0);
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].chef == 5) { chevalier_vert = J.ennemis[k]; } }
+                int[] camp = new int[12]; for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k])) { camp[J.ennemis[k].espece]++; } }
+                J.fprintf(J.stderr, "gaste : ours %d, félons %d, Chevalier Vert %s (niv. %d, %d PV)\n", camp[9], camp[10], chevalier_vert != null ? "présent" : "absent", chevalier_vert != null ? chevalier_vert.niveau : 0, chevalier_vert != null ? (int)chevalier_vert.pv_max : 0);
             }
-            if (i == 102 && test_entrees_v != null) {
-                bool mort1 = C_ennemis.ennemi_blesser(test_entrees_v, 1e6f);
-                J.fprintf(J.stderr, "1er coup mortel : mort %d, PV %d, phase %d\n", mort1, (int)test_entrees_v.pv, test_entrees_v.phase_boss);
+            if (i == 102 && chevalier_vert != null) {
+                bool mort1 = C_ennemis.ennemi_blesser(chevalier_vert, 1e6f);
+                J.fprintf(J.stderr, "1er coup mortel : mort %d, PV %d, phase %d\n", mort1, (int)chevalier_vert.pv, chevalier_vert.phase_boss);
             }
-            if (i == 104 && test_entrees_v != null) {
-                bool mort2 = C_ennemis.ennemi_blesser(test_entrees_v, 1e6f);
-                if (mort2) { C_donneurs.donneurs_ennemi_abattu(test_entrees_v); C_objets.butin_generer(test_entrees_v); }
-                J.fprintf(J.stderr, "2e coup mortel : mort %d ; butin %d objets (%d %d %d %d), %d deniers\n", mort2, test_entrees_v.nb_butin, test_entrees_v.butin[0], test_entrees_v.butin[1], test_entrees_v.butin[2], test_entrees_v.butin[3], test_entrees_v.deniers);
+            if (i == 104 && chevalier_vert != null) {
+                bool mort2 = C_ennemis.ennemi_blesser(chevalier_vert, 1e6f);
+                if (mort2) { C_donneurs.donneurs_ennemi_abattu(chevalier_vert); C_objets.butin_generer(chevalier_vert); }
+                J.fprintf(J.stderr, "2e coup mortel : mort %d ; butin %d objets (%d %d %d %d), %d deniers\n", mort2, chevalier_vert.nb_butin, chevalier_vert.butin[0], chevalier_vert.butin[1], chevalier_vert.butin[2], chevalier_vert.butin[3], chevalier_vert.deniers);
                 J.fprintf(J.stderr, "Gauvain : quête à rendre %d\n", C_donneurs.donneur_a_quete(3));
             }
             if (i == 106) { C_donneurs.donneur_parler(3); }
@@ -726,26 +726,26 @@ public static class C_test {
             if (i == 5) {
                 J.archer.classe = 1; C_archer.archer_fixer_niveau(6, 0); C_archer.archer_maj_equipement();
                 J.archer.pv = J.archer.pv_max;
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
             }
             if (i == 8) {
                 var pb = J.add3(J.archer.pos, J.mul3(avant, 2f)); pb.y = C_monde.hauteur(pb.x, pb.z);
-                test_entrees_g___ = C_ennemis.ennemi_creer(1, pb, pb);
-                test_entrees_g___.pv = test_entrees_g___.pv_max = 5000f; test_entrees_g___.cap = J.archer.cam_lacet + (float)Math.PI;
-                test_entrees_g___.etat = 4; test_entrees_g___.minuterie = 999f;
-                test_entrees_pv0 = test_entrees_g___.pv;
+                gobelin_mannequin = C_ennemis.ennemi_creer(1, pb, pb);
+                gobelin_mannequin.pv = gobelin_mannequin.pv_max = 5000f; gobelin_mannequin.cap = J.archer.cam_lacet + (float)Math.PI;
+                gobelin_mannequin.etat = 4; gobelin_mannequin.minuterie = 999f;
+                test_entrees_pv0 = gobelin_mannequin.pv;
                 J.fprintf(J.stderr, "guerrier niv. %d : %d PV, armure %d, coup %d\n", J.archer.niveau, (int)J.archer.pv_max, C_archer.archer_armure_classe(), (int)C_archer.archer_degats_coup());
             }
-            if (test_entrees_g___ != null && i > 8 && i < 60) { test_entrees_g___.etat = 4; test_entrees_g___.minuterie = 999f; }
+            if (gobelin_mannequin != null && i > 8 && i < 60) { gobelin_mannequin.etat = 4; gobelin_mannequin.minuterie = 999f; }
             if (i == 12 || i == 28 || i == 44) { J.plat.touche[33] = J.plat.frappe[33] = true; }
             if (i == 26 || i == 42 || i == 62) {
-                J.fprintf(J.stderr, "coup %d : combo %d, dégâts %d, rage %d\n", i, J.archer.combo, (int)(test_entrees_pv0 - test_entrees_g___.pv), (int)J.archer.rage);
-                test_entrees_pv0 = test_entrees_g___.pv;
+                J.fprintf(J.stderr, "coup %d : combo %d, dégâts %d, rage %d\n", i, J.archer.combo, (int)(test_entrees_pv0 - gobelin_mannequin.pv), (int)J.archer.rage);
+                test_entrees_pv0 = gobelin_mannequin.pv;
             }
             if (i == 64) {
-                test_entrees_g___.etat = 6; test_entrees_g___.pv = test_entrees_g___.pv_max;
-                C_ennemis.ennemi_fixer_niveau(test_entrees_g___, 6);
-                test_entrees_g___.pv = test_entrees_g___.pv_max = 5000f;
+                gobelin_mannequin.etat = 6; gobelin_mannequin.pv = gobelin_mannequin.pv_max;
+                C_ennemis.ennemi_fixer_niveau(gobelin_mannequin, 6);
+                gobelin_mannequin.pv = gobelin_mannequin.pv_max = 5000f;
                 J.archer.pv = J.archer.pv_max; test_entrees_pv_a = J.archer.pv; J.archer.rage = 0;
             }
             if (i >= 64 && i < 124) { J.plat.touche[45] = true; J.archer.cap = J.archer.cam_lacet; }
@@ -753,24 +753,24 @@ public static class C_test {
                 J.fprintf(J.stderr, "écu levé : %d PV perdus, rage %d\n", (int)(test_entrees_pv_a - J.archer.pv), (int)J.archer.rage);
                 J.archer.pv = J.archer.pv_max; test_entrees_pv_a = J.archer.pv;
             }
-            if (i == 184) { J.fprintf(J.stderr, "sans l'écu : %d PV perdus\n", (int)(test_entrees_pv_a - J.archer.pv)); test_entrees_g___.actif = false; J.archer.pv = J.archer.pv_max; }
+            if (i == 184) { J.fprintf(J.stderr, "sans l'écu : %d PV perdus\n", (int)(test_entrees_pv_a - J.archer.pv)); gobelin_mannequin.actif = false; J.archer.pv = J.archer.pv_max; }
             if (i == 188) {
                 var pb = J.add3(J.archer.pos, J.mul3(avant, 2f)); pb.y = C_monde.hauteur(pb.x, pb.z);
-                test_entrees_g___ = C_ennemis.ennemi_creer(1, pb, pb); test_entrees_g___.pv = test_entrees_g___.pv_max = 5000f;
-                test_entrees_g___.etat = 4; test_entrees_g___.minuterie = 999f;
-                test_entrees_pv0 = test_entrees_g___.pv;
+                gobelin_mannequin = C_ennemis.ennemi_creer(1, pb, pb); gobelin_mannequin.pv = gobelin_mannequin.pv_max = 5000f;
+                gobelin_mannequin.etat = 4; gobelin_mannequin.minuterie = 999f;
+                test_entrees_pv0 = gobelin_mannequin.pv;
                 J.archer.rage = 100; C_barre.barre_utiliser(0);
             }
-            if (i == 210) { J.fprintf(J.stderr, "frappe héroïque : %d dégâts, rage %d\n", (int)(test_entrees_pv0 - test_entrees_g___.pv), (int)J.archer.rage); test_entrees_g___.actif = false; }
+            if (i == 210) { J.fprintf(J.stderr, "frappe héroïque : %d dégâts, rage %d\n", (int)(test_entrees_pv0 - gobelin_mannequin.pv), (int)J.archer.rage); gobelin_mannequin.actif = false; }
             if (i == 214) {
                 var pl = J.add3(J.archer.pos, J.mul3(avant, 14f)); pl.y = C_monde.hauteur(pl.x, pl.z);
-                test_entrees_l = C_ennemis.ennemi_creer(2, pl, pl); test_entrees_l.etat = 4; test_entrees_l.minuterie = 999f;
+                loup_charge = C_ennemis.ennemi_creer(2, pl, pl); loup_charge.etat = 4; loup_charge.minuterie = 999f;
                 J.archer.rage = 0; J.archer.cam_tangage = 0.12f;
             }
-            if (i == 216) { C_barre.barre_utiliser(1); J.fprintf(J.stderr, "charge lancée, distance %.1f m\n", J.dist2d(J.archer.pos.x, J.archer.pos.z, test_entrees_l.pos.x, test_entrees_l.pos.z)); }
-            if (i == 240) { J.fprintf(J.stderr, "après la charge : distance %.1f m, loup étourdi %.1f s, rage %d\n", J.dist2d(J.archer.pos.x, J.archer.pos.z, test_entrees_l.pos.x, test_entrees_l.pos.z), test_entrees_l.entrave, (int)J.archer.rage); }
+            if (i == 216) { C_barre.barre_utiliser(1); J.fprintf(J.stderr, "charge lancée, distance %.1f m\n", J.dist2d(J.archer.pos.x, J.archer.pos.z, loup_charge.pos.x, loup_charge.pos.z)); }
+            if (i == 240) { J.fprintf(J.stderr, "après la charge : distance %.1f m, loup étourdi %.1f s, rage %d\n", J.dist2d(J.archer.pos.x, J.archer.pos.z, loup_charge.pos.x, loup_charge.pos.z), loup_charge.entrave, (int)J.archer.rage); }
             if (i == 250) {
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
                 for (int k = 0; k < 4; k++) {
                     float dir = k * (float)Math.PI / 2f;
                     var pln = J.add3(J.archer.pos, J.V3(J.cosf_(dir) * 2.2f, 0, J.sinf_(dir) * 2.2f)); pln.y = C_monde.hauteur(pln.x, pln.z);
@@ -807,11 +807,11 @@ public static class C_test {
         }
         if (J.streq(scenario, "chefs")) {
             if (i == 150) {
-                for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].chef != 0) { C_ennemis.ennemi_blesser(J.ennemis[k], 1e6f); C_objets.butin_generer(J.ennemis[k]); } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].chef != 0) { C_ennemis.ennemi_blesser(J.ennemis[k], 1e6f); C_objets.butin_generer(J.ennemis[k]); } }
                 C_archer.archer_teleporter(J.V3(-202f, C_monde.hauteur(-202f, -104f), -104f), 0); test_entrees_mort_t = (float)J.temps_jeu;
             }
             if (test_entrees_mort_t > 0f) {
-                for (int j = 1; j < 40; j++) { if (test_entrees_revenus[j] == 0) { for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].chef == j) { test_entrees_revenus[j] = 1; J.fprintf(J.stderr, "%s revenu après %.0f s\n", C_ennemis.chef_nom(j), (float)J.temps_jeu - test_entrees_mort_t); } } } }
+                for (int j = 1; j < 40; j++) { if (test_entrees_revenus[j] == 0) { for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].chef == j) { test_entrees_revenus[j] = 1; J.fprintf(J.stderr, "%s revenu après %.0f s\n", C_ennemis.chef_nom(j), (float)J.temps_jeu - test_entrees_mort_t); } } } }
             }
             if (i > 150) { J.archer.pv = J.archer.pv_max; }
         }
@@ -834,7 +834,7 @@ public static class C_test {
         }
         if (J.streq(scenario, "murs")) {
             if (i == 5) { C_archer.archer_fixer_niveau(12, 0); C_instance.instance_entrer();
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].instance) { J.ennemis[k].actif = false; } } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].instance) { J.ennemis[k].actif = false; } } }
             if (i == 8) {
                 int ncase = C_instance.instance_test_nb_cases();
                 int mallers = 0, solides = 0, nessais = 0;
@@ -859,7 +859,7 @@ public static class C_test {
         }
         if (J.streq(scenario, "parcours")) {
             if (i == 5) { C_archer.archer_fixer_niveau(12, 0); C_instance.instance_entrer();
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].instance) { J.ennemis[k].actif = false; } } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].instance) { J.ennemis[k].actif = false; } } }
             if (i == 8) {
                 var porte = J.V3(1048f, 0f, 82f);
                 J.plat.touche[17] = J.plat.touche[42] = true;
@@ -881,7 +881,7 @@ public static class C_test {
         }
         if (J.streq(scenario, "recul")) {
             if (i == 5) { C_archer.archer_fixer_niveau(12, 0); C_instance.instance_entrer();
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].instance) { J.ennemis[k].actif = false; } } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].instance) { J.ennemis[k].actif = false; } } }
             if (i == 8) {
                 int ncase = C_instance.instance_test_nb_cases();
                 int npass = 0, n = 0;
@@ -924,10 +924,10 @@ public static class C_test {
                 J.fprintf(J.stderr, "cuivre : %d, minage %d\n", C_objets.inventaire_compter(64), C_metiers.metiers[1]);
                 var ps = J.add3(J.archer.pos, J.V3(0f, 0f, 3f)); ps.y = C_monde.hauteur(ps.x, ps.z);
                 if (J.getenv("PREMIER")) { J.ennemis[0].actif = false; }   // la bête prend le premier emplacement
-                test_entrees_s = C_ennemis.ennemi_creer(0, ps, ps);
-                C_ennemis.ennemi_blesser(test_entrees_s, 1e6f); test_entrees_s.nb_butin = 0; test_entrees_s.deniers = 0;
+                sanglier_a_depecer = C_ennemis.ennemi_creer(0, ps, ps);
+                C_ennemis.ennemi_blesser(sanglier_a_depecer, 1e6f); sanglier_a_depecer.nb_butin = 0; sanglier_a_depecer.deniers = 0;
             }
-            if (i == 160) { C_archer.archer_teleporter(J.add3(test_entrees_s.pos, J.V3(0.8f, 0f, 0.8f)), 0f); }
+            if (i == 160) { C_archer.archer_teleporter(J.add3(sanglier_a_depecer.pos, J.V3(0.8f, 0f, 0.8f)), 0f); }
             if (i == 164) { J.plat.touche[18] = J.plat.frappe[18] = true; }
             if (i == 224) {
                 J.fprintf(J.stderr, "cuir : %d, dépeçage %d\n", C_objets.inventaire_compter(11), C_metiers.metiers[2]);
@@ -943,29 +943,29 @@ public static class C_test {
             if (i == 5) {
                 C_archer.archer_teleporter(J.V3(-20, 0f, -20), 0f);
                 J.archer.classe = 2; C_archer.archer_fixer_niveau(6, 0); C_archer.archer_maj_equipement(); J.archer.pv = J.archer.pv_max * 0.4f; J.archer.mana = 1000;
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
                 J.archer.cam_lacet = J.archer.cap = 0f; J.archer.cam_tangage = 0.12f;
             }
             if (i == 8) {
                 for (int k = 0; k < 2; k++) {
                     var pg = J.add3(J.archer.pos, J.V3(-1.5f + 3 * k, 0f, 9 + 3 * k)); pg.y = C_monde.hauteur(pg.x, pg.z);
-                    test_entrees_g____[k] = C_ennemis.ennemi_creer(1, pg, pg); test_entrees_g____[k].cap = (float)Math.PI;
-                    test_entrees_g____[k].etat = 4; test_entrees_g____[k].minuterie = 999f; test_entrees_g____[k].pv = test_entrees_g____[k].pv_max = 800f;
+                    gobelins_druide[k] = C_ennemis.ennemi_creer(1, pg, pg); gobelins_druide[k].cap = (float)Math.PI;
+                    gobelins_druide[k].etat = 4; gobelins_druide[k].minuterie = 999f; gobelins_druide[k].pv = gobelins_druide[k].pv_max = 800f;
                 }
             }
-            if (i > 8 && i < 70) { for (int k = 0; k < 2; k++) if (test_entrees_g____[k] && J.ennemi_vivant(test_entrees_g____[k]) && !J.getenv("LIBRES")) { test_entrees_g____[k].etat = 4; test_entrees_g____[k].minuterie = 999f; } }
+            if (i > 8 && i < 70) { for (int k = 0; k < 2; k++) if (gobelins_druide[k] && J.ennemi_vivant(gobelins_druide[k]) && !J.getenv("LIBRES")) { gobelins_druide[k].etat = 4; gobelins_druide[k].minuterie = 999f; } }
             if (i == 10) { J.plat.touche[2] = J.plat.frappe[2] = true; }
             if (i == 12) { J.fprintf(J.stderr, "après le soin : %d / %d PV, mana %d / %d\n", (int)J.archer.pv, (int)J.archer.pv_max, (int)J.archer.mana, (int)J.archer.mana_max); }
-            if (i >= 14 && i < 37) { J.archer.cam_lacet = J.atan2f_(test_entrees_g____[0].pos.x - J.archer.pos.x, test_entrees_g____[0].pos.z - J.archer.pos.z); J.archer.cam_tangage = 0.2f; }
+            if (i >= 14 && i < 37) { J.archer.cam_lacet = J.atan2f_(gobelins_druide[0].pos.x - J.archer.pos.x, gobelins_druide[0].pos.z - J.archer.pos.z); J.archer.cam_tangage = 0.2f; }
             if (i == 26) { J.plat.touche[33] = J.plat.frappe[33] = true; }
-            if (i == 37) { J.fprintf(J.stderr, "trait de lune : gobelin %d / %d PV\n", (int)test_entrees_g____[0].pv, (int)test_entrees_g____[0].pv_max); }
+            if (i == 37) { J.fprintf(J.stderr, "trait de lune : gobelin %d / %d PV\n", (int)gobelins_druide[0].pv, (int)gobelins_druide[0].pv_max); }
             if (i == 36) { J.plat.touche[3] = J.plat.frappe[3] = true; }
-            if (i == 38) { J.fprintf(J.stderr, "ronces : entravé %.1f s\n", test_entrees_g____[0].entrave); }
+            if (i == 38) { J.fprintf(J.stderr, "ronces : entravé %.1f s\n", gobelins_druide[0].entrave); }
             if (i == 40) { J.plat.touche[4] = J.plat.frappe[4] = true; }
             if (i == 70) {
                 int allies = 0;
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].allie) { allies++; } }
-                J.fprintf(J.stderr, "esprit : %d ; gobelins %d et %d PV ; mana %d\n", allies, (int)test_entrees_g____[0].pv, (int)test_entrees_g____[1].pv, (int)J.archer.mana);
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].allie) { allies++; } }
+                J.fprintf(J.stderr, "esprit : %d ; gobelins %d et %d PV ; mana %d\n", allies, (int)gobelins_druide[0].pv, (int)gobelins_druide[1].pv, (int)J.archer.mana);
             }
         } if (J.streq(scenario, "carte")) {
             if (i == 6) {
@@ -1026,17 +1026,17 @@ public static class C_test {
             if (i == 5) { C_archer.archer_teleporter(J.V3(-20, 0f, -20), 0f);
                 J.archer.classe = tclasse;
                 C_archer.archer_fixer_niveau(15, 0); C_archer.archer_maj_equipement();
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
                 J.archer.cam_lacet = J.archer.cap = 0f; J.archer.cam_tangage = 0.15f; }
             if (i == 8) {
                 for (int k = 0; k < 3; k++) {
                     var pg = J.add3(J.archer.pos, J.V3((k - 1) * 1.6f, 0f, distMele + (k == 1 ? 0 : 1.2f))); pg.y = C_monde.hauteur(pg.x, pg.z);
-                    test_entrees_g_____[k] = C_ennemis.ennemi_creer(1, pg, pg); test_entrees_g_____[k].cap = (float)Math.PI;
-                    test_entrees_g_____[k].pv = test_entrees_g_____[k].pv_max = 4000f;
+                    gobelins_sorts[k] = C_ennemis.ennemi_creer(1, pg, pg); gobelins_sorts[k].cap = (float)Math.PI;
+                    gobelins_sorts[k].pv = gobelins_sorts[k].pv_max = 4000f;
                 }
             }
             if (i > 8) { J.archer.mana = 1000f; J.archer.rage = 100f;
-                for (int k = 0; k < 3; k++) { if (test_entrees_g_____[k] && J.ennemi_vivant(test_entrees_g_____[k])) { test_entrees_g_____[k].etat = 4; test_entrees_g_____[k].minuterie = 999f; } } }
+                for (int k = 0; k < 3; k++) { if (gobelins_sorts[k] && J.ennemi_vivant(gobelins_sorts[k])) { gobelins_sorts[k].etat = 4; gobelins_sorts[k].minuterie = 999f; } } }
             if (i == 10) {
                 J.plat.touche[25] = J.plat.frappe[25] = true;
             }
@@ -1055,41 +1055,41 @@ public static class C_test {
             if (i == 24) { J.plat.touche[15] = J.plat.frappe[15] = true; }
             for (int s = 3; s < 8; s++) { int img = 27 + (s - 3) * 14;
                 if (i == img - 1) {
-                    for (int k = 0; k < 3; k++) { test_entrees_pv[k] = test_entrees_g_____[k].pv; }
+                    for (int k = 0; k < 3; k++) { test_entrees_pv[k] = gobelins_sorts[k].pv; }
                     J.archer.pv = J.archer.pv_max * 0.3f;
                     if (s == 3) { J.plat.touche[7] = J.plat.frappe[7] = true; }
                 }
                 if (i == img && s > 3) { C_archer.archer_competence(s); }
-                if (i == img + 12) { var cb = C_archer.ennemi_cible; J.fprintf(J.stderr, "%s : cible %s, dégâts %d / %d / %d, PV archer %d%%, entrave %.1f\n", C_archer.competence(s).nom, cb == test_entrees_g_____[0] ? "g0" : cb == test_entrees_g_____[1] ? "g1" : cb == test_entrees_g_____[2] ? "g2" : "?", (int)(test_entrees_pv[0] - test_entrees_g_____[0].pv), (int)(test_entrees_pv[1] - test_entrees_g_____[1].pv), (int)(test_entrees_pv[2] - test_entrees_g_____[2].pv), (int)(100 * J.archer.pv / J.archer.pv_max), cb != null ? cb.entrave : 0f); } }
+                if (i == img + 12) { var cb = C_archer.ennemi_cible; J.fprintf(J.stderr, "%s : cible %s, dégâts %d / %d / %d, PV archer %d%%, entrave %.1f\n", C_archer.competence(s).nom, cb == gobelins_sorts[0] ? "g0" : cb == gobelins_sorts[1] ? "g1" : cb == gobelins_sorts[2] ? "g2" : "?", (int)(test_entrees_pv[0] - gobelins_sorts[0].pv), (int)(test_entrees_pv[1] - gobelins_sorts[1].pv), (int)(test_entrees_pv[2] - gobelins_sorts[2].pv), (int)(100 * J.archer.pv / J.archer.pv_max), cb != null ? cb.entrave : 0f); } }
         }
         if (J.streq(scenario, "ciblage")) {
             if (i == 5) { C_archer.archer_teleporter(J.V3(-20, 0f, -20), 0f); C_archer.archer_fixer_niveau(6, 0);
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
                 J.archer.cam_lacet = J.archer.cap = 0f; J.archer.cam_tangage = 0.15f; }
             if (i == 8) {
                 for (int k = 0; k < 3; k++) {
                     float px = (k - 1) * 5f, pz = k == 1 ? 8f : 12f;
                     var pg = J.add3(J.archer.pos, J.V3(-px, 0f, pz)); pg.y = C_monde.hauteur(pg.x, pg.z);
-                    test_entrees_g______[k] = C_ennemis.ennemi_creer(1, pg, pg); test_entrees_g______[k].cap = (float)Math.PI;
-                    test_entrees_g______[k].pv = test_entrees_g______[k].pv_max = 900f;
+                    gobelins_ciblage[k] = C_ennemis.ennemi_creer(1, pg, pg); gobelins_ciblage[k].cap = (float)Math.PI;
+                    gobelins_ciblage[k].pv = gobelins_ciblage[k].pv_max = 900f;
                 }
             }
-            if (i > 8) { for (int k = 0; k < 3; k++) { if (test_entrees_g______[k] && J.ennemi_vivant(test_entrees_g______[k])) { test_entrees_g______[k].etat = 4; test_entrees_g______[k].minuterie = 999f; } } }
+            if (i > 8) { for (int k = 0; k < 3; k++) { if (gobelins_ciblage[k] && J.ennemi_vivant(gobelins_ciblage[k])) { gobelins_ciblage[k].etat = 4; gobelins_ciblage[k].minuterie = 999f; } } }
             if (i == 10 || i == 13 || i == 16 || i == 19) { J.plat.touche[15] = J.plat.frappe[15] = true; }
-            if (i == 11 || i == 14 || i == 17 || i == 20) { J.fprintf(J.stderr, "Tab : cible %s\n", C_archer.ennemi_cible == test_entrees_g______[0] ? "gauche" : C_archer.ennemi_cible == test_entrees_g______[1] ? "milieu" : C_archer.ennemi_cible == test_entrees_g______[2] ? "droite" : C_archer.ennemi_cible ? "autre" : "aucune"); }
-            if (i == 22) { var q = J.projeter_ecran(J.add3(test_entrees_g______[0].pos, J.V3(0, 0.8f, 0)), out var dq); J.plat.souris_x = (int)q.x; J.plat.souris_y = (int)q.y; J.plat.bouton_clic[0] = true; } if (i == 23) { J.fprintf(J.stderr, "clic : cible %s, souris capturée %d\n", C_archer.ennemi_cible == test_entrees_g______[0] ? "gauche" : C_archer.ennemi_cible == test_entrees_g______[1] ? "milieu" : C_archer.ennemi_cible == test_entrees_g______[2] ? "droite" : C_archer.ennemi_cible ? "autre" : "aucune", J.plat.souris_capturee); } if (i == 24) { J.plat.touche[33] = J.plat.frappe[33] = true; }
-            if (i == 40) { J.fprintf(J.stderr, "flèche : gauche %d / %d PV, milieu %d, droite %d\n", (int)test_entrees_g______[0].pv, (int)test_entrees_g______[0].pv_max, (int)test_entrees_g______[1].pv, (int)test_entrees_g______[2].pv); }
+            if (i == 11 || i == 14 || i == 17 || i == 20) { J.fprintf(J.stderr, "Tab : cible %s\n", C_archer.ennemi_cible == gobelins_ciblage[0] ? "gauche" : C_archer.ennemi_cible == gobelins_ciblage[1] ? "milieu" : C_archer.ennemi_cible == gobelins_ciblage[2] ? "droite" : C_archer.ennemi_cible ? "autre" : "aucune"); }
+            if (i == 22) { var q = J.projeter_ecran(J.add3(gobelins_ciblage[0].pos, J.V3(0, 0.8f, 0)), out var dq); J.plat.souris_x = (int)q.x; J.plat.souris_y = (int)q.y; J.plat.bouton_clic[0] = true; } if (i == 23) { J.fprintf(J.stderr, "clic : cible %s, souris capturée %d\n", C_archer.ennemi_cible == gobelins_ciblage[0] ? "gauche" : C_archer.ennemi_cible == gobelins_ciblage[1] ? "milieu" : C_archer.ennemi_cible == gobelins_ciblage[2] ? "droite" : C_archer.ennemi_cible ? "autre" : "aucune", J.plat.souris_capturee); } if (i == 24) { J.plat.touche[33] = J.plat.frappe[33] = true; }
+            if (i == 40) { J.fprintf(J.stderr, "flèche : gauche %d / %d PV, milieu %d, droite %d\n", (int)gobelins_ciblage[0].pv, (int)gobelins_ciblage[0].pv_max, (int)gobelins_ciblage[1].pv, (int)gobelins_ciblage[2].pv); }
             if (i == 42) { J.plat.souris_x = 200; J.plat.souris_y = 500; J.plat.bouton[1] = J.plat.bouton_clic[1] = true; }
             if (i > 42 && i < 50) { J.plat.bouton[1] = true; J.plat.souris_x = 200 + (i - 42) * 20; J.plat.souris_dx = 15f; }
-            if (i == 49) { J.fprintf(J.stderr, "glisser : souris capturée %d, lacet %.2f, cible %s\n", J.plat.souris_capturee, J.archer.cam_lacet, C_archer.ennemi_cible == test_entrees_g______[0] ? "gauche" : C_archer.ennemi_cible == test_entrees_g______[1] ? "milieu" : C_archer.ennemi_cible == test_entrees_g______[2] ? "droite" : C_archer.ennemi_cible ? "autre" : "aucune"); }
+            if (i == 49) { J.fprintf(J.stderr, "glisser : souris capturée %d, lacet %.2f, cible %s\n", J.plat.souris_capturee, J.archer.cam_lacet, C_archer.ennemi_cible == gobelins_ciblage[0] ? "gauche" : C_archer.ennemi_cible == gobelins_ciblage[1] ? "milieu" : C_archer.ennemi_cible == gobelins_ciblage[2] ? "droite" : C_archer.ennemi_cible ? "autre" : "aucune"); }
             if (i == 52) { J.plat.touche[1] = J.plat.frappe[1] = true; }
-            if (i == 53) { J.fprintf(J.stderr, "Échap : cible %s, menu %d\n", C_archer.ennemi_cible == test_entrees_g______[0] ? "gauche" : C_archer.ennemi_cible == test_entrees_g______[1] ? "milieu" : C_archer.ennemi_cible == test_entrees_g______[2] ? "droite" : C_archer.ennemi_cible ? "autre" : "aucune", C_hud.menu_pause); }
+            if (i == 53) { J.fprintf(J.stderr, "Échap : cible %s, menu %d\n", C_archer.ennemi_cible == gobelins_ciblage[0] ? "gauche" : C_archer.ennemi_cible == gobelins_ciblage[1] ? "milieu" : C_archer.ennemi_cible == gobelins_ciblage[2] ? "droite" : C_archer.ennemi_cible ? "autre" : "aucune", C_hud.menu_pause); }
         }
         if (J.streq(scenario, "chutes") || J.streq(scenario, "rangs")) {
             string coup;
             if (i == 6) {
                 C_archer.archer_fixer_niveau(9, 0); J.archer.cam_lacet = 0f; J.archer.cam_tangage = 0.15f; J.archer.cam_dist = 6f;
-                for (int k = 0; k < 640; k++) { J.ennemis[k].actif = false; }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { J.ennemis[k].actif = false; }
                 for (int k = 0; k < 8; k++) {
                     var pn = J.add3(J.archer.pos, J.V3(-8.4f + k * 2.4f, 0f, 7f)); pn.y = C_monde.hauteur(pn.x, pn.z);
                     var e = test_entrees_rang[k] = C_ennemis.ennemi_creer(test_entrees_esp[k], pn, pn);
@@ -1111,9 +1111,9 @@ public static class C_test {
                     var e = C_ennemis.ennemi_creer(bete[k], pn, pn);
                     if (e) { e.cap = J.getenv("FACE") ? 0f : (float)Math.PI; e.etat = 4; e.minuterie = 999f; if (k == 4) { e.pv *= .6f; } }
                 }
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif) { if (J.ennemis[k].espece == 0 || J.ennemis[k].espece == 1) { J.ennemis[k].actif = false; } } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif) { if (J.ennemis[k].espece == 0 || J.ennemis[k].espece == 1) { J.ennemis[k].actif = false; } } }
             }
-            if (i > 6) { for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k])) { J.ennemis[k].etat = 4; J.ennemis[k].minuterie = 999f; J.ennemis[k].jauge_visible = true; } } }
+            if (i > 6) { for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k])) { J.ennemis[k].etat = 4; J.ennemis[k].minuterie = 999f; J.ennemis[k].jauge_visible = true; } } }
         } if (J.streq(scenario, "catacombes") || J.streq(scenario, "ossuaire") || J.streq(scenario, "crypte")
             || J.streq(scenario, "boss") || J.streq(scenario, "boss_porte") || J.streq(scenario, "poursuite")) {
             string nv = (string)J.getenv("NIVEAU");
@@ -1125,57 +1125,57 @@ public static class C_test {
             if (i == 8) { J.fprintf(J.stderr, "dans les catacombes : %d, position %.1f %.1f, créatures %d\n", C_instance.en_instance, J.archer.pos.x - 1000f, J.archer.pos.z - 0f, compter(j => J.ennemis[j].actif && J.ennemis[j].instance)); }
             if (i == 8) {
                 int[,] niv = new int[12, 16];
-                for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].instance) { niv[J.ennemis[k].espece, J.ennemis[k].niveau & 15]++; } }
+                for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].instance) { niv[J.ennemis[k].espece, J.ennemis[k].niveau & 15]++; } }
                 for (int e = 0; e < 12; e++) { for (int v = 0; v < 16; v++) { if (niv[e, v] != 0) { J.fprintf(J.stderr, "niveaux : %s niv. %d × %d\n", e == 7 ? "Bréhus" : e == 5 ? "archer" : e == 4 ? "guerrier" : "gardien", v, niv[e, v]); } } }
             }
             var si = (string)J.getenv("TP");
             if (i == 9 && si != null) { float x = 0, z = 0, l = 0; J.sscanf(si, "%f,%f,%f", ref x, ref z, ref l); C_archer.archer_teleporter(J.V3(1000f + x, 0f, 0f + z), l); }
-            if (i >= 9 && J.getenv("PAISIBLE")) { for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece != 7) { J.ennemis[k].etat = 4; J.ennemis[k].minuterie = 999f; } } }
+            if (i >= 9 && J.getenv("PAISIBLE")) { for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece != 7) { J.ennemis[k].etat = 4; J.ennemis[k].minuterie = 999f; } } }
             if (i >= 9 && J.getenv("IMMORTEL")) { J.archer.pv = J.archer.pv_max; }
             if (J.streq(scenario, "ossuaire") && i == 9) { /* Vers l'Ossuaire. */ C_archer.archer_teleporter(J.V3(1000f + 48f, 0f, 0f + 38f), 0f); }
             if (J.streq(scenario, "crypte") && i == 9) { /* Vers la Crypte. */ C_archer.archer_teleporter(J.V3(1000f + 48f, 0f, 71.5f), 0f); }
             if (J.streq(scenario, "poursuite")) {
-                if (i == 10) { for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].instance && J.ennemis[k].espece == 4) { test_entrees_s_ = J.ennemis[k]; break; } }
-                    if (test_entrees_s_ != null) { for (int k = 0; k < 640; k++) { if (J.ennemis[k] != test_entrees_s_ && J.ennemis[k].instance && J.ennemis[k].espece != 7) { J.ennemis[k].actif = false; } }
+                if (i == 10) { for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].instance && J.ennemis[k].espece == 4) { squelette_poursuivant = J.ennemis[k]; break; } }
+                    if (squelette_poursuivant != null) { for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k] != squelette_poursuivant && J.ennemis[k].instance && J.ennemis[k].espece != 7) { J.ennemis[k].actif = false; } }
                         C_archer.archer_teleporter(J.V3(1000f + 3f, 0f, 0f + 3f), 0f);
-                        test_entrees_s_.pos = J.V3(1000f + 18f, 0f, 0f + 13f); test_entrees_s_.origine = test_entrees_s_.pos; test_entrees_s_.camp = test_entrees_s_.pos;
-                        C_ennemis.ennemi_blesser(test_entrees_s_, 1f); test_entrees_d0 = J.len3(J.sub3(test_entrees_s_.pos, J.archer.pos));
+                        squelette_poursuivant.pos = J.V3(1000f + 18f, 0f, 0f + 13f); squelette_poursuivant.origine = squelette_poursuivant.pos; squelette_poursuivant.camp = squelette_poursuivant.pos;
+                        C_ennemis.ennemi_blesser(squelette_poursuivant, 1f); test_entrees_d0 = J.len3(J.sub3(squelette_poursuivant.pos, J.archer.pos));
                         J.fprintf(J.stderr, "poursuite : départ à %.1f m\n", test_entrees_d0);
-                    } } if (test_entrees_s_ != null && i > 10) { J.archer.pv = J.archer.pv_max; } if (test_entrees_s_ != null && (i == 60 || i == 120 || i == 200 || i == 300)) { J.fprintf(J.stderr, "poursuite image %d : squelette à %.1f m (état %d) pos %.1f %.1f\n", i, J.len3(J.sub3(test_entrees_s_.pos, J.archer.pos)), test_entrees_s_.etat, test_entrees_s_.pos.x - 1000f, test_entrees_s_.pos.z - 0f); }
+                    } } if (squelette_poursuivant != null && i > 10) { J.archer.pv = J.archer.pv_max; } if (squelette_poursuivant != null && (i == 60 || i == 120 || i == 200 || i == 300)) { J.fprintf(J.stderr, "poursuite image %d : squelette à %.1f m (état %d) pos %.1f %.1f\n", i, J.len3(J.sub3(squelette_poursuivant.pos, J.archer.pos)), squelette_poursuivant.etat, squelette_poursuivant.pos.x - 1000f, squelette_poursuivant.pos.z - 0f); }
                 }
             if (J.streq(scenario, "boss_porte")) {
                 if (i == 9) {
-                    for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].espece == 7) { test_entrees_b_ = J.ennemis[k]; } }
-                    for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].instance && J.ennemis[k].espece != 7) { J.ennemis[k].actif = false; } }
+                    for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].espece == 7) { brehus_porte = J.ennemis[k]; } }
+                    for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].instance && J.ennemis[k].espece != 7) { J.ennemis[k].actif = false; } }
                     C_archer.archer_teleporter(J.V3(1000f + 48f, 0f, 72.5f), 0f);
                 }
-                if (test_entrees_b_ != null && i > 9) {
+                if (brehus_porte != null && i > 9) {
                     J.archer.pv = J.archer.pv_max;
-                    if (i == 12) { J.fprintf(J.stderr, "boss_porte : avant le tir, état %d, à %.1f m, PV %.0f\n", test_entrees_b_.etat, J.len3(J.sub3(test_entrees_b_.pos, J.archer.pos)), test_entrees_b_.pv_max); }
-                    if (i == 15) { C_ennemis.ennemi_blesser(test_entrees_b_, 10f); }
-                    if (i == 75 || i == 195) { J.fprintf(J.stderr, "boss_porte : %d s après le tir, état %d, à %.1f m de l'archer, parti du trône de %.1f m\n", (i - 15) / 60, test_entrees_b_.etat, J.len3(J.sub3(test_entrees_b_.pos, J.archer.pos)), J.len3(J.sub3(test_entrees_b_.pos, test_entrees_b_.origine))); }
+                    if (i == 12) { J.fprintf(J.stderr, "boss_porte : avant le tir, état %d, à %.1f m, PV %.0f\n", brehus_porte.etat, J.len3(J.sub3(brehus_porte.pos, J.archer.pos)), brehus_porte.pv_max); }
+                    if (i == 15) { C_ennemis.ennemi_blesser(brehus_porte, 10f); }
+                    if (i == 75 || i == 195) { J.fprintf(J.stderr, "boss_porte : %d s après le tir, état %d, à %.1f m de l'archer, parti du trône de %.1f m\n", (i - 15) / 60, brehus_porte.etat, J.len3(J.sub3(brehus_porte.pos, J.archer.pos)), J.len3(J.sub3(brehus_porte.pos, brehus_porte.origine))); }
                     if (i == 200) { C_archer.archer_teleporter(J.V3(1000f + 48f, 0f, 58f), 0f); }
-                    if (i > 200 && (i % 60) == 0 && J.getenv("TRACE")) { J.fprintf(J.stderr, "boss_porte trace %d : état %d, à %.1f m, pos %.1f %.1f\n", i, test_entrees_b_.etat, J.len3(J.sub3(test_entrees_b_.pos, J.archer.pos)), test_entrees_b_.pos.x - 1000f, test_entrees_b_.pos.z - 0f); }
-                    if (i == 500 || i == 800) { J.fprintf(J.stderr, "boss_porte : %d s après le recul, état %d, à %.1f m de l'archer, parti du trône de %.1f m\n", (i - 200) / 60, test_entrees_b_.etat, J.len3(J.sub3(test_entrees_b_.pos, J.archer.pos)), J.len3(J.sub3(test_entrees_b_.pos, test_entrees_b_.origine))); }
+                    if (i > 200 && (i % 60) == 0 && J.getenv("TRACE")) { J.fprintf(J.stderr, "boss_porte trace %d : état %d, à %.1f m, pos %.1f %.1f\n", i, brehus_porte.etat, J.len3(J.sub3(brehus_porte.pos, J.archer.pos)), brehus_porte.pos.x - 1000f, brehus_porte.pos.z - 0f); }
+                    if (i == 500 || i == 800) { J.fprintf(J.stderr, "boss_porte : %d s après le recul, état %d, à %.1f m de l'archer, parti du trône de %.1f m\n", (i - 200) / 60, brehus_porte.etat, J.len3(J.sub3(brehus_porte.pos, J.archer.pos)), J.len3(J.sub3(brehus_porte.pos, brehus_porte.origine))); }
                 }
             }
             if (J.streq(scenario, "boss")) {
                 if (i == 9) {
-                    for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].espece == 7) { test_entrees_b__ = J.ennemis[k]; } }
-                    for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].instance && J.ennemis[k].espece != 7) { J.ennemis[k].actif = false; } }
+                    for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].espece == 7) { brehus_combat = J.ennemis[k]; } }
+                    for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].instance && J.ennemis[k].espece != 7) { J.ennemis[k].actif = false; } }
                     C_archer.archer_teleporter(J.V3(1000f + 48f, 0f, 78f), 0f);
                     J.archer.cam_tangage = 0.25f; J.archer.cam_dist = 7f;
                 }
-                if (test_entrees_b__ != null) {
+                if (brehus_combat != null) {
                     J.archer.pv = J.archer.pv_max;
-                    if (i == 20) { J.fprintf(J.stderr, "boss : état %d (réveillé : %d)\n", test_entrees_b__.etat, test_entrees_b__.etat == 6); }
-                    if (i == 40) { C_ennemis.ennemi_blesser(test_entrees_b__, test_entrees_b__.pv_max * .45f); J.fprintf(J.stderr, "boss à %.0f %% : phase %d\n", 100 * test_entrees_b__.pv / test_entrees_b__.pv_max, test_entrees_b__.phase_boss); }
-                    if (i == 41) { int adds = 0; for (int k = 0; k < 640; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].invoque) { adds++; } } J.fprintf(J.stderr, "squelettes invoqués : %d\n", adds); }
-                    if (i == 90) { C_ennemis.ennemi_blesser(test_entrees_b__, test_entrees_b__.pv_max * .3f); J.fprintf(J.stderr, "boss à %.0f %% : phase %d\n", 100 * test_entrees_b__.pv / test_entrees_b__.pv_max, test_entrees_b__.phase_boss); }
+                    if (i == 20) { J.fprintf(J.stderr, "boss : état %d (réveillé : %d)\n", brehus_combat.etat, brehus_combat.etat == 6); }
+                    if (i == 40) { C_ennemis.ennemi_blesser(brehus_combat, brehus_combat.pv_max * .45f); J.fprintf(J.stderr, "boss à %.0f %% : phase %d\n", 100 * brehus_combat.pv / brehus_combat.pv_max, brehus_combat.phase_boss); }
+                    if (i == 41) { int adds = 0; for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].invoque) { adds++; } } J.fprintf(J.stderr, "squelettes invoqués : %d\n", adds); }
+                    if (i == 90) { C_ennemis.ennemi_blesser(brehus_combat, brehus_combat.pv_max * .3f); J.fprintf(J.stderr, "boss à %.0f %% : phase %d\n", 100 * brehus_combat.pv / brehus_combat.pv_max, brehus_combat.phase_boss); }
                     if (i == 140 && J.getenv("TUER")) {
-                        bool mort = C_ennemis.ennemi_blesser(test_entrees_b__, 1e6f);
-                        if (mort) { C_dame.dame_ennemi_abattu(test_entrees_b__); C_archer.archer_gagner_xp(C_ennemis.ennemi_xp(test_entrees_b__)); C_objets.butin_generer(test_entrees_b__); }
-                        J.fprintf(J.stderr, "boss vaincu : %d, butin %d objets, %d deniers, xp %d\n", mort, test_entrees_b__.nb_butin, test_entrees_b__.deniers, C_ennemis.ennemi_xp(test_entrees_b__));
+                        bool mort = C_ennemis.ennemi_blesser(brehus_combat, 1e6f);
+                        if (mort) { C_dame.dame_ennemi_abattu(brehus_combat); C_archer.archer_gagner_xp(C_ennemis.ennemi_xp(brehus_combat)); C_objets.butin_generer(brehus_combat); }
+                        J.fprintf(J.stderr, "boss vaincu : %d, butin %d objets, %d deniers, xp %d\n", mort, brehus_combat.nb_butin, brehus_combat.deniers, C_ennemis.ennemi_xp(brehus_combat));
                     }
                     if (i == 150 && J.getenv("TUER")) { J.fprintf(J.stderr, "invite sortie : %d\n", 0); C_archer.archer_teleporter(J.V3(1000f + 48f, 0f, 82f), 0f); }
                     if (i == 152 && J.getenv("TUER")) { J.fprintf(J.stderr, "invite sortie : %d\n", C_instance.instance_invite(false) ? 1 : 0); }
@@ -1244,10 +1244,10 @@ public static class C_test {
             pied = C_dame.dame_position();
         }
         if (J.getenv("SUR_ESPECE")) {
-            for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].espece == J.atoi((string)J.getenv("SUR_ESPECE"))) { pied = J.ennemis[k].pos; capPnj = J.ennemis[k].cap; yaw += capPnj; break; } }
+            for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].espece == J.atoi((string)J.getenv("SUR_ESPECE"))) { pied = J.ennemis[k].pos; capPnj = J.ennemis[k].cap; yaw += capPnj; break; } }
         }
         if (J.getenv("SUR_CHEF")) {
-            for (int k = 0; k < 640; k++) { if (J.ennemis[k].actif && J.ennemis[k].elite) {
+            for (int k = 0; k < J.MAX_ENNEMIS; k++) { if (J.ennemis[k].actif && J.ennemis[k].elite) {
                 if (J.atoi((string)J.getenv("SUR_CHEF")) <= 0 || J.ennemis[k].chef == J.atoi((string)J.getenv("SUR_CHEF"))) { pied = J.ennemis[k].pos; capPnj = J.ennemis[k].cap; yaw += capPnj; } } }
         }
         if (J.getenv("SUR_DONNEUR")) {
@@ -1259,17 +1259,17 @@ public static class C_test {
         J.scene.fov = 40f; /* vue serrée, pour les vues éloignées */
     }
 
-    private static int compter(Func<int, bool> f) { int n = 0; for (int k = 0; k < 640; k++) { n += f(k) ? 1 : 0; } return n; }
+    private static int compter(Func<int, bool> f) { int n = 0; for (int k = 0; k < J.MAX_ENNEMIS; k++) { n += f(k) ? 1 : 0; } return n; }
     private static float hasard() { return (J.hasard_u32(ref graine_globale) & 0xFFFFFFu) / (float)0x1000000; }
     private static float hasard_entre(float a, float b) { return a + (b - a) * hasard(); }
     static uint graine_globale = 12345u;
     /// <summary>Les cadres des lieux nommés : x, z, lacet de vue, distance de caméra.</summary>
-    private static readonly float[,] test_entrees_L = { { 450f, -538f, (float)Math.PI / 2, 9f }, { -462f, -576f, -(float)Math.PI / 2, 10f },
+    private static readonly float[,] cadres_lieux = { { 450f, -538f, (float)Math.PI / 2, 9f }, { -462f, -576f, -(float)Math.PI / 2, 10f },
         { 400f, -732f, (float)Math.PI, 9f }, { -446f, -1080f, -2.25f, 9f }, { -291f, -1464f, -2.7f, 8f },
         { 464f, -1526f, -(float)Math.PI / 2, 9f }, { 50f, -1654f, (float)Math.PI, 12f },
         { -430f, -1760f, -2.2f, 10f }, { 0f, -1868f, (float)Math.PI, 10f }, { -300f, -1430f, (float)Math.PI, 12f },
         { -48f, -1522f, -2.3f, 9f } };
-    private static int test_entrees_n = 0;
+    private static int nb_maisons_ouvertes = 0;
     /// <summary>Départs du scénario « barriere » : x, z, cap.</summary>
     private static readonly float[,] test_entrees_ESS = { { 280f, -45f, 0f }, { 313f, -30f, -1.5708f },
         { 255f, 0f, 1.5708f }, { 290f, 25f, 3.1416f } };
@@ -1287,10 +1287,10 @@ public static class C_test {
     private static float test_entrees_mort_t = -1f;
     private static int[] test_entrees_revenus = new int[40];
     private static int test_entrees_ancien = 0;
-    private static Ennemi[] test_entrees_g____ = J.nouveaux<Ennemi>(2);
-    private static Ennemi[] test_entrees_g_____ = J.nouveaux<Ennemi>(3);
+    private static Ennemi[] gobelins_druide = J.nouveaux<Ennemi>(2);
+    private static Ennemi[] gobelins_sorts = J.nouveaux<Ennemi>(3);
     private static float[] test_entrees_pv = new float[3];
-    private static Ennemi[] test_entrees_g______ = J.nouveaux<Ennemi>(3);
+    private static Ennemi[] gobelins_ciblage = J.nouveaux<Ennemi>(3);
     private static Ennemi[] test_entrees_rang = J.nouveaux<Ennemi>(8);
     private static readonly int[] test_entrees_esp = { 0, 1, 2, 3, 4, 5, 6, 7 };
 }
