@@ -307,7 +307,7 @@ public static partial class C_archer
         for (int i = 0; i < MAX_AFFL; i++)
             for (int j = 0; j < 34; j++)
             {
-                uint a = (uint)(i * 35 + j), b = (uint)(a + 34 + 1);
+                uint a = (uint)(i * 35 + j), b = a + 34 + 1;
                 J.c_tri(c, a, b, a + 1); J.c_tri(c, a + 1, b, b + 1);
             }
         J.c_corriger(c);

@@ -448,14 +448,14 @@ public static class C_creation
         if (J.clic(0) && zone_jeu)
         {
             tourne = true;
-            souris_prec = (int)J.plat.souris_x;
+            souris_prec = J.plat.souris_x;
         }
         if (!J.plat.bouton[0]) tourne = false;
 
         if (tourne)
         {
             J.archer.cap += (J.plat.souris_x - souris_prec) * 0.012f;
-            souris_prec = (int)J.plat.souris_x;
+            souris_prec = J.plat.souris_x;
         }
     }
 

@@ -111,8 +111,8 @@ public static class C_grimoire
         {
             Competence c = C_archer.competence(k);
             int place = place_de(k);
-            float x0 = px + cote + ((int)(place / 4)) * (colw + cote);
-            float y0 = py + 86 * s + ((int)(place % 4)) * lignh;
+            float x0 = px + cote + (place / 4) * (colw + cote);
+            float y0 = py + 86 * s + (place % 4) * lignh;
             bool debloque = J.archer.niveau >= c.niveau;
             // Carte
             C_grimoire.ZoneG emplacement = new C_grimoire.ZoneG(x0, y0 + 6 * s, taille, taille);

@@ -26,9 +26,9 @@ public static v3 lieu_espece(int espece) {
 }
 public static void journal_basculer() {
     journal_ouvert = !journal_ouvert;
-    J.plat.frappe[(int)J.TJ(11)] = false; J.plat.frappe[(int)1] = false;
-    J.plat.touche_avant[(int)J.TJ(11)] = J.plat.touche[(int)J.TJ(11)];
-    J.plat.touche_avant[(int)1] = J.plat.touche[(int)1];
+    J.plat.frappe[J.TJ(11)] = false; J.plat.frappe[1] = false;
+    J.plat.touche_avant[J.TJ(11)] = J.plat.touche[J.TJ(11)];
+    J.plat.touche_avant[1] = J.plat.touche[1];
     J.plat_capturer_souris(!journal_ouvert && !C_fiche.fiche_ouverte && !C_butin.butin_ouvert() && !C_marchand.marchand_ouvert());
     C_hud.hud_invite(false, "");
 }

@@ -948,7 +948,7 @@ public static class C_objets
             return;
         }
         // --- Monstres ordinaires : objets propres à leur repaire ---
-        float cx = (float)e.camp.x, cz = (float)e.camp.z;
+        float cx = e.camp.x, cz = e.camp.z;
         if (J.dist2d(cx, cz, 110, -40) < 90 && tirage() < 0.55f) ajouter_butin(e, 96);
         if (J.dist2d(cx, cz, 430, -130) < 90 && tirage() < 0.50f) ajouter_butin(e, 98);
         if (J.dist2d(cx, cz, -520, -60) < 90 && tirage() < 0.25f) ajouter_butin(e, 97);

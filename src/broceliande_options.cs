@@ -54,7 +54,7 @@ public static class C_options
 
     private static void touches_par_defaut()
     {
-        for (int i = 0; i < 26; i++) touches_jeu[i] = (int)ACTIONS[i].Item3;
+        for (int i = 0; i < 26; i++) touches_jeu[i] = ACTIONS[i].Item3;
     }
 
     private static float lire_reel(string t, string cle, float defaut) { return ((float)C_sauvegarde.sauvegarde_valeur(t, cle, (int)(defaut * 1000f + 0.5f))) / 1000f; }
@@ -74,7 +74,7 @@ public static class C_options
         for (int i = 0; i < 26; i++)
         {
             int v = C_sauvegarde.sauvegarde_valeur(options_charger_t, ACTIONS[i].Item2, ACTIONS[i].Item3);
-            touches_jeu[i] = (v > 0 && v < 256) ? v : (int)ACTIONS[i].Item3;
+            touches_jeu[i] = (v > 0 && v < 256) ? v : ACTIONS[i].Item3;
         }
         C_son.musique_active = reglages.vol_musique > 0.001f;
         return true;
@@ -86,9 +86,9 @@ public static class C_options
         reglages.plein_ecran = J.plat_plein_ecran();
         s.Append(J.fmt("volume_musique %d\r\nvolume_effets %d\r\nsensibilite %d\r\ninverser_y %d\r\nplein_ecran %d\r\nresolution %d\r\n",
             (int)(reglages.vol_musique * 1000f + 0.5f), (int)(reglages.vol_effets * 1000f + 0.5f), (int)(reglages.sensibilite * 1000f + 0.5f),
-            (int)(reglages.inverser_y ? 1 : 0), (int)(reglages.plein_ecran ? 1 : 0), (int)(reglages.resolution)));
-        s.Append(J.fmt("qualite %d\r\n", (int)(reglages.qualite)));
-        for (int i = 0; i < 26; i++) s.Append(J.fmt("%s %d\r\n", ACTIONS[i].Item2, (int)(touches_jeu[i])));
+            reglages.inverser_y ? 1 : 0, reglages.plein_ecran ? 1 : 0, reglages.resolution));
+        s.Append(J.fmt("qualite %d\r\n", reglages.qualite));
+        for (int i = 0; i < 26; i++) s.Append(J.fmt("%s %d\r\n", ACTIONS[i].Item2, touches_jeu[i]));
         J.plat_ecrire_fichier(FICHIER_OPTIONS, s.ToString());
     }
 

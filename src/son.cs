@@ -141,7 +141,7 @@ public static class C_son
             float[] v = nouveau(0.6f, ref n2);
             for (int salve = 0; salve < 3; salve++)
             {
-                int dec = (int)(salve * 2600);
+                int dec = salve * 2600;
                 for (int i = 0; i + dec < n2 && i < n; i++) v[i + dec] += sons[0].d[i] * (1 - 0.15f * salve);
             }
             normaliser(v, n2, 0.85f);
