@@ -341,7 +341,7 @@ public static partial class C_archer
     v3 d = J.plat.souris_capturee ? J.rayon_ecran(J.plat.largeur / 2f, J.plat.hauteur / 2f, out o) : J.rayon_ecran(J.plat.souris_x, J.plat.souris_y, out o);
     Ennemi meilleur = null;
     float mieux = 150f;
-    for (int i = 0; i < 640; i++)
+    for (int i = 0; i < J.MAX_ENNEMIS; i++)
     {
       Ennemi e = J.ennemis[i];
       if (!cible_valide(e)) continue;

@@ -154,7 +154,7 @@ static Ennemi adversaire_proche(float portee) {
     Ennemi meilleur = null;
     float m = portee;
     v3 face = J.V3(J.sinf_(J.archer.cam_lacet), 0.0f, J.cosf_(J.archer.cam_lacet));
-    for (int i=0; i < 640; i++) {
+    for (int i=0; i < J.MAX_ENNEMIS; i++) {
         Ennemi e = J.ennemis[i];
         if (!J.ennemi_hostile(e) || !meme_monde(e)) {
             continue;
@@ -195,7 +195,7 @@ static Ennemi cible_suivante(bool suivante) {
     }
     v3 face = J.V3(J.sinf_(J.archer.cam_lacet), 0.0f, J.cosf_(J.archer.cam_lacet)), droite = J.V3(-face.z, 0.0f, face.x);
     int n = 0, courant = -1;
-    for (int i=0; i < 640; i++) {
+    for (int i=0; i < J.MAX_ENNEMIS; i++) {
         Ennemi e = J.ennemis[i];
         if (!cible_valide(e) || !a_vue(e)) {
             continue;
@@ -254,7 +254,7 @@ public static Ennemi archer_cible(float portee) {
 static int porter_coup(float mult, float portee, float cos_max) {
     v3 face = face_a();
     int touches = 0;
-    for (int i=0; i < 640; i++) {
+    for (int i=0; i < J.MAX_ENNEMIS; i++) {
         Ennemi e = J.ennemis[i];
         if (!J.ennemi_hostile(e) || !meme_monde(e)) {
             continue;
@@ -667,7 +667,7 @@ static void maj_pluie(float dt) {
         f.effet = 4;
         f.monde = J.m4_mul(J.m4_translation(dep), J.m4_aligner_y(J.norm3(vit)));
     }
-    for (int i=0; i < 640; i++) {
+    for (int i=0; i < J.MAX_ENNEMIS; i++) {
         Ennemi e = J.ennemis[i];
         if (!J.ennemi_hostile(e) || e.instance != C_instance.en_instance) {
             continue;
@@ -708,7 +708,7 @@ static void maj_pieges(float dt) {
             p.actif = false;
             continue;
         }
-        for (int j=0; j < 640; j++) {
+        for (int j=0; j < J.MAX_ENNEMIS; j++) {
             Ennemi e = J.ennemis[j];
             if (!J.ennemi_hostile(e)) {
                 continue;

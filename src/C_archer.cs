@@ -164,7 +164,7 @@ archer_teleporter(cs, cap);
 C_hud.hud_annoncer("Vous revenez à vous à Camelot.", 2.5f);
 }
 }
-for (int i = 0; i < 640; i++) if (J.ennemi_vivant(J.ennemis[i])) C_ennemis.ennemi_calmer(J.ennemis[i]);
+for (int i = 0; i < J.MAX_ENNEMIS; i++) if (J.ennemi_vivant(J.ennemis[i])) C_ennemis.ennemi_calmer(J.ennemis[i]);
 }
 }
 /* un coup reçu : l'écu levé du guerrier arrête 70 % des coups de face, l'armure le reste ; le joueur n'est pas repoussé */
@@ -364,7 +364,7 @@ public static void archer_replacer() {
 J.archer.mort = false; J.archer.vy = 0.0f; J.archer.vitesse = 0.0f; J.archer.pos = archer_point_depart(ref J.archer.cap); J.archer.cam_lacet = J.archer.cap; C.pos_avant = J.archer.pos;
 J.archer.vel = J.V3(0.0f, 0.0f, 0.0f); J.archer.allure = 0.0f; J.archer.cam_saut = true; C.cap_ok = false;
 J.N(C.mo, C.modele).rot.x = 0.0f;
-for (int i = 0; i < 640; i++) if (J.ennemi_vivant(J.ennemis[i])) C_ennemis.ennemi_calmer(J.ennemis[i]);
+for (int i = 0; i < J.MAX_ENNEMIS; i++) if (J.ennemi_vivant(J.ennemis[i])) C_ennemis.ennemi_calmer(J.ennemis[i]);
 }
 public static void archer_fixer_niveau(int niveau, int xp) {
 J.archer.niveau = J.MIN(J.MAX(niveau, 1), NIVEAU_MAX); J.archer.pv_max = pv_de_base(); J.archer.pv = J.archer.pv_max;

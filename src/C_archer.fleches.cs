@@ -43,7 +43,7 @@ public static partial class C_archer
                 else if(f.effet != 3) v.y -= GRAVITE_FLECHE * h;
                 p = J.add3(p, J.mul3(v, h));
                 if(p.y < C_monde.hauteur(p.x, p.z) || (J.dans_instance(p) && C_instance.instance_solide(p))) { f.plantee = true; C_son.son_jouer(2, p, 0.4f); break; }
-                for(int k2 = 0; k2 < 640 && f.effet != 4; k2++)
+                for(int k2 = 0; k2 < J.MAX_ENNEMIS && f.effet != 4; k2++)
                 {
                     Ennemi e = J.ennemis[k2];
                     int z = C_ennemis.ennemi_zone(e, p);

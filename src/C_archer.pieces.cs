@@ -78,9 +78,9 @@ public static partial class C_archer
     const float PORTEE_TAB = 45;
     public static Ennemi ennemi_cible;
     public static float cible_t;
-    static Ennemi[] cible_suivante_liste = J.nouveaux<Ennemi>(640);
-    static float[] cible_suivante_ang = new float[640];
-    static float[] cible_suivante_dist = new float[640];
+    static Ennemi[] cible_suivante_liste = J.nouveaux<Ennemi>(J.MAX_ENNEMIS);
+    static float[] cible_suivante_ang = new float[J.MAX_ENNEMIS];
+    static float[] cible_suivante_dist = new float[J.MAX_ENNEMIS];
 
     static Maillage m_anneau;
     static Materiau mt_anneau;

@@ -20,7 +20,7 @@ public static class C_butin {
     public static Ennemi butin_proche() {
         Ennemi meilleur = null;
         float mieux = PORTEE_FOUILLE;
-        for (int i = 0; i < 640; i++) {
+        for (int i = 0; i < MAX_ENNEMIS; i++) {
             Ennemi e = ennemis[i];
             if (!ennemi_a_butin(e)) continue;
             float d = dist2d(e.pos.x, e.pos.z, archer.pos.x, archer.pos.z);
@@ -42,7 +42,7 @@ public static class C_butin {
         else d = rayon_ecran(plat.souris_x, plat.souris_y, out o);
         Ennemi meilleur = null;
         float mieux = 40f;
-        for (int i = 0; i < 640; i++) {
+        for (int i = 0; i < MAX_ENNEMIS; i++) {
             Ennemi e = ennemis[i];
             if (!ennemi_a_butin(e)) continue;
             float r = e.espece == 0 ? 0.65f : 0.55f;

@@ -87,7 +87,7 @@ public static class C_carte {
             if (C_instance.en_instance && !C_instance.instance_case_vue(pos)) continue;
             point(pos.x, pos.z, 7.0f * E, J.C4(0.35f, 0.65f, 1.0f, 1.0f), true);
         }
-        for (int i = 0; i < 640; i++)
+        for (int i = 0; i < J.MAX_ENNEMIS; i++)
         {
             Ennemi e = J.ennemis[i]; if (!e.actif || e.instance != C_instance.en_instance) continue;
             if (C_instance.en_instance && !C_instance.instance_case_vue(e.pos)) continue;

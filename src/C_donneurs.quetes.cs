@@ -359,8 +359,8 @@ public static partial class C_donneurs
     {
         t30_erreurs = 0;
         int restants = 0;
-        for (int i = 0; i < 640; i++) restants += ennemis[i].actif ? 1 : 0;
-        fprintf(stderr, "créatures actives : %d / %d\n", restants, 640);
+        for (int i = 0; i < MAX_ENNEMIS; i++) restants += ennemis[i].actif ? 1 : 0;
+        fprintf(stderr, "créatures actives : %d / %d\n", restants, MAX_ENNEMIS);
         C_monde.monde_camps_rapport();
         int lunette = -1;
         for (int i = 0; i < NB_DONNEURS; i++) if (DEF[i].cle == "lunette") lunette = i;
@@ -397,7 +397,7 @@ public static partial class C_donneurs
                         if (e != null) e.niveau = q.niveau;
                     }
                     for (int mort = 0; mort < 2 && ob == 0; mort++)
-                        for (int j = 0; j < 640; j++)
+                        for (int j = 0; j < MAX_ENNEMIS; j++)
                         {
                             Ennemi e = ennemis[j];
                             if (!ennemi_vivant(e)) continue;
@@ -412,7 +412,7 @@ public static partial class C_donneurs
                             e.nb_butin = 0; e.deniers = 0;
                         }
                     /* nettoyage : les créatures posées ne doivent pas faire tache dans la scène */
-                    for (int j = 0; j < 640; j++) if (ennemis[j].actif && ennemis[j].espece == 0
+                    for (int j = 0; j < MAX_ENNEMIS; j++) if (ennemis[j].actif && ennemis[j].espece == 0
                             && dist2d(ennemis[j].pos.x, ennemis[j].pos.z, q.zx, q.zz) < 40f) ennemis[j].actif = false;
                     srcq = fmt("objet %d : %d sur %d dépouilles", q.collecte, ob, dl);
                     if (ob == 0) t30_erreur(fmt("l'objet %d ne tombe sur aucune créature du lieu", q.collecte), q.titre);
@@ -423,7 +423,7 @@ public static partial class C_donneurs
                     if (q.chef != 0)   /* un chef-camp : il doit se tenir près de sa marque */
                     {
                         Ennemi chef = null;
-                        for (int j = 0; j < 640; j++) if (ennemi_vivant(ennemis[j]) && ennemis[j].chef == q.chef) chef = ennemis[j];
+                        for (int j = 0; j < MAX_ENNEMIS; j++) if (ennemi_vivant(ennemis[j]) && ennemis[j].chef == q.chef) chef = ennemis[j];
                         if (chef == null) t30_erreur("le chef n'est pas dans le monde", q.titre);
                         else
                         {
@@ -435,7 +435,7 @@ public static partial class C_donneurs
                     else        /* dans la ZONE indiquée */
                     {
                         int dans = 0, lo = 99, hi = 0;
-                        for (int j = 0; j < 640; j++)
+                        for (int j = 0; j < MAX_ENNEMIS; j++)
                         {
                             Ennemi e = ennemis[j];
                             if (!ennemi_vivant(e) || e.elite || e.instance) continue;

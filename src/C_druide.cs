@@ -145,7 +145,7 @@ public static class C_druide
                 hud_chiffre(add3(q.pos, V3(0, 1.9f * maxf(q.echelle, 1), 0)), "Lucioles !", C4(1, .92f, .45f, 1), 1, .5f, .26f); son_jouer(26, q.pos, 0.5f);
                 break;
             }
-        case 6: { int fr = 0; for (int j = 0; j < 640; j++) { var e = ennemis[j]; if (!ennemi_hostile(e) || e.instance != en_instance) continue; var d = sub3(e.pos, archer.pos); d.y = 0; float l = len3(d); if (l > 7) continue;
+        case 6: { int fr = 0; for (int j = 0; j < MAX_ENNEMIS; j++) { var e = ennemis[j]; if (!ennemi_hostile(e) || e.instance != en_instance) continue; var d = sub3(e.pos, archer.pos); d.y = 0; float l = len3(d); if (l > 7) continue;
                            var n = l > .01f ? mul3(d, 1 / l) : V3(0, 0, 1); archer_toucher(e, archer_degats_fleche() * 1.5f, add3(e.pos, V3(0, 0.9f * maxf(e.echelle, 1), 0)), 1, n); if (ennemi_hostile(e)) { ennemi_secouer(e, n, 2.2f); e.entrave = maxf(e.entrave, 1f); } fr++; }
                   for (int j = 0; j < 60; j++) { float a = j * 6.2831855f / 60; etincelle(add3(archer.pos, V3(cosf_(a) * 0.8f, 0.15f, sinf_(a) * 0.8f)), V3(cosf_(a) * 9, hasard_entre(.5f, 2f), sinf_(a) * 9), 0.7f, 0.04f, 2); }
                   son_jouer(24, archer.pos, 1.2f); hud_annoncer(fr != 0 ? fmt("Courroux de Brocéliande : %d créature%s frappée%s", fr, fr > 1 ? "s" : "", fr > 1 ? "s" : "") : "Courroux de Brocéliande", 1.2f); } break;
@@ -195,7 +195,7 @@ public static class C_druide
                 o.pos = add3(o.pos, mul3(o.vel, dt / 4));
                 var sol = en_instance ? 0f : hauteur(o.pos.x, o.pos.z);
                 if (o.pos.y < sol || (dans_instance(o.pos) && instance_solide(o.pos)) || o.vie > 2.5f) { o.actif = false; break; }
-                for (int j = 0; j < 640; j++) { var e = ennemis[j]; int zone = ennemi_zone(e, o.pos);
+                for (int j = 0; j < MAX_ENNEMIS; j++) { var e = ennemis[j]; int zone = ennemi_zone(e, o.pos);
                     if (zone > 0) { archer_toucher(e, archer_degats_fleche() * 0.95f * o.mult * (zone == 2 ? 1.5f : 1), o.pos, zone, o.vel);
                         a.touches++; for (int k = 0; k < 10; k++) etincelle(o.pos, V3(hasard_entre(-2, 2), hasard_entre(-1, 2), hasard_entre(-2, 2)), 0.4f, 0.03f, o.sorte != 0 ? 7 : 0);
                         o.actif = false; break; } }

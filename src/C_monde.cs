@@ -306,7 +306,7 @@ public static partial class C_monde
 	private static void renouveler_sangliers()
 	{
 		int nb = 0;
-		for (int k = 0; k < 640; k++)
+		for (int k = 0; k < J.MAX_ENNEMIS; k++)
 		{
 			Ennemi e = J.ennemis[k];
 			if (!J.ennemi_vivant(e) || e.espece != 0) continue;
@@ -320,7 +320,7 @@ public static partial class C_monde
 	private static void renouveler_gobelins()
 	{
 		int nb = 0;
-		for (int k = 0; k < 640; k++)
+		for (int k = 0; k < J.MAX_ENNEMIS; k++)
 			if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 1 && !J.ennemis[k].elite
 				&& J.dist2d(J.ennemis[k].camp.x, J.ennemis[k].camp.z, 160f, 120f + 4f) < 1f) nb++;
 		if (nb < MAX_GOBELINS) apparaitre_gobelin();
@@ -332,7 +332,7 @@ public static partial class C_monde
 	{
 		CampSup c = CAMPS[k];
 		int nb = 0;
-		for (int i = 0; i < 640; i++)
+		for (int i = 0; i < J.MAX_ENNEMIS; i++)
 		{
 			Ennemi e = J.ennemis[i];
 			if (!J.ennemi_vivant(e) || e.instance || e.elite) continue;
@@ -353,7 +353,7 @@ public static partial class C_monde
 		for (int c = 1; c < 40; c++)
 		{
 			bool vu = false;
-			for (int k = 0; k < 640; k++)
+			for (int k = 0; k < J.MAX_ENNEMIS; k++)
 				if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].chef == c) vu = true;
 			if (!vu) J.fprintf(J.stderr, "chef absent : n° %d\n", new object[] { c });
 		}
@@ -409,7 +409,7 @@ public static partial class C_monde
 	private static int compter_pres(int espece, float cx, float cz, float r)
 	{
 		int nb = 0;
-		for (int k = 0; k < 640; k++)
+		for (int k = 0; k < J.MAX_ENNEMIS; k++)
 		{
 			Ennemi e = J.ennemis[k];
 			if (J.ennemi_vivant(e) && !e.instance && e.espece == espece && !e.elite
@@ -421,7 +421,7 @@ public static partial class C_monde
 	private static int compter(int espece)
 	{
 		int nb = 0;
-		for (int k = 0; k < 640; k++)
+		for (int k = 0; k < J.MAX_ENNEMIS; k++)
 		{
 			Ennemi e = J.ennemis[k];
 			if (J.ennemi_vivant(e) && !e.instance && e.espece == espece && !e.elite) nb++;
@@ -442,7 +442,7 @@ public static partial class C_monde
 	private static int compter_garde()
 	{
 		int nb = 0;
-		for (int k = 0; k < 640; k++)
+		for (int k = 0; k < J.MAX_ENNEMIS; k++)
 		{
 			Ennemi e = J.ennemis[k];
 			if (!J.ennemi_vivant(e) || e.instance || e.elite || (e.espece != 4 && e.espece != 5)) continue;
@@ -458,7 +458,7 @@ public static partial class C_monde
 		{
 			v3 p = devant_caverne(apparaitre_garde_places[k, 0], apparaitre_garde_places[k, 1]);
 			bool pris = false;
-			for (int j = 0; j < 640; j++)
+			for (int j = 0; j < J.MAX_ENNEMIS; j++)
 				if (J.ennemi_vivant(J.ennemis[j]) && !J.ennemis[j].instance && J.dist2d(J.ennemis[j].pos.x, J.ennemis[j].pos.z, p.x, p.z) < 1.5f) pris = true;
 			if (pris) continue;
 			if (J.dist2d(p.x, p.z, J.archer.pos.x, J.archer.pos.z) < 18f) continue;
@@ -532,7 +532,7 @@ public static partial class C_monde
 		for (int c = 1; c < 40; c++)
 		{
 			bool present = false;
-			for (int k = 0; k < 640; k++)
+			for (int k = 0; k < J.MAX_ENNEMIS; k++)
 				if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].chef == c && !J.ennemis[k].instance) present = true;
 			if (present) { minuteur_chefs[c] = RETOUR_CHEF; continue; }
 			v3 camp = camp_du_chef(c);

@@ -278,7 +278,7 @@ public static partial class C_monde
     private static void renouveler_rodeurs()
     {
         int n = 0;
-        for (int i = 0; i < 640; i++)
+        for (int i = 0; i < J.MAX_ENNEMIS; i++)
         {
             Ennemi e = J.ennemis[i];
             if (!J.ennemi_vivant(e) || e.instance || e.espece != 9 || J.dist2d(e.camp.x, e.camp.z, -165f, -715f) < 60f || e.elite || !string.IsNullOrEmpty(e.nom_special) || !monde_dans_gaste(e.camp.x, e.camp.z)) continue;

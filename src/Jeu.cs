@@ -354,7 +354,7 @@ E(C_reseau.reseau_dessiner, nameof(C_reseau.reseau_dessiner));
 		{
 			int espece = int.Parse(ligne[1]);
 			float dist = ligne.Length > 2 ? F(ligne[2]) : 11f;
-			for (int i = 0; i < 640; i++)
+			for (int i = 0; i < J.MAX_ENNEMIS; i++)
 			{
 				Ennemi e = J.ennemis[i];
 				if (!e.actif || e.espece != espece || e.elite) continue;
@@ -446,7 +446,7 @@ E(C_reseau.reseau_dessiner, nameof(C_reseau.reseau_dessiner));
 		if (ligne.Length > 5)
 		{
 			int espece = int.Parse(ligne[5]);
-			for (int i = 0; i < 640; i++)
+			for (int i = 0; i < J.MAX_ENNEMIS; i++)
 			{
 				Ennemi e = J.ennemis[i];
 				if (!e.actif) continue;
