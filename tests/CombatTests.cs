@@ -1,4 +1,4 @@
-// J5, J6, J8, J18 : cibler et combattre, compétences et barre d'action, mort et relève, grimoire ;
+// Cibler et combattre, compétences et barre d'action, mort et relève, grimoire ;
 // et les règles qu'ils portent : expérience et niveaux, dégâts, armure, écu du guerrier.
 using System;
 using System.Globalization;

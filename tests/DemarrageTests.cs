@@ -1,4 +1,4 @@
-// J1, J29, J30 : le jeu démarre par le joueur, construit le monde, entre en jeu et se quitte en sauvegardant.
+// Le jeu démarre par le joueur, construit le monde, entre en jeu et se quitte en sauvegardant.
 using System.IO;
 using Xunit;
 

@@ -1,5 +1,5 @@
-// J26 (et J5/J8 sous terre) : les catacombes et le Sanctuaire (C_instance) — entrer, sortir, boss, butin,
-// expérience, ligne « donjon N », murs ; le coup reçu ne repousse pas. J27 (l'épée dans le rocher) n'est
+// Les catacombes et le Sanctuaire (C_instance) — entrer, sortir, boss, butin,
+// expérience, ligne « donjon N », murs ; le coup reçu ne repousse pas. L'épée dans le rocher n'est
 // pas testé : sa seule trace est un message à l'écran (hud_annoncer), ni journal, ni fichier, ni mesure.
 using System;
 using System.Linq;

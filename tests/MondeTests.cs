@@ -1,4 +1,4 @@
-// J11, J12, J16, J19, J20, J25 : marchands, habitants et maîtres de Camelot, pierres de lien et de rappel, métiers, cartes, son.
+// Marchands, habitants et maîtres de Camelot, pierres de lien et de rappel, métiers, cartes, son.
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -8,7 +8,7 @@ public class MondeTests
 
 	static string perso(Partie p) => p.fichier("Partie/broceliande-perso-1.txt");
 
-	// J11. Anseau (ville_point(-104,-9)), fenêtre de C_marchand à 1080p : accueil de 2 lignes, donc la potion mineure (8 deniers)
+	// Anseau (ville_point(-104,-9)), fenêtre de C_marchand à 1080p : accueil de 2 lignes, donc la potion mineure (8 deniers)
 	// en (238,350), « Vendre les objets gris » en (340,622), la ligne de rachat en (340,718) ; case s du sac en (1244+72s, 287).
 	// Chaque clic est répété : une fois fait, le suivant ne peut plus rien (bourse trop maigre, plus de gris, case vide, rachat pris).
 	[Fact]
@@ -38,7 +38,7 @@ public class MondeTests
 		Assert.Equal(6, Partie.valeur(s, "sacq_4"));
 	}
 
-	// J12. L'étal du boulanger Jehan (un habitant) s'ouvre avec E, comme un marchand.
+	// L'étal du boulanger Jehan (un habitant) s'ouvre avec E, comme un marchand.
 	[Fact]
 	public void banc_camelot_boulanger_ouvre_la_boutique_de_jehan()
 	{
@@ -46,7 +46,7 @@ public class MondeTests
 		Assert.Contains("camelot_boulanger : boutique ouverte 1 (Jehan)", p.erreurs);
 	}
 
-	// J12, J19. Dame Héloïse (atelier d'alchimie, ville_point(-99,-85)) : E, « Oublier : Alchimie » (le métier retombe à 1),
+	// Dame Héloïse (atelier d'alchimie, ville_point(-99,-85)) : E, « Oublier : Alchimie » (le métier retombe à 1),
 	// puis E, « Apprendre : Alchimie » (un seul métier connu : permis). Le premier bouton des deux dialogues couvre (860,640).
 	[Fact]
 	public void essai_maitre_alchimiste_fait_oublier_puis_enseigne_son_metier()
@@ -63,7 +63,7 @@ public class MondeTests
 		Assert.Equal(30, Partie.valeur(s, "metier_0"));
 	}
 
-	// J16. Lier la pierre 8, rappel à Camelot (6 s d'incantation, puis 180 s de recharge), rappel à la pierre liée,
+	// Lier la pierre 8, rappel à Camelot (6 s d'incantation, puis 180 s de recharge), rappel à la pierre liée,
 	// puis un rappel interrompu en marchant : on reste sur place et la recharge ne repart pas.
 	[Fact]
 	public void banc_rappel_lier_voyager_recharge_et_interruption()
@@ -93,7 +93,7 @@ public class MondeTests
 		Assert.Equal(0, Partie.valeur(s, "rappel_recharge"));
 	}
 
-	// J19. Les six métiers appris : cueillir, miner, dépecer (1 ou 2 objets, le métier gagne un point), fabriquer une potion,
+	// Les six métiers appris : cueillir, miner, dépecer (1 ou 2 objets, le métier gagne un point), fabriquer une potion,
 	// et l'anneau de cuivre seulement près d'une enclume.
 	[Fact]
 	public void banc_metiers_recolte_depecage_fabrication_et_enclume()
@@ -113,7 +113,7 @@ public class MondeTests
 		Assert.Matches(@"cuir : [12], dépeçage 2\s", Partie.banc("metiers", "PREMIER=1", "FIN=227").erreurs);
 	}
 
-	// J19. Deux métiers au plus ; sans le métier, ni minerai, ni cuir, ni forge, et le métier ne progresse pas.
+	// Deux métiers au plus ; sans le métier, ni minerai, ni cuir, ni forge, et le métier ne progresse pas.
 	[Fact]
 	public void banc_metiers_deux_au_plus_et_rien_sans_le_metier()
 	{
@@ -129,7 +129,7 @@ public class MondeTests
 		Assert.Equal(new[] { 1, 0, 0, 1, 0, 0 }, Enumerable.Range(0, 6).Select(m => Partie.valeur(s, "appris_" + m)));
 	}
 
-	// J20. « ; » ouvre la grande carte (la molette n'y change rien) ; Échap la ferme sans ouvrir le menu de pause.
+	// « ; » ouvre la grande carte (la molette n'y change rien) ; Échap la ferme sans ouvrir le menu de pause.
 	[Fact]
 	public void banc_carte_ouverte_par_la_touche_et_fermee_par_echap()
 	{
@@ -138,7 +138,7 @@ public class MondeTests
 		Assert.Contains("après Échap : grande carte 0, menu 0", p.erreurs);
 	}
 
-	// J20. Sur la vue de toutes les zones, un clic dans la zone k rapproche la carte sur la zone k.
+	// Sur la vue de toutes les zones, un clic dans la zone k rapproche la carte sur la zone k.
 	[Fact]
 	public void banc_carte7_un_clic_sur_une_zone_la_montre()
 	{
@@ -147,7 +147,7 @@ public class MondeTests
 		Assert.Equal(Enumerable.Range(0, 7).Select(k => "0" + k), apres);
 	}
 
-	// J25. Le son s'ouvre à 44100 Hz ; les volumes des options sont relus au démarrage et réécrits en quittant.
+	// Le son s'ouvre à 44100 Hz ; les volumes des options sont relus au démarrage et réécrits en quittant.
 	[Fact]
 	public void essai_son_et_volumes_des_options()
 	{

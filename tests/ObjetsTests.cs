@@ -1,4 +1,4 @@
-// J7, J9, J10 : consommables (potions et repas, recharge des potions, la pierre de rappel ne s'utilise pas
+// Consommables (potions et repas, recharge des potions, la pierre de rappel ne s'utilise pas
 // depuis le sac), fouiller une dépouille (sac plein compris), sac et feuille de personnage (équiper, trier,
 // glisser, vers la barre).
 using System.Linq;

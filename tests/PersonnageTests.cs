@@ -1,4 +1,4 @@
-// J2, J3, J4 : la liste des personnages (choisir, jouer, supprimer, quitter), la création, l'ancienne sauvegarde
+// La liste des personnages (choisir, jouer, supprimer, quitter), la création, l'ancienne sauvegarde
 // reprise, et le déplacement (courir, marcher, sauter, buter sur les clôtures et les murs).
 using System;
 using System.Collections.Generic;

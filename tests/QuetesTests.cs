@@ -1,4 +1,4 @@
-// J13, J14, J15, J17 : Sire Keu, Viviane, les donneurs de quêtes et le journal ; états 0 offerte, 1 en cours, 2 à rendre, 3 finie.
+// Sire Keu, Viviane, les donneurs de quêtes et le journal ; états 0 offerte, 1 en cours, 2 à rendre, 3 finie.
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -8,7 +8,7 @@ public class QuetesTests
 	static Partie essai(string nom, string scenario, string save) =>
 		Partie.essai(nom, scenario, d => Partie.poser(d, "broceliande-perso-1.txt", save));
 
-	// J13. Dix sangliers faits (état 2) : E près de Keu, « Terminer la quête » (un bouton, centré en (960,631)) rend
+	// Dix sangliers faits (état 2) : E près de Keu, « Terminer la quête » (un bouton, centré en (960,631)) rend
 	// 400 → 100 points (xp_gagne) et l'anneau 22 ; Keu offre aussitôt la quête 2, « Accepter » en (866,729).
 	// Un clic répété en (960,631) tombe entre les deux boutons de l'offre suivante.
 	[Fact]
@@ -28,7 +28,7 @@ public class QuetesTests
 		Assert.Equal(22, Partie.valeur(s, "sac_1"));
 	}
 
-	// J13, J15. Des brigands (espèce 3) tués pour de vrai au camp (-224,-104) : ils comptent pour Yvain (brigands, zone de 90 m),
+	// Des brigands (espèce 3) tués pour de vrai au camp (-224,-104) : ils comptent pour Yvain (brigands, zone de 90 m),
 	// pas pour Keu (sangliers), Dodinel (loups), Blaise (le chef Ossian) ni Bédoier (espèce 3, mais au fort de la Lune noire).
 	[Fact]
 	public void essai_abattre_des_brigands_ne_compte_que_pour_la_bonne_espece_le_bon_chef_et_la_bonne_zone()
@@ -50,7 +50,7 @@ public class QuetesTests
 		}
 	}
 
-	// J14, J13. Après Keu (état 3) : Grognard (le chef 1) pour les gantelets 32, puis dix cuirs rapportés (retirés du sac) pour la Larme 33 ;
+	// Après Keu (état 3) : Grognard (le chef 1) pour les gantelets 32, puis dix cuirs rapportés (retirés du sac) pour la Larme 33 ;
 	// la troisième quête (niveau 10) reste offerte.
 	[Fact]
 	public void banc_dame_du_lac_chef_puis_collecte()
@@ -76,7 +76,7 @@ public class QuetesTests
 		Assert.Equal(100, Partie.valeur(s, "experience"));
 	}
 
-	// J15. Au niveau 10, Dodinel, Yvain et Blaise : deux quêtes chacun (loups, chefs, poussière d'os à rapporter), leurs
+	// Au niveau 10, Dodinel, Yvain et Blaise : deux quêtes chacun (loups, chefs, poussière d'os à rapporter), leurs
 	// récompenses ; ensuite Yvain offre sa 3e quête (niveau 9), Blaise non (niveau 12), Dodinel n'en a plus.
 	[Fact]
 	public void banc_donneurs_accepter_accomplir_rendre_et_niveau_requis()
@@ -96,7 +96,7 @@ public class QuetesTests
 		Assert.Equal(2, Partie.valeur(s, "blaise_numero"));
 	}
 
-	// J17. Le journal (J) s'ouvre sur quatre suivis (Keu, Viviane, Dodinel à rendre, Yvain) et on y choisit la 3e quête,
+	// Le journal (J) s'ouvre sur quatre suivis (Keu, Viviane, Dodinel à rendre, Yvain) et on y choisit la 3e quête,
 	// sans exception ; ses suivis sont ceux que la sauvegarde garde.
 	[Fact]
 	public void banc_journal_de_quetes()
@@ -112,7 +112,7 @@ public class QuetesTests
 		Assert.Equal(3, Partie.valeur(s, "yvain_compte"));
 	}
 
-	// J15. Le jeu vérifie lui-même ses 58 quêtes (offre, objectif, rendu, chaînes) au niveau voulu.
+	// Le jeu vérifie lui-même ses 58 quêtes (offre, objectif, rendu, chaînes) au niveau voulu.
 	[Fact]
 	public void banc_quetes30_toutes_les_chaines_sans_erreur()
 	{

@@ -1,4 +1,4 @@
-// J24 : le jeu en ligne (UDP, « BRC1 ») entre deux joueurs par le serveur stand-in (stubs/Serveur), et sans serveur.
+// Le jeu en ligne (UDP, « BRC1 ») entre deux joueurs par le serveur stand-in (stubs/Serveur), et sans serveur.
 using System;
 using System.Diagnostics;
 using System.IO;

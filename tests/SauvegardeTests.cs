@@ -1,4 +1,4 @@
-// J21, J22, J23, J28, J29 (J30, J31 : par -essai et -banc) : menu Pause, Options et leur fichier, sauvegarde et
+// Menu Pause, Options et leur fichier, sauvegarde et
 // chargement (copie de secours, position ramenée), sortie du jeu.
 using System.IO;
 using Xunit;
