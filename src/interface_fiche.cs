@@ -17,11 +17,11 @@ public static class C_fiche
     private const int SON_INTERF_ARMURE = 8;
     private const int SON_INTERF_MALLE = 15;
 
-    private const int TYPE_CLEF_DE_COFFRE = 10;
-    private const int TYPE_TELESCOPE = 11;
-    private const int TYPE_OBJET_A_BOIRE = 13;
-    private const int TYPE_LETTRE = 24;
-    private const int TYPE_REMEDE = 25;
+    private const int TYPE_DIVERS = 10;
+    private const int TYPE_MATERIAU = 11;
+    private const int TYPE_POTION = 13;
+    private const int TYPE_HERBE = 24;
+    private const int TYPE_MINERAI = 25;
 
     public static bool fiche_ouverte;
     private static bool sac_seul;
@@ -255,7 +255,7 @@ public static class C_fiche
         {
             aide = "Clic : retirer";
         }
-        else if (def.type == TYPE_OBJET_A_BOIRE)
+        else if (def.type == TYPE_POTION)
         {
             aide = "Clic : boire  ·  Maj + clic : jeter";
         }
@@ -270,7 +270,7 @@ public static class C_fiche
                 aide = "Clic : manger  ·  Maj + clic : jeter";
             }
         }
-        else if (def.type == TYPE_CLEF_DE_COFFRE || def.type == TYPE_TELESCOPE || def.type == TYPE_LETTRE || def.type == TYPE_REMEDE)
+        else if (def.type == TYPE_DIVERS || def.type == TYPE_MATERIAU || def.type == TYPE_HERBE || def.type == TYPE_MINERAI)
         {
             aide = "Maj + clic : jeter";
         }
