@@ -467,9 +467,9 @@ public static class C_test {
         } else if (J.streq(scenario, "barriere")) {
             int s = (i - 6) / 50, k = (i - 6) % 50;
             if (s >= 0 && s < 4) {
-                if (k == 0) { C_archer.archer_teleporter(J.V3(test_entrees_ESS[s, 0], C_monde.hauteur(test_entrees_ESS[s, 0], test_entrees_ESS[s, 1]), test_entrees_ESS[s, 1]), test_entrees_ESS[s, 2]); }
+                if (k == 0) { C_archer.archer_teleporter(J.V3(departs_barriere[s, 0], C_monde.hauteur(departs_barriere[s, 0], departs_barriere[s, 1]), departs_barriere[s, 1]), departs_barriere[s, 2]); }
                 if (k > 2) { J.plat.touche[J.TJ(0)] = true; }
-                if (k == 49) { J.fprintf(J.stderr, "barrière %d : départ %.1f %.1f → arrivée %.1f %.1f\n", s, test_entrees_ESS[s, 0], test_entrees_ESS[s, 1], J.archer.pos.x, J.archer.pos.z); }
+                if (k == 49) { J.fprintf(J.stderr, "barrière %d : départ %.1f %.1f → arrivée %.1f %.1f\n", s, departs_barriere[s, 0], departs_barriere[s, 1], J.archer.pos.x, J.archer.pos.z); }
             }
         } else if (J.streq(scenario, "vise")) {
             if (i > 5) { J.plat.bouton[1] = true; }
@@ -1271,7 +1271,7 @@ public static class C_test {
         { -48f, -1522f, -2.3f, 9f } };
     private static int nb_maisons_ouvertes = 0;
     /// <summary>Départs du scénario « barriere » : x, z, cap.</summary>
-    private static readonly float[,] test_entrees_ESS = { { 280f, -45f, 0f }, { 313f, -30f, -1.5708f },
+    private static readonly float[,] departs_barriere = { { 280f, -45f, 0f }, { 313f, -30f, -1.5708f },
         { 255f, 0f, 1.5708f }, { 290f, 25f, 3.1416f } };
     private static int test_entrees_etape = 0;
     /// <summary>L'espèce que chaque PNJ donneur fait abattre, par cas ; -1 : objets à rapporter.</summary>
