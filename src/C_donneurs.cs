@@ -270,21 +270,21 @@ public static partial class C_donneurs
         d.cheveux = J.N(mo, sn.cheveux).mat;
 
         bool rouge = kt == 3 || kt == 4 || kt == 6;
-        v3 blanc = rouge ? J.RVB(0.62f, 0.07f, 0.05f) : J.RVB(0.88f, 0.70f, 0.22f);
-        v3 rouge_m = rouge ? J.RVB(0.90f, 0.72f, 0.24f) : J.RVB(0.65f, 0.09f, 0.07f);
+        v3 fond = rouge ? J.RVB(0.62f, 0.07f, 0.05f) : J.RVB(0.88f, 0.70f, 0.22f);
+        v3 meuble = rouge ? J.RVB(0.90f, 0.72f, 0.24f) : J.RVB(0.65f, 0.09f, 0.07f);
         int fig = kt == 3 ? 1 : 0;
-        armoiries(def.cle, ref blanc, ref rouge_m, ref fig);
+        armoiries(def.cle, ref fond, ref meuble, ref fig);
         if (maille)
         {
-            Materiau mh = M(blanc, 5, 12f); mh.double_face = true;
+            Materiau mh = M(fond, 5, 12f); mh.double_face = true;
             J.mo_piece(mo, rac, J.envoyer(C_silhouette.c_panneau_avant(0.25f, 1.55f, 0.50f, 0.015f, 0.022f, 0f)), mh, J.V3(0, 0, 0));
-            if (fig == 1) pentacle(mo, rac, J.V3(0, 1.30f, 0.155f), 0.075f, M(rouge_m, 5, 14f), -0.10f);
+            if (fig == 1) pentacle(mo, rac, J.V3(0, 1.30f, 0.155f), 0.075f, M(meuble, 5, 14f), -0.10f);
             else if (fig == 0)
             {
-                int lo = J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.060f, 0.080f, 0.012f, 16)), M(rouge_m, 5, 14f), J.V3(0, 1.30f, 0.152f));
+                int lo = J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.060f, 0.080f, 0.012f, 16)), M(meuble, 5, 14f), J.V3(0, 1.30f, 0.152f));
                 J.N(mo, lo).rot.x = -0.10f;
             }
-            else figure_tabard(mo, rac, fig, M(rouge_m, 5, 14f), J.V3(0, 1.30f, 0.153f), 1f);
+            else figure_tabard(mo, rac, fig, M(meuble, 5, 14f), J.V3(0, 1.30f, 0.153f), 1f);
         }
 
         if (kt == 0)
@@ -355,9 +355,9 @@ public static partial class C_donneurs
             int h = J.mo_piece(mo, rac, J.envoyer(J.c_cylindre(0.022f, 0.026f, 1f, 8, true)), bois, J.V3(0, 0, 0));
             v3 hf = J.add3(ori, J.mul3(p, 2.1f));
             J.mo_segment(mo, h, ori, hf);
-            int cheveux = J.mo_piece(mo, rac, J.envoyer(J.PROFIL(10, 3, new float[][] { J.K(0, 0.035f, 0.035f, 0.035f, 0), J.K(0.14f, 0.020f, 0.020f, 0.020f, 0), J.K(0.26f, 0.003f, 0.003f, 0.003f, 0) })), acier, J.V3(0, 0, 0));
-            J.N(mo, cheveux).libre = true;
-            J.N(mo, cheveux).basem = J.m4_mul(J.m4_translation(hf), J.m4_aligner_y(p));
+            int fer_lance = J.mo_piece(mo, rac, J.envoyer(J.PROFIL(10, 3, new float[][] { J.K(0, 0.035f, 0.035f, 0.035f, 0), J.K(0.14f, 0.020f, 0.020f, 0.020f, 0), J.K(0.26f, 0.003f, 0.003f, 0.003f, 0) })), acier, J.V3(0, 0, 0));
+            J.N(mo, fer_lance).libre = true;
+            J.N(mo, fer_lance).basem = J.m4_mul(J.m4_translation(hf), J.m4_aligner_y(p));
             int mech = J.mo_piece(mo, rac, J.envoyer(J.PROFIL(10, 3,
                            new float[][] { J.K(0, 0.012f, 0.012f, 0.012f, 0), J.K(0.16f, 0.025f, 0.025f, 0.025f, 0), J.K(0.22f, 0.050f, 0.050f, 0.050f, 0) })),
                                   M(J.RVB(0.85f, 0.80f, 0.65f), 0, 1f), J.V3(-0.19f, 0.98f, 0.10f));
@@ -365,42 +365,42 @@ public static partial class C_donneurs
         }
         else if (maille)
         {
-            v3 joue = J.add3(poing, J.mul3(p, 0.07f));
+            v3 pommeau = J.add3(poing, J.mul3(p, 0.07f));
             v3 omo = J.sub3(poing, J.mul3(p, 0.09f));
-            J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.028f, 0.028f, 0.028f, 12)), or, joue);
-            int avant = J.mo_piece(mo, rac, J.envoyer(J.c_cylindre(0.017f, 0.017f, 1f, 8, true)), cuir, J.V3(0, 0, 0));
-            J.mo_segment(mo, avant, omo, joue);
-            int braid = J.mo_piece(mo, rac, J.envoyer(J.c_boite(J.V3(0.22f, 0.035f, 0.040f))), or, J.V3(0, 0, 0));
-            J.N(mo, braid).libre = true;
-            J.N(mo, braid).basem = J.m4_mul(J.m4_translation(omo), J.m4_aligner_y(p));
-            int gobl = J.mo_piece(mo, rac, J.envoyer(J.c_boite(J.V3(0.05f, 1f, 0.012f))), acier, J.V3(0, 0, 0));
-            J.mo_segment(mo, gobl, omo, J.add3(ori, J.mul3(p, 0.02f)));
-            int tab = J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.30f, 0.38f, 0.030f, 24)), M(blanc, 3, 10f), J.V3(0, 1.15f, -0.240f));
+            J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.028f, 0.028f, 0.028f, 12)), or, pommeau);
+            int poignee = J.mo_piece(mo, rac, J.envoyer(J.c_cylindre(0.017f, 0.017f, 1f, 8, true)), cuir, J.V3(0, 0, 0));
+            J.mo_segment(mo, poignee, omo, pommeau);
+            int quillons = J.mo_piece(mo, rac, J.envoyer(J.c_boite(J.V3(0.22f, 0.035f, 0.040f))), or, J.V3(0, 0, 0));
+            J.N(mo, quillons).libre = true;
+            J.N(mo, quillons).basem = J.m4_mul(J.m4_translation(omo), J.m4_aligner_y(p));
+            int lame = J.mo_piece(mo, rac, J.envoyer(J.c_boite(J.V3(0.05f, 1f, 0.012f))), acier, J.V3(0, 0, 0));
+            J.mo_segment(mo, lame, omo, J.add3(ori, J.mul3(p, 0.02f)));
+            int tab = J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.30f, 0.38f, 0.030f, 24)), M(fond, 3, 10f), J.V3(0, 1.15f, -0.240f));
             J.N(mo, tab).rot.x = 0.08f;
             if (fig == 1)
             {
-                int lame = J.mo_pivot(mo, tab, J.V3(0, 0.020f, -0.028f));
-                J.N(mo, lame).rot.y = J.PI;
-                pentacle(mo, lame, J.V3(0, 0, 0), 0.17f, M(rouge_m, 3, 14f), 0f);
+                int pivot_blason = J.mo_pivot(mo, tab, J.V3(0, 0.020f, -0.028f));
+                J.N(mo, pivot_blason).rot.y = J.PI;
+                pentacle(mo, pivot_blason, J.V3(0, 0, 0), 0.17f, M(meuble, 3, 14f), 0f);
             }
             else if (fig == 0)
-                J.mo_piece(mo, tab, J.envoyer(J.c_ellipsoide(0.120f, 0.150f, 0.012f, 16)), M(rouge_m, 5, 14f), J.V3(0, 0.020f, -0.025f));
-            else figure_tabard(mo, tab, fig, M(rouge_m, 3, 14f), J.V3(0, 0.020f, -0.026f), 2.2f);
+                J.mo_piece(mo, tab, J.envoyer(J.c_ellipsoide(0.120f, 0.150f, 0.012f, 16)), M(meuble, 5, 14f), J.V3(0, 0.020f, -0.025f));
+            else figure_tabard(mo, tab, fig, M(meuble, 3, 14f), J.V3(0, 0.020f, -0.026f), 2.2f);
         }
         else
         {
-            int bras = J.mo_piece(mo, rac, J.envoyer(J.c_cylindre(0.030f, 0.030f, 1f, 8, true)), bois, J.V3(0, 0, 0));
-            v3 hand = J.add3(ori, J.mul3(p, 1.95f));
-            J.mo_segment(mo, bras, ori, hand);
+            int baton = J.mo_piece(mo, rac, J.envoyer(J.c_cylindre(0.030f, 0.030f, 1f, 8, true)), bois, J.V3(0, 0, 0));
+            v3 sommet_baton = J.add3(ori, J.mul3(p, 1.95f));
+            J.mo_segment(mo, baton, ori, sommet_baton);
             if (kt == 2 || femme)
             {
                 v3 lv = femme ? emeraude : J.RVB(0.35f, 0.9f, 0.45f);
                 Materiau em = J.mat_simple(lv);
                 em.emission = J.mul3(lv, 0.45f); em.brillant = true;
-                J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.045f, 0.055f, 0.045f, 14)), J.nouveau_mat(em), J.add3(hand, J.mul3(p, 0.04f)));
+                J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.045f, 0.055f, 0.045f, 14)), J.nouveau_mat(em), J.add3(sommet_baton, J.mul3(p, 0.04f)));
             }
             else
-                J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.035f, 0.040f, 0.035f, 12)), kt == 6 ? or : bois, J.add3(hand, J.mul3(p, 0.02f)));
+                J.mo_piece(mo, rac, J.envoyer(J.c_ellipsoide(0.035f, 0.040f, 0.035f, 12)), kt == 6 ? or : bois, J.add3(sommet_baton, J.mul3(p, 0.02f)));
         }
 
         d.construit = true;

@@ -45,7 +45,7 @@ public static partial class C_donneurs
     private static int a_rendre_ici(int j)
     {
         for (int i = 0; i < NB_DONNEURS; i++)
-            if (courante(i) != null && D[i].etat == 2 && receveur(i) == j) return i;
+            if (courante(i) != null && D[i].etat == Q_A_RENDRE && receveur(i) == j) return i;
         return -1;
     }
 
@@ -53,7 +53,7 @@ public static partial class C_donneurs
     public static bool donneur_a_quete(int i)    /* « ? » doré : une quête à donner, ou un compte rendu */
     {
         if (a_rendre_ici(i) >= 0) return true;   /* un compte rendu à entendre */
-        return courante(i) != null && D[i].etat == 0 && niveau_ok(i);
+        return courante(i) != null && D[i].etat == Q_DISPONIBLE && niveau_ok(i);
     }
 
     /* le suivi dans la liste de quêtes (une ligne active, complétée une fois l'objectif atteint) */
@@ -61,16 +61,16 @@ public static partial class C_donneurs
     private static void maj_suivi(int i)
     {
         QueteD q = courante(i);
-        if (q == null || (D[i].etat != 1 && D[i].etat != 2)) { C_hud.hud_cacher_quete(2 + i); return; }
+        if (q == null || (D[i].etat != Q_EN_COURS && D[i].etat != Q_A_RENDRE)) { C_hud.hud_cacher_quete(2 + i); return; }
         string[] d = new string[2];
         int rc = receveur(i);                                   /* chez qui il faut se rendre une fois fait */
         if (q.espece == -2) maj_suivi_l0 = tronquer(q.libelle, 999);  /* visite d'un lieu, remplie d'elle-même */
         else maj_suivi_l0 = tronquer(fmt("%s : %d / %d", q.libelle, MIN(D[i].compte, q.objectif), q.objectif), 999);
         d[0] = maj_suivi_l0;
-        if (D[i].etat == 2) { maj_suivi_l1 = tronquer(rc == i ? fmt("Retournez voir %s, %s", DEF[rc].court, DEF[rc].ou) : fmt("Allez voir %s, %s", DEF[rc].court, DEF[rc].ou), 999); d[1] = maj_suivi_l1; C_hud.hud_maj_quete(2 + i, q.titre, d, 2, true); }  /* réalisée : il faut se rendre chez le receveur */
+        if (D[i].etat == Q_A_RENDRE) { maj_suivi_l1 = tronquer(rc == i ? fmt("Retournez voir %s, %s", DEF[rc].court, DEF[rc].ou) : fmt("Allez voir %s, %s", DEF[rc].court, DEF[rc].ou), 999); d[1] = maj_suivi_l1; C_hud.hud_maj_quete(2 + i, q.titre, d, 2, true); }  /* réalisée : il faut se rendre chez le receveur */
         else { d[1] = q.lieu; C_hud.hud_maj_quete(2 + i, q.titre, d, 2, false); }
         v3 marque = q.zr > 0 ? V3(q.zx, 0, q.zz) : C_journal.lieu_espece(q.espece >= 0 ? q.espece : 4);
-        C_hud.hud_quete_details(2 + i, DEF[i].nom, q.offre, D[i].etat == 2 ? donneur_position(rc) : marque);
+        C_hud.hud_quete_details(2 + i, DEF[i].nom, q.offre, D[i].etat == Q_A_RENDRE ? donneur_position(rc) : marque);
     }
     /* objectif atteint : on le dit au joueur, il rentre à l'endroit indiqué (ou chez la figure) */
     private static void objectif_atteint(int i)
@@ -86,14 +86,14 @@ public static partial class C_donneurs
         for (int i = 0; i < NB_DONNEURS; i++)
         {
             QueteD q = courante(i);
-            if (q == null || D[i].etat != 1 || q.collecte != 0 || q.espece == -2) continue;
+            if (q == null || D[i].etat != Q_EN_COURS || q.collecte != 0 || q.espece == -2) continue;
             bool cpte;
             if (q.chef != 0) cpte = (e.chef == q.chef);
             else cpte = (q.espece < 0 || e.espece == q.espece) && !e.elite && !e.invoque && !e.allie;
             if (!cpte) continue;
             if (q.chef == 0 && q.zr > 0 && !e.instance && dist2d(e.pos.x, e.pos.z, q.zx, q.zz) > q.zr) continue;
             D[i].compte++;
-            if (D[i].compte >= q.objectif) { D[i].compte = q.objectif; D[i].etat = 2; objectif_atteint(i); }
+            if (D[i].compte >= q.objectif) { D[i].compte = q.objectif; D[i].etat = Q_A_RENDRE; objectif_atteint(i); }
             maj_suivi(i);
         }
     }
@@ -104,10 +104,10 @@ public static partial class C_donneurs
     {
         int i = parle_a; if (i < 0) return;
         QueteD q = courante(i);
-        D[i].etat = 1;
+        D[i].etat = Q_EN_COURS;
         D[i].compte = (q.collecte != 0) ? C_objets.inventaire_compter(q.collecte) : 0;
-        if (q.collecte != 0 && D[i].compte >= q.objectif) D[i].etat = 2;
-        if (q.espece == -2) { D[i].etat = 2; D[i].compte = 1; }     /* « allez voir » : le lieu suffit */
+        if (q.collecte != 0 && D[i].compte >= q.objectif) D[i].etat = Q_A_RENDRE;
+        if (q.espece == -2) { D[i].etat = Q_A_RENDRE; D[i].compte = 1; }     /* « allez voir » : le lieu suffit */
         maj_suivi(i);
         C_hud.hud_annoncer("Nouvelle quête : " + q.titre, 2.5f);
         C_son.son_interface(14, 0.6f);
@@ -118,7 +118,7 @@ public static partial class C_donneurs
         int i = parle_a; if (i < 0) return;
         QueteD q = courante(i);
         if (q.collecte != 0 && !C_objets.inventaire_retirer_objets(q.collecte, q.objectif))
-        { C_hud.hud_annoncer("Il vous manque des objets.", 1.6f); D[i].etat = 1; maj_suivi(i); return; }
+        { C_hud.hud_annoncer("Il vous manque des objets.", 1.6f); D[i].etat = Q_EN_COURS; maj_suivi(i); return; }
         C_hud.hud_cacher_quete(2 + i);   /* la quête va s'achever */
         C_hud.hud_annoncer("Quête terminée : " + q.titre, 3);
         C_son.son_interface(14, 1.0f);
@@ -126,9 +126,9 @@ public static partial class C_donneurs
         C_objets.objet_recu(recompense(q), fmt("quête de %s", DEF[i].court));
         int rc = receveur(i);
         D[i].index++;
-        D[i].etat = (D[i].index < DEF[i].nbq) ? 0 : 3;          /* 3 : plus de quête à venir */
+        D[i].etat = (D[i].index < DEF[i].nbq) ? Q_DISPONIBLE : Q_RENDUE;          /* 3 : plus de quête à venir */
         D[i].compte = 0;
-        if (D[i].index >= DEF[i].nbq) D[i].etat = 3;
+        if (D[i].index >= DEF[i].nbq) D[i].etat = Q_RENDUE;
         if (rc == i && D[i].index < DEF[i].nbq) donneur_parler(i);       /* la suivante, la série se fait sur place */
         else if (rc != i && donneur_a_quete(rc))
         { donneur_parler(rc); }                                          /* le compte rendu chez le receveur */
@@ -156,7 +156,7 @@ public static partial class C_donneurs
         if (q == null)                                /* plus de quête à donner */
         { Bouton[] b = { new Bouton("Fermer", null) }; C_hud.hud_dialogue(d.nom, d.apres, b, 1); return; }
         int e = D[i].etat;
-        if (e == 0)
+        if (e == Q_DISPONIBLE)
         {
             if (!niveau_ok(i))
             { donneur_parler_texte = fmt(d.trop_tot, q.niveau);
@@ -165,7 +165,7 @@ public static partial class C_donneurs
             Bouton[] b2 = { new Bouton("Accepter", () => accepter()), new Bouton("Refuser", null) };
             C_hud.hud_dialogue(d.nom, donneur_parler_texte, b2, 2); return;
         }
-        if (e == 1)
+        if (e == Q_EN_COURS)
         {
             int reste = q.objectif - MIN(D[i].compte, q.objectif);
             donneur_parler_texte = fmt(q.cours, reste, reste > 1 ? "s" : "");
@@ -189,13 +189,13 @@ public static partial class C_donneurs
             Donneur d = D[i];
             /* le compte d'objets récupérés (le joueur peut déposer ou reprendre) */
             QueteD q = courante(i);
-            if (q != null && q.collecte != 0 && (d.etat == 1 || d.etat == 2))
+            if (q != null && q.collecte != 0 && (d.etat == Q_EN_COURS || d.etat == Q_A_RENDRE))
             {
                 int nb = C_objets.inventaire_compter(q.collecte);
-                int ne = (nb >= q.objectif) ? 2 : 1;
+                int ne = (nb >= q.objectif) ? Q_A_RENDRE : Q_EN_COURS;
                 if (nb != d.compte || ne != d.etat)
                 {
-                    if (ne == 2 && d.etat == 1) objectif_atteint(i);
+                    if (ne == Q_A_RENDRE && d.etat == Q_EN_COURS) objectif_atteint(i);
                     d.compte = nb; d.etat = ne; maj_suivi(i);
                 }
             }
@@ -260,7 +260,7 @@ public static partial class C_donneurs
                 else
                     C_hud.etiquette_monde(t, "!", 0.64f, C4(1f, 0.82f, 0.15f, 1f), 1);
             }
-            else if (D[i].etat == 1 || (D[i].etat == 2 && receveur(i) != i))   /* en cours / à rendre plus loin */
+            else if (D[i].etat == Q_EN_COURS || (D[i].etat == Q_A_RENDRE && receveur(i) != i))   /* en cours / à rendre plus loin */
                 C_hud.etiquette_monde(add3(p, V3(0, 2.45f, 0)), "?", 0.64f, C4(0.65f, 0.65f, 0.62f, 1f), 1);
             C_hud.etiquette_monde(add3(p, V3(0, 2.18f, 0)), DEF[i].nom + "\n" + DEF[i].metier, 0.144f, C4(0.95f, 0.85f, 0.55f, 1f), 0);
         }
@@ -303,9 +303,9 @@ public static partial class C_donneurs
             int num = (t != null) ? C_sauvegarde.sauvegarde_valeur(t, fmt("%s_numero", DEF[i].cle), 0) : 0;
             int etat = (t != null) ? C_sauvegarde.sauvegarde_valeur(t, fmt("%s_etat", DEF[i].cle), 0) : 0;
             int compte = (t != null) ? C_sauvegarde.sauvegarde_valeur(t, fmt("%s_compte", DEF[i].cle), 0) : 0;
-            if (num < 0 || num > DEF[i].nbq || etat < 0 || etat > 3) { num = 0; etat = 0; compte = 0; }
-            if (num >= DEF[i].nbq) { num = DEF[i].nbq; etat = 3; }
-            else if (etat == 3) etat = 0;
+            if (num < 0 || num > DEF[i].nbq || etat < 0 || etat > Q_RENDUE) { num = 0; etat = Q_DISPONIBLE; compte = 0; }
+            if (num >= DEF[i].nbq) { num = DEF[i].nbq; etat = Q_RENDUE; }
+            else if (etat == Q_RENDUE) etat = Q_DISPONIBLE;
             D[i].index = num; D[i].etat = etat; D[i].compte = compte;
             maj_suivi(i);
         }
@@ -333,7 +333,7 @@ public static partial class C_donneurs
                     {
                         v3 pp = V3(q.zx + 2, 0, q.zz + 2); pp.y = C_monde.hauteur(pp.x, pp.z);
                         Ennemi e = (q.chef != 0) ? C_ennemis.ennemi_creer_elite(q.chef, pp, pp)
-                                                 : C_ennemis.ennemi_creer(q.espece >= 0 ? q.espece : 4, pp, pp);
+                                                 : C_ennemis.ennemi_creer(q.espece >= 0 ? q.espece : C_ennemis.SQUELETTE, pp, pp);
                         if (e == null) { fprintf(stderr, "  (plus de place pour une créature)\n"); break; }
                         C_ennemis.ennemi_blesser(e, 1e6f); donneurs_ennemi_abattu(e); e.actif = false;   /* libère la case pour la suivante */
                         if (q.chef != 0) break;   /* un chef, une mort */
@@ -341,8 +341,8 @@ public static partial class C_donneurs
                 donneurs_maj(0.01f);
                 int rc = receveur(i);
                 fprintf(stderr, "%-28s | %-36s | état %d (%s) | à rendre chez %s, « ? » %d\n", DEF[i].court, q.titre, D[i].etat,
-                        D[i].etat == 2 ? "à rendre" : "en cours", DEF[rc].court, donneur_a_quete(rc));
-                if (D[i].etat != 2) break;      /* objectif non atteint : le rapport s'arrête là */
+                        D[i].etat == Q_A_RENDRE ? "à rendre" : "en cours", DEF[rc].court, donneur_a_quete(rc));
+                if (D[i].etat != Q_A_RENDRE) break;      /* objectif non atteint : le rapport s'arrête là */
                 parle_a = i; rendre(); C_hud.hud_fermer_dialogue();
             }
             fprintf(stderr, "  => %s : %d / %d quêtes rendues\n", DEF[i].court, D[i].index, DEF[i].nbq);
@@ -364,7 +364,7 @@ public static partial class C_donneurs
         C_monde.monde_camps_rapport();
         int lunette = -1;
         for (int i = 0; i < NB_DONNEURS; i++) if (DEF[i].cle == "lunette") lunette = i;
-        D[lunette].index = 5; D[lunette].etat = 0; D[lunette].compte = 0;
+        D[lunette].index = 5; D[lunette].etat = Q_DISPONIBLE; D[lunette].compte = 0;
         int n = 0;
         /* les chaînes « blaise » d'abord, puis toutes celles à partir de la lunette */
         List<int> chaines = new List<int>();
@@ -393,7 +393,7 @@ public static partial class C_donneurs
                     for (int k = 0; k < 8; k++)
                     {
                         float x = q.zx + cosf_(k * 0.8f) * 25, z = q.zz + sinf_(k * 0.8f) * 25;
-                        Ennemi e = C_ennemis.ennemi_creer(0, V3(x, C_monde.hauteur(x, z), z), V3(0, 0, 0));
+                        Ennemi e = C_ennemis.ennemi_creer(C_ennemis.SANGLIER, V3(x, C_monde.hauteur(x, z), z), V3(0, 0, 0));
                         if (e != null) e.niveau = q.niveau;
                     }
                     for (int mort = 0; mort < 2 && ob == 0; mort++)
@@ -412,7 +412,7 @@ public static partial class C_donneurs
                             e.nb_butin = 0; e.deniers = 0;
                         }
                     /* nettoyage : les créatures posées ne doivent pas faire tache dans la scène */
-                    for (int j = 0; j < MAX_ENNEMIS; j++) if (ennemis[j].actif && ennemis[j].espece == 0
+                    for (int j = 0; j < MAX_ENNEMIS; j++) if (ennemis[j].actif && ennemis[j].espece == C_ennemis.SANGLIER
                             && dist2d(ennemis[j].pos.x, ennemis[j].pos.z, q.zx, q.zz) < 40f) ennemis[j].actif = false;
                     srcq = fmt("objet %d : %d sur %d dépouilles", q.collecte, ob, dl);
                     if (ob == 0) t30_erreur(fmt("l'objet %d ne tombe sur aucune créature du lieu", q.collecte), q.titre);
@@ -450,7 +450,7 @@ public static partial class C_donneurs
                     {
                         v3 pp = V3(q.zx + 2, 0, q.zz + 2); pp.y = C_monde.hauteur(pp.x, pp.z);
                         Ennemi e = (q.chef != 0) ? C_ennemis.ennemi_creer_elite(q.chef, pp, pp)
-                                                 : C_ennemis.ennemi_creer(q.espece >= 0 ? q.espece : 4, pp, pp);
+                                                 : C_ennemis.ennemi_creer(q.espece >= 0 ? q.espece : C_ennemis.SQUELETTE, pp, pp);
                         if (e == null) { t30_erreur("plus de place pour une créature", q.titre); break; }
                         C_ennemis.ennemi_blesser(e, 1e6f);
                         donneurs_ennemi_abattu(e);            /* le même chemin que le joueur */
@@ -462,7 +462,7 @@ public static partial class C_donneurs
                 donneurs_maj(0.01f);   /* le compte vient de l'inventaire (collecte) */
                 int rc = receveur(i);
                 int rec = recompense(q);     /* les comptes ci-dessous écrasent le sac */
-                if (D[i].etat != 2) { t30_erreur(fmt("objectif non atteint (état %d, %d / %d)", D[i].etat, D[i].compte, q.objectif), q.titre); break; }
+                if (D[i].etat != Q_A_RENDRE) { t30_erreur(fmt("objectif non atteint (état %d, %d / %d)", D[i].etat, D[i].compte, q.objectif), q.titre); break; }
                 if (C_objets.objet(rec) == null) t30_erreur(fmt("récompense %d inconnue", rec), q.titre);
                 if (rc != i && a_rendre_ici(rc) != i) t30_erreur("le receveur ne la voit pas", q.titre);
                 if (rc != i && donneur_absent(rc)) t30_erreur("le receveur n'est pas là", q.titre);
