@@ -38,14 +38,14 @@ public static class C_pnj
     private static readonly Quete[] quetes = new Quete[]
     {
         new Quete { titre = "La chasse de Sire Keu",
-            cible = 0, libelle = "Sangliers abattus",
+            cible = C_ennemis.SANGLIER, libelle = "Sangliers abattus",
             objectif = 10, xp = 400,
             offre = "Archer ! Le banquet de la Pentecôte approche et les cuisines de Camelot sont vides. Les sangliers de Brocéliande pullulent autour de Camelot : ils retournent les jardins jusqu'au pied des remparts.\n\nAbats-en dix, et le roi Arthur entendra parler de toi.",
             cours = "Encore %d sanglier%s, archer. Les broches de Camelot n'attendent pas !",
             fin = "Dix sangliers ! Les broches tourneront toute la nuit et Camelot chantera ton nom.",
             lieu = "Autour de Camelot", objet = 22 },
         new Quete { titre = "Les pillards de Brocéliande",
-            cible = 1, libelle = "Gobelins abattus",
+            cible = C_ennemis.GOBELIN, libelle = "Gobelins abattus",
             objectif = 10, xp = 700,
             offre = "Ta flèche est sûre, archer. J'ai une tâche plus rude à te confier.\n\nUne bande de gobelins a dressé son camp à l'est d'ici, avant le cercle de pierres. Ces pillards détroussent les convois de Camelot et ont volé les tonneaux du banquet !\n\nVa à leur camp et abats-en dix. Méfie-toi : ils frappent fort et attaquent en bande.",
             cours = "Encore %d gobelin%s. Leur camp est à l'est de Camelot : suis la route de l'est.",
@@ -77,8 +77,8 @@ public static class C_pnj
         rotation = rot;
 
         Materiau robe = mat_motif(M(0.12f, 0.22f, 0.52f), 1, 7f);
-        Materiau cuir = mat_motif(M(0.86f, 0.66f, 0.16f), 5, 12f);
-        Materiau fer = mat_motif(M(0.30f, 0.19f, 0.11f), 2, 6f);
+        Materiau drap_tabard = mat_motif(M(0.86f, 0.66f, 0.16f), 5, 12f);
+        Materiau cuir = mat_motif(M(0.30f, 0.19f, 0.11f), 2, 6f);
         Materiau cape_mat = mat_motif(M(0.45f, 0.10f, 0.10f), 1, 5f);
         cape_mat.double_face = true; cape_mat.souple = true; cape_mat.souple_haut = 0f; cape_mat.souple_long = 1.4f;
         mt_cape = cape_mat;
@@ -92,9 +92,9 @@ public static class C_pnj
         s.poil = RVB(0.50f, 0.48f, 0.46f);
         s.iris = RVB(0.36f, 0.44f, 0.56f);
         s.barbe = 2; s.cheveux_long = 0.12f;
-        s.robe = robe; s.ceinture = fer;
+        s.robe = robe; s.ceinture = cuir;
         s.cape = cape_mat; s.cape_longueur = 1.55f;
-        s.chaussures = fer;
+        s.chaussures = cuir;
         s.ampleur = 0.02f;
         // Les bras croisés
         s.epaule = new v3[] { V3(-0.28f, 0f, 0.12f), V3(-0.28f, 0f, -0.12f) };
@@ -106,26 +106,25 @@ public static class C_pnj
         C_silhouette.mo_silhouette(mo, -1, s, n);
         int racine = n.racine;
         racine_keu = racine; tete = n.tete; visage = n.visage; mt_cheveux = N(mo, n.cheveux).mat;
-        Materiau mt_fer60 = or;
 
         // Panneaux avant de sa robe
-        Materiau robe_d = nouveau_mat(mt_fer60); robe_d.double_face = true;
-        Materiau tab_d = cuir; tab_d.double_face = true;
+        Materiau robe_d = nouveau_mat(or); robe_d.double_face = true;
+        Materiau tab_d = drap_tabard; tab_d.double_face = true;
         mo_piece(mo, racine, envoyer(C_silhouette.c_panneau_avant(0.27f, 1.56f, 0.45f, 0.02f, 0.020f, 0f)), robe_d, V3(0,0,0));
         mo_piece(mo, racine, envoyer(C_silhouette.c_panneau_avant(0.24f, 1.55f, 0.46f, 0.02f, 0.024f, 0f)), tab_d, V3(0,0,0));
         mo_piece(mo, racine, envoyer(c_ellipsoide(0.200f, 0.055f, 0.125f, 28)), peau, V3(0f, 1.635f, -0.012f));
         // Une rangée de perles dorées en arc autour du cou
-        Maillage bouc = envoyer(c_ellipsoide(0.012f, 0.007f, 0.007f, 10));
+        Maillage m_perle = envoyer(c_ellipsoide(0.012f, 0.007f, 0.007f, 10));
         for (int bo = 0; bo <= 14; bo++)
         {
             float ang = -1.15f + 2.30f * bo / 14f;
             v3 pb = V3(sinf_(ang) * 0.17f, 1.42f + 0.17f * (1f - cosf_(ang)), 0.085f + 0.075f * cosf_(ang));
-            int ib = mo_piece(mo, racine, bouc, mt_fer60, pb);
+            int ib = mo_piece(mo, racine, m_perle, or, pb);
             N(mo, ib).rot = V3(0f, -ang * 0.9f, ang * 0.5f + (bo & 1) * 0.6f);
         }
         // Un médaillon doré sur la poitrine
-        int notable = mo_piece(mo, racine, envoyer(c_cylindre(0.032f, 0.032f, 0.008f, 24, true)), mt_fer60, V3(0, 1.40f, 0.168f));
-        N(mo, notable).rot.x = 1.5707964f;
+        int medaillon = mo_piece(mo, racine, envoyer(c_cylindre(0.032f, 0.032f, 0.008f, 24, true)), or, V3(0, 1.40f, 0.168f));
+        N(mo, medaillon).rot.x = 1.5707964f;
         mo_piece(mo, racine, envoyer(c_ellipsoide(0.016f, 0.016f, 0.006f, 16)), robe, V3(0, 1.40f, 0.173f));
     }
 
