@@ -106,7 +106,7 @@ public static class C_dame
             lieu = "Sangliers de la forêt, puis retour au lac" },
         new QueteDame{
             titre = "Le Val sans Retour", libelle = "Bréhus vaincu", objectif = 1,
-            xp = 5000, objet = 53, collecte = 0, niveau = 10, cible = 7,
+            xp = 5000, objet = 53, collecte = 0, niveau = 10, cible = C_ennemis.BREHUS,
             offre = "Écoute-moi bien, archer. Sous la falaise de la lande s'ouvrent " +
                     "les catacombes du Val sans Retour. Ma sœur Morgane y a enfermé " +
                     "jadis les chevaliers félons… et leur maître, Bréhus sans Pitié, " +
@@ -182,9 +182,9 @@ public static class C_dame
 
     static bool disponible()
     {
-        int e = 0, j = 0, n = 0;
-        pnj_etat(ref e, ref j, ref n);
-        return e >= 1 && j == 3;
+        int index_keu = 0, etat_keu = 0, abattus_keu = 0;
+        pnj_etat(ref index_keu, ref etat_keu, ref abattus_keu);
+        return index_keu >= 1 && etat_keu == 3;
     }
 
     /// <summary>Il reste une quête à donner et l'archer a le niveau pour l'entamer.</summary>
@@ -218,7 +218,7 @@ public static class C_dame
             lignes[1] = q.lieu;
             hud_maj_quete(1, q.titre, lignes, 2, false);
         }
-        hud_quete_details(1, NOM, q.offre, (etat == D_A_RENDRE) ? position : lieu_espece(q.cible == -2 ? 1 : (q.cible == -1 ? 0 : q.cible)));
+        hud_quete_details(1, NOM, q.offre, (etat == D_A_RENDRE) ? position : lieu_espece(q.cible == -2 ? C_ennemis.GOBELIN : (q.cible == -1 ? C_ennemis.SANGLIER : q.cible)));
     }
 
     public static void dame_maj(float dt)
@@ -315,8 +315,8 @@ public static class C_dame
         for (float t = 0; t < 30f; t += 0.1f)
         {
             v3 s = sub3(add3(o, mul3(d, t)), position);
-            float r2 = sqrtf_(s.x * s.x + s.z * s.z);
-            if (r2 < 0.5f && s.y > 0 && s.y < 2.4f) return true;
+            float r = sqrtf_(s.x * s.x + s.z * s.z);
+            if (r < 0.5f && s.y > 0 && s.y < 2.4f) return true;
         }
         return false;
     }
@@ -360,17 +360,17 @@ public static class C_dame
     {
         if (!disponible())
         {
-            var vous = new[] { new Bouton("Fermer", null) };
+            var boutons = new[] { new Bouton("Fermer", null) };
             hud_dialogue(NOM, "Les eaux me disent que tu es encore jeune dans " +
                          "Brocéliande, archer. Aide d'abord Sire Keu, devant la " +
-                         "vieille tour ; ensuite, reviens me voir.", vous, 1);
+                         "vieille tour ; ensuite, reviens me voir.", boutons, 1);
             return;
         }
         if (index_q >= NBQ)
         {
-            var vous = new[] { new Bouton("Fermer", null) };
+            var boutons = new[] { new Bouton("Fermer", null) };
             hud_dialogue(NOM, "Ton cœur est droit, archer. Un jour, le roi viendra " +
-                         "chercher l'épée dans le roc… et tu seras à ses côtés.", vous, 1);
+                         "chercher l'épée dans le roc… et tu seras à ses côtés.", boutons, 1);
             return;
         }
         QueteDame q = QUETES[index_q];
@@ -386,8 +386,8 @@ public static class C_dame
                         "Dodinel chasse les loups au sud-ouest, Sire Yvain guette les " +
                         "brigands à l'est du lac, et Blaise l'ermite veille sur la " +
                         "lande, au nord.", QUETES[index_q].niveau);
-                    Bouton[] vous = new[] { new Bouton("Fermer", null) };
-                    hud_dialogue(NOM, dame_parler_texte, vous, 1);
+                    Bouton[] boutons = new[] { new Bouton("Fermer", null) };
+                    hud_dialogue(NOM, dame_parler_texte, boutons, 1);
                     break;
                 }
                 dame_parler_texte = fmt("%s\n\nRécompense : %d points d'expérience " +
@@ -438,7 +438,7 @@ public static class C_dame
     }
     public static void dame_restaurer(int i, int e, int c)
     {
-        if (i < 0 || i > NBQ || e < 0 || e > 3) { i = 0; e = 0; c = 0; }
+        if (i < 0 || i > NBQ || e < 0 || e > D_RENDUE) { i = 0; e = D_DISPONIBLE; c = 0; }
         index_q = i; etat = e; compte = c;
         if(index_q < NBQ && (etat == D_EN_COURS || etat == D_A_RENDRE))
         {
