@@ -45,7 +45,7 @@ public static class C_butin {
         for (int i = 0; i < MAX_ENNEMIS; i++) {
             Ennemi e = ennemis[i];
             if (!ennemi_a_butin(e)) continue;
-            float r = e.espece == 0 ? 0.65f : 0.55f;
+            float r = e.espece == SANGLIER ? 0.65f : 0.55f;
             v3 c = add3(e.pos, V3(0, 0.3f, 0));
             v3 oc = sub3(o, c);
             float b = dot3(oc, d);
@@ -82,7 +82,7 @@ public static class C_butin {
 
     public static void butin_fermer() {
         if (cible == null) return;
-        if (cible != null && cible.actif && !ennemi_a_butin(cible) && cible.etat == 8)
+        if (cible != null && cible.actif && !ennemi_a_butin(cible) && cible.etat == E_DYING)
             cible.temps_mort = minf(cible.temps_mort, 10f);
         cible = null;
         plat_capturer_souris(!fiche_ouverte);

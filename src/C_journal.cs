@@ -15,12 +15,12 @@ static float hasard_entre(float a, float b) { return a + (b - a) * hasard(); }
 // Le lieu sur la carte, par espèce.
 public static v3 lieu_espece(int espece) {
     switch (espece) {
-        case 0: return J.V3(350, 0, 140);
-        case 1: return J.V3(160, 0, 124);
-        case 2: return J.V3(208, 0, -156);
-        case 3: return J.V3(-224, 0, -104);
-        case 9: return J.V3(-165, 0, -715);
-        case 10: return J.V3(170, 0, -835);
+        case C_ennemis.SANGLIER: return J.V3(350, 0, 140);
+        case C_ennemis.GOBELIN: return J.V3(160, 0, 124);
+        case C_ennemis.LOUP_GRIS: return J.V3(208, 0, -156);
+        case C_ennemis.BRIGAND: return J.V3(-224, 0, -104);
+        case C_ennemis.OURS: return J.V3(-165, 0, -715);
+        case C_ennemis.CHEVALIER: return J.V3(170, 0, -835);
         default: return J.V3(48, 0, 322);
     }
 }

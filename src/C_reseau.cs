@@ -455,7 +455,7 @@ public static class C_reseau
             C_archer.corps_habiller(d.corps, equipement);
             Array.Copy(equipement, d.eq_corps, 12);
         }
-        d.anim.classe = J.MIN(d.profil.classe, 2);
+        d.anim.classe = J.MIN(d.profil.classe, C_archer.NB_CLASSES - 1);
     }
 
     private static void recu(byte[] donnees, int taille)
@@ -797,7 +797,7 @@ public static class C_reseau
             if (visible(distant) && !(J.dist2d(distant.pos.x, distant.pos.z, J.archer.pos.x, J.archer.pos.z) > 60f))
             {
                 C_hud.etiquette_monde(J.add3(distant.pos, J.V3(0f, 2.3f, 0f)),
-                    J.fmt("%s\n%s  ·  niv. %d", distant.profil.nom, C_archer.nom_classe(J.MIN(distant.profil.classe, 2)), distant.profil.niveau),
+                    J.fmt("%s\n%s  ·  niv. %d", distant.profil.nom, C_archer.nom_classe(J.MIN(distant.profil.classe, C_archer.NB_CLASSES - 1)), distant.profil.niveau),
                     0.15f, J.C4(0.45f, 0.75f, 1f, 1f), 0);
             }
         }
