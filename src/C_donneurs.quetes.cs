@@ -268,7 +268,7 @@ public static partial class C_donneurs
     public static int donneur_a_portee()
     {
         for (int i = 0; i < NB_DONNEURS; i++)
-            if (!donneur_absent(i) && len3(sub3(archer.pos, position_de(i))) < 6f) return i;
+            if (!donneur_absent(i) && len3(sub3(archer.pos, position_de(i))) < PORTEE) return i;
         return -1;
     }
     public static int donneur_vise(v3 o, v3 d)
