@@ -6,7 +6,7 @@ using UnityEngine;
 public static partial class J
 {
     // ---- constantes ----
-    public const float PI = 3.14159265f, TAU = 6.2831853f, HALF_PI = PI / 2, MP_PI = PI;
+    public const float PI = 3.14159265f, TAU = 6.2831853f, HALF_PI = PI / 2;
     public const int MAX_ENNEMIS = 640;
     public const int T_F11 = 87;                        // code de la touche F11 (construire_codes)
     public const float EXPO_ACES = 0.5f;
@@ -455,7 +455,7 @@ public static partial class J
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static float angle_vers(float de, float vers)
     {
-        float d = (float)((vers-de + PI) % TAU);
+        float d = (vers-de + PI) % TAU;
         if(d<0f) d+=TAU;
         return d-PI;
     }

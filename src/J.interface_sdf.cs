@@ -59,7 +59,7 @@ public static partial class J
             const float SAT = 0.5f;
             ciel0 = new v3(lumciel * SAT * 0.96f + ciel0.x * (1.0f - SAT), lumciel * SAT * 1.0f + ciel0.y * (1.0f - SAT), lumciel * SAT * 1.08f + ciel0.z * (1.0f - SAT));
         var hsl = new SphericalHarmonicsL2();       // éclairage diffus du ciel et du sol
-            v3 teinte = mul3(add3(ciel0, sol0), EXPO_ACES);
+            v3 teinte = mul3(add3(ciel0, sol0), 0.5f);
             hsl.AddAmbientLight(new Color(sol0.x * 0.7f, sol0.y * 0.7f, sol0.z * 0.7f));
             v3 dir = mul3(sub3(ciel0, sol0), 0.7f);
             hsl.AddDirectionalLight(Vector3.up, new Color(maxf(dir.x, 0), maxf(dir.y, 0), maxf(dir.z, 0)), 1.0f);
@@ -439,11 +439,11 @@ public static partial class J
         int ny = (int)Mathf.Ceiling((maxi.y - mini.y) / h) + 1;
         int nz = (int)Mathf.Ceiling((maxi.z - mini.z) / h) + 1;
         int I(int i, int j, int k) { return (i * ny + j) * nz + k; }
-        var troue = new float[nx * ny * nz];
+        var valeurs = new float[nx * ny * nz];
         for (int i = 0; i < nx; i++)
             for (int j = 0; j < ny; j++)
                 for (int k = 0; k < nz; k++)
-                    troue[I(i, j, k)] = f(V3(mini.x + i * h, mini.y + j * h, mini.z + k * h));
+                    valeurs[I(i, j, k)] = f(V3(mini.x + i * h, mini.y + j * h, mini.z + k * h));
         int cx = nx - 1, cy = ny - 1, cz = nz - 1;
         int C(int i, int j, int k) { return (i * cy + j) * cz + k; }
         var sommet = new int[cx * cy * cz];
@@ -458,14 +458,14 @@ public static partial class J
                     for (int num = 0; num < 8; num++)
                     {
                         int db = num & 1, dh = (num >> 1) & 1, dr = (num >> 2) & 1;
-                        float v1 = troue[I(i + db, j + dh, k + dr)];
+                        float v1 = valeurs[I(i + db, j + dh, k + dr)];
                         for (int axe = 0; axe < 3; axe++)
                         {
                             int b2 = db, h2 = dh, r2 = dr;
                             if (axe == 0) { if (db == 1) continue; b2 = 1; }
                             else if (axe == 1) { if (dh == 1) continue; h2 = 1; }
                             else { if (dr == 1) continue; r2 = 1; }
-                            float v2 = troue[I(i + b2, j + h2, k + r2)];
+                            float v2 = valeurs[I(i + b2, j + h2, k + r2)];
                             if ((v1 < 0.0f) != (v2 < 0.0f))
                             {
                                 float u = v1 / (v1 - v2); // u ∈ [0, 1[ sur l'arête, selon le signe
@@ -487,12 +487,12 @@ public static partial class J
             for (int j = 0; j < ny; j++)
                 for (int k = 0; k < nz; k++)
                 {
-                    float v1 = troue[I(i, j, k)];
+                    float v1 = valeurs[I(i, j, k)];
                     for (int axe = 0; axe < 3; axe++)
                     {
                         int bi = i + (axe == 0 ? 1 : 0), bj = j + (axe == 1 ? 1 : 0), bk = k + (axe == 2 ? 1 : 0);
                         if (bi >= nx || bj >= ny || bk >= nz) continue;
-                        float v2 = troue[I(bi, bj, bk)];
+                        float v2 = valeurs[I(bi, bj, bk)];
                         if ((v1 < 0.0f) == (v2 < 0.0f)) continue;
                         int ex = (axe + 1) % 3, ey = (axe + 2) % 3;
                         var quad = new int[4];
@@ -545,11 +545,11 @@ public static partial class J
             }
         }
         // pouce : déplié, il s'écarte de l'index ; serré, il rejoint une pose fixe
-        v3 qouce = V3(-0.028f, -0.028f, 0.006f);
+        v3 pouce_base = V3(-0.028f, -0.028f, 0.006f);
         var qa = new v3[4];
-        qa[0] = qouce;
+        qa[0] = pouce_base;
         {
-            v3 sens = norm3(V3(-0.42f, NIVEAU_MER, 0.42f));
+            v3 sens = norm3(V3(-0.42f, -0.8f, 0.42f));
             float[] plis_p = { 0f, 0.18f, 0.15f };
             float[] mms = { 0.038f, 0.032f, 0.026f };
             for (int s = 0; s < 3; s++)
@@ -558,7 +558,7 @@ public static partial class J
                 qa[s + 1] = add3(qa[s], mul3(sens, mms[s]));
             }
         }
-        var pouce1 = new v3[] { qouce, V3(-0.02f, -0.064f, 0.021f), V3(-0.002f, -0.087f, 0.033f), V3(0.02f, -0.093f, 0.035f) };
+        var pouce1 = new v3[] { pouce_base, V3(-0.02f, -0.064f, 0.021f), V3(-0.002f, -0.087f, 0.033f), V3(0.02f, -0.093f, 0.035f) };
         float[,] rayons = { { 0.0135f, 0.0115f }, { 0.0115f, 0.0102f }, { 0.0102f, 0.0092f } };
         for (int s = 0; s < 3; s++) segs.Add(new SdSeg { a = lerp3(qa[s], pouce1[s], h), b = lerp3(qa[s + 1], pouce1[s + 1], h), r1 = rayons[s, 0], r2 = rayons[s, 1], k = s == 0 ? 0.012f : 0.003f });
         return segs.ToArray();

@@ -247,10 +247,10 @@ public static partial class J
     {
         return p.x > 950f;
     }
-    public static bool est_boss(int espece) { return espece == 7 || espece == 11; }
+    public static bool est_boss(int espece) { return espece == C_ennemis.BREHUS || espece == C_ennemis.ACCOLON; }
     public static bool ennemi_a_butin(Ennemi e)
     {
-        return e != null && e.actif && e.etat == 8 && (e.nb_butin > 0 || e.deniers > 0);
+        return e != null && e.actif && e.etat == C_ennemis.E_DYING && (e.nb_butin > 0 || e.deniers > 0);
     }
     static Ennemi[] creer_ennemis()
     {
@@ -266,7 +266,7 @@ public static partial class J
     }
     public static bool ennemi_vivant(Ennemi e)
     {
-        return e != null && e.actif && e.etat != 8;
+        return e != null && e.actif && e.etat != C_ennemis.E_DYING;
     }
     public static bool ennemi_hostile(Ennemi e)
     {
@@ -631,11 +631,11 @@ public static partial class J
         }
         if (bouchons)
         {
-            for (int bak = 0; bak < 2; bak++)
+            for (int bouchon = 0; bouchon < 2; bouchon++)
             {
-                float yy = bak != 0 ? h / 2f : -h / 2f;
-                float rr = bak != 0 ? haut : bas;
-                v3 n = V3(0f, bak != 0 ? 1f : -1f, 0f);
+                float yy = bouchon != 0 ? h / 2f : -h / 2f;
+                float rr = bouchon != 0 ? haut : bas;
+                v3 n = V3(0f, bouchon != 0 ? 1f : -1f, 0f);
                 if (!(rr <= 0f))
                 {
                     uint cz = c_sommet(c, V3(0f, yy, 0f), n, BLANC);
@@ -744,7 +744,7 @@ public static partial class J
             return -0.27f + (y + 0.44f) * 1.05f;
         if (y >= -0.84f)
             return -0.48f + (y + 0.64f) * 1.5999999f;
-        return NIVEAU_MER + (y + 0.84f) * 1.25f;
+        return -0.8f + (y + 0.84f) * 1.25f;
     }
     static float masque_cheveux(v3 d)
     {
@@ -765,22 +765,22 @@ public static partial class J
         if (forme_barbe == 1)
         {
             /* bouc : pointe prolongée par un trait vertical */
-            float chez = MathF.Max(d.z, 0f);
+            float devant = MathF.Max(d.z, 0f);
             m = MathF.Max(lisere * gauss(d.x / 0.17f),
-                lisser(-0.44f, -0.56f, d.y) * gauss(d.x / 0.26f) * chez);
+                lisser(-0.44f, -0.56f, d.y) * gauss(d.x / 0.26f) * devant);
         }
         else if (forme_barbe == 3)
         {
             /* moustache, favoris et collier bas */
-            float chez = MathF.Max(d.z, 0f);
-            float levre = gauss((d.y + 0.345f) / 0.05f) * gauss(d.x / 0.24f) * chez;
+            float devant = MathF.Max(d.z, 0f);
+            float levre = gauss((d.y + 0.345f) / 0.05f) * gauss(d.x / 0.24f) * devant;
             float favoris = gauss((MathF.Abs(d.x) - 0.2f) / 0.05f)
-                * lisser(-0.34f, -0.42f, d.y) * lisser(-0.66f, -0.56f, d.y) * chez;
-            float collier = 0.65f * lisser(-0.5f, NIVEAU_EAU, d.y) * gauss(d.x / 0.45f) * chez;
+                * lisser(-0.34f, -0.42f, d.y) * lisser(-0.66f, -0.56f, d.y) * devant;
+            float collier = 0.65f * lisser(-0.5f, -0.6f, d.y) * gauss(d.x / 0.45f) * devant;
             /* jugulaire : bord qui remonte latéralement le long de la mâchoire */
             float y0 = lerpf(-0.34f, -0.04f, lisser(0.25f, 0.85f, MathF.Abs(d.x)));
             float jugulaire = 0.18f * lisser(y0 + 0.02f, y0 - 0.06f, d.y)
-                * lisser(NIVEAU_MARAIS, 0.2f, d.z);
+                * lisser(-0.35f, 0.2f, d.z);
             m = MathF.Max(MathF.Max(MathF.Max(levre, 0.7f * favoris), collier), jugulaire);
         }
         else
@@ -799,10 +799,10 @@ public static partial class J
     static float masque_levres(v3 d)
     {
         d = d_visage(d);
-        float chez = MathF.Max(d.z, 0f);
+        float devant = MathF.Max(d.z, 0f);
         float y = visage_y(d.y);
         return MathF.Min(1f, 1.7f * gauss(d.x / 0.22f)
-            * gauss((y + 0.48f) / 0.06f) * chez * chez);
+            * gauss((y + 0.48f) / 0.06f) * devant * devant);
     }
     public static v3 tete_forme(v3 d)
     {
@@ -810,7 +810,7 @@ public static partial class J
     }
     static v3 tete_noeud(int i, int j, v3 d)
     {
-        return mul3(tt_axe(d), tt_cour.r[i * 265 + j] + tete_relief(d));
+        return mul3(tt_axe(d), tt_cour.r[i * TT_J + j] + tete_relief(d));
     }
     public static v3 direction(float th, float ph)
     {

@@ -232,7 +232,7 @@ public static partial class J {
 			// La molette : ses anciennes unités sont des crans de 120
 			float molette = Mouse.current.scroll.ReadValue().y;
 			if (Mathf.Abs(molette) >= 10) {
-				molette /= CHATEAU_DEMI;
+				molette /= 120f;
 			}
 			plat.molette = molette;
 			Vector2 deplacement = Mouse.current.delta.ReadValue();

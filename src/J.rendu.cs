@@ -84,7 +84,7 @@ public static partial class J {
         }
         else if (mode == 1 || mode == 2 || mode == 4)
             x = new Vector4(m.tex - 1, m.tex_echelle > 0 ? m.tex_echelle : 0.4f,
-                            m.tex_relief  > 0 ? m.tex_relief  : 1f, m.tex_teinte > 0 ? m.tex_teinte : J.EXPO_ACES);
+                            m.tex_relief  > 0 ? m.tex_relief  : 1f, m.tex_teinte > 0 ? m.tex_teinte : 0.5f);
         else if (mode == 3) x = new Vector4(10, 0, 1, 0);   // les couches du sol
         u.SetFloat("_TexMode", mode);
         u.SetVector("_Tex", x);
@@ -460,7 +460,7 @@ public static partial class J {
             cam_portrait.clearFlags = CameraClearFlags.SolidColor;
             cam_portrait.backgroundColor = new Color(0, 0, 0, 0);   // fond transparent
             cam_portrait.cullingMask = 0;                           // seuls les maillages tracés pour elle
-            cam_portrait.depth = HAMEAU_Z;
+            cam_portrait.depth = -10f;
             cam_portrait.nearClipPlane = 0.05f;
             cam_portrait.farClipPlane = 60f;
             var cd = cam_portrait.GetUniversalAdditionalCameraData();
@@ -556,7 +556,7 @@ public static partial class J {
 
         // URP : distance et qualité des ombres
         if (GraphicsSettings.currentRenderPipeline is UniversalRenderPipelineAsset pipe) {
-            pipe.shadowDistance = LAC_MORT_R;
+            pipe.shadowDistance = 156f;
             pipe.shadowCascadeCount = 4;
             pipe.mainLightShadowmapResolution = 4096;
             pipe.supportsHDR = true;

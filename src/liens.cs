@@ -159,7 +159,7 @@ public static class C_liens
         J.dessiner(m_rune_v, mt, J.m4_mul(baseM, J.m4_translation(J.V3(0, 1.25f, 0.40f))), col);
         J.dessiner(m_rune_d, mt, J.m4_mul(baseM, J.m4_trs(J.V3(-0.10f, 1.56f, 0.39f), J.V3(0, 0,  0.62f), J.V3(1, 1, 1))), col);
         J.dessiner(m_rune_d, mt, J.m4_mul(baseM, J.m4_trs(J.V3( 0.10f, 1.56f, 0.39f), J.V3(0, 0, -0.62f), J.V3(1, 1, 1))), col);
-        J.dessiner(m_rune_d, mt, J.m4_mul(baseM, J.m4_trs(J.V3(0, 0.92f, 0.395f), J.V3(0, 0, J.MP_PI / 2), J.V3(0.9f, 0.7f, 1))), col);
+        J.dessiner(m_rune_d, mt, J.m4_mul(baseM, J.m4_trs(J.V3(0, 0.92f, 0.395f), J.V3(0, 0, J.PI / 2), J.V3(0.9f, 0.7f, 1))), col);
     }
 
     static bool incantation_en_cours() { return incante > -2; }
@@ -286,7 +286,7 @@ public static class C_liens
         string ou = incante < 0 ? "au château de Camelot" : J.fmt("à la pierre de lien : %s", LIENS[incante].nom);
         incante = -2;
         C_archer.archer_teleporter(dest, cap);
-        for (int i = 0; i < 0x280; i++) if (J.ennemi_vivant(J.ennemis[i])) C_ennemis.ennemi_calmer(J.ennemis[i]);
+        for (int i = 0; i < J.MAX_ENNEMIS; i++) if (J.ennemi_vivant(J.ennemis[i])) C_ennemis.ennemi_calmer(J.ennemis[i]);
         rappel_recharge = RAPPEL_RECHARGE;
         J.archer.eclat = 1.0f;
         C_son.son_interface((int)E_son.SON_LIEN, 0.7f);
@@ -386,7 +386,7 @@ public static class C_liens
                 int nb = dorure ? 6 : 3;
                 for (int i = 0; i < nb; i++)
                 {
-                    float a = t * (dorure ? 0.9f : 0.6f) + i * 2 * J.MP_PI / nb;
+                    float a = t * (dorure ? 0.9f : 0.6f) + i * 2 * J.PI / nb;
                     float hh = 0.6f + 0.9f * (0.5f + 0.5f * J.sinf_(t * 0.8f + i * 1.3f));
                     J.dessiner(m_eclat, dorure ? mt_eclat_or : mt_eclat,
                         J.m4_trs(J.add3(p, J.V3(J.cosf_(a) * 0.95f, hh, J.sinf_(a) * 0.95f)),
@@ -407,7 +407,7 @@ public static class C_liens
             float q = J.clampf(incante_t / INCANTATION, 0, 1);
             for (int i = 0; i < 10; i++)
             {
-                float a = t * (2.0f + 4.0f * q) + i * 2 * J.MP_PI / 10;
+                float a = t * (2.0f + 4.0f * q) + i * 2 * J.PI / 10;
                 float hh = t * (0.8f + q) + i * 0.23f; hh -= J.floorf_(hh / 2.4f) * 2.4f;
                 float rr = 0.9f - 0.25f * q;
                 J.dessiner(m_eclat, incante < 0 ? mt_eclat_or : mt_eclat,
@@ -475,5 +475,5 @@ public static class C_liens
     }
 }
 
-// Les objets que nomment les liens : la pierre de rappel (C_objets.OBJ_CRISTAL).
+// Les objets que nomment les liens : la pierre de rappel (C_objets.OBJ_PIERRE_RAPPEL).
 public enum E { OBJ_PIERRE_RAPPEL = 168 }
