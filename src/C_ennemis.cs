@@ -45,9 +45,9 @@ public static partial class C_ennemis {
   static Maillage ennemi_creer_elite_cercle;
   static Maillage ennemi_creer_elite_pointe;
   static Materiau ennemi_creer_elite_m;
-  static Maillage ennemi_creer_elite_cercle_;
+  static Maillage ennemi_creer_elite_couronne;
   static Maillage ennemi_creer_elite_fleuron;
-  static Materiau ennemi_creer_elite_or_;
+  static Materiau ennemi_creer_elite_or;
   static Maillage ennemi_creer_elite_calotte;
   static Maillage ennemi_creer_elite_corne;
   static Maillage ennemi_creer_elite_trait;
@@ -979,16 +979,16 @@ public static partial class C_ennemis {
       return e;
     }
     // le roi Rion : le mort couronné d'or
-    if (chef == 8) { parer_ossian(e); ennemi_teinter(e, J.RVB(0.8f, 0.75f, 0.7f)); if (ennemi_creer_elite_cercle_ == null) {
-        ennemi_creer_elite_cercle_ = J.envoyer(J.c_cylindre(0.14f, 0.13f, 0.06f, 20, false));
+    if (chef == 8) { parer_ossian(e); ennemi_teinter(e, J.RVB(0.8f, 0.75f, 0.7f)); if (ennemi_creer_elite_couronne == null) {
+        ennemi_creer_elite_couronne = J.envoyer(J.c_cylindre(0.14f, 0.13f, 0.06f, 20, false));
         ennemi_creer_elite_fleuron = J.envoyer(J.c_boite(J.V3(0.035f, 0.07f, 0.012f)));
-        Materiau mo_ = J.mat_simple(J.RVB(0.85f, 0.66f, 0.2f));
-        mo_.brillant = true; mo_.double_face = true; ennemi_creer_elite_or_ = J.nouveau_mat(mo_);
+        Materiau mat_or = J.mat_simple(J.RVB(0.85f, 0.66f, 0.2f));
+        mat_or.brillant = true; mat_or.double_face = true; ennemi_creer_elite_or = J.nouveau_mat(mat_or);
       }
-      J.mo_piece(m, e.tete, ennemi_creer_elite_cercle_, ennemi_creer_elite_or_, J.V3(0, 0.17f, 0));
+      J.mo_piece(m, e.tete, ennemi_creer_elite_couronne, ennemi_creer_elite_or, J.V3(0, 0.17f, 0));
       for (int k = 0; k < 8; k++) {
         float a = k * 6.2831855f / 8;
-        int pf = J.mo_piece(m, e.tete, ennemi_creer_elite_fleuron, ennemi_creer_elite_or_, J.V3(J.cosf_(a) * 0.14f, 0.22f, J.sinf_(a) * 0.14f));
+        int pf = J.mo_piece(m, e.tete, ennemi_creer_elite_fleuron, ennemi_creer_elite_or, J.V3(J.cosf_(a) * 0.14f, 0.22f, J.sinf_(a) * 0.14f));
         J.N(m, pf).rot = J.V3(0, -a + 1.5707964f, 0.7853982f);
       } return e; }
     if (chef == 9) { ennemi_teinter(e, J.RVB(1.9f, 1.9f, 2f)); return e; }  // Blanchecrins
@@ -1532,15 +1532,15 @@ public static partial class C_ennemis {
     b.invocations++;
     for (int k = 0; k < 3; k++) {
       v3 c = b.origine;
-      v3 poz = J.add3(c, J.V3(k == 0 ? 6.5f : k == 1 ? -6.5f : 0, 0, k == 2 ? -6 : -1.5f));
+      v3 pos = J.add3(c, J.V3(k == 0 ? 6.5f : k == 1 ? -6.5f : 0, 0, k == 2 ? -6 : -1.5f));
       // de préférence un point libre, visible depuis le boss
       for (int i = 0; i < 12; i++) {
         float a = k * 2.1f + i * 0.9f, r2 = 4.5f;
         v3 q = J.add3(b.pos, J.V3(J.cosf_(a) * r2, 0, J.sinf_(a) * r2));
         if (!C_instance.instance_solide(J.V3(q.x, 1, q.z)) && C_instance.instance_vue_libre(J.add3(b.pos, J.V3(0, 1, 0)), J.V3(q.x, 1, q.z)))
-          { poz = q; break; }
+          { pos = q; break; }
       }
-      Ennemi e2 = ennemi_creer(k == 2 ? SQUELETTE_ARCHER : SQUELETTE, poz, poz);
+      Ennemi e2 = ennemi_creer(k == 2 ? SQUELETTE_ARCHER : SQUELETTE, pos, pos);
       if (e2 != null) {
         e2.instance = true; e2.invoque = true;
         ennemi_fixer_niveau(e2, D.niveau_morts);
@@ -1838,16 +1838,16 @@ public static partial class C_ennemis {
   static readonly DefEspece[] ESP = J.designes<DefEspece>(new (int, DefEspece)[] {
     (SANGLIER, new DefEspece("Sanglier", 2, 2, true, 0f, 14f, 1.5f, 7.8f, 1.3f, 0f, 40f, 0.55f, 1.35f, 1.3f, J.V3(0, 0.56f, 0.78f), 0.22f, J.V3(0, 0.64f, 0), J.V3(0.3f, 0.36f, 0.66f), 9, 9, 0)),
     (GOBELIN, new DefEspece("Gobelin", 3, 3, false, 0f, 8f, 1.4f, 5f, 1.7f, 15f, 45f, 0.45f, 1.6f, 1.4f, J.V3(0, 1.07f, 0.12f), 0.2f, J.V3(0, 0.72f, 0.03f), J.V3(0.27f, 0.42f, 0.24f), 10, 11, 1)),
-    (LOUP_GRIS, new DefEspece("Loup gris", 6, 7, true, 75f, 7f, 1.7f, 7f, 1.7f, 14f, 48f, 0.5f, 1.25f, 1.2f, J.V3(0, 0.74f, 0.7f), 0.2f, J.V3(0, 0.64f, 0), J.V3(0.22f, 0.27f, 0.62f), 17, 18, 2)),
+    (LOUP_GRIS, new DefEspece("Loup gris", 6, 7, true, 75f, 7f, 1.7f, 7f, 1.7f, 14f, 48f, 0.5f, 1.25f, 1.2f, J.V3(0, 0.74f, 0.7f), 0.2f, J.V3(0, 0.64f, 0), J.V3(0.22f, 0.27f, 0.62f), SON_LOUP, 18, 2)),
     (BRIGAND, new DefEspece("Brigand du Val", 7, 9, false, 85f, 8f, 1.4f, 5.4f, 1.9f, 15f, 45f, 0.45f, 2.2f, 1.5f, J.V3(0, 1.86f, 0.03f), 0.16f, J.V3(0, 1.25f, 0), J.V3(0.27f, 0.64f, 0.22f), 19, 20, 3)),
-    (SQUELETTE, new DefEspece("Squelette guerrier", 9, 10, false, 95f, 6f, 1.3f, 4.6f, 1.9f, 11f, 32f, 0.42f, 2.1f, 1.5f, J.V3(0, 1.67f, 0.03f), 0.17f, J.V3(0, 1.15f, 0), J.V3(0.25f, 0.6f, 0.2f), 21, 22, 4)),
-    (SQUELETTE_ARCHER, new DefEspece("Squelette archer", 9, 10, false, 75f, 6f, 1.3f, 4.2f, 17f, 14f, 32f, 0.42f, 2.1f, 2.4f, J.V3(0, 1.67f, 0.03f), 0.17f, J.V3(0, 1.15f, 0), J.V3(0.25f, 0.6f, 0.2f), 21, 22, 4)),
-    (GARDIEN_OS, new DefEspece("Gardien d'os", 10, 10, false, 130f, 8f, 1.2f, 4f, 2f, 11f, 32f, 0.5f, 2.25f, 1.8f, J.V3(0, 1.67f, 0.03f), 0.18f, J.V3(0, 1.15f, 0), J.V3(0.28f, 0.6f, 0.22f), 21, 22, 4)),
-    (ESPRIT_LOUP, new DefEspece("Esprit du loup", 1, 1, true, 75f, 7f, 1.7f, 7.6f, 1.7f, 0f, 0f, 0.5f, 1.25f, 1.2f, J.V3(0, 0.74f, 0.7f), 0.2f, J.V3(0, 0.64f, 0), J.V3(0.22f, 0.27f, 0.62f), 17, 18, 9)),
+    (SQUELETTE, new DefEspece("Squelette guerrier", 9, 10, false, 95f, 6f, 1.3f, 4.6f, 1.9f, 11f, 32f, 0.42f, 2.1f, 1.5f, J.V3(0, 1.67f, 0.03f), 0.17f, J.V3(0, 1.15f, 0), J.V3(0.25f, 0.6f, 0.2f), 21, 22, FAM_MORTS)),
+    (SQUELETTE_ARCHER, new DefEspece("Squelette archer", 9, 10, false, 75f, 6f, 1.3f, 4.2f, 17f, 14f, 32f, 0.42f, 2.1f, 2.4f, J.V3(0, 1.67f, 0.03f), 0.17f, J.V3(0, 1.15f, 0), J.V3(0.25f, 0.6f, 0.2f), 21, 22, FAM_MORTS)),
+    (GARDIEN_OS, new DefEspece("Gardien d'os", 10, 10, false, 130f, 8f, 1.2f, 4f, 2f, 11f, 32f, 0.5f, 2.25f, 1.8f, J.V3(0, 1.67f, 0.03f), 0.18f, J.V3(0, 1.15f, 0), J.V3(0.28f, 0.6f, 0.22f), 21, 22, FAM_MORTS)),
+    (ESPRIT_LOUP, new DefEspece("Esprit du loup", 1, 1, true, 75f, 7f, 1.7f, 7.6f, 1.7f, 0f, 0f, 0.5f, 1.25f, 1.2f, J.V3(0, 0.74f, 0.7f), 0.2f, J.V3(0, 0.64f, 0), J.V3(0.22f, 0.27f, 0.62f), SON_LOUP, 18, 9)),
     (OURS, new DefEspece("Ours des Gastes", 11, 13, true, 118f, 9f, 1.4f, 6.6f, 2.1f, 12f, 40f, 0.8f, 1.85f, 1.6f, J.V3(0, 1.16f, 1f), 0.28f, J.V3(0, 0.98f, 0), J.V3(0.5f, 0.55f, 1f), 30, 30, 5)),
     (CHEVALIER, new DefEspece("Chevalier félon", 15, 17, false, 108f, 8f, 1.4f, 5.2f, 2f, 15f, 42f, 0.5f, 2.25f, 1.5f, J.V3(0, 1.86f, 0.03f), 0.17f, J.V3(0, 1.25f, 0), J.V3(0.3f, 0.64f, 0.24f), 19, 20, 6)),
-    (BREHUS, new DefEspece("Bréhus sans Pitié", 10, 10, false, 0f, 50f, 1.6f, 6.2f, 3f, 0f, 0f, 0.75f, 2.35f, 2.2f, J.V3(0, 1.67f, 0.03f), 0.18f, J.V3(0, 1.15f, 0), J.V3(0.3f, 0.62f, 0.24f), 27, 22, 4)),
-    (ACCOLON, new DefEspece("Accolon de Gaule", 30, 30, false, 0f, 0f, 1.6f, 6.4f, 3f, 0f, 0f, 0.6f, 2.35f, 2f, J.V3(0, 1.86f, 0.03f), 0.17f, J.V3(0, 1.25f, 0), J.V3(0.3f, 0.64f, 0.24f), 27, 20, 7)),
+    (BREHUS, new DefEspece("Bréhus sans Pitié", 10, 10, false, 0f, 50f, 1.6f, 6.2f, 3f, 0f, 0f, 0.75f, 2.35f, 2.2f, J.V3(0, 1.67f, 0.03f), 0.18f, J.V3(0, 1.15f, 0), J.V3(0.3f, 0.62f, 0.24f), SON_BOSS, 22, FAM_MORTS)),
+    (ACCOLON, new DefEspece("Accolon de Gaule", 30, 30, false, 0f, 0f, 1.6f, 6.4f, 3f, 0f, 0f, 0.6f, 2.35f, 2f, J.V3(0, 1.86f, 0.03f), 0.17f, J.V3(0, 1.25f, 0), J.V3(0.3f, 0.64f, 0.24f), SON_BOSS, 20, 7)),
   });
 
   static readonly DefBoss[] BOSS = new DefBoss[] {
@@ -1878,45 +1878,45 @@ public static partial class C_ennemis {
   static readonly v3[] gabarit_squelette_p = { J.V3(0, 0.15f, -0.56f), J.V3(0, 0.06f, -0.3f), J.V3(0, 0, 0), J.V3(0, 0.06f, 0.3f), J.V3(0, 0.15f, 0.56f) };
 
   static readonly DefChef[] CHEFS = J.designes<DefChef>(new (int, DefChef)[] {
-    (1, new DefChef("Grognard", "Grognard, chef des pillards", 1, 6, 1.4f, 560f, 19.2f, 260)),
-    (2, new DefChef("Gueule-Grise", "Gueule-Grise, loup alpha", 2, 8, 1.35f, 3.5f, 2.2f, 520)),
-    (3, new DefChef("Gaudin le Rouge", "Gaudin le Rouge, chef des brigands", 3, 10, 1.2f, 3.5f, 2f, 760)),
-    (4, new DefChef("Ossian", "Ossian, capitaine des os", 4, 10, 1.3f, 3.2f, 2f, 900)),
-    (5, new DefChef("Le Chevalier Vert", "Le Chevalier Vert, gardien de la Chapelle", 10, 19, 1.32f, 4.2f, 2f, 1600)),
-    (6, new DefChef("Crocs-Noirs", "Crocs-Noirs, chef du ravin", 1, 5, 1.35f, 3f, 1.8f, 230)),
-    (7, new DefChef("Sire Brian des Îles", "Sire Brian des Îles, capitaine de la Lune noire", 10, 10, 1.15f, 3.6f, 1.7f, 950)),
-    (8, new DefChef("Le roi Rion", "Le roi Rion, le mort couronné", 4, 20, 1.4f, 4f, 2f, 1300)),
-    (9, new DefChef("Blanchecrins", "Blanchecrins, le loup blanc de la Gaste", 2, 20, 1.55f, 4f, 2.1f, 1300)),
-    (10, new DefChef("Malduit l'Écorcheur", "Malduit l'Écorcheur, chef des écorcheurs", 3, 13, 1.2f, 3.5f, 2f, 1100)),
-    (11, new DefChef("Cerdic le Saxon", "Cerdic le Saxon, chef de guerre", 3, 15, 1.3f, 3.8f, 2.1f, 1250)),
-    (12, new DefChef("Le prieur maudit", "Le prieur maudit de Saint-Aaron", 4, 16, 1.3f, 3.6f, 2f, 1300)),
-    (13, new DefChef("Sire Ontzlake", "Sire Ontzlake, messager d'Accolon", 10, 19, 1.15f, 3.8f, 1.9f, 1500)),
-    (14, new DefChef("Brumegueule", "Brumegueule, le loup des brumes", 2, 24, 1.5f, 4f, 2.1f, 1900)),
-    (15, new DefChef("Sire Damas", "Sire Damas, gardien des jardins de Morgane", 10, 28, 1.2f, 4.2f, 2f, 2300)),
-    (16, new DefChef("Sire Guinas", "Sire Guinas, capitaine de la frontière", 3, 33, 1.25f, 4.2f, 2.1f, 2600)),
-    (17, new DefChef("Grimbert", "Grimbert le contremaître", 1, 34, 1.5f, 4.4f, 2.2f, 2700)),
-    (18, new DefChef("Croc-de-Givre", "Croc-de-Givre, le loup des cimes", 2, 35, 1.6f, 4.4f, 2.2f, 2800)),
-    (19, new DefChef("Le Passeur noyé", "Le Passeur noyé du Pont sous l'Eau", 4, 37, 1.35f, 4.6f, 2.2f, 3000)),
-    (20, new DefChef("Le Gardien de l'Épée", "Le Gardien du Pont de l'Épée", 6, 38, 1.4f, 4.8f, 2.2f, 3200)),
-    (21, new DefChef("Méléagant", "Méléagant, fils de Bademagu", 10, 40, 1.25f, 6.5f, 2.4f, 4200)),
-    (22, new DefChef("Gueule-de-Lande", "Gueule-de-Lande, le loup des landes", 2, 43, 1.6f, 4.6f, 2.2f, 4400)),
-    (23, new DefChef("Hengist le Rouge", "Hengist le Rouge, roi des pirates", 3, 45, 1.3f, 4.8f, 2.3f, 4700)),
-    (24, new DefChef("Le Veilleur", "Le Veilleur du cromlech", 6, 46, 1.45f, 5f, 2.3f, 4900)),
-    (25, new DefChef("L'Ours-Roi", "L'Ours-Roi d'Estregales", 9, 47, 1.45f, 5.2f, 2.3f, 5100)),
-    (26, new DefChef("Carados", "Carados le géant", 10, 48, 1.7f, 5.6f, 2.4f, 5400)),
-    (27, new DefChef("Sire Tarquin", "Sire Tarquin, geôlier des reines", 10, 50, 1.3f, 7f, 2.5f, 6500)),
-    (28, new DefChef("Faim-Grise", "Faim-Grise, le loup de la Gaste", 2, 53, 1.65f, 5.4f, 2.3f, 6800)),
-    (29, new DefChef("Brise-Chêne", "Brise-Chêne, l'ours de la Forêt Périlleuse", 9, 54, 1.55f, 5.6f, 2.4f, 7000)),
-    (30, new DefChef("Sire Hernox", "Sire Hernox, l'aîné des sept frères", 10, 55, 1.3f, 5.8f, 2.4f, 7300)),
-    (31, new DefChef("L'Abbé noir", "L'Abbé noir de la Chapelle Périlleuse", 4, 57, 1.35f, 6f, 2.4f, 7700)),
-    (32, new DefChef("Le Gardien de la Lance", "Le Gardien de la Lance", 6, 58, 1.5f, 6.2f, 2.4f, 8000)),
-    (33, new DefChef("Le roi Claudas", "Le roi Claudas de la Terre Déserte", 10, 60, 1.3f, 8f, 2.6f, 9500)),
-    (34, new DefChef("Gueule-Blanche", "Gueule-Blanche, le loup des falaises", 2, 63, 1.65f, 6.6f, 2.4f, 10000)),
-    (35, new DefChef("Cynric", "Cynric, roi des Saxons", 3, 65, 1.35f, 6.9f, 2.5f, 10600)),
-    (36, new DefChef("Le Noyé de la grève", "Le Noyé de la grève", 4, 65, 1.4f, 6.9f, 2.5f, 10600)),
-    (37, new DefChef("Le Chevalier aux armes noires", "Le Chevalier aux armes noires", 10, 67, 1.3f, 7.2f, 2.6f, 11200)),
-    (38, new DefChef("Sire Arrant le Félon", "Sire Arrant le Félon, capitaine du siège", 10, 68, 1.3f, 7.5f, 2.6f, 11600)),
-    (39, new DefChef("Melehan", "Melehan, fils de Mordred", 10, 70, 1.32f, 9f, 2.8f, 12500)),
+    (1, new DefChef("Grognard", "Grognard, chef des pillards", GOBELIN, 6, 1.4f, 560f, 19.2f, 260)),
+    (2, new DefChef("Gueule-Grise", "Gueule-Grise, loup alpha", LOUP_GRIS, 8, 1.35f, 3.5f, 2.2f, 520)),
+    (3, new DefChef("Gaudin le Rouge", "Gaudin le Rouge, chef des brigands", BRIGAND, 10, 1.2f, 3.5f, 2f, 760)),
+    (4, new DefChef("Ossian", "Ossian, capitaine des os", SQUELETTE, 10, 1.3f, 3.2f, 2f, 900)),
+    (5, new DefChef("Le Chevalier Vert", "Le Chevalier Vert, gardien de la Chapelle", CHEVALIER, 19, 1.32f, 4.2f, 2f, 1600)),
+    (6, new DefChef("Crocs-Noirs", "Crocs-Noirs, chef du ravin", GOBELIN, 5, 1.35f, 3f, 1.8f, 230)),
+    (7, new DefChef("Sire Brian des Îles", "Sire Brian des Îles, capitaine de la Lune noire", CHEVALIER, 10, 1.15f, 3.6f, 1.7f, 950)),
+    (8, new DefChef("Le roi Rion", "Le roi Rion, le mort couronné", SQUELETTE, 20, 1.4f, 4f, 2f, 1300)),
+    (9, new DefChef("Blanchecrins", "Blanchecrins, le loup blanc de la Gaste", LOUP_GRIS, 20, 1.55f, 4f, 2.1f, 1300)),
+    (10, new DefChef("Malduit l'Écorcheur", "Malduit l'Écorcheur, chef des écorcheurs", BRIGAND, 13, 1.2f, 3.5f, 2f, 1100)),
+    (11, new DefChef("Cerdic le Saxon", "Cerdic le Saxon, chef de guerre", BRIGAND, 15, 1.3f, 3.8f, 2.1f, 1250)),
+    (12, new DefChef("Le prieur maudit", "Le prieur maudit de Saint-Aaron", SQUELETTE, 16, 1.3f, 3.6f, 2f, 1300)),
+    (13, new DefChef("Sire Ontzlake", "Sire Ontzlake, messager d'Accolon", CHEVALIER, 19, 1.15f, 3.8f, 1.9f, 1500)),
+    (14, new DefChef("Brumegueule", "Brumegueule, le loup des brumes", LOUP_GRIS, 24, 1.5f, 4f, 2.1f, 1900)),
+    (15, new DefChef("Sire Damas", "Sire Damas, gardien des jardins de Morgane", CHEVALIER, 28, 1.2f, 4.2f, 2f, 2300)),
+    (16, new DefChef("Sire Guinas", "Sire Guinas, capitaine de la frontière", BRIGAND, 33, 1.25f, 4.2f, 2.1f, 2600)),
+    (17, new DefChef("Grimbert", "Grimbert le contremaître", GOBELIN, 34, 1.5f, 4.4f, 2.2f, 2700)),
+    (18, new DefChef("Croc-de-Givre", "Croc-de-Givre, le loup des cimes", LOUP_GRIS, 35, 1.6f, 4.4f, 2.2f, 2800)),
+    (19, new DefChef("Le Passeur noyé", "Le Passeur noyé du Pont sous l'Eau", SQUELETTE, 37, 1.35f, 4.6f, 2.2f, 3000)),
+    (20, new DefChef("Le Gardien de l'Épée", "Le Gardien du Pont de l'Épée", GARDIEN_OS, 38, 1.4f, 4.8f, 2.2f, 3200)),
+    (21, new DefChef("Méléagant", "Méléagant, fils de Bademagu", CHEVALIER, 40, 1.25f, 6.5f, 2.4f, 4200)),
+    (22, new DefChef("Gueule-de-Lande", "Gueule-de-Lande, le loup des landes", LOUP_GRIS, 43, 1.6f, 4.6f, 2.2f, 4400)),
+    (23, new DefChef("Hengist le Rouge", "Hengist le Rouge, roi des pirates", BRIGAND, 45, 1.3f, 4.8f, 2.3f, 4700)),
+    (24, new DefChef("Le Veilleur", "Le Veilleur du cromlech", GARDIEN_OS, 46, 1.45f, 5f, 2.3f, 4900)),
+    (25, new DefChef("L'Ours-Roi", "L'Ours-Roi d'Estregales", OURS, 47, 1.45f, 5.2f, 2.3f, 5100)),
+    (26, new DefChef("Carados", "Carados le géant", CHEVALIER, 48, 1.7f, 5.6f, 2.4f, 5400)),
+    (27, new DefChef("Sire Tarquin", "Sire Tarquin, geôlier des reines", CHEVALIER, 50, 1.3f, 7f, 2.5f, 6500)),
+    (28, new DefChef("Faim-Grise", "Faim-Grise, le loup de la Gaste", LOUP_GRIS, 53, 1.65f, 5.4f, 2.3f, 6800)),
+    (29, new DefChef("Brise-Chêne", "Brise-Chêne, l'ours de la Forêt Périlleuse", OURS, 54, 1.55f, 5.6f, 2.4f, 7000)),
+    (30, new DefChef("Sire Hernox", "Sire Hernox, l'aîné des sept frères", CHEVALIER, 55, 1.3f, 5.8f, 2.4f, 7300)),
+    (31, new DefChef("L'Abbé noir", "L'Abbé noir de la Chapelle Périlleuse", SQUELETTE, 57, 1.35f, 6f, 2.4f, 7700)),
+    (32, new DefChef("Le Gardien de la Lance", "Le Gardien de la Lance", GARDIEN_OS, 58, 1.5f, 6.2f, 2.4f, 8000)),
+    (33, new DefChef("Le roi Claudas", "Le roi Claudas de la Terre Déserte", CHEVALIER, 60, 1.3f, 8f, 2.6f, 9500)),
+    (34, new DefChef("Gueule-Blanche", "Gueule-Blanche, le loup des falaises", LOUP_GRIS, 63, 1.65f, 6.6f, 2.4f, 10000)),
+    (35, new DefChef("Cynric", "Cynric, roi des Saxons", BRIGAND, 65, 1.35f, 6.9f, 2.5f, 10600)),
+    (36, new DefChef("Le Noyé de la grève", "Le Noyé de la grève", SQUELETTE, 65, 1.4f, 6.9f, 2.5f, 10600)),
+    (37, new DefChef("Le Chevalier aux armes noires", "Le Chevalier aux armes noires", CHEVALIER, 67, 1.3f, 7.2f, 2.6f, 11200)),
+    (38, new DefChef("Sire Arrant le Félon", "Sire Arrant le Félon, capitaine du siège", CHEVALIER, 68, 1.3f, 7.5f, 2.6f, 11600)),
+    (39, new DefChef("Melehan", "Melehan, fils de Mordred", CHEVALIER, 70, 1.32f, 9f, 2.8f, 12500)),
   });
 
   static readonly float[] anim_quadrupede_dephasage = { 0, 3.1415927f, 3.1415927f, 0 };
