@@ -6,12 +6,12 @@ public static class C_objets
     //  DEFINITIONS — catalogue, emplacements, pictogrammes               //
     // ================================================================== //
     const int NB_EMP = 12, NB_SAC = 24, STACK_LIMITE = 20, E_BUTIN_MAX = 6;
-    const int EMP_ARME = 11, OBJ_CRISTAL = 168;
+    const int EMP_ARME = 11, OBJ_PIERRE_RAPPEL = 168;
     const int TYPE_DIVERS = 10, TYPE_MATERIAU = 11, TYPE_POTION = 13, TYPE_HERBE = 24, TYPE_MINERAI = 25;
     const int CLS_GUERRIER = 1, CLS_DRUIDE = 2;
     const int SON_RAMASSAGE = 5, SON_POTION = 7;
     const int CHEF_GROGNARD = 1, CHEF_ALPHA = 2, CHEF_GAUDIN = 3, CHEF_OSSIAN = 4, CHEF_VERT = 5, CHEF_CROCS = 6, CHEF_BRIAN = 7, CHEF_RION = 8,
-        CHEF_BLANCHE = 9, CHEF_MALDUIT = 10, CHEF_CERDIC = 11, CHEF_PRIEUR = 12, CHEF_ONZ_LAKE = 13, CHEF_BRUME = 14, CHEF_DAMAS = 15,
+        CHEF_BLANCHE = 9, CHEF_MALDUIT = 10, CHEF_CERDIC = 11, CHEF_PRIEUR = 12, CHEF_ONTZLAKE = 13, CHEF_BRUME = 14, CHEF_DAMAS = 15,
         CHEF_GUINAS = 16, CHEF_GRIMBERT = 17, CHEF_GIVRECROC = 18, CHEF_PASSEUR = 19, CHEF_GARDE_EPEE = 20, CHEF_MELEAGANT = 21,
         CHEF_GUEULE_LANDE = 22, CHEF_HENGIST = 23, CHEF_VEILLEUR = 24, CHEF_OURS_ROI = 25, CHEF_CARADOS = 26, CHEF_TARQUIN = 27,
         CHEF_FAIMGRISE = 28, CHEF_BRISECHENE = 29, CHEF_HERNOX = 30, CHEF_ABBE_NOIR = 31, CHEF_GARDIEN_LANCE = 32, CHEF_CLAUDAS = 33,
@@ -554,7 +554,7 @@ public static class C_objets
     public static void inventaire_depart()
     {
         inventaire_vider();
-        inventaire_ajouter(OBJ_CRISTAL);
+        inventaire_ajouter(OBJ_PIERRE_RAPPEL);
     }
 
     // Ramasse un objet (empile si possible) — refuse si le sac est plein
@@ -609,7 +609,7 @@ public static class C_objets
     public static void inventaire_jeter(int c)
     {
         if (c < 0 || c >= NB_SAC || sac[c] == 0) return;
-        if (sac[c] == OBJ_CRISTAL) { C_hud.hud_annoncer("La pierre de Merlin ne se jette pas.", 1.6f); return; }
+        if (sac[c] == OBJ_PIERRE_RAPPEL) { C_hud.hud_annoncer("La pierre de Merlin ne se jette pas.", 1.6f); return; }
         C_hud.hud_annoncer(quantite[c] > 1 ? J.fmt("Objets jetés : %s ×%d", new object[] { objet(sac[c]).nom, quantite[c] }) : J.fmt("Objet jeté : %s", new object[] { objet(sac[c]).nom }), 1.6f);
         sac[c] = 0;
         quantite[c] = 0;
@@ -658,7 +658,7 @@ public static class C_objets
     public static bool inventaire_utiliser(int c)
     {
         if (c < 0 || c >= NB_SAC || sac[c] == 0) return false;
-        if (sac[c] == OBJ_CRISTAL) return C_liens.rappel_utiliser(); // lancer l'incantation
+        if (sac[c] == OBJ_PIERRE_RAPPEL) return C_liens.rappel_utiliser(); // lancer l'incantation
         else if (repas_de(sac[c]) != null) return manger(c);
         else if (sac[c] == 66)
         {
@@ -864,7 +864,7 @@ public static class C_objets
             else if (e.chef == CHEF_MALDUIT) { lot = butin_generer_malduit; n = butin_generer_malduit.Length; }
             else if (e.chef == CHEF_CERDIC) { lot = butin_generer_cerdic; n = butin_generer_cerdic.Length; }
             else if (e.chef == CHEF_PRIEUR) { lot = butin_generer_prieur; n = butin_generer_prieur.Length; }
-            else if (e.chef == CHEF_ONZ_LAKE) { lot = butin_generer_ontzlake; n = butin_generer_ontzlake.Length; }
+            else if (e.chef == CHEF_ONTZLAKE) { lot = butin_generer_ontzlake; n = butin_generer_ontzlake.Length; }
             else if (e.chef == CHEF_BRUME) { lot = butin_generer_brume; n = butin_generer_brume.Length; }
             else if (e.chef == CHEF_DAMAS) { lot = butin_generer_damas; n = butin_generer_damas.Length; }
             else if (e.chef == CHEF_GUINAS) { lot = butin_generer_guinas; n = lot.Length; }
@@ -901,8 +901,8 @@ public static class C_objets
             if (e.chef == CHEF_ABBE_NOIR) ajouter_butin(e, 419); // sixième feuillet
             if (e.chef == CHEF_MELEHAN) ajouter_butin(e, 420); // septième feuillet
             if (tirage() < 0.5f) { second = au_choix(lot, n); if (second != pick) ajouter_butin(e, second); }
-            ajouter_butin(e, (e.chef == CHEF_VERT || e.chef >= CHEF_ONZ_LAKE) ? 86 : 27); // une potion de soin
-            if (e.chef == CHEF_ONZ_LAKE) ajouter_butin(e, 134);
+            ajouter_butin(e, (e.chef == CHEF_VERT || e.chef >= CHEF_ONTZLAKE) ? 86 : 27); // une potion de soin
+            if (e.chef == CHEF_ONTZLAKE) ajouter_butin(e, 134);
             if (e.chef == CHEF_GUINAS) ajouter_butin(e, 183);
             if (e.chef == CHEF_GRIMBERT) ajouter_butin(e, 184);
             if (e.chef == CHEF_GARDE_EPEE) ajouter_butin(e, 187);
@@ -957,63 +957,63 @@ public static class C_objets
         if (J.dist2d(cx, cz, -480, -540) < 110 && tirage() < 0.50f) ajouter_butin(e, 132);
         if (J.dist2d(cx, cz, 380, -740) < 90 && tirage() < 0.45f) ajouter_butin(e, 133);
         if (J.dist2d(cx, cz, -480, -540) < 110 && tirage() < 0.35f) ajouter_butin(e, 170);
-        if (e.espece == 2 && J.dist2d(cx, cz, 560, -950) < 90 && tirage() < 0.45f) ajouter_butin(e, 175);
-        if (e.espece == 10 && J.dist2d(cx, cz, 170, -835) < 90 && tirage() < 0.20f) ajouter_butin(e, 179);
+        if (e.espece == C_ennemis.LOUP_GRIS && J.dist2d(cx, cz, 560, -950) < 90 && tirage() < 0.45f) ajouter_butin(e, 175);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, 170, -835) < 90 && tirage() < 0.20f) ajouter_butin(e, 179);
         if (J.dist2d(cx, cz, -70, -1540) < 90 && tirage() < 0.50f) ajouter_butin(e, 135);
         if (J.dist2d(cx, cz, -470, -1790) < 100 && tirage() < 0.45f) ajouter_butin(e, 136);
         if (J.dist2d(cx, cz, 590, -2300) < 90 && tirage() < 0.40f) ajouter_butin(e, 183);
-        if (J.dist2d(cx, cz, -560, -2235) < 110 && tirage() < (e.espece == 1 ? 0.40f : 0.25f)) ajouter_butin(e, 184);
-        if (J.dist2d(cx, cz, 90, -2385) < 90 && tirage() < (e.espece == 5 ? 0.40f : 0.30f)) ajouter_butin(e, 185);
+        if (J.dist2d(cx, cz, -560, -2235) < 110 && tirage() < (e.espece == C_ennemis.GOBELIN ? 0.40f : 0.25f)) ajouter_butin(e, 184);
+        if (J.dist2d(cx, cz, 90, -2385) < 90 && tirage() < (e.espece == C_ennemis.SQUELETTE_ARCHER ? 0.40f : 0.30f)) ajouter_butin(e, 185);
         if (J.dist2d(cx, cz, 500, -2473.06f) < 90 && tirage() < 0.35f) ajouter_butin(e, 186);
-        if (e.espece == 6 && J.dist2d(cx, cz, -400, -2483.44f) < 90 && tirage() < 0.35f) ajouter_butin(e, 187);
-        if (e.espece == 10 && J.dist2d(cx, cz, 520, -2640) < 90 && tirage() < 0.40f) ajouter_butin(e, 188);
-        if (e.espece == 10 && J.dist2d(cx, cz, 520, -2640) < 90 && tirage() < 0.30f) ajouter_butin(e, 189);
-        if (e.espece == 10 && J.dist2d(cx, cz, -480, -2660) < 110 && tirage() < 0.20f) ajouter_butin(e, 190);
-        if (J.dist2d(cx, cz, -480, -2660) < 110 && tirage() < (e.espece == 10 ? 0.30f : 0.20f)) ajouter_butin(e, 191);
+        if (e.espece == C_ennemis.GARDIEN_OS && J.dist2d(cx, cz, -400, -2483.44f) < 90 && tirage() < 0.35f) ajouter_butin(e, 187);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, 520, -2640) < 90 && tirage() < 0.40f) ajouter_butin(e, 188);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, 520, -2640) < 90 && tirage() < 0.30f) ajouter_butin(e, 189);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, -480, -2660) < 110 && tirage() < 0.20f) ajouter_butin(e, 190);
+        if (J.dist2d(cx, cz, -480, -2660) < 110 && tirage() < (e.espece == C_ennemis.CHEVALIER ? 0.30f : 0.20f)) ajouter_butin(e, 191);
         if (J.dist2d(cx, cz, -70, -1540) < 90 && tirage() < 0.35f) ajouter_butin(e, 330);
-        if (e.espece == 4 && J.dist2d(cx, cz, -70, -1540) < 90 && tirage() < 0.20f) ajouter_butin(e, 331);
+        if (e.espece == C_ennemis.SQUELETTE && J.dist2d(cx, cz, -70, -1540) < 90 && tirage() < 0.20f) ajouter_butin(e, 331);
         if (J.dist2d(cx, cz, -70, -1540) < 90 && tirage() < 0.35f) ajouter_butin(e, 332);
-        if (e.espece == 6 && J.dist2d(cx, cz, 40, -1720) < 90 && tirage() < 0.40f) ajouter_butin(e, 333);
-        if (e.espece == 10 && J.dist2d(cx, cz, -470, -1790) < 100 && tirage() < 0.35f) ajouter_butin(e, 334);
-        if (e.espece == 10 && J.dist2d(cx, cz, -470, -1790) < 100 && tirage() < 0.35f) ajouter_butin(e, 335);
-        if (e.espece == 4 && J.dist2d(cx, cz, 0, -1875) < 40 && tirage() < 0.25f) ajouter_butin(e, 336);
-        if (e.espece == 0 && J.dist2d(e.pos.x, e.pos.z, 360, -10) < 160 && tirage() < 0.40f) ajouter_butin(e, 350);
-        if (e.espece == 1 && J.dist2d(cx, cz, 430, -130) < 90 && tirage() < 0.40f) ajouter_butin(e, 351);
-        if (e.espece == 2 && J.dist2d(cx, cz, 110, -40) < 90 && tirage() < 0.40f) ajouter_butin(e, 352);
-        if (e.espece == 3 && J.dist2d(cx, cz, -224, -104) < 90 && tirage() < 0.40f) ajouter_butin(e, 353);
+        if (e.espece == C_ennemis.GARDIEN_OS && J.dist2d(cx, cz, 40, -1720) < 90 && tirage() < 0.40f) ajouter_butin(e, 333);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, -470, -1790) < 100 && tirage() < 0.35f) ajouter_butin(e, 334);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, -470, -1790) < 100 && tirage() < 0.35f) ajouter_butin(e, 335);
+        if (e.espece == C_ennemis.SQUELETTE && J.dist2d(cx, cz, 0, -1875) < 40 && tirage() < 0.25f) ajouter_butin(e, 336);
+        if (e.espece == C_ennemis.SANGLIER && J.dist2d(e.pos.x, e.pos.z, 360, -10) < 160 && tirage() < 0.40f) ajouter_butin(e, 350);
+        if (e.espece == C_ennemis.GOBELIN && J.dist2d(cx, cz, 430, -130) < 90 && tirage() < 0.40f) ajouter_butin(e, 351);
+        if (e.espece == C_ennemis.LOUP_GRIS && J.dist2d(cx, cz, 110, -40) < 90 && tirage() < 0.40f) ajouter_butin(e, 352);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, -224, -104) < 90 && tirage() < 0.40f) ajouter_butin(e, 353);
         if (e.niveau >= 5 && e.niveau <= 10 && !e.instance && tirage() < 0.03f) ajouter_butin(e, 364); // (3 %)
-        if (e.espece == 0 && J.dist2d(e.pos.x, e.pos.z, -540, -3150) < 120 && tirage() < 0.40f) ajouter_butin(e, 230);
-        if (e.espece == 3 && J.dist2d(cx, cz, 390, -3330) < 110 && tirage() < 0.35f) ajouter_butin(e, 231);
-        if (e.espece == 3 && J.dist2d(cx, cz, 390, -3330) < 110 && tirage() < 0.40f) ajouter_butin(e, 232);
-        if (e.espece == 3 && J.dist2d(cx, cz, 390, -3330) < 110 && tirage() < 0.30f) ajouter_butin(e, 233);
-        if (e.espece == 2 && J.dist2d(cx, cz, -540, -3150) < 90 && tirage() < 0.30f) ajouter_butin(e, 234);
-        if (e.espece == 4 && J.dist2d(cx, cz, -60, -3280) < 90 && tirage() < 0.35f) ajouter_butin(e, 235);
-        if (e.espece == 6 && J.dist2d(cx, cz, -60, -3280) < 90 && tirage() < 0.40f) ajouter_butin(e, 236);
-        if (e.espece == 2 && J.dist2d(cx, cz, -500, -3430) < 90 && tirage() < 0.40f) ajouter_butin(e, 237);
-        if (e.espece == 10 && J.dist2d(cx, cz, -300, -3540) < 110 && tirage() < 0.20f) ajouter_butin(e, 238);
+        if (e.espece == C_ennemis.SANGLIER && J.dist2d(e.pos.x, e.pos.z, -540, -3150) < 120 && tirage() < 0.40f) ajouter_butin(e, 230);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, 390, -3330) < 110 && tirage() < 0.35f) ajouter_butin(e, 231);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, 390, -3330) < 110 && tirage() < 0.40f) ajouter_butin(e, 232);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, 390, -3330) < 110 && tirage() < 0.30f) ajouter_butin(e, 233);
+        if (e.espece == C_ennemis.LOUP_GRIS && J.dist2d(cx, cz, -540, -3150) < 90 && tirage() < 0.30f) ajouter_butin(e, 234);
+        if (e.espece == C_ennemis.SQUELETTE && J.dist2d(cx, cz, -60, -3280) < 90 && tirage() < 0.35f) ajouter_butin(e, 235);
+        if (e.espece == C_ennemis.GARDIEN_OS && J.dist2d(cx, cz, -60, -3280) < 90 && tirage() < 0.40f) ajouter_butin(e, 236);
+        if (e.espece == C_ennemis.LOUP_GRIS && J.dist2d(cx, cz, -500, -3430) < 90 && tirage() < 0.40f) ajouter_butin(e, 237);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, -300, -3540) < 110 && tirage() < 0.20f) ajouter_butin(e, 238);
         if (J.dist2d(cx, cz, -360, -3900) < 110 && tirage() < 0.40f) ajouter_butin(e, 280);
-        if (J.dist2d(cx, cz, -360, -3900) < 110 && tirage() < (e.espece == 2 ? 0.35f : 0.25f)) ajouter_butin(e, 281);
+        if (J.dist2d(cx, cz, -360, -3900) < 110 && tirage() < (e.espece == C_ennemis.LOUP_GRIS ? 0.35f : 0.25f)) ajouter_butin(e, 281);
         if (J.dist2d(cx, cz, -560, -4090) < 90 && tirage() < 0.40f) ajouter_butin(e, 282);
-        if (e.espece == 4 && J.dist2d(cx, cz, 440, -4040) < 90 && tirage() < 0.25f) ajouter_butin(e, 283);
-        if (e.espece == 4 && J.dist2d(cx, cz, 440, -4040) < 90 && tirage() < 0.35f) ajouter_butin(e, 284);
-        if (J.dist2d(cx, cz, 40, -4080) < 90 && tirage() < (e.espece == 5 ? 0.40f : 0.35f)) ajouter_butin(e, 285);
-        if (e.espece == 6 && J.dist2d(cx, cz, -260, -4260) < 80 && tirage() < 0.35f) ajouter_butin(e, 286);
-        if (J.dist2d(cx, cz, 540, -4300) < 110 && tirage() < (e.espece == 10 ? 0.35f : 0.25f)) ajouter_butin(e, 287);
-        if (e.espece == 10 && J.dist2d(cx, cz, 540, -4300) < 110 && tirage() < 0.20f) ajouter_butin(e, 288);
-        if (e.espece == 10 && J.dist2d(cx, cz, -470, -1100) < 90 && tirage() < 0.35f) ajouter_butin(e, 421);
-        if (e.espece == 10 && J.dist2d(cx, cz, -470, -1790) < 90 && tirage() < 0.20f) ajouter_butin(e, 416);
-        if (e.espece == 10 && J.dist2d(cx, cz, -300, -3540) < 90 && tirage() < 0.20f) ajouter_butin(e, 418);
-        if (e.espece == 3 && J.dist2d(cx, cz, 40, -5010) < 90 && tirage() < 0.40f) ajouter_butin(e, 423);
-        if (e.espece == 0 && J.dist2d(e.pos.x, e.pos.z, -300, -4700) < 140 && tirage() < 0.40f) ajouter_butin(e, 365);
-        if (e.espece == 2 && J.dist2d(cx, cz, -300, -4700) < 110 && tirage() < 0.20f) ajouter_butin(e, 366);
-        if (e.espece == 3 && J.dist2d(cx, cz, -650, -4880) < 90 && tirage() < 0.35f) ajouter_butin(e, 367);
-        if (e.espece == 3 && J.dist2d(cx, cz, -650, -4880) < 90 && tirage() < 0.35f) ajouter_butin(e, 368);
-        if (e.espece == 3 && J.dist2d(cx, cz, -520, -5110) < 90 && tirage() < 0.40f) ajouter_butin(e, 369);
+        if (e.espece == C_ennemis.SQUELETTE && J.dist2d(cx, cz, 440, -4040) < 90 && tirage() < 0.25f) ajouter_butin(e, 283);
+        if (e.espece == C_ennemis.SQUELETTE && J.dist2d(cx, cz, 440, -4040) < 90 && tirage() < 0.35f) ajouter_butin(e, 284);
+        if (J.dist2d(cx, cz, 40, -4080) < 90 && tirage() < (e.espece == C_ennemis.SQUELETTE_ARCHER ? 0.40f : 0.35f)) ajouter_butin(e, 285);
+        if (e.espece == C_ennemis.GARDIEN_OS && J.dist2d(cx, cz, -260, -4260) < 80 && tirage() < 0.35f) ajouter_butin(e, 286);
+        if (J.dist2d(cx, cz, 540, -4300) < 110 && tirage() < (e.espece == C_ennemis.CHEVALIER ? 0.35f : 0.25f)) ajouter_butin(e, 287);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, 540, -4300) < 110 && tirage() < 0.20f) ajouter_butin(e, 288);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, -470, -1100) < 90 && tirage() < 0.35f) ajouter_butin(e, 421);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, -470, -1790) < 90 && tirage() < 0.20f) ajouter_butin(e, 416);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, -300, -3540) < 90 && tirage() < 0.20f) ajouter_butin(e, 418);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, 40, -5010) < 90 && tirage() < 0.40f) ajouter_butin(e, 423);
+        if (e.espece == C_ennemis.SANGLIER && J.dist2d(e.pos.x, e.pos.z, -300, -4700) < 140 && tirage() < 0.40f) ajouter_butin(e, 365);
+        if (e.espece == C_ennemis.LOUP_GRIS && J.dist2d(cx, cz, -300, -4700) < 110 && tirage() < 0.20f) ajouter_butin(e, 366);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, -650, -4880) < 90 && tirage() < 0.35f) ajouter_butin(e, 367);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, -650, -4880) < 90 && tirage() < 0.35f) ajouter_butin(e, 368);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, -520, -5110) < 90 && tirage() < 0.40f) ajouter_butin(e, 369);
         if (J.dist2d(cx, cz, 470, -4600) < 90 && tirage() < 0.35f) ajouter_butin(e, 370);
-        if (e.espece == 2 && J.dist2d(cx, cz, 420, -5080) < 90 && tirage() < 0.20f) ajouter_butin(e, 371);
-        if (e.espece == 3 && J.dist2d(cx, cz, 40, -5010) < 90 && tirage() < 0.40f) ajouter_butin(e, 372);
-        if (J.dist2d(cx, cz, -120, -5130) < 110 && tirage() < (e.espece == 10 ? 0.35f : 0.25f)) ajouter_butin(e, 373);
-        if (e.espece == 10 && J.dist2d(cx, cz, -120, -5130) < 110 && tirage() < 0.20f) ajouter_butin(e, 374);
+        if (e.espece == C_ennemis.LOUP_GRIS && J.dist2d(cx, cz, 420, -5080) < 90 && tirage() < 0.20f) ajouter_butin(e, 371);
+        if (e.espece == C_ennemis.BRIGAND && J.dist2d(cx, cz, 40, -5010) < 90 && tirage() < 0.40f) ajouter_butin(e, 372);
+        if (J.dist2d(cx, cz, -120, -5130) < 110 && tirage() < (e.espece == C_ennemis.CHEVALIER ? 0.35f : 0.25f)) ajouter_butin(e, 373);
+        if (e.espece == C_ennemis.CHEVALIER && J.dist2d(cx, cz, -120, -5130) < 110 && tirage() < 0.20f) ajouter_butin(e, 374);
         if (e.instance && C_instance.instance_courante == 1 && tirage() < 0.08f) ajouter_butin(e, au_choix(butin_generer_sanctuaire, butin_generer_sanctuaire.Length));
         if (e.niveau >= 21 && !J.est_boss(e.espece))
         {
@@ -1029,44 +1029,44 @@ public static class C_objets
         }
         switch (e.espece)
         {
-            case 0: // sanglier
+            case C_ennemis.SANGLIER: // sanglier
                 if (tirage() < 0.45f) ajouter_butin(e, 10);
                 if (tirage() < 0.30f) ajouter_butin(e, 11);
                 if (tirage() < 0.14f) ajouter_butin(e, au_choix(butin_generer_simple, butin_generer_simple.Length));
                 break;
-            case 2: // loup
+            case C_ennemis.LOUP_GRIS: // loup
                 if (tirage() < 0.5f) ajouter_butin(e, 41);
                 if (tirage() < 0.4f) ajouter_butin(e, 42);
                 if (tirage() < 0.06f) ajouter_butin(e, 40);
                 if (tirage() < 0.1f) ajouter_butin(e, au_choix(butin_generer_loup, butin_generer_loup.Length));
                 break;
-            case 9: // ours
+            case C_ennemis.OURS: // ours
                 if (tirage() < 0.45f) ajouter_butin(e, 74);
                 if (tirage() < 0.45f) ajouter_butin(e, 75);
                 if (tirage() < 0.14f) ajouter_butin(e, au_choix(butin_generer_ours, butin_generer_ours.Length));
                 break;
-            case 10:
+            case C_ennemis.CHEVALIER:
                 e.deniers = 14 + (int)(tirage() * 24f);
                 if (tirage() < 0.55f) ajouter_butin(e, 76);
                 if (tirage() < 0.30f) ajouter_butin(e, au_choix(butin_generer_chevalier, butin_generer_chevalier.Length));
                 if (tirage() < 0.18f) ajouter_butin(e, (tirage() < 0.70f) ? 27 : 86); // potion, le plus souvent ordinaire
                 break;
-            case 3:
+            case C_ennemis.BRIGAND:
                 e.deniers = 8 + (int)(tirage() * 18f);
                 if (tirage() < 0.35f) ajouter_butin(e, au_choix(butin_generer_brigand, butin_generer_brigand.Length));
                 if (tirage() < 0.20f) ajouter_butin(e, (tirage() < 0.70f) ? 26 : 27); // potion mineure / de soin
                 break;
-            case 4:
-            case 5:
-            case 6:
-                e.deniers = (e.espece == 6 ? 18 : 10) + (int)(tirage() * 20f);
+            case C_ennemis.SQUELETTE:
+            case C_ennemis.SQUELETTE_ARCHER:
+            case C_ennemis.GARDIEN_OS:
+                e.deniers = (e.espece == C_ennemis.GARDIEN_OS ? 18 : 10) + (int)(tirage() * 20f);
                 if (tirage() < 0.40f) ajouter_butin(e, 47);
-                if (tirage() < ((e.espece == 6) ? 0.40f : 0.22f)) ajouter_butin(e, au_choix(butin_generer_squelette, butin_generer_squelette.Length));
+                if (tirage() < ((e.espece == C_ennemis.GARDIEN_OS) ? 0.40f : 0.22f)) ajouter_butin(e, au_choix(butin_generer_squelette, butin_generer_squelette.Length));
                 if (tirage() < 0.25f) ajouter_butin(e, 27); // une potion de soin
                 break;
-            case 7: // deux pièces de la parure du Val sans Retour
+            case C_ennemis.BREHUS: // deux pièces de la parure du Val sans Retour
                 { int bp = au_choix(butin_generer_parure, butin_generer_parure.Length), bp2 = bp; while (bp2 == bp) bp2 = au_choix(butin_generer_parure, butin_generer_parure.Length); ajouter_butin(e, bp); ajouter_butin(e, bp2); ajouter_butin(e, 27); ajouter_butin(e, 27); e.deniers = 120 + (int)(tirage() * 60); break; }
-            case 11: // fourreau d'Excalibur et deux pièces de la parure du Sanctuaire
+            case C_ennemis.ACCOLON: // fourreau d'Excalibur et deux pièces de la parure du Sanctuaire
                 { ajouter_butin(e, 137); int fo = (J.archer.classe == CLS_GUERRIER) ? 162 : (J.archer.classe == CLS_DRUIDE) ? 163 : 161; int[] fparure = new int[] { 165, 166, 167, fo }; int fp = au_choix(fparure, fparure.Length), fp2 = fp; while (fp2 == fp) fp2 = au_choix(fparure, fparure.Length); ajouter_butin(e, fp); ajouter_butin(e, fp2); ajouter_butin(e, 86); ajouter_butin(e, 86); e.deniers = 400 + (int)(tirage() * 150); break; }
             default:
                 e.deniers = 3 + (int)(tirage() * 12);
