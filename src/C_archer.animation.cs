@@ -11,7 +11,7 @@ public static partial class C_archer
     else J.amortir_angle(ref C.cap_vis, ref C.cap_vis_v, a.cap, 26, dt);
     if (J.absf(C.cap_vis) > 100f) C.cap_vis -= 6.2831855f * J.floorf_(C.cap_vis / 6.2831855f);
     C.amp = J.lerpf(C.amp, clampf(v / 1.1f, 0f, 1f), J.taux(8, dt));
-    C.crs = J.lerpf(C.crs, clampf((v - 2.3f) / VITESSE_VISEE, 0f, 1f), J.taux(5, dt));
+    C.crs = J.lerpf(C.crs, clampf((v - 2.3f) / 2.2f, 0f, 1f), J.taux(5, dt));
     C.air = J.lerpf(C.air, a.au_sol ? 0f : 1f, J.taux(a.au_sol ? 18 : 10, dt));
     float hauteurAuDessus = J.maxf(0f, a.pos.y - C_monde.hauteur(a.pos.x, a.pos.z));
 
@@ -77,13 +77,13 @@ public static partial class C_archer
     ba.pos.y = J.lerpf(w + fl, 0.98f, au);
     // balancement du bassin (latéral, lacet, roulis, tangage)
     float u = 6.2831855f * sl;
-    float headb = c * (1f - au);
-    ba.pos.x = 0.021f * J.sinf_(u - 0.31f) * headb * (1f - 0.6f * C.crs);
-    float yaw = -J.RAD(J.lerpf(4.5f, 5.5f, C.crs)) * J.cosf_(u) * headb;
+    float balancement = c * (1f - au);
+    ba.pos.x = 0.021f * J.sinf_(u - 0.31f) * balancement * (1f - 0.6f * C.crs);
+    float yaw = -J.RAD(J.lerpf(4.5f, 5.5f, C.crs)) * J.cosf_(u) * balancement;
     ba.rot.y = yaw;
-    ba.rot.z = J.RAD(J.lerpf(4.5f, 3f, C.crs)) * J.sinf_(u + 0.3f) * headb;
-    ba.rot.x = J.RAD(1.5f) * J.cosf_(2f * u) * headb;
-    float torse = -yaw - J.RAD(J.lerpf(6, 12f, C.crs)) * J.cosf_(u) * -headb * 1f;
+    ba.rot.z = J.RAD(J.lerpf(4.5f, 3f, C.crs)) * J.sinf_(u + 0.3f) * balancement;
+    ba.rot.x = J.RAD(1.5f) * J.cosf_(2f * u) * balancement;
+    float torse = -yaw - J.RAD(J.lerpf(6, 12f, C.crs)) * J.cosf_(u) * -balancement * 1f;
     float rig = J.lerpf(260, 340, C.crs), zet = 0.8f;
     float wn = 6.2831855f * j2t, wnl = wn / J.sqrtf_(rig), wnt = wn / J.sqrtf_(rig * 0.8f), azet = 0.9f * zet / J.sqrtf_(0.8f);
     float trl = J.atan2f_(2f * zet * wnl, 1f - wnl * wnl) / 6.2831855f, trt = J.atan2f_(2f * azet * wnt, 1f - wnt * wnt) / 6.2831855f;
@@ -95,8 +95,8 @@ public static partial class C_archer
     float ampBras = J.lerpf(2.0f, 5f, C.crs);
     float ampCoude = J.lerpf(16f, 40f, C.crs) * ampl;
     float ampCoudeT = J.lerpf(29f, 88f, C.crs), ampCoudeTAv = J.lerpf(9f, 12f, C.crs) * ampt;
-    float brg = -J.RAD(ampBras + ampCoude * prb) * headb;
-    float brd = -J.RAD(ampBras + ampCoude * prb2) * headb;
+    float brg = -J.RAD(ampBras + ampCoude * prb) * balancement;
+    float brd = -J.RAD(ampBras + ampCoude * prb2) * balancement;
     float cog = -J.RAD(J.lerpf(12f, ampCoudeT + ampCoudeTAv * pcp, c));
     float cod = -J.RAD(J.lerpf(12f, ampCoudeT + ampCoudeTAv * pcp2, c));
     // bras levés en l'air et à l'atterrissage
@@ -112,25 +112,25 @@ public static partial class C_archer
       ressort(ref C.coude[0], ref C.coude_v[0], cog, raid * 0.8f, amo * 0.9f, dt);
       ressort(ref C.coude[1], ref C.coude_v[1], cod, raid * 0.8f, amo * 0.9f, dt);
     }
-    float abdA = C.bras[0], abdD = C.bras[1], ccG = C.coude[0], ccD = C.coude[1];
+    float bras_g = C.bras[0], bras_d = C.bras[1], ccG = C.coude[0], ccD = C.coude[1];
 
     float bG = 0.08f + 0.06f * e + au * (0.22f + 0.25f * lrat) + 0.25f * cro;
     float pit = J.RAD(3) * c + J.RAD(9) * e + clampf(C.acc * 0.012f, -0.12f, 0.14f) + 0.3f * cro + 0.08f * au * lrat;
     J.N(C.mo, C.buste).rot.x = J.lerpf(pit, 0.0f, a.visee);
-    float tst = J.sinf_((float)J.temps_jeu * 2f) * 0.02f;
+    float oscillation = J.sinf_((float)J.temps_jeu * 2f) * 0.02f;
     // suivi du tangage de la caméra
     float camY = -a.cam_tangage * 0.8f;
     // micromouvements au repos : respiration
-    float ite = (float)J.temps_jeu; float inRepos = (1f - c) * (1f - a.visee) * (1f - au);
-    float brea = inRepos * 0.035f * J.sinf_(ite * 0.8f), micG = 0.22f * e * (1f - au) * J.maxf(0, -abdA) - 0.05f * e * J.maxf(0, abdA), micD = 0.22f * e * (1f - au) * J.maxf(0, -abdD) - 0.05f * e * J.maxf(0, abdD);
-    J.N(C.mo, C.epaule_g).rot = J.V3(J.lerpf(abdA + tst + brea, -1.5707964f + camY, a.visee), J.lerpf(micG, 0.25f, a.visee), J.lerpf(bG + 0.02f * inRepos, 0f, a.visee));
-    J.N(C.mo, C.coude_g).rot.x = J.lerpf(ccG - 0.06f * inRepos * (1f + J.sinf_(ite * 0.8f + 0.6f)), 0f, a.visee);
-    J.N(C.mo, C.epaule_d).rot = J.V3(J.lerpf(abdD - tst - brea, -1.5707964f + camY, a.visee), J.lerpf(-micD, -1.75f, a.visee), J.lerpf(-bG - 0.02f * inRepos, 0f, a.visee));
+    float temps = (float)J.temps_jeu; float inRepos = (1f - c) * (1f - a.visee) * (1f - au);
+    float respiration = inRepos * 0.035f * J.sinf_(temps * 0.8f), micG = 0.22f * e * (1f - au) * J.maxf(0, -bras_g) - 0.05f * e * J.maxf(0, bras_g), micD = 0.22f * e * (1f - au) * J.maxf(0, -bras_d) - 0.05f * e * J.maxf(0, bras_d);
+    J.N(C.mo, C.epaule_g).rot = J.V3(J.lerpf(bras_g + oscillation + respiration, -1.5707964f + camY, a.visee), J.lerpf(micG, 0.25f, a.visee), J.lerpf(bG + 0.02f * inRepos, 0f, a.visee));
+    J.N(C.mo, C.coude_g).rot.x = J.lerpf(ccG - 0.06f * inRepos * (1f + J.sinf_(temps * 0.8f + 0.6f)), 0f, a.visee);
+    J.N(C.mo, C.epaule_d).rot = J.V3(J.lerpf(bras_d - oscillation - respiration, -1.5707964f + camY, a.visee), J.lerpf(-micD, -1.75f, a.visee), J.lerpf(-bG - 0.02f * inRepos, 0f, a.visee));
     J.N(C.mo, C.coude_d).rot = J.V3(J.lerpf(ccD, 0f, a.visee), 0f, J.lerpf(0f, J.lerpf(1.9f, 2.75f, a.tension), a.visee));
     J.N(C.mo, C.arc).rot.x = 0f;
-    J.N(C.mo, C.poignet_g).rot.x = a.classe == 1 ? 0f : J.lerpf(-0.55f, 0f, a.visee);
+    J.N(C.mo, C.poignet_g).rot.x = a.classe == CLASSE_GUERRIER ? 0f : J.lerpf(-0.55f, 0f, a.visee);
     if (dt > 0) { a.lacher = J.maxf(0, a.lacher - dt); a.parade = J.maxf(0, a.parade - dt); }
-    if (a.classe == 0 && a.lacher > 0f)
+    if (a.classe == CLASSE_ARCHER && a.lacher > 0f)
     {
       float fw = a.lacher / 0.32f; fw = fw * fw * (3f - 2f * fw);
       Noeud epD = J.N(C.mo, C.epaule_d);
@@ -152,13 +152,13 @@ public static partial class C_archer
     J.N(C.mo, C.fleche_encochee).pos = nto;
     // cape soulevée par l'allure et la chute
     J.N(C.mo, C.cape).rot.x = 0.1f + c * 0.28f + e * 0.35f + au * (0.3f + 0.4f * J.maxf(0f, -C.vy_est) / 8f) + J.sinf_(k * 2f) * 0.03f * c;
-    if (a.classe == 2)
+    if (a.classe == CLASSE_DRUIDE)
     {
       J.N(C.mo, C.cape).rot.x = 0.06f + 0.45f * (J.N(C.mo, C.cape).rot.x - 0.06f);
     }
 
     // équipement visible selon la classe : arc, épée et écu, ou bâton
-    bool epee = a.classe == 1, baton = a.classe == 2;
+    bool epee = a.classe == CLASSE_GUERRIER, baton = a.classe == CLASSE_DRUIDE;
     J.N(C.mo, C.arc).visible = !epee && !baton;
     J.N(C.mo, C.carquois_n).visible = !epee && !baton;
     J.N(C.mo, C.epee).visible = epee;
@@ -186,13 +186,13 @@ public static partial class C_archer
       float ocmp = J.maxf(a.visee, J.maxf(octr, osrt));
       J.N(C.mo, C.buste).rot.y = J.lerpf(0f, -0.25f, J.maxf(a.visee, osrt));
       J.N(C.mo, C.buste).rot.x += -0.08f * octr + 0.14f * osrt;
-      J.N(C.mo, C.epaule_g).rot = J.V3(J.lerpf(abdA * 0.55f + tst - 0.05f, -1.25f + camY * 0.6f, ocmp) - 1f * octr + DEGATS_PAR_NIVEAU * osrt, J.lerpf(0, 0.3f, ocmp), J.lerpf(DEGATS_PAR_NIVEAU, 0, ocmp));
+      J.N(C.mo, C.epaule_g).rot = J.V3(J.lerpf(bras_g * 0.55f + oscillation - 0.05f, -1.25f + camY * 0.6f, ocmp) - 1f * octr + 0.12f * osrt, J.lerpf(0, 0.3f, ocmp), J.lerpf(0.12f, 0, ocmp));
       float cpb = J.lerpf(-0.95f - 0.15f * c - 0.4f * e, -0.35f, ocmp) + 0.22f * octr;
       J.N(C.mo, C.coude_g).rot.x = cpb;
       float bpg = J.N(C.mo, C.epaule_g).rot.x + cpb;
       J.N(C.mo, C.poignet_g).rot.x = -1.5707964f - bpg + J.lerpf(0.05f, 0.75f, ocmp) + 0.55f * osrt;
       float soc = a.soin_continu > 4.6f ? J.sinf_(3.1415927f * (5f - a.soin_continu) / 0.4f) : 0f, parP = J.maxf(soc, osrt), winp = soc + osrt > 0.001f ? soc / (soc + osrt) : 1f;
-      J.N(C.mo, C.epaule_d).rot = J.V3(J.lerpf(abdD - tst, J.lerpf(-1.3f, -1.6f, winp), parP), 0, J.lerpf(-bG, -0.2f, parP));
+      J.N(C.mo, C.epaule_d).rot = J.V3(J.lerpf(bras_d - oscillation, J.lerpf(-1.3f, -1.6f, winp), parP), 0, J.lerpf(-bG, -0.2f, parP));
       J.N(C.mo, C.coude_d).rot = J.V3(J.lerpf(ccD, J.lerpf(-0.2f, -0.6f, winp), parP), 0, 0);
       J.N(C.mo, C.tete).rot = J.V3(J.lerpf(-pit * 0.7f, -camY * 0.4f, a.visee), J.lerpf(0f, 0.22f, a.visee), 0);
     }
@@ -203,7 +203,7 @@ public static partial class C_archer
       C.charge_pen = J.lerpf(C.charge_pen, a.charge_t > 0f ? 1 : 0, J.taux(12f, dt));
       J.N(C.mo, C.buste).rot = J.V3(pit + 0.35f * C.charge_pen, torse * (1f - a.visee), 0f);
       J.N(C.mo, C.tete).rot = J.V3(-pit * 0.7f, 0f, 0f);
-      v3 epD = J.V3(abdD * 0.75f - 0.25f - tst, 0f, -0.14f - 0.1f * e);
+      v3 epD = J.V3(bras_d * 0.75f - 0.25f - oscillation, 0f, -0.14f - 0.1f * e);
       v3 coD = J.V3(-0.55f - 0.2f * c - 0.6f * e, 0f, 0f);
       float lame = 0.85f;
       if (a.attaque > 0f)
@@ -242,7 +242,7 @@ public static partial class C_archer
       J.N(C.mo, C.epaule_d).rot = epD;
       J.N(C.mo, C.coude_d).rot = coD;
       J.N(C.mo, C.epee).rot = J.V3(lame, 0f, 0f);
-      v3 epG = J.V3(abdA * 0.75f + tst - 0.1f, 0f, 0.12f + 0.1f * e);
+      v3 epG = J.V3(bras_g * 0.75f + oscillation - 0.1f, 0f, 0.12f + 0.1f * e);
       v3 garde = J.V3(-1.05f, 0.5f, 0.05f);
       float pr = a.parade > 0f ? 1f - a.parade / 0.55f : 1f;
       float lev = J.maxf(a.visee, a.parade > 0f ? J.lisser(0f, 0.18f, pr) * (1f - J.lisser(0.6f, 1f, pr)) : 0f);
@@ -262,23 +262,23 @@ public static partial class C_archer
 
     // repos : transfert de poids, respiration du buste, regard qui erre
     float repos = (1f - c) * (1f - a.visee);
-    float souffle = J.sinf_(ite * 1.7f);
-    float oscil = repos * (1f - au) * J.sinf_(ite * 0.42f) * (0.6f + 0.4f * J.sinf_(ite * 0.17f));
+    float souffle = J.sinf_(temps * 1.7f);
+    float oscil = repos * (1f - au) * J.sinf_(temps * 0.42f) * (0.6f + 0.4f * J.sinf_(temps * 0.17f));
     ba.pos.x += 0.012f * oscil;
     ba.rot.z += 0.03f * oscil;
     J.N(C.mo, C.buste).rot.z -= 0.025f * oscil;
     J.N(C.mo, C.buste).ech = J.V3(1f + 0.012f * souffle, 1f + 0.004f * souffle, 1f + 0.02f * souffle);
     Noeud te = J.N(C.mo, C.tete);
-    te.rot.y += repos * (0.22f * J.sinf_(ite * 0.31f) * J.sinf_(ite * 0.13f + 1f) + 0.05f * J.sinf_(ite * 0.9f));
-    te.rot.x += repos * (0.05f * J.sinf_(ite * 0.53f + 2f) - 0.02f * souffle);
-    te.rot.z = repos * 0.04f * J.sinf_(ite * 0.23f);
+    te.rot.y += repos * (0.22f * J.sinf_(temps * 0.31f) * J.sinf_(temps * 0.13f + 1f) + 0.05f * J.sinf_(temps * 0.9f));
+    te.rot.x += repos * (0.05f * J.sinf_(temps * 0.53f + 2f) - 0.02f * souffle);
+    te.rot.z = repos * 0.04f * J.sinf_(temps * 0.23f);
 
     // clignement périodique
     C.clignement -= dt;
     if (C.clignement <= 0f && C.cligne_t < 0f)
     {
       C.cligne_t = 0f;
-      C.clignement = 2.2f + 3.5f * (0.5f + 0.5f * J.sinf_(ite * 12.9898f) * J.sinf_(ite * 3.7f));
+      C.clignement = 2.2f + 3.5f * (0.5f + 0.5f * J.sinf_(temps * 12.9898f) * J.sinf_(temps * 3.7f));
     }
     float cle = 0f;
     if (C.cligne_t >= 0f)
@@ -288,8 +288,8 @@ public static partial class C_archer
       if (C.cligne_t > 0.16f) C.cligne_t = -1f;
     }
     // `YEUX_FERMES` garde les yeux fermés, `FLEXION` force une pose de test
-    if ((bool)J.getenv("YEUX_FERMES")) cle = 1f;
-    if ((bool)J.getenv("FLEXION")) { J.N(C.mo, C.epaule_d).rot = J.V3(-1.3f, 0f, -0.2f); J.N(C.mo, C.coude_d).rot = J.V3(-2f, 0, 0); J.N(C.mo, C.epaule_g).rot = J.V3(0, 0, 1.2f); J.N(C.mo, C.coude_g).rot = J.V3(-1.2f, 0, 0); J.N(C.mo, C.cuisse_g).rot.x = -1.3f; J.N(C.mo, C.genou_g).rot.x = 1.8f; J.N(C.mo, C.cuisse_d).rot.x = 0.3f; J.N(C.mo, C.genou_d).rot.x = 0.9f; }
+    if (J.getenv("YEUX_FERMES")) cle = 1f;
+    if (J.getenv("FLEXION")) { J.N(C.mo, C.epaule_d).rot = J.V3(-1.3f, 0f, -0.2f); J.N(C.mo, C.coude_d).rot = J.V3(-2f, 0, 0); J.N(C.mo, C.epaule_g).rot = J.V3(0, 0, 1.2f); J.N(C.mo, C.coude_g).rot = J.V3(-1.2f, 0, 0); J.N(C.mo, C.cuisse_g).rot.x = -1.3f; J.N(C.mo, C.genou_g).rot.x = 1.8f; J.N(C.mo, C.cuisse_d).rot.x = 0.3f; J.N(C.mo, C.genou_d).rot.x = 0.9f; }
     J.visage_cligner(C.mo, C.visage, cle);
 
     // inertie des cheveux et de la cape selon la vitesse du corps

@@ -35,7 +35,7 @@ static void dessiner_anneau_cible() {
     J.dessiner(m_anneau, mt_anneau, J.m4_trs(J.V3(e.pos.x, sol + 0.06f, e.pos.z), J.V3(0.0f, 0.0f, 0.0f), J.V3(rayon, 1.0f, rayon)), J.RVB(1.0f, 1.0f, 1.0f));
 }
 static void tirer_fleche(float ecart, float mult) {
-    tirer_fleche_effet(ecart, mult, 0);
+    tirer_fleche_effet(ecart, mult, FL_SIMPLE);
 }
 static Fleche tirer_fleche_effet(float ecart, float mult, int effet) {
     v3 origine = J.mo_position(C.mo, C.arc);
@@ -48,7 +48,7 @@ static Fleche tirer_fleche_effet(float ecart, float mult, int effet) {
         float sa = J.sinf_(ecart);
         dir = J.V3(ca * dir.x + sa * dir.z, dir.y, (-sa) * dir.x + ca * dir.z);
     }
-    dir.y += 2.95f * d / (48.0f * 48.0f);
+    dir.y += 2.95f * d / (VITESSE_FLECHE * VITESSE_FLECHE);
     Fleche f = fleches[prochaine_fleche];
     prochaine_fleche = (prochaine_fleche + 1) % MAX_FLECHES;
     J.raz<Fleche>(f);
@@ -59,8 +59,8 @@ static Fleche tirer_fleche_effet(float ecart, float mult, int effet) {
     f.mult = mult;
     f.guide = -1;
     f.effet = effet;
-    if (effet == 3) {
-        f.vel = J.mul3(J.norm3(J.sub3(but, origine)), 48.0f * 1.4f);
+    if (effet == FL_PERCE) {
+        f.vel = J.mul3(J.norm3(J.sub3(but, origine)), VITESSE_FLECHE * 1.4f);
     } else if (ecart == 0.0f && cible_valide(ennemi_cible)) {
         f.guide = J.indice(ennemi_cible);
         f.guide_gen = ennemi_cible.generation;
@@ -76,20 +76,20 @@ static void tirer() {
 public static v3 archer_bout_baton() {
     return J.mo_position(C.mo, C.baton_bout);
 }
-static void toucher_ennemi(Ennemi sg, float degats, v3 pos, int zone, v3 dir) {
+static void toucher_ennemi(Ennemi e, float degats, v3 pos, int zone, v3 dir) {
     bool bloque = false;
-    degats *= C_ennemis.ennemi_mod_infliges(sg, dir, ref bloque);
+    degats *= C_ennemis.ennemi_mod_infliges(e, dir, ref bloque);
     bool critique = !bloque && hasard() < J.minf(0.35f, 0.08f + 0.005f * agilite_eq);
-    if ((bool)(J.getenv("CRITIQUE"))) {
+    if (J.getenv("CRITIQUE")) {
         critique = !bloque;
     }
     if (critique) {
         degats *= 1.8f;
     }
     if (!cible_valide(ennemi_cible)) {
-        choisir_cible(sg);
+        choisir_cible(e);
     }
-    C_ennemis.ennemi_secouer(sg, dir, critique ? 1.5f : zone == 2 ? 1.2f : 1.0f);
+    C_ennemis.ennemi_secouer(e, dir, critique ? 1.5f : zone == 2 ? 1.2f : 1.0f);
     if (bloque) {
         C_hud.hud_chiffre(J.add3(pos, J.V3(0.0f, 0.6f, 0.0f)), "Bloqué", J.C4(0.7f, 0.75f, 0.85f, 1.0f), 0.9f, 0.6f, 0.26f);
         C_son.son_jouer(24, pos, 1.0f);
@@ -97,26 +97,26 @@ static void toucher_ennemi(Ennemi sg, float degats, v3 pos, int zone, v3 dir) {
     if (critique) {
         C_hud.hud_chiffre(J.add3(pos, J.V3(0.0f, 0.45f, 0.0f)), J.fmt("-%d", (int)(degats)), J.C4(1.0f, 0.72f, 0.12f, 1.0f), 1.3f, 1.1f, 0.46f);
         C_hud.hud_chiffre(J.add3(pos, J.V3(0.0f, 0.95f, 0.0f)), zone == 2 ? "Critique à la tête !" : "Critique !", J.C4(1.0f, 0.86f, 0.4f, 1.0f), 1.3f, 0.9f, 0.26f);
-        sg.eclat = 0.22f;
+        e.eclat = 0.22f;
         C_son.son_jouer(29, pos, 1.0f);
     } else {
         C_hud.hud_chiffre(J.add3(pos, J.V3(0.0f, 0.35f, 0.0f)), zone == 2 ? J.fmt("-%d  tête !", (int)(degats)) : J.fmt("-%d", (int)(degats)), zone == 2 ? J.C4(1.0f, 0.8f, 0.25f, 1.0f) : J.C4(1.0f, 0.95f, 0.85f, 1.0f), 0.9f, 0.9f, 0.32f);
     }
     C_son.son_jouer(1, pos, critique ? 0.7f : 1.0f);
-    if (C_ennemis.ennemi_blesser(sg, degats)) {
+    if (C_ennemis.ennemi_blesser(e, degats)) {
         J.archer.abattus++;
-        C_hud.hud_annoncer(J.fmt("%s abattu !", C_ennemis.ennemi_nom(sg)), 1.8f);
-        C_son.son_jouer(C_ennemis.ennemi_son(sg, true), sg.pos, 1.0f);
-        C_pnj.pnj_ennemi_abattu(sg.espece);
-        C_dame.dame_ennemi_abattu(sg);
-        C_donneurs.donneurs_ennemi_abattu(sg);
-        archer_gagner_xp(C_ennemis.ennemi_xp(sg));
-        C_objets.butin_generer(sg);
+        C_hud.hud_annoncer(J.fmt("%s abattu !", C_ennemis.ennemi_nom(e)), 1.8f);
+        C_son.son_jouer(C_ennemis.ennemi_son(e, true), e.pos, 1.0f);
+        C_pnj.pnj_ennemi_abattu(e.espece);
+        C_dame.dame_ennemi_abattu(e);
+        C_donneurs.donneurs_ennemi_abattu(e);
+        archer_gagner_xp(C_ennemis.ennemi_xp(e));
+        C_objets.butin_generer(e);
     } else {
         if (zone == 2) {
             C_hud.hud_annoncer("Coup à la tête !", 1.2f);
         }
-        C_son.son_jouer(C_ennemis.ennemi_son(sg, false), sg.pos, 0.7f);
+        C_son.son_jouer(C_ennemis.ennemi_son(e, false), e.pos, 0.7f);
     }
 }
 public static void archer_toucher(Ennemi e, float degats, v3 pos, int zone, v3 dir) {
@@ -286,7 +286,7 @@ static int porter_coup(float mult, float portee, float cos_max) {
         touches++;
     }
     if (touches != 0) {
-        J.archer.rage = J.minf(PV_BASE, J.archer.rage + 5.0f + 2 * touches);
+        J.archer.rage = J.minf(100f, J.archer.rage + 5.0f + 2 * touches);
         J.archer.hors_combat = 0.0f;
     }
     return touches;
@@ -383,12 +383,12 @@ static void maj_charge(float dt) {
         e.entrave = J.maxf(e.entrave, 1.5f);
         C_hud.hud_chiffre(J.add3(e.pos, J.V3(0.0f, 1.9f * e.echelle, 0.0f)), "Étourdi !", J.C4(1.0f, 0.85f, 0.3f, 1.0f), 1.0f, 0.5f, 0.28f);
         toucher_ennemi(e, archer_degats_coup() * 0.5f, J.add3(e.pos, J.V3(0.0f, 1.0f, 0.0f)), 1, dir);
-        a.rage = J.minf(PV_BASE, a.rage + 20.0f);
+        a.rage = J.minf(100f, a.rage + 20.0f);
         a.hors_combat = 0.0f;
         C_son.son_jouer(24, e.pos, 0.8f);
         return;
     }
-    v3 pas = J.mul3(dir, J.minf(GRAVITE * dt, dist - arret) / dist);
+    v3 pas = J.mul3(dir, J.minf(22f * dt, dist - arret) / dist);
     v3 dest = archer_deplacer(a.pos, pas);
     if (J.dans_instance(a.pos)) {
         if (C_instance.instance_passage_interdit(a.pos, dest) || C_instance.instance_solide(J.V3(dest.x, 1.0f, dest.z))) {
@@ -407,7 +407,7 @@ public static Competence competence(int i) {
     if (i < 0 || i >= 8) {
         return null;
     }
-    return COMPETENCES[J.MIN(J.MAX(J.archer.classe, 0), 2), i];
+    return COMPETENCES[J.MIN(J.MAX(J.archer.classe, 0), NB_CLASSES - 1), i];
 }
 public static float competence_recharge(int i) {
     return recharges[i];
@@ -468,14 +468,14 @@ public static bool archer_competence(int i) {
         C_hud.hud_annoncer(J.fmt("%s : encore %d s.", c.nom, (int)(recharges[i] + 0.99f)), 1.0f);
         return false;
     }
-    if (J.archer.classe == 2) {
+    if (J.archer.classe == CLASSE_DRUIDE) {
         if (!C_druide.druide_competence(i)) {
             return false;
         }
         recharges[i] = c.recharge;
         return true;
     }
-    if (J.archer.classe == 1) {
+    if (J.archer.classe == CLASSE_GUERRIER) {
         if (J.archer.rage < c.rage) {
             C_hud.hud_annoncer(J.fmt("%s : il faut %d de rage.", c.nom, c.rage), 1.2f);
             return false;
@@ -514,7 +514,7 @@ public static bool archer_competence(int i) {
             break;
         case 4:
             cri_t = 10.0f;
-            J.archer.rage = J.minf(PV_BASE, J.archer.rage + 25.0f);
+            J.archer.rage = J.minf(100f, J.archer.rage + 25.0f);
             J.archer.eclat = 0.8f;
             J.archer.hors_combat = 0.0f;
             C_hud.hud_annoncer("Cri de guerre ! Vos coups redoublent.", 1.4f);
@@ -578,16 +578,16 @@ public static bool archer_competence(int i) {
         break;
     }
     case 3:
-        tirer_fleche_effet(0.0f, 1.6f, 1);
+        tirer_fleche_effet(0.0f, 1.6f, FL_FEU);
         C_son.son_jouer(0, J.archer.pos, 1.1f);
         break;
     case 4:
-        tirer_fleche_effet(0.0f, 1.2f, 2);
+        tirer_fleche_effet(0.0f, 1.2f, FL_GIVRE);
         C_son.son_jouer(0, J.archer.pos, 1.1f);
         break;
     case 5: {
-        Fleche a = tirer_fleche_effet(0.0f, 1.0f, 0);
-        Fleche b = tirer_fleche_effet(0.0f, 1.0f, 0);
+        Fleche a = tirer_fleche_effet(0.0f, 1.0f, FL_SIMPLE);
+        Fleche b = tirer_fleche_effet(0.0f, 1.0f, FL_SIMPLE);
         v3 d = J.V3(J.cosf_(J.archer.cap) * 0.12f, 0.05f, (-J.sinf_(J.archer.cap)) * 0.12f);
         a.pos = J.add3(a.pos, d);
         b.pos = J.sub3(b.pos, d);
@@ -596,7 +596,7 @@ public static bool archer_competence(int i) {
         break;
     }
     case 6:
-        tirer_fleche_effet(0.0f, VITESSE_VISEE, 3);
+        tirer_fleche_effet(0.0f, 2.2f, FL_PERCE);
         C_son.son_jouer(0, J.archer.pos, 1.5f);
         break;
     case 7: {
@@ -606,7 +606,7 @@ public static bool archer_competence(int i) {
         pluie.volees = 4;
         pluie.minuterie = 0.35f;
         for (int n=-1; n <= 1; n++) {
-            Fleche a = tirer_fleche_effet(n * 0.15f, 0.0f, 4);
+            Fleche a = tirer_fleche_effet(n * 0.15f, 0.0f, FL_DECOR);
             a.vel = J.add3(J.mul3(a.vel, 0.6f), J.V3(0.0f, 22.0f, 0.0f));
         }
         J.archer.tirs -= 2;
@@ -635,7 +635,7 @@ public static float archer_degats_coup() {
 }
 // Armure de la classe : celle du guerrier est renforcée.
 public static int archer_armure_classe() {
-    return J.archer.classe == 1 ? 10 + 5 * J.MAX(J.archer.niveau, 1) : 0;
+    return J.archer.classe == CLASSE_GUERRIER ? 10 + 5 * J.MAX(J.archer.niveau, 1) : 0;
 }
 // Part des dégâts arrêtée par l'armure (objets et classe), 75 % au plus.
 public static float archer_reduction_armure() {
@@ -664,7 +664,7 @@ static void maj_pluie(float dt) {
         f.vel = vit;
         f.sur = -1;
         f.guide = -1;
-        f.effet = 4;
+        f.effet = FL_DECOR;
         f.monde = J.m4_mul(J.m4_translation(dep), J.m4_aligner_y(J.norm3(vit)));
     }
     for (int i=0; i < J.MAX_ENNEMIS; i++) {
@@ -746,11 +746,11 @@ static void effet_fleche(Fleche f, Ennemi e) {
     if (!J.ennemi_hostile(e)) {
         return;
     }
-    if (f.effet == 1) {
+    if (f.effet == FL_FEU) {
         archer_affliger(e, 4.0f, archer_degats_fleche() * 0.35f, 0);
         C_hud.hud_chiffre(J.add3(e.pos, J.V3(0.0f, 1.9f * J.maxf(e.echelle, 1.0f), 0.0f)), "En flammes !", J.C4(1.0f, 0.55f, 0.15f, 1.0f), 1.0f, 0.5f, 0.24f);
     }
-    if (f.effet == 2) {
+    if (f.effet == FL_GIVRE) {
         e.entrave = J.maxf(e.entrave, 3.0f);
         C_hud.hud_chiffre(J.add3(e.pos, J.V3(0.0f, 1.9f * J.maxf(e.echelle, 1.0f), 0.0f)), "Gelé !", J.C4(0.6f, 0.85f, 1.0f, 1.0f), 1.0f, 0.5f, 0.26f);
         for (int k=0; k < 14; k++) {

@@ -127,34 +127,34 @@ if (C_instance.en_instance) { float ct = 0; archer_teleporter(C_instance.instanc
 else { float cap = 0.0f;
 /* en région libre (Douvres, Terre gaste…) on revient à son campement, pas à Camelot */
 if (C_monde.monde_dans_douvres(a.pos.x, a.pos.z)) {
-bool col = J.dist2d(a.pos.x, a.pos.z, 380f, -4840f) < J.dist2d(a.pos.x, a.pos.z, -40f, -4720f);
-float cx = col ? 376f : -38f, cy = col ? -4834f : -4718f;
-v3 cp = J.V3(cx, C_monde.hauteur(cx, cy), cy); cap = 3.1415927f;
+bool vers_douvres = J.dist2d(a.pos.x, a.pos.z, 380f, -4840f) < J.dist2d(a.pos.x, a.pos.z, -40f, -4720f);
+float cx = vers_douvres ? 376f : -38f, cz = vers_douvres ? -4834f : -4718f;
+v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = 3.1415927f;
 archer_teleporter(cp, cap);
-C_hud.hud_annoncer(col ? "Vous revenez à vous à Douvres." : "Vous revenez à vous au camp du roi.", 2.5f);
+C_hud.hud_annoncer(vers_douvres ? "Vous revenez à vous à Douvres." : "Vous revenez à vous au camp du roi.", 2.5f);
 }
 else if (C_monde.monde_dans_norgales(a.pos.x, a.pos.z) || C_monde.monde_dans_terre_gaste(a.pos.x, a.pos.z)) {
 float[] xs = C_monde.monde_dans_norgales(a.pos.x, a.pos.z) ? new[]{296f, -194f} : new[]{252f, 186f};
 float[] zs = C_monde.monde_dans_norgales(a.pos.x, a.pos.z) ? new[]{-3056f, -3082f} : new[]{-3893f, -4240f};
-int pret = J.dist2d(a.pos.x, a.pos.z, xs[0], zs[0]) < J.dist2d(a.pos.x, a.pos.z, xs[1], zs[1]) ? 0 : 1;
-v3 cp = J.V3(xs[pret], C_monde.hauteur(xs[pret], zs[pret]), zs[pret]); cap = 3.1415927f;
+int proche = J.dist2d(a.pos.x, a.pos.z, xs[0], zs[0]) < J.dist2d(a.pos.x, a.pos.z, xs[1], zs[1]) ? 0 : 1;
+v3 cp = J.V3(xs[proche], C_monde.hauteur(xs[proche], zs[proche]), zs[proche]); cap = 3.1415927f;
 archer_teleporter(cp, cap);
 C_hud.hud_annoncer(C_monde.monde_dans_norgales(a.pos.x, a.pos.z)
-? (pret == 0 ? "Vous revenez à vous à Caerleon." : "Vous revenez à vous sous le pommier des reines.")
-: (pret == 0 ? "Vous revenez à vous au camp de la Quête." : "Vous revenez à vous à Corbenic."), 2.5f);
+? (proche == 0 ? "Vous revenez à vous à Caerleon." : "Vous revenez à vous sous le pommier des reines.")
+: (proche == 0 ? "Vous revenez à vous au camp de la Quête." : "Vous revenez à vous à Corbenic."), 2.5f);
 }
 else if (C_monde.monde_dans_gorre(a.pos.x, a.pos.z)) {
 /* selon la rive de la rivière : le château ou le relais */
 bool cha = a.pos.z < C_monde.riviere_z(a.pos.x);
-float cx = cha ? 46f : 328f, cy = cha ? -2636f : -2266f;
-v3 cp = J.V3(cx, C_monde.hauteur(cx, cy), cy); cap = 3.1415927f;
+float cx = cha ? 46f : 328f, cz = cha ? -2636f : -2266f;
+v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = 3.1415927f;
 archer_teleporter(cp, cap);
 C_hud.hud_annoncer(cha ? "Vous revenez à vous au château de Gorre." : "Vous revenez à vous au relais de la Charrette.", 2.5f);
 }
 else if (C_monde.monde_dans_avalon(a.pos.x, a.pos.z)) {
 /* Avalon est une île : on revient au bac de Barinthe */
-float cx = -298f, cy = -1466f;
-v3 cp = J.V3(cx, C_monde.hauteur(cx, cy), cy); cap = 3.1415927f;
+float cx = -298f, cz = -1466f;
+v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = 3.1415927f;
 archer_teleporter(cp, cap);
 C_hud.hud_annoncer("Vous revenez à vous au bac de Barinthe.", 2.5f);
 }
@@ -173,13 +173,13 @@ Archer a = J.archer;
 if (a.mort || degats <= 0.0f) return;
 v3 d = J.sub3(source, a.pos); d.y = 0.0f;
 bool de_face = J.len3(d) < 0.01f || J.dot3(J.norm3(d), face_a()) > 0.3f;
-if (a.classe == 1 && a.visee > 0.5f && de_face) {
+if (a.classe == CLASSE_GUERRIER && a.visee > 0.5f && de_face) {
 degats *= 0.3f; a.parade = 0.55f; C_son.son_jouer(24, a.pos, 0.7f);
 C_hud.hud_chiffre(J.add3(a.pos, J.V3(0.0f, 2.1f, 0.0f)), "Paré", J.C4(0.7f, 0.75f, 0.85f, 1.0f), 0.9f, 0.6f, 0.26f); }
 degats *= 1.0f - archer_reduction_armure();
 a.pv -= degats; a.depuis_blessure = 0.0f; a.hors_combat = 0.0f;
 /* la rage du guerrier monte aussi sous les coups */
-if (a.classe == 1) a.rage = J.minf(PV_BASE, a.rage + 2.0f + 25.0f * degats / J.maxf(a.pv_max, 1.0f));
+if (a.classe == CLASSE_GUERRIER) a.rage = J.minf(100f, a.rage + 2.0f + 25.0f * degats / J.maxf(a.pv_max, 1.0f));
 C_hud.hud_blessure();
 C_hud.hud_chiffre(J.add3(a.pos, J.V3(0.0f, 1.8f, 0.0f)), J.fmt("-%d", (int)(degats + 0.5f)), J.C4(1.0f, 0.3f, 0.25f, 1.0f), 0.9f, 0.7f, 0.3f);
 if (a.pv <= 0.0f) {
@@ -219,8 +219,8 @@ if (C_hud.dialogue_ouvert) { mg = mv = 0.0f; veut_tirer = false; }
 v3 fa = J.V3(J.sinf_(a.cam_lacet), 0.0f, J.cosf_(a.cam_lacet)), dr = J.V3(-J.cosf_(a.cam_lacet), 0.0f, J.sinf_(a.cam_lacet));
 v3 vu = J.add3(J.mul3(fa, mv), J.mul3(dr, mg));
 float amp = J.minf(1.0f, J.len3(vu));
-bool tenir = a.classe == 1 && J.touche(J.TJ(8)) && !C_hud.dialogue_ouvert;
-bool tir_distance = tenir || (a.classe != 1 && pose_combat > 0.0f);
+bool tenir = a.classe == CLASSE_GUERRIER && J.touche(J.TJ(8)) && !C_hud.dialogue_ouvert;
+bool tir_distance = tenir || (a.classe != CLASSE_GUERRIER && pose_combat > 0.0f);
 a.visee = J.lerpf(a.visee, tir_distance ? 1.0f : 0.0f, J.taux(10, dt));
 v3 avant = a.pos;
 v3 voulu = a.pos;
@@ -229,7 +229,7 @@ float vseuil = tenir ? VITESSE_VISEE : (marche ? VITESSE_MARCHE : VITESSE_COURSE
 float consigne = amp * vseuil;
 if (amp > 0.01f) {
 v3 du = J.norm3(vu); float v = J.dot3(a.vel, du); v3 perp = J.sub3(a.vel, J.mul3(du, v));
-v = J.lerpf(v, consigne, J.taux(consigne > v && v >= 0 ? VITESSE_COURSE : 9.0f, dt));
+v = J.lerpf(v, consigne, J.taux(consigne > v && v >= 0 ? 6.5f : 9.0f, dt));
 perp = J.mul3(perp, 1.0f - J.taux(16, dt));
 a.vel = J.add3(J.mul3(du, v), perp);
 } else a.vel = J.mul3(a.vel, 1.0f - J.taux(9, dt));
@@ -259,16 +259,16 @@ if (a.charge_t > 0.0f || vh > 9.0f) vh = J.minf(J.maxf(vh, a.vitesse), 9.0f);
 a.allure = J.lerpf(a.allure, vh, J.taux(16, dt));
 if (a.allure < 0.02f && vh == 0.0f) a.allure = 0.0f;
 a.recharge -= dt;
-if (a.classe == 1) {
+if (a.classe == CLASSE_GUERRIER) {
 if (veut_tirer && a.recharge <= 0.0f && a.attaque <= 0.0f && a.charge_t <= 0.0f && a.tourbillon <= 0.0f && preparer_attaque(1e9f)) {
 lancer_coup(a.combo_fenetre > 0 && a.combo < 2 ? a.combo + 1 : 0, 1.0f); }
 if (a.combo == 2 && a.attaque > 0.0f && mult_coup < 2.0f) mult_coup = 1.6f;
 maj_coups(dt);
-} else if (a.classe == 2) {
-if (veut_tirer && a.recharge <= 0.0f && preparer_attaque(45.0f)) { C_druide.druide_lancer(1.0f, 0); a.recharge = 0.7f; }
+} else if (a.classe == CLASSE_DRUIDE) {
+if (veut_tirer && a.recharge <= 0.0f && preparer_attaque(PORTEE_TAB)) { C_druide.druide_lancer(1.0f, 0); a.recharge = 0.7f; }
 C_druide.druide_maj(dt);
 }
-else if (veut_tirer && a.recharge <= 0.0f && preparer_attaque(45.0f)) { tirer(); a.recharge = 0.55f; a.tension = 0.0f; a.lacher = 0.32f; }
+else if (veut_tirer && a.recharge <= 0.0f && preparer_attaque(PORTEE_TAB)) { tirer(); a.recharge = 0.55f; a.tension = 0.0f; a.lacher = 0.32f; }
 veut_tirer = false;
 a.tension = J.minf(1.0f, a.tension + dt * 2.5f);
 bool pres_epee = J.dist2d(voulu.x, voulu.z, 64.0f, 52.0f) < 3.4f;
@@ -374,7 +374,7 @@ public static int xp_requis() { return 30 + 35 * J.MAX(J.archer.niveau, 1); }
 /* points de vie : base, niveau, endurance des objets (+10 le point) ; le guerrier en a 30 % de plus */
 static float pv_de_base() {
 float pv = PV_BASE + PV_PAR_NIVEAU * (J.MAX(J.archer.niveau, 1) - 1) + 10.0f * endurance_eq;
-return J.archer.classe == 1 ? pv * 1.3f : pv; }
+return J.archer.classe == CLASSE_GUERRIER ? pv * 1.3f : pv; }
 /* les montants des créatures et des quêtes sont convertis par J.xp_gagne, comme le promettent les textes des quêtes */
 public static void archer_gagner_xp(int xp) {
 Archer a = J.archer; int avant = a.niveau;

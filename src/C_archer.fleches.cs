@@ -40,15 +40,15 @@ public static partial class C_archer
                     }
                     v = J.mul3(J.norm3(J.lerp3(J.norm3(v), J.norm3(vers), J.minf(1.0f, h * 12.0f))), VITESSE_FLECHE);
                 }
-                else if(f.effet != 3) v.y -= GRAVITE_FLECHE * h;
+                else if(f.effet != FL_PERCE) v.y -= GRAVITE_FLECHE * h;
                 p = J.add3(p, J.mul3(v, h));
                 if(p.y < C_monde.hauteur(p.x, p.z) || (J.dans_instance(p) && C_instance.instance_solide(p))) { f.plantee = true; C_son.son_jouer(2, p, 0.4f); break; }
-                for(int k2 = 0; k2 < J.MAX_ENNEMIS && f.effet != 4; k2++)
+                for(int k2 = 0; k2 < J.MAX_ENNEMIS && f.effet != FL_DECOR; k2++)
                 {
                     Ennemi e = J.ennemis[k2];
                     int z = C_ennemis.ennemi_zone(e, p);
                     if(z <= 0) continue;
-                    if(f.effet == 3)
+                    if(f.effet == FL_PERCE)
                     {
                         bool deja = false;
                         for(int j = 0; j < f.nb_touches; j++) deja = deja || f.touches[j] == k2;
@@ -61,7 +61,7 @@ public static partial class C_archer
                     break;
                 }
                 if(f.plantee) break;
-                float td = f.effet == 4 ? -1.0f : cible_touchee(p);
+                float td = f.effet == FL_DECOR ? -1.0f : cible_touchee(p);
                 if(td >= 0.0f)
                 {
                     f.plantee = true; J.archer.touches++; C_son.son_jouer(2, p, 1.0f);
@@ -77,7 +77,7 @@ public static partial class C_archer
                     if(dx * dx + dz * dz < o.r * o.r && p.y < o.y + o.h) { f.plantee = true; break; }
                 }
             }
-            if(f.plantee && f.vie > 0.0f && (bool)J.getenv("DBG_FLECHE")) { J.fprintf(J.stderr, "[flèche] plantée en %.1f %.1f %.1f (sol %.1f), sur %d, guide %d, vie %.2f\n", p.x, p.y, p.z, C_monde.hauteur(p.x, p.z), f.sur, f.guide, f.vie); f.vie = -100.0f; }
+            if(f.plantee && f.vie > 0.0f && J.getenv("DBG_FLECHE")) { J.fprintf(J.stderr, "[flèche] plantée en %.1f %.1f %.1f (sol %.1f), sur %d, guide %d, vie %.2f\n", p.x, p.y, p.z, C_monde.hauteur(p.x, p.z), f.sur, f.guide, f.vie); f.vie = -100.0f; }
             if(f.vie > 6.0f) f.plantee = true;
             f.pos = p; f.vel = v;
             v3 dir = J.norm3(v);
@@ -98,17 +98,17 @@ public static partial class C_archer
         return -1.0f;
     }
     private static float lisse(float x) { x = clampf(x, 0.0f, 1.0f); return x * x * (3.0f - 2.0f * x); }
-    /* interpole entre les clés d'un tableau cyclique de période PV_BASE */
+    /* interpole entre les clés d'un tableau cyclique de période 100 */
     private static float courbe(PointC[] p, int n, float t)
     {
         PointC PT(int k) { return p[(k % n + n) % n]; }
-        float TT(int k) { return k < 0 ? PT(k).t - PV_BASE : (k < n ? PT(k).t : PT(k).t + PV_BASE); }
-        t = t - PV_BASE * J.floorf_(t / PV_BASE);
+        float TT(int k) { return k < 0 ? PT(k).t - 100f : (k < n ? PT(k).t : PT(k).t + 100f); }
+        t = t - 100f * J.floorf_(t / 100f);
         int b = n - 1;
         for(int i = 0; i < n; i++) if(p[i].t > t) { b = i - 1; break; }
         if(b < 0) b = n - 1;
         float a = TT(b), d = TT(b + 1);
-        if(t < a) t += PV_BASE;
+        if(t < a) t += 100f;
         float x = (t - a) / J.maxf(d - a, 0.001f);
         float p0 = PT(b - 1).a, p1 = PT(b).a, p2 = PT(b + 1).a, p3 = PT(b + 2).a;
         return 0.5f*(2.0f*p1 + (-p0+p2)*x + (2.0f*p0-5.0f*p1+4.0f*p2-p3)*x*x + (-p0+3.0f*p1-3.0f*p2+p3)*x*x*x);
@@ -116,7 +116,7 @@ public static partial class C_archer
     /* pose d'une jambe mêlant marche et course, à l'amplitude amp */
     private static PoseJambe jambe_melee(float t, float crs, float amp)
     {
-        float phase = t * PV_BASE;
+        float phase = t * 100f;
         float cyc = J.lerpf(60.0f, 32.0f, crs);
         float h = J.lerpf(courbe(M_HANCHE, J.nb_pts<PointC>(M_HANCHE), phase), courbe(C_HANCHE, J.nb_pts<PointC>(C_HANCHE), phase), crs);
         float g = J.lerpf(courbe(M_GENOU, J.nb_pts<PointC>(M_GENOU), phase), courbe(C_GENOU, J.nb_pts<PointC>(C_GENOU), phase), crs);

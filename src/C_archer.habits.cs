@@ -14,12 +14,12 @@ public static partial class C_archer {
         mt_peau_base.peau = true;
         Materiau mt_peau_b = J.nouveau_mat(mt_peau_base);
         Materiau mt_chausses = MT(0.29f, 0.27f, 0.20f, 1, 9f);
-        Materiau mt_f = MT(0.62f, 0.12f, 0.08f, 1, 5f);
-        mt_f.double_face = true;
-        mt_f.souple = true;
-        mt_f.souple_haut = 0f;
-        mt_f.souple_long = 1f;
-        C.mt_cape = mt_f;
+        Materiau mt_cape = MT(0.62f, 0.12f, 0.08f, 1, 5f);
+        mt_cape.double_face = true;
+        mt_cape.souple = true;
+        mt_cape.souple_haut = 0f;
+        mt_cape.souple_long = 1f;
+        C.mt_cape = mt_cape;
         Materiau mt_or = J.mat_motif(J.mat_uni(J.RVB(0.85f, 0.66f, 0.20f)), 3, 10f);
         mt_or.brillant = true;
         Materiau mt_acier = J.mat_motif(J.mat_uni(J.RVB(0.42f, 0.45f, 0.50f)), 3, 8f);
@@ -67,17 +67,17 @@ public static partial class C_archer {
         C.bassin = J.mo_pivot(C.mo, C.modele, J.V3(0f, 0.98f, 0f));
         Maillage m_cuisse = J.envoyer(J.PROFIL_RELIEF(new J.ReliefProfil(C_silhouette.relief_jambe), C_archer.construire_modele_CUISSE, 48, 8, new float[][]{J.K(-0.52f, 0.050f, 0.056f, 0.048f, 0f), J.K(-0.46f, 0.052f, 0.058f, 0.050f, 0f), J.K(-0.38f, 0.060f, 0.066f, 0.058f, 0f), J.K(-0.26f, 0.072f, 0.078f, 0.070f, 0f), J.K(-0.12f, 0.085f, 0.088f, 0.086f, 0f), J.K(0.00f, 0.093f, 0.090f, 0.098f, 0f), J.K(0.06f, 0.060f, 0.066f, 0.072f, 0f)}));
         Maillage m_tibia = J.envoyer(J.PROFIL_RELIEF(new J.ReliefProfil(C_silhouette.relief_jambe), C_archer.construire_modele_MOLLET, 48, 8, new float[][]{J.K(-0.47f, 0.030f, 0.034f, 0.034f, 0f), J.K(-0.43f, 0.032f, 0.035f, 0.036f, 0f), J.K(-0.36f, 0.037f, 0.040f, 0.045f, 0f), J.K(-0.25f, 0.048f, 0.046f, 0.060f, 0f), J.K(-0.14f, 0.054f, 0.050f, 0.066f, -0.004f), J.K(-0.05f, 0.052f, 0.052f, 0.054f, 0f), J.K(0.02f, 0.050f, 0.054f, 0.048f, 0f)}));
-        Maillage m_botte = J.envoyer(J.PROFIL(MAX_FLECHES, 8, new float[][]{J.K(-0.50f, 0.046f, 0.050f, 0.058f, 0f), J.K(-0.46f, 0.044f, 0.048f, 0.050f, 0f), J.K(-0.40f, 0.047f, 0.050f, 0.052f, 0f), J.K(-0.32f, 0.055f, 0.056f, 0.066f, 0f), J.K(-0.24f, 0.063f, 0.062f, 0.078f, 0f), J.K(-0.18f, 0.068f, 0.066f, 0.080f, -0.004f), J.K(-0.15f, 0.072f, 0.070f, 0.083f, -0.004f)}));
+        Maillage m_botte = J.envoyer(J.PROFIL(40, 8, new float[][]{J.K(-0.50f, 0.046f, 0.050f, 0.058f, 0f), J.K(-0.46f, 0.044f, 0.048f, 0.050f, 0f), J.K(-0.40f, 0.047f, 0.050f, 0.052f, 0f), J.K(-0.32f, 0.055f, 0.056f, 0.066f, 0f), J.K(-0.24f, 0.063f, 0.062f, 0.078f, 0f), J.K(-0.18f, 0.068f, 0.066f, 0.080f, -0.004f), J.K(-0.15f, 0.072f, 0.070f, 0.083f, -0.004f)}));
         Maillage m_semelle = J.envoyer(J.PROFIL(28, 4, new float[][]{J.K(-0.082f, 0.016f, 0.008f, 0.008f, 0.022f), J.K(-0.07f, 0.027f, 0.0125f, 0.0125f, 0.0285f), J.K(-0.045f, 0.034f, 0.011f, 0.011f, 0.031f), J.K(-0.025f, 0.036f, 0.0075f, 0.0075f, 0.0335f), J.K(0.02f, 0.041f, 0.007f, 0.007f, 0.033f), J.K(0.07f, 0.049f, 0.0075f, 0.0075f, 0.0335f), J.K(0.11f, 0.053f, 0.0075f, 0.0075f, 0.0325f), J.K(0.145f, 0.051f, 0.011f, 0.011f, 0.023f), J.K(0.165f, 0.041f, 0.009f, 0.009f, 0.017f), J.K(0.179f, 0.014f, 0.005f, 0.005f, 0.012f)}));
         Maillage m_anneau_cheville = J.envoyer(J.PROFIL(32, 2, new float[][]{J.K(-0.433f, 0.0535f, 0.0575f, 0.0595f, 0f), J.K(-0.407f, 0.0555f, 0.0585f, 0.0605f, 0f)}));
         Maillage m_btn = J.envoyer(J.c_boite(J.V3(0.006f, 0.022f, 0.018f)));
         Materiau mt_semelle = MT(0.17f, 0.11f, 0.07f, 2, 8f);
         Materiau mt_bouton = J.mat_motif(J.mat_uni(J.RVB(0.85f, 0.66f, 0.20f)), 3, 10f);
         mt_bouton.brillant = true;
-        Maillage m_rabat = J.envoyer(J.PROFIL(MAX_FLECHES, 3, new float[][]{J.K(-0.20f, 0.074f, 0.073f, 0.088f, 0f), J.K(-0.165f, 0.086f, 0.083f, 0.098f, 0f), J.K(-0.135f, 0.088f, 0.085f, 0.100f, 0f), J.K(-0.128f, 0.079f, 0.076f, 0.091f, 0f)}));
+        Maillage m_rabat = J.envoyer(J.PROFIL(40, 3, new float[][]{J.K(-0.20f, 0.074f, 0.073f, 0.088f, 0f), J.K(-0.165f, 0.086f, 0.083f, 0.098f, 0f), J.K(-0.135f, 0.088f, 0.085f, 0.100f, 0f), J.K(-0.128f, 0.079f, 0.076f, 0.091f, 0f)}));
         Maillage m_pied = J.envoyer(J.PROFIL(32, 6, new float[][]{J.K(-0.075f, 0.018f, 0.022f, 0.016f, 0f), J.K(-0.06f, 0.030f, 0.034f, 0.032f, 0f), J.K(-0.03f, 0.034f, 0.038f, 0.046f, 0f), J.K(0.02f, 0.038f, 0.036f, 0.044f, 0f), J.K(0.07f, 0.044f, 0.037f, 0.030f, 0f), J.K(0.11f, 0.048f, 0.038f, 0.022f, 0f), J.K(0.145f, 0.046f, 0.037f, 0.016f, 0f), J.K(0.165f, 0.036f, 0.034f, 0.012f, 0f), J.K(0.172f, 0.012f, 0.020f, 0.006f, 0f)}));
         Maillage m_orteil = J.envoyer(J.c_ellipsoide(0.0105f, 0.016f, 0.0095f, 12));
-        Maillage m_rotule = J.envoyer(J.c_ellipsoide(0.049f, 0.055f, 0.052f, MAX_AFFL));
+        Maillage m_rotule = J.envoyer(J.c_ellipsoide(0.049f, 0.055f, 0.052f, 24));
         int jambe;
         for (jambe = 0; jambe < 2; jambe++) {
             float signe = (jambe == 0) ? 1f : -1f;
@@ -175,7 +175,7 @@ public static partial class C_archer {
             noter(C.nd_gemmes, pierre);
         }
         C.pv_ceinture = J.mo_pivot(C.mo, C.buste, J.V3(0f, 0f, 0f));
-        Maillage m_ceinture = J.envoyer(J.PROFIL(MAX_FLECHES, 2, new float[][]{J.K(0.065f, 0.158f, 0.108f, 0.114f, 0f), J.K(0.16f, 0.153f, 0.102f, 0.105f, 0f)}));
+        Maillage m_ceinture = J.envoyer(J.PROFIL(40, 2, new float[][]{J.K(0.065f, 0.158f, 0.108f, 0.114f, 0f), J.K(0.16f, 0.153f, 0.102f, 0.105f, 0f)}));
         int c_ceinture = J.mo_piece(C.mo, C.pv_ceinture, m_ceinture, mt_bottes, J.V3(0f, 0f, 0f));
         noter(C.nd_bande, c_ceinture);
         J.N(C.mo, c_ceinture).ech = J.V3(1.03f, 1f, 1.04f);
@@ -260,7 +260,7 @@ public static partial class C_archer {
         bma.brillant = true;
         bma.double_face = true;
         bma.motif = 3;
-        bma.motif_echelle = GRAVITE;
+        bma.motif_echelle = 22f;
         bma.mailles = true;
         Materiau mt_maille = J.nouveau_mat(bma);
         Maillage m_coif = J.envoyer(c_capuchon(true));
@@ -288,7 +288,7 @@ public static partial class C_archer {
         }
         C.pv_capuchon = J.mo_piece(C.mo, C.tete, J.envoyer(C_archer.c_capuchon(false)), mt_druide, J.V3(0f, 0.014f, -0.020f));
         C.mt_capuchon = mt_druide;
-        C.cape = J.mo_piece(C.mo, C.buste, J.envoyer(C_silhouette.c_cape(0.440f - 0.040f * femme, 1f)), mt_f, J.V3(0f, 0.660f, -0.125f));
+        C.cape = J.mo_piece(C.mo, C.buste, J.envoyer(C_silhouette.c_cape(0.440f - 0.040f * femme, 1f)), mt_cape, J.V3(0f, 0.660f, -0.125f));
         Materiau mt_rab = MT(0.60f, 0.12f, 0.08f, 1, 5f);
         mt_rab.double_face = true;
         C.pv_capuche_archer = J.mo_piece(C.mo, C.buste, J.envoyer(C_archer.c_capuche_rabattue()), mt_rab, J.V3(0f, 0f, -0.012f));
@@ -296,8 +296,8 @@ public static partial class C_archer {
         Materiau mt_cb = MT(0.85f, 0.66f, 0.20f, 5, 16f);
         mt_cb.double_face = true;
         mt_cb.souple = true;
-        mt_cb.souple_haut = mt_f.souple_haut;
-        mt_cb.souple_long = mt_f.souple_long;
+        mt_cb.souple_haut = mt_cape.souple_haut;
+        mt_cb.souple_long = mt_cape.souple_long;
         C.mt_cape_galon = mt_cb;
         float cape_etire = 0.440f - 0.040f * femme;
         int i_galon;
@@ -314,7 +314,7 @@ public static partial class C_archer {
         }
         C.carquois_n = J.mo_pivot(C.mo, C.buste, J.V3(0.10f, 0.38f, -0.17f));
         J.N(C.mo, C.carquois_n).rot.z = -0.35f;
-        Maillage m_car = J.envoyer(J.PROFIL(MAX_AFFL, 2, new float[][]{J.K(-0.3f, 0.055f, 0.055f, 0.055f, 0f), J.K(0.280f, 0.068f, 0.068f, 0.068f, 0f)}));
+        Maillage m_car = J.envoyer(J.PROFIL(24, 2, new float[][]{J.K(-0.3f, 0.055f, 0.055f, 0.055f, 0f), J.K(0.280f, 0.068f, 0.068f, 0.068f, 0f)}));
         J.mo_piece(C.mo, C.carquois_n, m_car, mt_bottes, J.V3(0f, 0f, 0f));
         Maillage m_fut = J.envoyer(J.c_cylindre(0.008f, 0.008f, 0.25f, 6, true));
         Materiau mt_plu = M(0.71f, 0.27f, 0.18f);
@@ -327,41 +327,41 @@ public static partial class C_archer {
         for (i_coche = 0; i_coche < 3; i_coche++) {
             float alt = -0.270f + 0.25f * i_coche;
             float fb = J.lerpf(0.056f, 0.068f, (alt + 0.300f) / (0.280f + 0.300f)) + 0.005f;
-            Maillage m_coche = J.envoyer(J.PROFIL(MAX_AFFL, 2, new float[][]{J.K(alt - 0.018f, fb, fb, fb, 0f), J.K(alt + 0.018f, fb, fb, fb, 0f)}));
+            Maillage m_coche = J.envoyer(J.PROFIL(24, 2, new float[][]{J.K(alt - 0.018f, fb, fb, fb, 0f), J.K(alt + 0.018f, fb, fb, fb, 0f)}));
             J.mo_piece(C.mo, C.carquois_n, m_coche, mt_cuir_fonce, J.V3(0f, 0f, 0f));
-            Maillage m_an = J.envoyer(J.PROFIL(MAX_AFFL, 2, new float[][]{J.K(alt + 0.018f, fb + 0.002f, fb + 0.002f, fb + 0.002f, 0f), J.K(alt + 0.023f, fb + 0.002f, fb + 0.002f, fb + 0.002f, 0f)}));
+            Maillage m_an = J.envoyer(J.PROFIL(24, 2, new float[][]{J.K(alt + 0.018f, fb + 0.002f, fb + 0.002f, fb + 0.002f, 0f), J.K(alt + 0.023f, fb + 0.002f, fb + 0.002f, fb + 0.002f, 0f)}));
             J.mo_piece(C.mo, C.carquois_n, m_an, mt_or, J.V3(0f, 0f, 0f));
         }
         Maillage m_fond = J.envoyer(J.c_ellipsoide(0.058f, 0.020f, 0.058f, 16));
         J.mo_piece(C.mo, C.carquois_n, m_fond, mt_cuir_fonce, J.V3(0f, -0.305f, 0f));
-        Maillage m_rim = J.envoyer(J.PROFIL(MAX_AFFL, 2, new float[][]{J.K(0.270f, 0.072f, 0.072f, 0.072f, 0f), J.K(0.30f, 0.070f, 0.070f, 0.070f, 0f)}));
+        Maillage m_rim = J.envoyer(J.PROFIL(24, 2, new float[][]{J.K(0.270f, 0.072f, 0.072f, 0.072f, 0f), J.K(0.30f, 0.070f, 0.070f, 0.070f, 0f)}));
         J.mo_piece(C.mo, C.carquois_n, m_rim, mt_cuir_fonce, J.V3(0f, 0f, 0f));
         Maillage m_bnd = J.envoyer(J.c_boite(J.V3(0.020f, 0.400f, 0.008f)));
         int c_bnd = J.mo_piece(C.mo, C.carquois_n, m_bnd, mt_cuir_fonce, J.V3(0f, 0f, 0.070f));
         J.N(C.mo, c_bnd).rot.z = 0.05f;
         Maillage m_bras_haut = J.envoyer(J.PROFIL_RELIEF((ap.femme != 0) ? new J.ReliefProfil(C_silhouette.relief_bras) : new J.ReliefProfil(relief_bras_archer), 0, 48, 8, new float[][]{J.K(-0.31f, 0.042f, 0.042f, 0.040f, 0f), J.K(-0.25f, 0.046f, 0.050f, 0.047f, 0f), J.K(-0.15f, 0.052f, 0.058f, 0.054f, 0f), J.K(-0.06f, 0.058f, 0.057f, 0.056f, 0f), J.K(0.00f, 0.058f, 0.055f, 0.055f, 0f), J.K(0.035f, 0.050f, 0.048f, 0.048f, 0f), J.K(0.058f, 0.032f, 0.031f, 0.031f, 0f), J.K(0.070f, 0.006f, 0.006f, 0.006f, 0f)}));
-        Maillage m_av_brass = J.envoyer(J.PROFIL(MAX_FLECHES, 8, new float[][]{J.K(-0.27f, 0.027f, 0.019f, 0.019f, 0f), J.K(-0.22f, 0.031f, 0.022f, 0.022f, 0f), J.K(-0.14f, 0.037f, 0.030f, 0.030f, 0f), J.K(-0.07f, 0.046f, 0.040f, 0.038f, 0f), J.K(-0.02f, 0.046f, 0.042f, 0.040f, 0f), J.K(0.03f, 0.040f, 0.040f, 0.040f, 0f)}));
+        Maillage m_av_brass = J.envoyer(J.PROFIL(40, 8, new float[][]{J.K(-0.27f, 0.027f, 0.019f, 0.019f, 0f), J.K(-0.22f, 0.031f, 0.022f, 0.022f, 0f), J.K(-0.14f, 0.037f, 0.030f, 0.030f, 0f), J.K(-0.07f, 0.046f, 0.040f, 0.038f, 0f), J.K(-0.02f, 0.046f, 0.042f, 0.040f, 0f), J.K(0.03f, 0.040f, 0.040f, 0.040f, 0f)}));
         Maillage m_av_avant = J.envoyer(J.PROFIL(28, 4, new float[][]{J.K(-0.25f, 0.034f, 0.029f, 0.029f, 0f), J.K(-0.18f, 0.040f, 0.034f, 0.034f, 0f), J.K(-0.08f, 0.050f, 0.044f, 0.044f, 0f)}));
         Maillage m_che = J.envoyer(J.c_ellipsoide(0.036f, 0.095f, 0.016f, 18));
         Maillage m_poi = J.envoyer(J.c_ellipsoide(0.036f, 0.034f, 0.016f, 14));
         Maillage m_av_av = J.envoyer(J.PROFIL(28, 2, new float[][]{J.K(-0.012f, 0.052f, 0.047f, 0.047f, 0f), J.K(0.012f, 0.050f, 0.045f, 0.045f, 0f)}));
         Maillage m_av_brn = J.envoyer(J.PROFIL(28, 3, new float[][]{J.K(-0.268f, 0.039f, 0.034f, 0.034f, 0f), J.K(-0.248f, 0.037f, 0.032f, 0.032f, 0f), J.K(-0.228f, 0.033f, 0.028f, 0.028f, 0f)}));
-        Maillage m_brass = J.envoyer(J.PROFIL(MAX_FLECHES, 4, new float[][]{J.K(-0.325f, 0.048f, 0.047f, 0.045f, 0f), J.K(-0.31f, 0.051f, 0.050f, 0.048f, 0f), J.K(-0.285f, 0.050f, 0.051f, 0.048f, 0f), J.K(-0.265f, 0.047f, 0.050f, 0.046f, 0f)}));
+        Maillage m_brass = J.envoyer(J.PROFIL(40, 4, new float[][]{J.K(-0.325f, 0.048f, 0.047f, 0.045f, 0f), J.K(-0.31f, 0.051f, 0.050f, 0.048f, 0f), J.K(-0.285f, 0.050f, 0.051f, 0.048f, 0f), J.K(-0.265f, 0.047f, 0.050f, 0.046f, 0f)}));
         Maillage m_bras = J.envoyer(J.PROFIL(28, 4, new float[][]{J.K(-0.29f, 0.026f, 0.020f, 0.020f, 0f), J.K(-0.268f, 0.031f, 0.025f, 0.025f, 0f), J.K(-0.24f, 0.036f, 0.030f, 0.030f, 0f), J.K(-0.222f, 0.040f, 0.035f, 0.035f, 0f)}));
-        Maillage m_dome = J.envoyer(J.c_ellipsoide(0.110f, 0.075f, 0.100f, MAX_AFFL));
+        Maillage m_dome = J.envoyer(J.c_ellipsoide(0.110f, 0.075f, 0.100f, 24));
         Maillage[] m_lames = new Maillage[3];
         Maillage[] m_liseres = new Maillage[3];
         Maillage m_ep = J.envoyer(J.c_ellipsoide(0.012f, 0.022f, 0.100f, 14));
         Maillage m_ep_le = J.envoyer(J.c_ellipsoide(0.018f, 0.018f, 0.006f, 14));
         int i_lame;
         for (i_lame = 0; i_lame < 2; i_lame++) {
-            float e_f = 0.12f + 0.008f * i_lame;
-            float f_f = 0.090f + 0.010f * i_lame;
-            float g_f = 0.110f + 0.008f * i_lame;
-            float h_f = 1.300f + 0.1f * i_lame;
-            float i_f = 1.900f + 0.1f * i_lame;
-            m_lames[i_lame] = J.envoyer(J.c_calotte(e_f, f_f, g_f, h_f, i_f, 32));
-            m_liseres[i_lame] = J.envoyer(J.c_calotte(e_f * 1.020f, f_f * 1.020f, g_f * 1.020f, i_f - 0.11f, i_f + 0.010f, 32));
+            float rx = 0.12f + 0.008f * i_lame;
+            float ry = 0.090f + 0.010f * i_lame;
+            float rz = 0.110f + 0.008f * i_lame;
+            float angle_debut = 1.300f + 0.1f * i_lame;
+            float angle_fin = 1.900f + 0.1f * i_lame;
+            m_lames[i_lame] = J.envoyer(J.c_calotte(rx, ry, rz, angle_debut, angle_fin, 32));
+            m_liseres[i_lame] = J.envoyer(J.c_calotte(rx * 1.020f, ry * 1.020f, rz * 1.020f, angle_fin - 0.11f, angle_fin + 0.010f, 32));
         }
         m_lames[2] = J.envoyer(J.c_calotte(0.136f, 0.11f, 0.126f, 1.5f, 2.1f, 32));
         m_liseres[2] = J.envoyer(J.c_calotte(0.139f, 0.112f, 0.129f, 1.99f, 2.11f, 32));
@@ -566,10 +566,10 @@ public static partial class C_archer {
     // la classe du corps (A, l'état que animer lui donne à chaque image) : capuche de l'archer
     // sans capuchon d'étoffe, robe et mantelet du druide, charge de la cape (étoile, croix, croissant)
     static void habiller_classe() {
-        int classe = J.MIN(J.MAX(A.classe, 0), 2);
+        int classe = J.MIN(J.MAX(A.classe, 0), NB_CLASSES - 1);
         void montrer(int i, bool v) { J.N(C.mo, i).visible = v; }
-        montrer(C.pv_capuche_archer, classe == 0 && !J.N(C.mo, C.pv_capuchon).visible);
-        montrer(C.pv_druide, classe == 2); montrer(C.pv_robe_av, classe == 2); montrer(C.pv_robe_ar, classe == 2);
-        for (int k = 0; k < 3; k++) montrer(C.pv_cape_charge[k], k == classe);
+        montrer(C.pv_capuche_archer, classe == CLASSE_ARCHER && !J.N(C.mo, C.pv_capuchon).visible);
+        montrer(C.pv_druide, classe == CLASSE_DRUIDE); montrer(C.pv_robe_av, classe == CLASSE_DRUIDE); montrer(C.pv_robe_ar, classe == CLASSE_DRUIDE);
+        for (int k = 0; k < NB_CLASSES; k++) montrer(C.pv_cape_charge[k], k == classe);
     }
 }

@@ -15,7 +15,7 @@ public static partial class C_archer
     const float PV_BASE = 100, PV_PAR_NIVEAU = 15, DEGATS_PAR_NIVEAU = 0.12f; const int NIVEAU_MAX = 70;
     const float DEGATS_FLECHE = 34f;
     // Les classes et les emplacements de personnages (écran des personnages).
-    public const int MAX_PERSONNAGES = 8, CLASSE_ARCHER = 0, CLASSE_CHEVALIER = 1, CLASSE_MAGE = 2, NB_CLASSES = 3;
+    public const int MAX_PERSONNAGES = 8, CLASSE_ARCHER = 0, CLASSE_GUERRIER = 1, CLASSE_DRUIDE = 2, NB_CLASSES = 3;
 
     const int MAX_NE = 64;
     static Corps corps_joueur = new Corps { clignement = 3f, cligne_t = -1f };
@@ -199,7 +199,7 @@ public static partial class C_archer
 
     // Le nom affiché d'une classe.
     public static string nom_classe(int classe)
-        => classe == CLASSE_CHEVALIER ? "Guerrier" : classe == CLASSE_MAGE ? "Druide" : "Archer";
+        => classe == CLASSE_GUERRIER ? "Guerrier" : classe == CLASSE_DRUIDE ? "Druide" : "Archer";
     
     static void noter(Noeuds l, int i) { if (l.nb < MAX_NE) l.n[l.nb++] = i; }
 
@@ -290,9 +290,9 @@ public static partial class C_archer
     {
         Construction c = new Construction();
         float q = devant ? 1 : -1;
-        for (int i = 0; i <= MAX_AFFL; i++)
+        for (int i = 0; i <= 24; i++)
         {
-            float u = i / (float)MAX_AFFL;
+            float u = i / 24f;
             float y = J.lerpf(-0.30f, -0.90f, u);
             float rx = J.lerpf(0.215f, 0.33f, u);
             float rz = J.lerpf(devant ? 0.175f : 0.185f, 0.29f, u);
@@ -304,7 +304,7 @@ public static partial class C_archer
                 J.c_sommet(c, J.V3(J.sinf_(th) * rx * ampl, y, q * J.cosf_(th) * rz * ampl), N, J.RVB(1, 1, 1));
             }
         }
-        for (int i = 0; i < MAX_AFFL; i++)
+        for (int i = 0; i < 24; i++)
             for (int j = 0; j < 34; j++)
             {
                 uint a = (uint)(i * 35 + j), b = a + 34 + 1;
@@ -397,12 +397,12 @@ public static partial class C_archer
                 v3 surface = J.norm3(J.V3(J.sinf_(phi) / rx, 0, J.cosf_(phi) / rz));
                 v3 o = J.V3(J.sinf_(phi) * rx, y0, J.cosf_(phi) * rz);
                 float eloin = 0.55f + 0.25f * rangee;
-                v3 out_ = J.norm3(J.add3(J.mul3(surface, J.cosf_(eloin) * 1.1f), J.V3(0, -J.sinf_(eloin) * 1.4f, 0)));
-                v3 bas = J.norm3(J.cross3(J.cross3(out_, surface), out_));
-                if (J.dot3(bas, surface) < 0) bas = J.mul3(bas, -1);
+                v3 direction = J.norm3(J.add3(J.mul3(surface, J.cosf_(eloin) * 1.1f), J.V3(0, -J.sinf_(eloin) * 1.4f, 0)));
+                v3 normale = J.norm3(J.cross3(J.cross3(direction, surface), direction));
+                if (J.dot3(normale, surface) < 0) normale = J.mul3(normale, -1);
                 float l = 0.075f + 0.035f * (float)rng.NextDouble() + 0.015f * rangee;
                 float w = 0.018f + 0.008f * (float)rng.NextDouble();
-                c_feuille(c, o, out_, bas, l, w, cols[rng.Next(cols.Length)]);
+                c_feuille(c, o, direction, normale, l, w, cols[rng.Next(cols.Length)]);
             }
         }
         J.c_corriger(c);
@@ -463,7 +463,7 @@ public static partial class C_archer
             for (int j = 0; j <= 56; j++)
             {
                 float phi = 2 * MathF.PI * j / 56 - MathF.PI;
-                v3 v = J.direction(J.lerpf(1.1f, rayon[j], i / (float)18), phi);
+                v3 v = J.direction(J.lerpf(1.1f, rayon[j], i / 18f), phi);
                 J.c_sommet(c, J.add3(J.tete_forme(v), J.mul3(v, cr)), v, J.RVB(1, 1, 1));
             }
         for (int i = 0; i < 18; i++)

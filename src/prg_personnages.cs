@@ -319,10 +319,10 @@ public static void personnages_dessiner()
             sel ? J.C4(0.20f, 0.26f, 0.15f, 1) : (sur ? J.C4(0.13f, 0.18f, 0.13f, 1) : J.C4(0.09f, 0.12f, 0.10f, 1)),
             sel ? J.OR_ : J.C4(0.83f, 0.68f, 0.24f, 0.3f), J.maxf(1, sel ? 2 * E : E));
         // Picto de classe (fonte pictos.txt, dessinée comme le reste de l'interface).
-        dessiner_picto(f.classe == CLASSE_CHEVALIER ? 17 : f.classe == CLASSE_MAGE ? 23 : 14,
+        dessiner_picto(f.classe == CLASSE_GUERRIER ? 17 : f.classe == CLASSE_DRUIDE ? 23 : 14,
                        z.x + 8 * E, z.y + 8 * E, z.h - 16 * E,
-                       f.classe == CLASSE_CHEVALIER ? J.RVB(0.75f, 0.78f, 0.85f) : f.classe == CLASSE_MAGE ? J.RVB(0.55f, 0.40f, 0.25f) : J.RVB(0.95f, 0.75f, 0.30f),
-                       f.classe == CLASSE_MAGE ? J.RVB(0.45f, 1.00f, 0.60f) : J.RVB(1.00f, 0.9f, 0.5f), 1f);
+                       f.classe == CLASSE_GUERRIER ? J.RVB(0.75f, 0.78f, 0.85f) : f.classe == CLASSE_DRUIDE ? J.RVB(0.55f, 0.40f, 0.25f) : J.RVB(0.95f, 0.75f, 0.30f),
+                       f.classe == CLASSE_DRUIDE ? J.RVB(0.45f, 1.00f, 0.60f) : J.RVB(1.00f, 0.9f, 0.5f), 1f);
         J.ui_texte(z.x + z.h + 4 * E, z.y + 6 * E, f.nom, 21 * E, sel ? J.PARCHEMIN : J.OR_, 1);
         J.ui_texte(z.x + z.h + 4 * E, z.y + 6 * E + 21 * E * 1.3f,
                       J.fmt("%s  ·  niveau %d", nom_classe(f.classe), f.niveau), 14 * E, J.PARCHEMIN_PALE, 0);
@@ -351,24 +351,24 @@ public static void personnages_dessiner()
     }
 
     // Boutons d'action.
-    float bh = 46 * E, bw_ = cw, by = py + ph - pad - bh;
-    float bw = (bw_ - 16 * E) / 2;
+    float bh = 46 * E, larg_bouton = cw, by = py + ph - pad - bh;
+    float demi_larg = (larg_bouton - 16 * E) / 2;
 
     if (liste_confirmer)
     {
-        J.ui_paragraphe(cx, by - 3 * bh, bw_, J.fmt("Supprimer définitivement %s ? Son équipement, ses quêtes et son niveau seront perdus.", fiches[choisi].nom), 15 * E, J.PARCHEMIN, 0, 1.3f);
-        if (bouton_menu(new Zone(cx, by - bh - 12 * E, bw, bh), "Oui, supprimer", true)) { supprimer(); return; }
-        if (bouton_menu(new Zone(cx + bw + 16 * E, by - bh - 12 * E, bw, bh), "Annuler", true) || J.touche_appuyee(1)) liste_confirmer = false;
+        J.ui_paragraphe(cx, by - 3 * bh, larg_bouton, J.fmt("Supprimer définitivement %s ? Son équipement, ses quêtes et son niveau seront perdus.", fiches[choisi].nom), 15 * E, J.PARCHEMIN, 0, 1.3f);
+        if (bouton_menu(new Zone(cx, by - bh - 12 * E, demi_larg, bh), "Oui, supprimer", true)) { supprimer(); return; }
+        if (bouton_menu(new Zone(cx + demi_larg + 16 * E, by - bh - 12 * E, demi_larg, bh), "Annuler", true) || J.touche_appuyee(1)) liste_confirmer = false;
     }
     else
     {
-        champ_serveur(cx, by - 2 * bh - 24 * E - 76 * E, bw_);
-        if (bouton_menu(new Zone(cx, by - 2 * bh - 24 * E, bw_, bh), "Créer un nouveau personnage", personnages_nombre() < MAX_PERSONNAGES)) { nouveau(); return; }
-        if (bouton_menu(new Zone(cx, by - bh - 12 * E, bw, bh), "Supprimer", choisi >= 0)) liste_confirmer = true;
-        if (bouton_menu(new Zone(cx + bw + 16 * E, by - bh - 12 * E, bw, bh), "Quitter le jeu", true)) { J.plat.quitter = true; return; }
+        champ_serveur(cx, by - 2 * bh - 24 * E - 76 * E, larg_bouton);
+        if (bouton_menu(new Zone(cx, by - 2 * bh - 24 * E, larg_bouton, bh), "Créer un nouveau personnage", personnages_nombre() < MAX_PERSONNAGES)) { nouveau(); return; }
+        if (bouton_menu(new Zone(cx, by - bh - 12 * E, demi_larg, bh), "Supprimer", choisi >= 0)) liste_confirmer = true;
+        if (bouton_menu(new Zone(cx + demi_larg + 16 * E, by - bh - 12 * E, demi_larg, bh), "Quitter le jeu", true)) { J.plat.quitter = true; return; }
     }
-    if (bouton_menu(new Zone(cx, by, bw, bh), "Jouer seul", choisi >= 0 && !liste_confirmer) || (J.touche_appuyee(28) && !liste_confirmer && !champ_actif)) { entrer(); return; }
-    if (bouton_menu(new Zone(cx + bw + 16 * E, by, bw, bh), "Jouer en ligne", choisi >= 0 && !liste_confirmer) || (J.touche_appuyee(28) && champ_actif)) { en_ligne(); return; }
+    if (bouton_menu(new Zone(cx, by, demi_larg, bh), "Jouer seul", choisi >= 0 && !liste_confirmer) || (J.touche_appuyee(28) && !liste_confirmer && !champ_actif)) { entrer(); return; }
+    if (bouton_menu(new Zone(cx + demi_larg + 16 * E, by, demi_larg, bh), "Jouer en ligne", choisi >= 0 && !liste_confirmer) || (J.touche_appuyee(28) && champ_actif)) { en_ligne(); return; }
 
     // Rotation de l aperçu : clic-glisser dans la moitié droite.
     bool zone_avatar = J.plat.souris_x > px + pw + 10 * E;
