@@ -525,7 +525,7 @@ public static class C_marchand {
       int[] achat = marchands[courant].stock;
       int nb_achat = marchands[courant].nb_stock;
       int lignes = (nb_achat + 1) / 2;
-      float lig_a = 52f * E, arow = 42f * E;           /* à vendre : icône 42       */
+      float lig_a = 52f * E, icone_vente = 42f * E;    /* à vendre : icône 42       */
       float hauteur_fiche = pad + 30f * E * 1.3f + 16f * E * 1.4f + 10f * E + hauteur_acc + 14f * E +
          20f * E * 1.4f + lignes * lig_a + 12f * E +
          44f * E + 22f * E + 20f * E * 1.4f + J.MAX(nb_rachats, 1) * lig + 16f * E * 1.6f + pad;
@@ -554,14 +554,14 @@ public static class C_marchand {
          int id = achat[idx];
          DefObjet o = C_objets.objet(id);
          int prix = C_objets.prix_achat(id);
-         Zone cas = new Zone { x = ox + pad + (idx % 2) * (demi + 10f * E), y = y + (idx / 2) * lig_a, l = demi, h = arow };
+         Zone cas = new Zone { x = ox + pad + (idx % 2) * (demi + 10f * E), y = y + (idx / 2) * lig_a, l = demi, h = icone_vente };
          bool sur = survol(cas);
          if (sur) { J.ui_rect(cas.x, cas.y, cas.l, cas.h, J.C4(1f, 1f, 1f, 0.06f)); vise = id; }
          Coul4 rvc = C_objets.couleur_rarete(o.rarete);
-         J.ui_cadre(cas.x, cas.y, arow, arow, J.C4(0.05f, 0.06f, 0.05f, 0.92f), rvc, J.maxf(1f, 2f * E));
-         C_objets.dessiner_picto(C_objets.picto_objet(o), cas.x + 3f * E, cas.y + 3f * E, arow - 6f * E, o.coul, o.accent, 1.0f);
-         J.ui_texte(cas.x + arow + 8f * E, cas.y + 1f * E, o.nom, 14f * E, rvc, 0);
-         J.ui_texte(cas.x + arow + 8f * E, cas.y + 21f * E, J.fmt("%d denier%s", new object[] { prix, prix > 1 ? "s" : "" }), 14f * E, J.archer.deniers >= prix ? J.C4(1f, 0.85f, 0.35f, 1f) : J.C4(0.85f, 0.3f, 0.25f, 1f), 0);
+         J.ui_cadre(cas.x, cas.y, icone_vente, icone_vente, J.C4(0.05f, 0.06f, 0.05f, 0.92f), rvc, J.maxf(1f, 2f * E));
+         C_objets.dessiner_picto(C_objets.picto_objet(o), cas.x + 3f * E, cas.y + 3f * E, icone_vente - 6f * E, o.coul, o.accent, 1.0f);
+         J.ui_texte(cas.x + icone_vente + 8f * E, cas.y + 1f * E, o.nom, 14f * E, rvc, 0);
+         J.ui_texte(cas.x + icone_vente + 8f * E, cas.y + 21f * E, J.fmt("%d denier%s", new object[] { prix, prix > 1 ? "s" : "" }), 14f * E, J.archer.deniers >= prix ? J.C4(1f, 0.85f, 0.35f, 1f) : J.C4(0.85f, 0.3f, 0.25f, 1f), 0);
          if (sur && (J.clic(0) || J.clic(1))) pris = idx;
       }
       y += lignes * lig_a + 12f * E;

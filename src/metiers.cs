@@ -231,7 +231,7 @@ public static class C_metiers
                 default:           // FER : autour de deux foyers
                     if (alea() < 0.55f)
                     {
-                        float t = alea() * 6.2831855f, r = 68 * (float)(0.6f + 0.5f * alea());
+                        float t = alea() * 6.2831855f, r = 68 * (0.6f + 0.5f * alea());
                         x = 36 + cosf_(t) * r; z = 272 + sinf_(t) * r;
                     }
                     else
@@ -345,7 +345,7 @@ public static class C_metiers
         for (int g = 0; g < NB_GENRES; g++) semer(g);
         journal("Métiers : %d plantes et filons.", nb_gis);
 
-        bool salon = collecte_suspendre(true);
+        bool precedent = collecte_suspendre(true);
         m_genre[G_SAUGE]      = envoyer(plante(RVB(.42f, .60f, .38f), RVB(.62f, .42f, .85f), 5, 0.22f, false));
         m_genre[G_LUNE]       = envoyer(plante(RVB(.30f, .50f, .45f), RVB(.30f, .50f, .45f), 0, 0f,    false));
         m_fleur_lune          = envoyer(plante(RVB(.30f, .50f, .45f), RVB(.75f, .92f, 1f),  6, 0.26f, false));
@@ -353,7 +353,7 @@ public static class C_metiers
         m_genre[G_CUIVRE]     = envoyer(filon(RVB(.50f, .48f, .45f), RVB(.85f, .48f, .22f)));
         m_genre[G_FER]        = envoyer(filon(RVB(.42f, .40f, .40f), RVB(.55f, .32f, .24f)));
         m_enclume             = envoyer(enclume());
-        collecte_suspendre(salon);
+        collecte_suspendre(precedent);
 
         mt_plante = mat_tache(RVB(1, 1, 1), 12, 0.20f, true);
         var lu = mat_simple(RVB(1, 1, 1)); lu.emission = RVB(0.25f, 0.4f, 0.55f);

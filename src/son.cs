@@ -41,7 +41,7 @@ public static class C_son
     private static Echantillon[] sons = J.nouveaux<Echantillon>(32);   // effets sonores
     private static Echantillon[] notes = J.nouveaux<Echantillon>(15); // notes pincees pour la musique (2 octaves)
     static readonly float[] synthetiser_demi_tons = new float[] { 0, 2, 3, 5, 7, 9, 10, 12, 14, 15, 17, 19, 21, 22, 24 };
-    private static Voix[] voix = J.nouveaux<Voix>(40);
+    private static Voix[] voix = J.nouveaux<Voix>(NB_VOIX);
     private static float t_musique;
     private static float t_oiseau = 2;
     private static float[] bourdon_ph = new float[3];
@@ -65,8 +65,8 @@ public static class C_son
     private static float prochaine_goutte = 1;
     private static float caverne;
     const int ECHO = 9261;
-    private static float[] echo_g = new float[9261];
-    private static float[] echo_d = new float[9261];
+    private static float[] echo_g = new float[ECHO];
+    private static float[] echo_d = new float[ECHO];
     private static int echo_i;
     private static readonly float[] remplir_fr = new float[] { 73.42f, 110, 146.83f };
 
@@ -627,7 +627,7 @@ public static class C_son
 
     static void remplir(short[] sortie, int n)
     {
-        float d_au_calme = C_instance.en_instance ? 99 :
+        float d_maison = C_instance.en_instance ? 99 :
             J.minf(J.minf(J.dist2d(J.archer.pos.x, J.archer.pos.z, 160, 124),
                 J.dist2d(J.archer.pos.x, J.archer.pos.z, -224, -104)),
                 J.dist2d(J.archer.pos.x, J.archer.pos.z, 170, -835)); // distance a la maison la plus proche
@@ -691,11 +691,11 @@ public static class C_son
                 if (oiseau_t > 0.5f) oiseau_t = -1;
             }
             // crepitement de feu de camp pres des maisons
-            if (d_au_calme < 30)
+            if (d_maison < 30)
             {
                 crepitement *= 0.995f;
                 if (alea01() < 0.0004f) crepitement = 0.4f * alea01();
-                float f = bruit() * crepitement * (1 - d_au_calme / 30) * 0.5f;
+                float f = bruit() * crepitement * (1 - d_maison / 30) * 0.5f;
                 sg += f; sd += f;
             }
             // limiteur doux
