@@ -435,9 +435,9 @@ public static partial class J
 
     // Maille f (signe > 0 = dehors) sur une grille de pas h autour de [mini, maxi].
     public static Construction sd_mailler(Func<v3, float> f, v3 mini, v3 maxi, float h) {
-        int nx = (int)Mathf.Ceiling((maxi.x - mini.x) / h) + 1;
-        int ny = (int)Mathf.Ceiling((maxi.y - mini.y) / h) + 1;
-        int nz = (int)Mathf.Ceiling((maxi.z - mini.z) / h) + 1;
+        int nx = (int)Mathf.Ceil((maxi.x - mini.x) / h) + 1;
+        int ny = (int)Mathf.Ceil((maxi.y - mini.y) / h) + 1;
+        int nz = (int)Mathf.Ceil((maxi.z - mini.z) / h) + 1;
         int I(int i, int j, int k) { return (i * ny + j) * nz + k; }
         var valeurs = new float[nx * ny * nz];
         for (int i = 0; i < nx; i++)

@@ -247,8 +247,7 @@ namespace UnityEngine
 		public static float Sin(float x) => MathF.Sin(x);
 		public static float Cos(float x) => MathF.Cos(x);
 		public static float Log(float x, float b) => MathF.Log(x) / MathF.Log(b);
-		// Les scripts écrivent Ceiling comme System.Math.
-		public static float Ceiling(float x) => MathF.Ceiling(x);
+		public static float Ceil(float x) => MathF.Ceiling(x);
 		public static int FloorToInt(float x) => (int)MathF.Floor(x);
 	}
 
