@@ -32,7 +32,7 @@ public static class C_lieux
    }
    static readonly Cercle[] BATI =
    {
-      new Cercle { x = 360, z = -10, r = 34 },    // Gué-Fleuri
+      new Cercle { x = 360, z = J.HAMEAU_Z, r = 34 },    // Gué-Fleuri
       new Cercle { x = 404, z =  16, r = 14 },    // le marchand
       new Cercle { x = 284, z = -10, r = 44 },    // le champ
       new Cercle { x = 430, z = -130, r = 33 },   // le ravin
@@ -135,7 +135,7 @@ public static class C_lieux
    static readonly float[] hameau_ANGLES = { 10, 40, 150, 215, 245, 270, 335 };
    static void hameau()
    {
-      float hx = 360, hz = -10;
+      float hx = 360, hz = J.HAMEAU_Z;
       for (int i = 0; i < hameau_ANGLES.Length; i++)
       {
          float an = hameau_ANGLES[i] * Mathf.PI / 180, rayon = 23 + i % 3 * 2;
@@ -225,7 +225,7 @@ public static class C_lieux
       float bord = J.atan2f_(120f, -70f);                // la direction de l'ouverture
       for (int a = 0; a < 22; a++)                       // la crête qui entoure, ouverte d'un côté
       {
-         float an = a * Mathf.PI * 2 / CHAMP_Z1;
+         float an = a * Mathf.PI * 2 / 22f;
          if (Mathf.Abs(J.angle_vers(an, bord)) < 0.45f) continue;
          float rayon = 27 + lre(-2, 3);
          rocher(cx + J.cosf_(an) * rayon, cz + J.sinf_(an) * rayon, lre(2.6f, 4.2f), lre(4.0f, 7.5f), J.RVB(0.5f, 0.47f, 0.43f));
@@ -551,7 +551,7 @@ public static class C_lieux
    {
       if (!C_regions.regions_herbe(x, z)) return false;
       if (!C_gorre.gorre_herbe(x, z)) return false;
-      if (J.dist2d(x, z, 360, -10) < 30 || J.dist2d(x, z, -520, -60) < 30 || J.dist2d(x, z, 430, -130) < 25 || J.dist2d(x, z, 110, -40) < 16) return false;
+      if (J.dist2d(x, z, 360, J.HAMEAU_Z) < 30 || J.dist2d(x, z, -520, -60) < 30 || J.dist2d(x, z, 430, -130) < 25 || J.dist2d(x, z, 110, -40) < 16) return false;
       if (x > CHAMP_X0 && x < CHAMP_X1 && z > CHAMP_Z0 && z < CHAMP_Z1) return false;   // le champ
       if (J.dist2d(x, z, -560, -930) < 40) return ((int)(x * 3.1f) ^ (int)(z * 2.7f)) % 3 == 0;   // l'herbe clairsemée du cimetière
       return true;
@@ -563,12 +563,12 @@ public static class C_lieux
       if (C_gorre.gorre_sol(x, z, ref c)) b = true;
       if (x > CHAMP_X0 && x < CHAMP_X1 && z > CHAMP_Z0 && z < CHAMP_Z1)      // labours : bandes de 6 m, sombres, claires ou d'herbe folle
       {
-         int sillos = (int)((x - CHAMP_X0) / 6);
+         int sillon = (int)((x - CHAMP_X0) / 6);
          float bn = J.bruit2(x * 0.3f, z * 0.3f, 3) * 0.15f;
          v3 clair = J.RVB(0.68f + bn, 0.58f + bn, 0.28f), sombre = J.RVB(0.38f + bn, 0.28f + bn, 0.18f),
               herbe = J.RVB(0.36f, 0.48f, 0.2f);
-         c = sillos % 3 == 0 ? sombre : (sillos % 3 == 1 ? clair : J.lerp3(herbe, clair, 0.3f));
-         C_monde.sol_couche(sillos % 3 == 0 ? 1 : 7, sillos % 3 == 2 ? 0.4f : 1);
+         c = sillon % 3 == 0 ? sombre : (sillon % 3 == 1 ? clair : J.lerp3(herbe, clair, 0.3f));
+         C_monde.sol_couche(sillon % 3 == 0 ? 1 : 7, sillon % 3 == 2 ? 0.4f : 1);
          b = true;
       }
       for (int k = 0; k < 6; k++)   // taches de sol autour des lieux
@@ -587,13 +587,13 @@ public static class C_lieux
                                         { 5, 4, 4, 0.6f, 4.2f }, { -7.2f, 0, 0.6f, 8, 6.8f }, { 7, -2, 0.6f, 4, 1.5f } };
    // taches de sol : x, z, rayon, couleur, force (0-1), couche
    static readonly (float x, float z, float r, v3 col, float force, int couche)[] M_TACHES = {
-      (360, -10, 30, J.RVB(0.45f, 0.38f, 0.28f), 0.75f, 1), (430, -130, 24, J.RVB(0.42f, 0.36f, 0.27f), 0.8f, 1),
+      (360, J.HAMEAU_Z, 30, J.RVB(0.45f, 0.38f, 0.28f), 0.75f, 1), (430, -130, 24, J.RVB(0.42f, 0.36f, 0.27f), 0.8f, 1),
       (-520, -60, 26, J.RVB(0.36f, 0.31f, 0.25f), 0.8f, 1), (110, -40, 42, J.RVB(0.38f, 0.30f, 0.40f), 0.45f, 7),
       (-560, -930, 44, J.RVB(0.22f, 0.25f, 0.19f), 0.7f, 4), (512, -926, 9, J.RVB(0.36f, 0.30f, 0.2f), 0.7f, 3) };
    // le nom du lieu où l'on se trouve
    public static string lieux_nom(float x, float z)
    {
-      if (J.dist2d(x, z, 360, -10) < 75) return "Gué-Fleuri";
+      if (J.dist2d(x, z, 360, J.HAMEAU_Z) < 75) return "Gué-Fleuri";
       if (J.dist2d(x, z, 430, -130) < 38) return "Le ravin des pillards";
       if (J.dist2d(x, z, 110, -40) < 48) return "La Pierre aux Fées";
       if (J.dist2d(x, z, -520, -60) < 45) return "Le fort de la Lune noire";

@@ -125,7 +125,7 @@ public static partial class C_monde
 			if (J.absf(x - -400f) < 8f) continue;
 			float rz = riviere_z(x);
 			float signe = (k & 1) != 0 ? 1 : -1;
-			float z = rz + signe * rnd_entre(11f, DELAI_GOBELIN);
+			float z = rz + signe * rnd_entre(11f, 15f);
 			float hy = hauteur(x, z);
 			poser_trs(1, J.c_roc(rnd_entre(1.5f, 3.2f), rnd_entre(2.5f, 5f), rnd_entre(1.4f, 2.6f), J.hasard_u32(ref C_monde.rng), 0.5f),
 				J.V3(x, hy - 1.5f, z), J.V3(rnd() * 0.2f, rnd() * 6.2831855f, rnd() * 0.2f), J.V3(1, 1, 1), sombre);
@@ -141,15 +141,15 @@ public static partial class C_monde
 		for (int essai = 0; essai < 260000; essai++)
 		{
 			float x = rnd_entre(-780f, 780f), z = rnd_entre(-4420f, -2860f);
-			bool t6 = z > -3640f;
-			if (!(t6 ? z > -3020f && J.absf(x - -200f) > 40f
+			bool norgales = z > -3640f;
+			if (!(norgales ? z > -3020f && J.absf(x - -200f) > 40f
 				: z > -3830f && J.absf(x - 250f) > 40f)) continue;
 			float y = hauteur(x, z);
-			if (y < (t6 ? 0.8f : -0.70000005f)) continue;
+			if (y < (norgales ? 0.8f : -0.70000005f)) continue;
 			if (!C_lieux.lieux_herbe(x, z)) continue;
 			if (sur_chemin(x, z) && rnd() < 0.93f) continue;
 			Instance inst; inst = new Instance();
-			if (t6)
+			if (norgales)
 			{
 				float t = J.fbm2(x * 0.035f, z * 0.035f, 83, 3);
 				if (t > 0.18f && rnd() < 0.55f)
@@ -194,12 +194,12 @@ public static partial class C_monde
 		for (int k = 0; k < 1600; k++)
 		{
 			float x = rnd_entre(-790f, 790f), z = rnd_entre(-4430f, -2870f);
-			bool t6 = z > -3640f;
-			if (!(t6 ? z > -3020f && J.absf(x - -200f) > 40f
+			bool norgales = z > -3640f;
+			if (!(norgales ? z > -3020f && J.absf(x - -200f) > 40f
 				: z > -3830f && J.absf(x - 250f) > 40f)) continue;
 			if (!libre(x, z) || sur_chemin_large(x, z) || gene(x, z, 2f)) continue;
-			if (hauteur(x, z) < 0.6f && t6) continue;
-			if (t6)
+			if (hauteur(x, z) < 0.6f && norgales) continue;
+			if (norgales)
 			{
 				if (k % 9 == 0) arbre_mort(x, z);
 				else if (k % 2 == 0) rocher(x, z, rnd_entre(0.7f, 2f), rnd_entre(0.5f, 1.5f), k % 3 != 0 ? pierre : sombre);
@@ -285,7 +285,7 @@ public static partial class C_monde
 			if (C_monde.monde_gaste(x, z) > 0.2f) continue;
 			if (C_monde.monde_dans_chateau(x, z, 8f)) continue;
 			if (C_monde.gene(x, z, 1.2f)) continue;
-			C_ennemis.ennemi_creer(0, pos, J.V3(0f, 0f, 0f));
+			C_ennemis.ennemi_creer(C_ennemis.SANGLIER, pos, J.V3(0f, 0f, 0f));
 			return;
 		}
 	}
@@ -297,8 +297,8 @@ public static partial class C_monde
 			float a = hasard() * 6.2831855f, k = hasard_entre(5f, 26f);
 			float x = 160f + J.cosf_(a) * k, z = 120f + 4f + J.sinf_(a) * k;
 			if (C_monde.gene(x, z, 0.8f)) continue;
-			if (J.dist2d(x, z, J.archer.pos.x, J.archer.pos.z) < RIV_BARRE) continue;
-			C_ennemis.ennemi_creer(1, J.V3(x, hauteur(x, z), z), J.V3(160f, hauteur(160f, 120f + 4f), 120f + 4f));
+			if (J.dist2d(x, z, J.archer.pos.x, J.archer.pos.z) < 12f) continue;
+			C_ennemis.ennemi_creer(C_ennemis.GOBELIN, J.V3(x, hauteur(x, z), z), J.V3(160f, hauteur(160f, 120f + 4f), 120f + 4f));
 			return;
 		}
 	}
@@ -309,19 +309,19 @@ public static partial class C_monde
 		for (int k = 0; k < J.MAX_ENNEMIS; k++)
 		{
 			Ennemi e = J.ennemis[k];
-			if (!J.ennemi_vivant(e) || e.espece != 0) continue;
-			if (J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) > DISTANCE_OUBLI && e.etat != 2)
+			if (!J.ennemi_vivant(e) || e.espece != C_ennemis.SANGLIER) continue;
+			if (J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) > DISTANCE_OUBLI && e.etat != C_ennemis.E_CHARGE)
 			{ e.actif = false; J.mo_liberer(e.mo); }
 			else nb++;
 		}
-		if (nb < 14) apparaitre_sanglier();
+		if (nb < MAX_SANGLIERS) apparaitre_sanglier();
 	}
 
 	private static void renouveler_gobelins()
 	{
 		int nb = 0;
 		for (int k = 0; k < J.MAX_ENNEMIS; k++)
-			if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == 1 && !J.ennemis[k].elite
+			if (J.ennemi_vivant(J.ennemis[k]) && J.ennemis[k].espece == C_ennemis.GOBELIN && !J.ennemis[k].elite
 				&& J.dist2d(J.ennemis[k].camp.x, J.ennemis[k].camp.z, 160f, 120f + 4f) < 1f) nb++;
 		if (nb < MAX_GOBELINS) apparaitre_gobelin();
 	}
@@ -392,14 +392,14 @@ public static partial class C_monde
 
 	private static void apparaitre_lande(int espece)
 	{
-		float cx = espece == 2 ? 208f : espece == 9 ? -165f : espece == 10 ? 170f : -224f;
-		float cz = espece == 2 ? -156f : espece == 9 ? -715f : espece == 10 ? -835f : -104f;
-		float rmin = (espece == 9 ? 3f : espece == 2 ? 1.5f : 2.5f) * 2f, rmax = (espece == 9 ? 9f : espece == 2 ? 5f : 11f) * 2f;
+		float cx = espece == C_ennemis.LOUP_GRIS ? 208f : espece == C_ennemis.OURS ? -165f : espece == C_ennemis.CHEVALIER ? 170f : -224f;
+		float cz = espece == C_ennemis.LOUP_GRIS ? -156f : espece == C_ennemis.OURS ? -715f : espece == C_ennemis.CHEVALIER ? -835f : -104f;
+		float rmin = (espece == C_ennemis.OURS ? 3f : espece == C_ennemis.LOUP_GRIS ? 1.5f : 2.5f) * 2f, rmax = (espece == C_ennemis.OURS ? 9f : espece == C_ennemis.LOUP_GRIS ? 5f : 11f) * 2f;
 		for (int essai = 0; essai < 40; essai++)
 		{
 			float a = hasard() * 6.2831855f, r = hasard_entre(rmin, rmax);
 			float x = cx + J.cosf_(a) * r, z = cz + J.sinf_(a) * r;
-			if (C_monde.gene(x, z, espece == 9 ? 2f : 0.8f)) continue;
+			if (C_monde.gene(x, z, espece == C_ennemis.OURS ? 2f : 0.8f)) continue;
 			if (J.dist2d(x, z, J.archer.pos.x, J.archer.pos.z) < 14f) continue;
 			C_ennemis.ennemi_creer(espece, J.V3(x, hauteur(x, z), z), J.V3(cx, hauteur(cx, cz), cz));
 			return;
@@ -445,8 +445,8 @@ public static partial class C_monde
 		for (int k = 0; k < J.MAX_ENNEMIS; k++)
 		{
 			Ennemi e = J.ennemis[k];
-			if (!J.ennemi_vivant(e) || e.instance || e.elite || (e.espece != 4 && e.espece != 5)) continue;
-			if (J.dist2d(e.camp.x, e.camp.z, 48f, 328f) < RETOUR_CHEF) nb++;
+			if (!J.ennemi_vivant(e) || e.instance || e.elite || (e.espece != C_ennemis.SQUELETTE && e.espece != C_ennemis.SQUELETTE_ARCHER)) continue;
+			if (J.dist2d(e.camp.x, e.camp.z, 48f, 328f) < 30f) nb++;
 		}
 		return nb;
 	}
@@ -454,7 +454,7 @@ public static partial class C_monde
 	/* La garde de la caverne : cinq places, jamais sous les yeux de l'archer. */
 	private static void apparaitre_garde()
 	{
-		for (int k = 0; k < 5; k++)
+		for (int k = 0; k < GARDE_CAVERNE; k++)
 		{
 			v3 p = devant_caverne(apparaitre_garde_places[k, 0], apparaitre_garde_places[k, 1]);
 			bool pris = false;
@@ -462,11 +462,11 @@ public static partial class C_monde
 				if (J.ennemi_vivant(J.ennemis[j]) && !J.ennemis[j].instance && J.dist2d(J.ennemis[j].pos.x, J.ennemis[j].pos.z, p.x, p.z) < 1.5f) pris = true;
 			if (pris) continue;
 			if (J.dist2d(p.x, p.z, J.archer.pos.x, J.archer.pos.z) < 18f) continue;
-			Ennemi e = C_ennemis.ennemi_creer(k >= 2 && k != 4 ? 5 : 4, p, devant_caverne(9f, 0f));
+			Ennemi e = C_ennemis.ennemi_creer(k >= 2 && k != 4 ? C_ennemis.SQUELETTE_ARCHER : C_ennemis.SQUELETTE, p, devant_caverne(9f, 0f));
 			if (e != null)
 			{
 				C_ennemis.ennemi_fixer_niveau(e, k == 4 ? 10 : 9);
-				e.cap = J.atan2f_(-12f, -56f); e.etat = 4;
+				e.cap = J.atan2f_(-12f, -56f); e.etat = C_ennemis.E_IDLE_HOSTILE;
 			}
 			return;
 		}
@@ -538,25 +538,25 @@ public static partial class C_monde
 			v3 camp = camp_du_chef(c);
 			camp.y = hauteur(camp.x, camp.z);
 			if ((minuteur_chefs[c] -= dt) > 0f) continue;
-			if (J.dist2d(J.archer.pos.x, J.archer.pos.z, camp.x, camp.z) < RIV_BARRE) continue;
+			if (J.dist2d(J.archer.pos.x, J.archer.pos.z, camp.x, camp.z) < 12f) continue;
 			minuteur_chefs[c] = RETOUR_CHEF;
 			Ennemi e = C_ennemis.ennemi_creer_elite(c, camp, c == 4 ? devant_caverne(9f, 0f) : camp);
-			if (e != null && c == 4) { e.cap = J.atan2f_(-12f, -56f); e.etat = 4; }
-			if (e != null && c == 5) { e.cap = J.atan2f_(20f, 195f); e.etat = 4; }
+			if (e != null && c == 4) { e.cap = J.atan2f_(-12f, -56f); e.etat = C_ennemis.E_IDLE_HOSTILE; }
+			if (e != null && c == 5) { e.cap = J.atan2f_(20f, 195f); e.etat = C_ennemis.E_IDLE_HOSTILE; }
 		}
 	}
 
 	public static void monde_repeupler()
 	{
-		for (int k = compter(0); k < 14; k++) apparaitre_sanglier();
-		for (int k = compter_pres(1, 160f, 120f + 4f, 60f); k < MAX_GOBELINS; k++) apparaitre_gobelin();
-		for (int k = compter_pres(2, 208f, -156f, 60f); k < 12; k++) apparaitre_lande(2);
-		for (int k = compter_pres(3, -224f, -104f, 60f); k < 12; k++) apparaitre_lande(3);
+		for (int k = compter(C_ennemis.SANGLIER); k < MAX_SANGLIERS; k++) apparaitre_sanglier();
+		for (int k = compter_pres(C_ennemis.GOBELIN, 160f, 120f + 4f, 60f); k < MAX_GOBELINS; k++) apparaitre_gobelin();
+		for (int k = compter_pres(C_ennemis.LOUP_GRIS, 208f, -156f, 60f); k < MAX_LOUPS; k++) apparaitre_lande(C_ennemis.LOUP_GRIS);
+		for (int k = compter_pres(C_ennemis.BRIGAND, -224f, -104f, 60f); k < MAX_BRIGANDS; k++) apparaitre_lande(C_ennemis.BRIGAND);
 		for (int k = 0; k < NB_CAMPS; k++)
 			for (int n = compter_camp(k); n < CAMPS[k].max; n++) apparaitre_camp(k);
-		for (int k = compter_pres(9, -165f, -715f, 60f); k < 12; k++) apparaitre_lande(9);
-		for (int k = compter_pres(10, 170f, -835f, 60f); k < 14; k++) apparaitre_lande(10);
-		for (int k = compter_garde(); k < 5; k++) apparaitre_garde();
+		for (int k = compter_pres(C_ennemis.OURS, -165f, -715f, 60f); k < MAX_OURS; k++) apparaitre_lande(C_ennemis.OURS);
+		for (int k = compter_pres(C_ennemis.CHEVALIER, 170f, -835f, 60f); k < MAX_FELONS; k++) apparaitre_lande(C_ennemis.CHEVALIER);
+		for (int k = compter_garde(); k < GARDE_CAVERNE; k++) apparaitre_garde();
 		for (int c = 1; c < 40; c++) minuteur_chefs[c] = 3f;
 	}
 }

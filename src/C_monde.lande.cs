@@ -250,23 +250,23 @@ public static partial class C_monde
             if (J.dist2d(x, z, 170f, -835f) < 20f) continue;
             if (J.dist2d(x, z, -20f, -995f) < 24f) continue;                     /* ni au mausolée */
             float hh = hauteur(x, z);
-            Instance bruyere = new Instance();
+            Instance ins = new Instance();
             if (i % 3 == 0)
             {   /* fougère */
                 float k = rnd_entre(0.9f, 1.7f);
-                bruyere.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(k, k * rnd_entre(0.8f, 1.3f), k));
+                ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(k, k * rnd_entre(0.8f, 1.3f), k));
                 v3 c = J.mul3(J.RVB(0.55f, 0.85f, 0.50f), 0.7f + rnd() * 0.3f);
-                bruyere.couleur = J.V4(c.x, c.y, c.z, 1f);
-                t_fougere.Ajout(bruyere);
+                ins.couleur = J.V4(c.x, c.y, c.z, 1f);
+                t_fougere.Ajout(ins);
             }
             else
             {
                 /* herbe du gaste */
                 float k = rnd_entre(0.6f, 1.1f);
-                bruyere.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(k, k * 0.9f, k));
+                ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(k, k * 0.9f, k));
                 v3 c = J.mul3(J.RVB(0.62f, 0.72f, 0.50f), 0.6f + rnd() * 0.25f);
-                bruyere.couleur = J.V4(c.x, c.y, c.z, 1f);
-                t_herbe.Ajout(bruyere);
+                ins.couleur = J.V4(c.x, c.y, c.z, 1f);
+                t_herbe.Ajout(ins);
             }
         }
         Materiau mat_herbe_gaste = J.mat_simple(J.RVB(1f, 1f, 1f));
@@ -363,12 +363,12 @@ public static partial class C_monde
             J.obstacle(gx, gz, 1.1f, 1.5f, hg);
 
             /* un étendard : un mât, une bannière sombre et son emblème */
-            float k2x = cx - 3f, k2z = cz + 3.5f, hk = hauteur(k2x, k2z);
-            poser_trs(2, J.c_cylindre(0.06f, 0.07f, 4.5f, 8, true), J.V3(k2x, hk + 2.25f, k2z), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois_fonce);
-            poser_trs(3, J.c_boite(J.V3(1f, 1.5f, 0.02f)), J.V3(k2x + 0.52f, hk + 3.6f, k2z), J.V3(0f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.06f, 0.05f, 0.07f));
-            poser_trs(3, J.c_cylindre(0.3f, 0.3f, 0.026f, MAX_GOBELINS, true), J.V3(k2x + 0.52f, hk + 3.7f, k2z + 0.01f), J.V3(1.5707964f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.50f, 0.15f, 0.62f));
-            poser_trs(3, J.c_cylindre(0.25f, 0.25f, 0.03f, MAX_GOBELINS, true), J.V3(k2x + 0.62f, hk + 3.74f, k2z + 0.03f), J.V3(1.5707964f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.06f, 0.05f, 0.07f));
-            J.obstacle(k2x, k2z, 0.2f, 4.5f, hk);
+            float ex = cx - 3f, ez = cz + 3.5f, he = hauteur(ex, ez);
+            poser_trs(2, J.c_cylindre(0.06f, 0.07f, 4.5f, 8, true), J.V3(ex, he + 2.25f, ez), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois_fonce);
+            poser_trs(3, J.c_boite(J.V3(1f, 1.5f, 0.02f)), J.V3(ex + 0.52f, he + 3.6f, ez), J.V3(0f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.06f, 0.05f, 0.07f));
+            poser_trs(3, J.c_cylindre(0.3f, 0.3f, 0.026f, 20, true), J.V3(ex + 0.52f, he + 3.7f, ez + 0.01f), J.V3(1.5707964f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.50f, 0.15f, 0.62f));
+            poser_trs(3, J.c_cylindre(0.25f, 0.25f, 0.03f, 20, true), J.V3(ex + 0.62f, he + 3.74f, ez + 0.03f), J.V3(1.5707964f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.06f, 0.05f, 0.07f));
+            J.obstacle(ex, ez, 0.2f, 4.5f, he);
 
             /* palissade de pieux tout autour, ouverte du côté du chemin */
             float a_var = J.atan2f_(-800f - cz, 0f - cx);
@@ -385,17 +385,17 @@ public static partial class C_monde
         }
         /* le mausolée : un tertre, son entrée et son jardin */
         {
-            float mk = -20f, mz = -995f;
+            float mx = -20f, mz = -995f;
             /* l'axe vers le chemin, et le tertre couvert d'herbe adossé à l'entrée */
-            float cdx = 0f - mk, cdz = -800f - mz, cl = J.sqrtf_(cdx * cdx + cdz * cdz);
+            float cdx = 0f - mx, cdz = -800f - mz, cl = J.sqrtf_(cdx * cdx + cdz * cdz);
             cdx /= cl; cdz /= cl;
             float cpx = -cdz, cpz = cdx, ccap = J.atan2f_(cdx, cdz);
-            float hm = hauteur(mk, mz);
-            poser_trs(9, J.c_roc(7.5f, 3.6f, 6.5f, 911, 0.25f), J.V3(mk - cdx * 2f, hm - 0.60f, mz - cdz * 2f), J.V3(0f, ccap, 0f), J.V3(1f, 1f, 1f), J.RVB(0.30f, 0.44f, 0.20f));
+            float hm = hauteur(mx, mz);
+            poser_trs(9, J.c_roc(7.5f, 3.6f, 6.5f, 911, 0.25f), J.V3(mx - cdx * 2f, hm - 0.60f, mz - cdz * 2f), J.V3(0f, ccap, 0f), J.V3(1f, 1f, 1f), J.RVB(0.30f, 0.44f, 0.20f));
             for (int i = -2; i <= 2; i++)
-                J.obstacle(mk - cdx * (2.5f + J.absf(i) * 0.4f) + cpx * i * 2.6f, mz - cdz * (2.5f + J.absf(i) * 0.4f) + cpz * i * 2.6f, 3.2f, 3.5f, hm);
+                J.obstacle(mx - cdx * (2.5f + J.absf(i) * 0.4f) + cpx * i * 2.6f, mz - cdz * (2.5f + J.absf(i) * 0.4f) + cpz * i * 2.6f, 3.2f, 3.5f, hm);
             /* l'entrée : deux montants de pierre, un linteau, une plaque et l'ouverture noire */
-            float sx = mk + cdx * 3.4f, sz = mz + cdz * 3.4f, hs = hauteur(sx, sz);
+            float sx = mx + cdx * 3.4f, sz = mz + cdz * 3.4f, hs = hauteur(sx, sz);
             for (int s = -1; s <= 1; s += 2)   /* montants de part et d'autre */
             {
                 poser_trs(1, J.c_roc(0.55f, 1.5f, 0.6f, (uint)(920 + s), 0.3f), J.V3(sx + cpx * s * 1.25f, hs + 1.2f, sz + cpz * s * 1.25f), J.V3(0f, ccap, s * 0.03f), J.V3(1f, 1f, 1f), gris);
@@ -406,7 +406,7 @@ public static partial class C_monde
             poser_trs(7, J.c_ellipsoide(1.0f, 1.9f, 0.9f, 18), J.V3(sx - cdx * 0.45f, hs + 0.5f, sz - cdz * 0.45f), J.V3(0f, ccap, 0f), J.V3(1f, 1f, 1f), J.RVB(0f, 0f, 0f));
             J.obstacle(sx - cdx * 0.9f, sz - cdz * 0.9f, 1.0f, 2.5f, hs);
             /* le jardin : un cercle de pierres dressées, ouvert dans l'axe du chemin */
-            float jx = mk + cdx * 14f, jz = mz + cdz * 14f;
+            float jx = mx + cdx * 14f, jz = mz + cdz * 14f;
             for (int i = 0; i < 11; i++)
             {
                 float a = i * 6.2831855f / 11f + 0.2f;
@@ -430,7 +430,7 @@ public static partial class C_monde
             for (int i = 0; i < 9; i++)
             {
                 float a = ccap + 3.1415927f + (i - 4) * 0.33f, r = rnd_entre(6.8f, 8.2f);
-                float hx = mk + J.sinf_(a) * r, hz = mz + J.cosf_(a) * r;
+                float hx = mx + J.sinf_(a) * r, hz = mz + J.cosf_(a) * r;
                 if (J.dist2d(hx, hz, sx, sz) < 2.5f) continue;
                 float hh = hauteur(hx, hz), e = rnd_entre(0.7f, 1.1f);
                 poser_trs(9, J.c_roc(0.9f, 0.75f, 0.9f, (uint)(950 + i), 0.6f), J.V3(hx, hh + 0.35f * e, hz), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(e, e, e), J.RVB(0.10f, 0.25f, 0.10f));

@@ -23,13 +23,13 @@ public static partial class C_monde
         float ang_marchand = 0;
         C_marchand.marchand_init(J.V3(pm.x, pm.y, pm.z), ang_marchand);
 
-        /* le marchand de la tour : RIV_BARRE mètres le long de l'axe de la rivière */
+        /* le marchand de la tour : 12 mètres le long de l'axe de la rivière */
         float rx = 80, rz = -96;
         float rl = J.sqrtf_(rx * rx + rz * rz);
         rx /= rl;
         rz /= rl;
-        float tx = -80 + rx * RIV_BARRE;
-        float tz = 96 + rz * RIV_BARRE;
+        float tx = -80 + rx * 12f;
+        float tz = 96 + rz * 12f;
         float ty = hauteur(tx, tz);
         C_marchand.marchand_ajouter_tour(J.V3(tx, ty, tz), J.atan2f_(rx, rz));
         J.obstacle(tx, tz, .45f, 2, ty);
@@ -261,7 +261,7 @@ public static partial class C_monde
         var su20 = Stopwatch.StartNew();
         monde_repeupler();
         J.journal("  monde_repeupler : %d ms", (int)su20.ElapsedMilliseconds);
-        minuteur_sangliers = 10;
+        minuteur_sangliers = DELAI_APPARITION;
         minuteur_gobelins = DELAI_GOBELIN;
         minuteur_lande = 20;
 
@@ -281,8 +281,8 @@ public static partial class C_monde
         for (int i = 0; i < J.MAX_ENNEMIS; i++)
         {
             Ennemi e = J.ennemis[i];
-            if (!J.ennemi_vivant(e) || e.instance || e.espece != 9 || J.dist2d(e.camp.x, e.camp.z, -165f, -715f) < 60f || e.elite || !string.IsNullOrEmpty(e.nom_special) || !monde_dans_gaste(e.camp.x, e.camp.z)) continue;
-            if (J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) > 150f && e.etat != 6) { e.actif = false; J.mo_liberer(e.mo); }
+            if (!J.ennemi_vivant(e) || e.instance || e.espece != C_ennemis.OURS || J.dist2d(e.camp.x, e.camp.z, -165f, -715f) < 60f || e.elite || !string.IsNullOrEmpty(e.nom_special) || !monde_dans_gaste(e.camp.x, e.camp.z)) continue;
+            if (J.dist2d(e.pos.x, e.pos.z, J.archer.pos.x, J.archer.pos.z) > 150f && e.etat != C_ennemis.E_AGGRO) { e.actif = false; J.mo_liberer(e.mo); }
             else n++;
         }
         if (n >= 5 || !monde_dans_gaste(J.archer.pos.x, J.archer.pos.z)) return;
@@ -293,7 +293,7 @@ public static partial class C_monde
             if (z > -470 || z < -1140 || J.absf(x) > 740) continue;
             if (J.dist2d(x, z, 170, -835) < 60 || J.dist2d(x, z, -20, -995) < 45 || J.dist2d(x, z, -165f, -715f) < 60 || gene(x, z, 2f)) continue;
             v3 p = J.V3(x, hauteur(x, z), z);
-            C_ennemis.ennemi_creer(9, p, p);
+            C_ennemis.ennemi_creer(C_ennemis.OURS, p, p);
             break;
         }
     }
@@ -316,17 +316,17 @@ public static partial class C_monde
         if (minuteur_lande <= 0)
         {
             minuteur_lande = 20;
-            if (compter_pres(2, 208, -156, 60) < 12) apparaitre_lande(2);
-            if (compter_pres(3, -224, -104, 60) < 12) apparaitre_lande(3);
+            if (compter_pres(C_ennemis.LOUP_GRIS, 208, -156, 60) < MAX_LOUPS) apparaitre_lande(C_ennemis.LOUP_GRIS);
+            if (compter_pres(C_ennemis.BRIGAND, -224, -104, 60) < MAX_BRIGANDS) apparaitre_lande(C_ennemis.BRIGAND);
             for (int k = 0; k < NB_CAMPS; k++) /* les camps secondaires, quand l'archer est à moins de 700 m */
                 if (compter_camp(k) < CAMPS[k].max && J.dist2d(J.archer.pos.x, J.archer.pos.z, CAMPS[k].x, CAMPS[k].z) < 700)
                     apparaitre_camp(k);
-            if (compter_pres(9, -165f, -715f, 60) < 12) apparaitre_lande(9);
-            if (compter_pres(10, 170, -835, 60) < 14) apparaitre_lande(10);
+            if (compter_pres(C_ennemis.OURS, -165f, -715f, 60) < MAX_OURS) apparaitre_lande(C_ennemis.OURS);
+            if (compter_pres(C_ennemis.CHEVALIER, 170, -835, 60) < MAX_FELONS) apparaitre_lande(C_ennemis.CHEVALIER);
         }
         /* les sangliers reviennent */
         minuteur_sangliers -= dt;
-        if (minuteur_sangliers <= 0) { minuteur_sangliers += 10f; renouveler_sangliers(); }
+        if (minuteur_sangliers <= 0) { minuteur_sangliers += DELAI_APPARITION; renouveler_sangliers(); }
         /* les gobelins reviennent */
         minuteur_gobelins -= dt;
         if (minuteur_gobelins <= 0) { minuteur_gobelins += DELAI_GOBELIN; renouveler_gobelins(); }
@@ -344,11 +344,11 @@ public static partial class C_monde
                         nz != 0 ? "La Gaste Forêt\nniveaux 11 à 20" :
                         "Forêt de Brocéliande\nniveaux 1 à 10", 3f);
         monde_maj_zone = nz;
-        /* la garde : tant qu'elle compte moins de 5 hommes, un de plus toutes les RETOUR_CHEF secondes */
+        /* la garde : tant qu'elle compte moins de 5 hommes, un de plus toutes les 30 secondes */
         if ((minuteur_garde -= dt) <= 0)
         {
-            minuteur_garde = RETOUR_CHEF;
-            if (compter_garde() < 5) apparaitre_garde();
+            minuteur_garde = 30f;
+            if (compter_garde() < GARDE_CAVERNE) apparaitre_garde();
         }
     }
 
@@ -388,16 +388,16 @@ public static partial class C_monde
         }
         /* Gorre (hors Norgales), puis les Marais d'Avalon (hors Gorre) */
         float sud_gorre = monde_gorre(J.scene.cam_pos.x, J.scene.cam_pos.z) * (1 - monde_norgales(J.scene.cam_pos.x, J.scene.cam_pos.z));
-        float gaste_d = monde_avalon(J.scene.cam_pos.x, J.scene.cam_pos.z) * (1 - sud_gorre);
-        if (gaste_d > 0)
+        float avalon = monde_avalon(J.scene.cam_pos.x, J.scene.cam_pos.z) * (1 - sud_gorre);
+        if (avalon > 0)
         {
-            J.scene.brume_col = J.lerp3(J.scene.brume_col, J.RVB(.56f, .62f, .62f), gaste_d);
-            J.scene.brume_densite = J.lerpf(J.scene.brume_densite, .0085f, gaste_d);
-            J.scene.ciel_horizon = J.lerp3(J.scene.ciel_horizon, J.RVB(.7f, .74f, .74f), gaste_d);
-            J.scene.ciel_haut = J.lerp3(J.scene.ciel_haut, J.RVB(.45f, .52f, .62f), gaste_d);
-            J.scene.soleil_col = J.lerp3(J.scene.soleil_col, J.RVB(.8f, .8f, .82f), gaste_d);
-            J.scene.sol_ambiant = J.lerp3(J.scene.sol_ambiant, J.RVB(.36f, .4f, .4f), gaste_d);
-            J.scene.saturation = J.lerpf(J.scene.saturation, .8f, gaste_d);
+            J.scene.brume_col = J.lerp3(J.scene.brume_col, J.RVB(.56f, .62f, .62f), avalon);
+            J.scene.brume_densite = J.lerpf(J.scene.brume_densite, .0085f, avalon);
+            J.scene.ciel_horizon = J.lerp3(J.scene.ciel_horizon, J.RVB(.7f, .74f, .74f), avalon);
+            J.scene.ciel_haut = J.lerp3(J.scene.ciel_haut, J.RVB(.45f, .52f, .62f), avalon);
+            J.scene.soleil_col = J.lerp3(J.scene.soleil_col, J.RVB(.8f, .8f, .82f), avalon);
+            J.scene.sol_ambiant = J.lerp3(J.scene.sol_ambiant, J.RVB(.36f, .4f, .4f), avalon);
+            J.scene.saturation = J.lerpf(J.scene.saturation, .8f, avalon);
         }
         if (sud_gorre > 0)
         {
@@ -425,34 +425,34 @@ public static partial class C_monde
             J.scene.sol_ambiant = J.lerp3(J.scene.sol_ambiant, J.RVB(.4f, .46f, .34f), nord);
             J.scene.saturation = J.lerpf(J.scene.saturation, 1.02f, nord);
         }
-        float port = monde_terre_gaste(J.scene.cam_pos.x, J.scene.cam_pos.z);
-        if (port > 0)
+        float terre_gaste = monde_terre_gaste(J.scene.cam_pos.x, J.scene.cam_pos.z);
+        if (terre_gaste > 0)
         {
             /* la Terre Gaste : air sec et poussiéreux, couleurs délavées */
-            J.scene.brume_col = J.lerp3(J.scene.brume_col, J.RVB(.62f, .58f, .5f), port);
-            J.scene.brume_densite = J.lerpf(J.scene.brume_densite, .0055f, port);
-            J.scene.ciel_horizon = J.lerp3(J.scene.ciel_horizon, J.RVB(.78f, .72f, .6f), port);
-            J.scene.ciel_haut = J.lerp3(J.scene.ciel_haut, J.RVB(.42f, .44f, .48f), port);
-            J.scene.soleil_col = J.lerp3(J.scene.soleil_col, J.RVB(.9f, .82f, .66f), port);
-            J.scene.soleil_dir = J.norm3(J.lerp3(J.scene.soleil_dir, J.V3(-.5f, .5f, .7f), port));
-            J.scene.sol_ambiant = J.lerp3(J.scene.sol_ambiant, J.RVB(.38f, .36f, .32f), port);
-            J.scene.saturation = J.lerpf(J.scene.saturation, .62f, port);
-            J.scene.contraste = J.lerpf(J.scene.contraste, 1.08f, port);
+            J.scene.brume_col = J.lerp3(J.scene.brume_col, J.RVB(.62f, .58f, .5f), terre_gaste);
+            J.scene.brume_densite = J.lerpf(J.scene.brume_densite, .0055f, terre_gaste);
+            J.scene.ciel_horizon = J.lerp3(J.scene.ciel_horizon, J.RVB(.78f, .72f, .6f), terre_gaste);
+            J.scene.ciel_haut = J.lerp3(J.scene.ciel_haut, J.RVB(.42f, .44f, .48f), terre_gaste);
+            J.scene.soleil_col = J.lerp3(J.scene.soleil_col, J.RVB(.9f, .82f, .66f), terre_gaste);
+            J.scene.soleil_dir = J.norm3(J.lerp3(J.scene.soleil_dir, J.V3(-.5f, .5f, .7f), terre_gaste));
+            J.scene.sol_ambiant = J.lerp3(J.scene.sol_ambiant, J.RVB(.38f, .36f, .32f), terre_gaste);
+            J.scene.saturation = J.lerpf(J.scene.saturation, .62f, terre_gaste);
+            J.scene.contraste = J.lerpf(J.scene.contraste, 1.08f, terre_gaste);
         }
 
         /* la côte de Douvres : air de mer, lumière basse */
-        float doux = monde_douvres(J.scene.cam_pos.x, J.scene.cam_pos.z);
-        if (doux > 0)
+        float douvres = monde_douvres(J.scene.cam_pos.x, J.scene.cam_pos.z);
+        if (douvres > 0)
         {
-            J.scene.brume_col = J.lerp3(J.scene.brume_col, J.RVB(.66f, .7f, .74f), doux);
-            J.scene.brume_densite = J.lerpf(J.scene.brume_densite, .003f, doux);
-            J.scene.ciel_horizon = J.lerp3(J.scene.ciel_horizon, J.RVB(.92f, .82f, .68f), doux);
-            J.scene.ciel_haut = J.lerp3(J.scene.ciel_haut, J.RVB(.26f, .34f, .52f), doux);
-            J.scene.soleil_col = J.lerp3(J.scene.soleil_col, J.RVB(1f, .84f, .62f), doux);
-            J.scene.soleil_dir = J.norm3(J.lerp3(J.scene.soleil_dir, J.V3(-.65f, .38f, .66f), doux));
-            J.scene.sol_ambiant = J.lerp3(J.scene.sol_ambiant, J.RVB(.38f, .42f, .34f), doux);
-            J.scene.saturation = J.lerpf(J.scene.saturation, .95f, doux);
-            J.scene.contraste = J.lerpf(J.scene.contraste, 1.05f, doux);
+            J.scene.brume_col = J.lerp3(J.scene.brume_col, J.RVB(.66f, .7f, .74f), douvres);
+            J.scene.brume_densite = J.lerpf(J.scene.brume_densite, .003f, douvres);
+            J.scene.ciel_horizon = J.lerp3(J.scene.ciel_horizon, J.RVB(.92f, .82f, .68f), douvres);
+            J.scene.ciel_haut = J.lerp3(J.scene.ciel_haut, J.RVB(.26f, .34f, .52f), douvres);
+            J.scene.soleil_col = J.lerp3(J.scene.soleil_col, J.RVB(1f, .84f, .62f), douvres);
+            J.scene.soleil_dir = J.norm3(J.lerp3(J.scene.soleil_dir, J.V3(-.65f, .38f, .66f), douvres));
+            J.scene.sol_ambiant = J.lerp3(J.scene.sol_ambiant, J.RVB(.38f, .42f, .34f), douvres);
+            J.scene.saturation = J.lerpf(J.scene.saturation, .95f, douvres);
+            J.scene.contraste = J.lerpf(J.scene.contraste, 1.05f, douvres);
         }
         J.scene.temps = (float)J.temps_jeu;
 

@@ -50,14 +50,14 @@ public static partial class C_monde
 
     static float dist_chateau(float x, float z)
     {
-        float dx = J.maxf(J.absf(x - 540f) - 120f, 0f);
-        float dz = J.maxf(J.absf(z - 180f) - 120f, 0f);
+        float dx = J.maxf(J.absf(x - 540f) - CHATEAU_DEMI, 0f);
+        float dz = J.maxf(J.absf(z - 180f) - CHATEAU_DEMI, 0f);
         return J.sqrtf_(dx * dx + dz * dz);
     }
     /// <summary>Le sol du château (aplani) : la nature s'efface sous lui.</summary>
     public static bool monde_dans_chateau(float x, float z, float marge)
     {
-        return J.absf(x - 540f) < 120f + marge && J.absf(z - 180f) < 120f + marge;
+        return J.absf(x - 540f) < CHATEAU_DEMI + marge && J.absf(z - 180f) < CHATEAU_DEMI + marge;
     }
     static float sol_chateau()
     {
@@ -93,7 +93,7 @@ public static partial class C_monde
             if (d < 6f) h = lerpf(h, J.maxf(h, 0.18f), J.lisser(6f, 3f, d));
         }
         float dr = J.dist2d(x, z, -304f, -1502f);
-        h = J.lerpf(h, -0.9f, J.lisser(22f, RIV_BARRE, dr));     // une mare
+        h = J.lerpf(h, -0.9f, J.lisser(22f, 12f, dr));     // une mare
         float dr7 = J.dist2d(x, z, 400f, -1538f);
         h = J.lerpf(h, -0.9f, J.lisser(30f, 16f, dr7));      // le ruisseau d'Astolat
         float dr7c = J.dist2d(x, z, 40f, -1720f);
@@ -470,7 +470,7 @@ public static partial class C_monde
         if (J.absf(dev) >= RIV_BARRE) return p;
         // aux deux gués, on passe
         if (J.absf(p.x - 500f) < 2.6f || J.absf(p.x - (-400f)) < 0.75f) return p;
-        p.z = dz + (dev >= 0f ? RIV_BARRE : -12f);
+        p.z = dz + (dev >= 0f ? RIV_BARRE : -RIV_BARRE);
         return p;
     }
 
@@ -576,11 +576,11 @@ public static partial class C_monde
     // le niveau de l'eau dessinée en (x, z) (lac, marais, Drège, mers, mer morte), -99 s'il n'y en a pas
     static float niveau_eau(float x, float z)
     {
-        if (J.dist2d(x, z, -96f, -76f) < 48f) return -0.6f;                             // le lac de la Dame
-        if (J.absf(x) < 910f && J.absf(z + 1670f) < 465f) return -0.35f;                // les marais d'Avalon
+        if (J.dist2d(x, z, -96f, -76f) < 48f) return NIVEAU_EAU;                             // le lac de la Dame
+        if (J.absf(x) < 910f && J.absf(z + 1670f) < 465f) return NIVEAU_MARAIS;                // les marais d'Avalon
         if (z < -2020f && z > -2830f && J.absf(z - riviere_z(x)) < 18f) return -1f;      // la Drège
-        if ((x > 280f && z < -2800f && z > -3670f) || (x > 380f && z < -4410f && z > -5300f)) return -0.8f;   // les mers
-        if (J.dist2d(x, z, 600f, -4040f) < 156f) return -1.2f;                          // la mer morte
+        if ((x > 280f && z < -2800f && z > -3670f) || (x > 380f && z < -4410f && z > -5300f)) return NIVEAU_MER;   // les mers
+        if (J.dist2d(x, z, 600f, -4040f) < LAC_MORT_R) return -1.2f;                          // la mer morte
         return -99f;
     }
 

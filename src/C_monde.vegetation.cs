@@ -130,26 +130,26 @@ public static partial class C_monde {
             if (pres || !libre(x, z)) continue;
             arbres++;
             float y = hauteur(x, z); float s = 0.85f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
-            bool km = rnd() < 0.25f + 0.5f * lisser(260, 60, l);
+            bool sapin = rnd() < 0.25f + 0.5f * lisser(260, 60, l);
             var ins = new Instance();
             ins.modele = m4_trs(V3(x, y, z), V3(0, yaw, 0), V3(s, s * rnd_entre(0.92f, 1.1f), s));
-            if (km) {
+            if (sapin) {
                 v3 col = hsv(0.30f + rnd() * 0.08f, 0.08f, 0.9f + rnd() * 0.15f);
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int k = 4 + (int)(hasard_u32(ref rng) % 3);
-                inst[k].Ajout(ins);
+                int variante = 4 + (int)(hasard_u32(ref rng) % 3);
+                inst[variante].Ajout(ins);
                 obstacle(x, z, 0.4f * s, 8 * s, y);
             } else {
                 v3 col = rnd() < 0.08f ? RVB(1.45f, 1f, 0.42f) : hsv(0.10f + rnd() * 0.14f, 0.1f, 0.88f + rnd() * 0.2f);
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int k = (int)(hasard_u32(ref rng) % 4);
-                inst[k].Ajout(ins);
+                int variante = (int)(hasard_u32(ref rng) % 4);
+                inst[variante].Ajout(ins);
                 obstacle(x, z, 0.5f * s, 7 * s, y);
             }
         }
         // Deuxième bande : grille dérobée, chaque point tiré au sort.
         fg_raz();
-        for (int places = 0, tentes = 0; places < 5000 && tentes < 80000; tentes++) {
+        for (int places = 0, essais = 0; places < 5000 && essais < 80000; essais++) {
             float cx = rnd_entre(-820, 820), cz = rnd_entre(-1220, -410);
             bool pres = fg_pres(cx, cz, 6.5f);
             if (pres || !libre(cx, cz) || sur_chemin_large(cx, cz)) continue;
@@ -159,26 +159,26 @@ public static partial class C_monde {
             places++;
             fg_ajout(cx, cz);
             float y = hauteur(cx, cz); float s = 0.95f + rnd() * 0.55f; float yaw = rnd() * 6.2831855f;
-            bool kp = rnd() < 0.6f;
+            bool sapin = rnd() < 0.6f;
             var ins = new Instance();
             ins.modele = m4_trs(V3(cx, y, cz), V3(0, yaw, 0), V3(s, s * rnd_entre(0.95f, 1.15f), s));
-            if (kp) {
+            if (sapin) {
                 v3 col = hsv(0.33f + rnd() * 0.06f, 0.1f, 0.62f + rnd() * 0.12f);
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int cle = 4 + (int)(hasard_u32(ref rng) % 3);
-                inst[cle].Ajout(ins);
+                int variante = 4 + (int)(hasard_u32(ref rng) % 3);
+                inst[variante].Ajout(ins);
                 obstacle(cx, cz, 0.4f * s, 8 * s, y);
             } else {
                 v3 col = hsv(0.13f + rnd() * 0.08f, 0.22f, 0.58f + rnd() * 0.12f);
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int cle = (int)(hasard_u32(ref rng) % 4);
-                inst[cle].Ajout(ins);
+                int variante = (int)(hasard_u32(ref rng) % 4);
+                inst[variante].Ajout(ins);
                 obstacle(cx, cz, 0.5f * s, 7 * s, y);
             }
         }
         // Troisième bande : grille plus lâche, hors de l'eau.
         fg_raz();
-        for (int places = 0, tentes = 0; places < 2600 && tentes < 60000; tentes++) {
+        for (int places = 0, essais = 0; places < 2600 && essais < 60000; essais++) {
             float cx = rnd_entre(-820, 820), cz = rnd_entre(-2030, -1220);
             bool pres = fg_pres(cx, cz, 7.5f);
             if (pres || !libre(cx, cz) || sur_chemin_large(cx, cz)) continue;
@@ -193,57 +193,57 @@ public static partial class C_monde {
             var ins = new Instance();
             ins.modele = m4_trs(V3(cx, y - 0.10f, cz), V3(rnd_entre(-0.06f, 0.06f), yaw, rnd_entre(-0.06f, 0.06f)),
                                 V3(s * 1.15f, s * rnd_entre(0.80f, 0.95f), s * 1.15f));
-            bool kp = rnd() < 0.12f;   // pins rares
-            v3 col = kp ? hsv(0.36f, 0.06f, 0.55f + rnd() * 0.1f) : hsv(0.20f + rnd() * 0.06f, 0.05f, 0.7f + rnd() * 0.15f);
+            bool sapin = rnd() < 0.12f;   // pins rares
+            v3 col = sapin ? hsv(0.36f, 0.06f, 0.55f + rnd() * 0.1f) : hsv(0.20f + rnd() * 0.06f, 0.05f, 0.7f + rnd() * 0.15f);
             ins.couleur = V4(col.x, col.y, col.z, 1);
-            int kle = (int)(kp ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
-            inst[kle].Ajout(ins);
+            int variante = (int)(sapin ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+            inst[variante].Ajout(ins);
             obstacle(cx, cz, 0.45f * s, 7 * s, y);
         }
         // Quatrième bande, avec un bosquet serré autour de (-230, -2330).
         fg_raz();
-        for (int places = 0, tentes = 0; places < 3400 && tentes < 90000; tentes++) {
+        for (int places = 0, essais = 0; places < 3400 && essais < 90000; essais++) {
             float x = rnd_entre(-820, 820), z = rnd_entre(-2840, -2030);
             bool dans = dist2d(x, z, -230, -2330) < 95;
-            if (tentes % 4 == 0) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * 95; x = -230 + cosf_(t) * d; z = -2330 + sinf_(t) * d; dans = true; }
+            if (essais % 4 == 0) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * 95; x = -230 + cosf_(t) * d; z = -2330 + sinf_(t) * d; dans = true; }
             if (fg_pres(x, z, dans ? 5f : 7f) || !libre(x, z) || sur_chemin_large(x, z)) continue;
             if (z > -2200 && absf(x - 330) > 40) continue;
             if (z > -2030) continue;
             if (!dans && fbm2(x * 0.006f, z * 0.006f, 71, 2) < -0.08f) continue;
-            if (dans && dist2d(x, z, -230, -2330) < GRILLE_PAS) continue;   // le cœur du bosquet reste libre
+            if (dans && dist2d(x, z, -230, -2330) < 16f) continue;   // le cœur du bosquet reste libre
             float rep = dans ? 5f : 7f;
             bool pres = fg_pres(x, z, rep);
             if (pres) continue;
             places++;
             fg_ajout(x, z);
             float y = hauteur(x, z); float s = 0.9f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
-            bool kp = rnd() < (dans ? 0.85f : 0.68f);
+            bool sapin = rnd() < (dans ? 0.85f : 0.68f);
             var ins = new Instance();
             ins.modele = m4_trs(V3(x, y - 0.05f, z), V3(0, yaw, 0), V3(s, s * rnd_entre(1f, 1.25f), s));
-            v3 col = kp ? hsv(0.35f + rnd() * 0.05f, 0.12f, (dans ? 0.5f : 0.62f) + rnd() * 0.12f) : hsv(0.17f + rnd() * 0.05f, 0.05f, 0.92f + rnd() * 0.15f);
+            v3 col = sapin ? hsv(0.35f + rnd() * 0.05f, 0.12f, (dans ? 0.5f : 0.62f) + rnd() * 0.12f) : hsv(0.17f + rnd() * 0.05f, 0.05f, 0.92f + rnd() * 0.15f);
             ins.couleur = V4(col.x, col.y, col.z, 1);
-            int kle = (int)(kp ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
-            inst[kle].Ajout(ins);
-            obstacle(x, z, (kp ? 0.4f : 0.45f) * s, 8 * s, y);
+            int variante = (int)(sapin ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+            inst[variante].Ajout(ins);
+            obstacle(x, z, (sapin ? 0.4f : 0.45f) * s, 8 * s, y);
         }
-        // Trois dernières bandes (horde 5, 6, 7) : chacune son bosquet (centre px, pz, rayon pr)
+        // Trois dernières bandes (bande 5, 6, 7) : chacune son bosquet (centre px, pz, rayon pr)
         // et, au-delà de son seuil, un seul couloir d'arbres autour de mi_x.
-        for (int horde = 5; horde <= 7; horde++) {
+        for (int bande = 5; bande <= 7; bande++) {
             fg_raz();
-            int fh = horde == 6 ? 1700 : horde == 5 ? 3600 : 2600;
-            float cz0 = horde == 6 ? -3640 : horde == 5 ? -2830 : -4450, cz1 = horde == 6 ? -4450 : horde == 5 ? -3640 : -5260;
-            float mi_x = horde == 6 ? 250 : horde == 5 ? -200 : -100;
-            float seuil = horde == 6 ? -3850 : horde == 5 ? -3040 : -4660;
-            float px = horde == 6 ? -360 : horde == 5 ? -500 : -330, pz = horde == 6 ? -3900 : horde == 5 ? -3430 : -5070;
-            float pr = horde == 6 ? 150 : horde == 5 ? 165 : 125;
-            for (int places = 0, tentes = 0; places < fh && tentes < 90000; tentes++) {
+            int fh = bande == 6 ? 1700 : bande == 5 ? 3600 : 2600;
+            float cz0 = bande == 6 ? -3640 : bande == 5 ? -2830 : -4450, cz1 = bande == 6 ? -4450 : bande == 5 ? -3640 : -5260;
+            float mi_x = bande == 6 ? 250 : bande == 5 ? -200 : -100;
+            float seuil = bande == 6 ? -3850 : bande == 5 ? -3040 : -4660;
+            float px = bande == 6 ? -360 : bande == 5 ? -500 : -330, pz = bande == 6 ? -3900 : bande == 5 ? -3430 : -5070;
+            float pr = bande == 6 ? 150 : bande == 5 ? 165 : 125;
+            for (int places = 0, essais = 0; places < fh && essais < 90000; essais++) {
                 float x = rnd_entre(-820, 820), z = rnd_entre(cz1 - 10, cz0 - 10);
-                if (tentes % 3 == 0) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * pr; x = px + cosf_(t) * d; z = pz + sinf_(t) * d; }
+                if (essais % 3 == 0) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * pr; x = px + cosf_(t) * d; z = pz + sinf_(t) * d; }
                 bool dans = dist2d(x, z, px, pz) < pr;
                 if (fg_pres(x, z, dans ? 5.5f : 7.5f) || !libre(x, z) || sur_chemin_large(x, z)) continue;
-                if (z > seuil + RETOUR_CHEF && absf(x - mi_x) > 40) continue;
+                if (z > seuil + 30f && absf(x - mi_x) > 40) continue;
                 if (z > cz0 - 10) continue;
-                if (!dans) { float f2 = fbm2(x * 0.006f, z * 0.006f, 73 + horde, 2); if (f2 < (horde == 6 ? 0.12f : horde == 5 ? 0.02f : 0.06f)) continue; }
+                if (!dans) { float f2 = fbm2(x * 0.006f, z * 0.006f, 73 + bande, 2); if (f2 < (bande == 6 ? 0.12f : bande == 5 ? 0.02f : 0.06f)) continue; }
                 float y = hauteur(x, z);
                 if (y < 0.6f) continue;    // pas dans les écuelles d'eau
                 float rep = dans ? 5.5f : 7.5f;
@@ -252,17 +252,17 @@ public static partial class C_monde {
                 places++;
                 fg_ajout(x, z);
                 float s = 0.95f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
-                float hr0 = rnd(), hr = horde == 6 ? (dans ? 0.75f : 0.3f) : horde == 5 ? (dans ? 0.4f : 0.35f) : (dans ? 0.25f : 0.15f);
-                bool kq = hr0 < hr;
+                float hr0 = rnd(), hr = bande == 6 ? (dans ? 0.75f : 0.3f) : bande == 5 ? (dans ? 0.4f : 0.35f) : (dans ? 0.25f : 0.15f);
+                bool sapin = hr0 < hr;
                 var ins = new Instance();
-                ins.modele = m4_trs(V3(x, y - 0.05f, z), V3(0, yaw, 0), V3(s * (horde != 6 && !kq ? 1.15f : 1), s * rnd_entre(1.0f, 1.2f), s * (horde != 6 && !kq ? 1.15f : 1)));
-                v3 col = horde == 7 ? (kq ? hsv(0.33f + rnd() * 0.04f, 0.10f, 0.62f + rnd() * 0.12f) : hsv(0.20f + rnd() * 0.08f, 0.14f, 0.80f + rnd() * 0.20f))
-                       : horde == 5 ? (kq ? hsv(0.34f + rnd() * 0.05f, 0.10f, 0.60f + rnd() * 0.14f) : hsv(0.15f + rnd() * 0.10f, 0.12f, 0.78f + rnd() * 0.20f))
-                       :              (kq ? hsv(0.25f, 0.08f, 0.40f + rnd() * 0.12f) : hsv(0.10f + rnd() * 0.05f, 0.30f, 0.48f + rnd() * 0.15f));
+                ins.modele = m4_trs(V3(x, y - 0.05f, z), V3(0, yaw, 0), V3(s * (bande != 6 && !sapin ? 1.15f : 1), s * rnd_entre(1.0f, 1.2f), s * (bande != 6 && !sapin ? 1.15f : 1)));
+                v3 col = bande == 7 ? (sapin ? hsv(0.33f + rnd() * 0.04f, 0.10f, 0.62f + rnd() * 0.12f) : hsv(0.20f + rnd() * 0.08f, 0.14f, 0.80f + rnd() * 0.20f))
+                       : bande == 5 ? (sapin ? hsv(0.34f + rnd() * 0.05f, 0.10f, 0.60f + rnd() * 0.14f) : hsv(0.15f + rnd() * 0.10f, 0.12f, 0.78f + rnd() * 0.20f))
+                       :              (sapin ? hsv(0.25f, 0.08f, 0.40f + rnd() * 0.12f) : hsv(0.10f + rnd() * 0.05f, 0.30f, 0.48f + rnd() * 0.15f));
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int kle = (int)(kq ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
-                inst[kle].Ajout(ins);
-                obstacle(x, z, (kq ? 0.4f : 0.5f) * s, 8 * s, y);
+                int variante = (int)(sapin ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+                inst[variante].Ajout(ins);
+                obstacle(x, z, (sapin ? 0.4f : 0.5f) * s, 8 * s, y);
             }
         }
     }
