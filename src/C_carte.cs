@@ -153,7 +153,7 @@ public static class C_carte {
         (160,124,"Camp des pillards"), (36,272,"La lande du Val"), (-224,-104,"Camp des brigands"), (208,-156,"Le bois des loups"),
         (-165,-715,"Tanière des ours"), (170,-835,"Camp des félons"), (540,48,"Camelot"), (360,-22,"Gué-Fleuri"), (430,-130,"Ravin des pillards"),
         (110,-40,"Pierre aux Fées"), (-520,-60,"Fort de la Lune noire"), (-560,-930,"Cimetière des rois oubliés"), (560,-950,"Hêtraie des loups noirs") };
-    static readonly (float, float, string)[] GRANDE_CARTE_DESSINER_L = {
+    static readonly (float, float, string)[] GRANDE_CARTE_DESSINER_REGIONS = {
         (470,-540,"Moulin de la Rivière Rouge"), (-480,-540,"Carrière des Saxons"), (380,-740,"Abbaye de Saint-Aaron"),
         (-470,-1100,"Tourbière aux corbeaux"), (-300,-1470,"Bac de Barinthe"), (-70,-1540,"Ruines noyées"), (430,-1530,"Lac-Brume"),
         (480,-1770,"Roselière des brumes"), (40,-1720,"Le Tor"), (-470,-1790,"Jardins de Morgane") };
@@ -411,8 +411,8 @@ public static class C_carte {
                 gc_texte(pv.x, pv.z, "Château", 13.0f * E, J.C4(0.95f, 0.85f, 0.55f, 1.0f), 0);
                 gc_point(-20.0f, -995.0f, 10.0f * E, J.C4(0.35f, 0.95f, 0.45f, 1.0f), "La Chapelle Verte (niveau 16)");
                 gc_texte(-20.0f, -995.0f, "Chapelle Verte", 15.0f * E, J.C4(0.55f, 1.0f, 0.6f, 1.0f), 8.0f * E);
-                for (int i = 0; i < GRANDE_CARTE_DESSINER_L.Length; i++)
-                    gc_texte(GRANDE_CARTE_DESSINER_L[i].Item1, GRANDE_CARTE_DESSINER_L[i].Item2, GRANDE_CARTE_DESSINER_L[i].Item3, 13.0f * E, J.C4(0.95f, 0.88f, 0.65f, 1.0f), 0);
+                for (int i = 0; i < GRANDE_CARTE_DESSINER_REGIONS.Length; i++)
+                    gc_texte(GRANDE_CARTE_DESSINER_REGIONS[i].Item1, GRANDE_CARTE_DESSINER_REGIONS[i].Item2, GRANDE_CARTE_DESSINER_REGIONS[i].Item3, 13.0f * E, J.C4(0.95f, 0.88f, 0.65f, 1.0f), 0);
                 gc_point(0.0f, -1930.0f, 10.0f * E, J.C4(0.6f, 0.3f, 1.0f, 1.0f), "Entrée du Sanctuaire englouti (niveau 27)");
                 gc_texte(0.0f, -1930.0f, "Sanctuaire", 15.0f * E, J.C4(0.8f, 0.65f, 1.0f, 1.0f), 8.0f * E);
             }

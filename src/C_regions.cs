@@ -342,23 +342,23 @@ public static class C_regions
     static void tor()
     {
         float X = 40, Z = -1720;
-        float b = C_monde.hauteur(X, Z), rr = 3.2f, H = 13;
+        float b = C_monde.hauteur(X, Z), demi_cote = 3.2f, H = 13;
         for (int i = 0; i < 4; i++)
         {
             float ang = i * 3.1415927f / 2, cs = J.sinf_(ang), cc = J.cosf_(ang);
             if (i == 0)
             {
                 // face sud percée : deux piliers + linteau
-                pt(11, J.c_boite(J.V3(1.6f, H, 0.8f)), J.V3(X - 2.4f, b + H / 2 - 0.5f, Z + rr), J.V3(0, 0, 0), CALCAIRE);
-                pt(11, J.c_boite(J.V3(1.6f, H, 0.8f)), J.V3(X + 2.4f, b + H / 2 - 0.5f, Z + rr), J.V3(0, 0, 0), CALCAIRE);
-                pt(11, J.c_boite(J.V3(3.4f, H - 4.6f, 0.8f)), J.V3(X, b + 4.6f + (H - 4.6f) / 2 - 0.5f, Z + rr), J.V3(0, 0, 0), CALCAIRE);
+                pt(11, J.c_boite(J.V3(1.6f, H, 0.8f)), J.V3(X - 2.4f, b + H / 2 - 0.5f, Z + demi_cote), J.V3(0, 0, 0), CALCAIRE);
+                pt(11, J.c_boite(J.V3(1.6f, H, 0.8f)), J.V3(X + 2.4f, b + H / 2 - 0.5f, Z + demi_cote), J.V3(0, 0, 0), CALCAIRE);
+                pt(11, J.c_boite(J.V3(3.4f, H - 4.6f, 0.8f)), J.V3(X, b + 4.6f + (H - 4.6f) / 2 - 0.5f, Z + demi_cote), J.V3(0, 0, 0), CALCAIRE);
                 continue;
             }
-            pt(11, J.c_boite(J.V3(2 * rr + 0.8f, H, 0.8f)), J.V3(X + cs * rr, b + H / 2 - 0.5f, Z + cc * rr), J.V3(0, ang, 0), CALCAIRE);
+            pt(11, J.c_boite(J.V3(2 * demi_cote + 0.8f, H, 0.8f)), J.V3(X + cs * demi_cote, b + H / 2 - 0.5f, Z + cc * demi_cote), J.V3(0, ang, 0), CALCAIRE);
         }
-        for (int i = 0; i < 4; i++) { float a = i * 3.1415927f / 2 + 0.7853982f; J.obstacle(X + J.sinf_(a) * rr * 1.2f, Z + J.cosf_(a) * rr * 1.2f, 1.2f, H, b); }
-        for (int i = 0; i < 3; i++) J.obstacle(X + (i - 1) * 2.4f, Z - rr, 1, H, b);
-        for (int s = -1; s <= 1; s += 2) J.obstacle(X + s * rr, Z, 1, H, b);
+        for (int i = 0; i < 4; i++) { float a = i * 3.1415927f / 2 + 0.7853982f; J.obstacle(X + J.sinf_(a) * demi_cote * 1.2f, Z + J.cosf_(a) * demi_cote * 1.2f, 1.2f, H, b); }
+        for (int i = 0; i < 3; i++) J.obstacle(X + (i - 1) * 2.4f, Z - demi_cote, 1, H, b);
+        for (int s = -1; s <= 1; s += 2) J.obstacle(X + s * demi_cote, Z, 1, H, b);
         pt(8, J.c_cylindre(0.6f, 0.6f, 0.02f, 16, true), J.V3(X, b + 0.06f, Z), J.V3(0, 0, 0), J.RVB(1, 1, 1));
         lueur(J.V3(X, b + 2.5f, Z), J.RVB(0.85f, 0.95f, 1), 10, 1.6f);
 

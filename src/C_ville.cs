@@ -177,7 +177,7 @@ public static class C_ville {
         float limite = 112f;
         if (J.absf(a.u) + a.hu > limite || J.absf(a.w) + a.hw > limite) return false;
         for (int k = 0; k < 4; k++) {
-            if (J.dist2d(a.u, a.w, (k & 1) != 0 ? 120f : -120f, (k & 2) != 0 ? 120f : -120f) < 16f + J.maxf(a.hu, a.hw)) return false;
+            if (J.dist2d(a.u, a.w, (k & 1) != 0 ? J.CHATEAU_DEMI : -J.CHATEAU_DEMI, (k & 2) != 0 ? J.CHATEAU_DEMI : -J.CHATEAU_DEMI) < 16f + J.maxf(a.hu, a.hw)) return false;
         }
         if (a.u - a.hu < -94f && J.absf(a.w) - a.hw < 16f) return false;
         if (rects_touchent(a, PLACE, 1f) || rects_touchent(a, CITADELLE, 0f) || rects_touchent(a, ARTISANS, 1f)
@@ -1514,7 +1514,7 @@ public static class C_ville {
 
     // Le rempart de la ville, ses tours et son chatelet.
     static void enceinte() {
-        float cote = 120f;
+        float cote = J.CHATEAU_DEMI;
         float h = 12.5f;
         float porte = 9.6f;
         ch_courtine(-cote, cote, cote, cote, h);
@@ -1736,7 +1736,7 @@ public static class C_ville {
         ville_plan();
         float u = x - 540f;
         float w = z - 180f;
-        float cote = 120f;
+        float cote = J.CHATEAU_DEMI;
         v3 pierre = J.RVB(0.8f, 0.77f, 0.7f);
         v3 ardoise = J.RVB(0.3f, 0.36f, 0.5f);
         v3 tuile = J.RVB(0.6f, 0.33f, 0.24f);
@@ -1814,13 +1814,13 @@ public static class C_ville {
         float bruit = J.fbm2(x * 0.3f, z * 0.3f, 31, 3);
         v3 pave = J.lerp3(J.RVB(0.5f, 0.47f, 0.42f), J.RVB(0.4f, 0.36f, 0.31f), J.clampf(bruit * 2f + 0.5f, 0f, 1f));
         v3 terre = J.lerp3(J.RVB(0.42f, 0.36f, 0.26f), J.RVB(0.34f, 0.38f, 0.2f), J.clampf(J.fbm2(x * 0.06f, z * 0.06f, 5, 3) * 2f + 0.5f, 0f, 1f));
-        float poids = J.lisser(8f, 0f, J.maxf(J.absf(u), J.absf(w)) - 120f);
+        float poids = J.lisser(8f, 0f, J.maxf(J.absf(u), J.absf(w)) - J.CHATEAU_DEMI);
         v3 sol = J.lerp3(c, terre, 0.55f);
         int couche = 0;
         if (sur_rue(u, w, 0.5f) || dans_rect(PLACE, u, w, 1f) || dans_rect(new Rect(68f, 0f, 38f, 38f), u, w, 2f)) {
             sol = pave;
             couche = 2;
-        } else if (dans_rect(ARTISANS, u, w, 0f) || J.absf(u + 120f) < 28f && J.absf(w) < 18f) {
+        } else if (dans_rect(ARTISANS, u, w, 0f) || J.absf(u + J.CHATEAU_DEMI) < 28f && J.absf(w) < 18f) {
             sol = J.lerp3(terre, pave, 0.5f);
             couche = 1;
         }
@@ -1843,7 +1843,7 @@ public static class C_ville {
         float u = x - 540f;
         float w = z - 180f;
         if (sur_rue(u, w, 1.5f) || dans_rect(PLACE, u, w, 2f) || dans_rect(CITADELLE, u, w, 0f) || dans_rect(ARTISANS, u, w, 0f) || dans_rect(AUBERGE, u, w, 2f) || dans_rect(CHAPELLE, u, w, 2f)) return false;
-        if (J.absf(u + 120f) < 28f && J.absf(w) < 18f) return false;
+        if (J.absf(u + J.CHATEAU_DEMI) < 28f && J.absf(w) < 18f) return false;
         for (int k = 0; k < nb_maisons; k++) {
             if (dans_rect(maisons[k].r, u, w, 1f)) return false;
         }

@@ -1251,10 +1251,10 @@ public static class C_gorre
         J.c_sommet(c7,J.V3(1300,0,-5300),J.V3(0,1,0),J.RVB(1,1,1));
         J.c_tri(c7,0,2,1);J.c_tri(c7,1,2,3);
         m_mer7=J.envoyer(c7);
-        m_lac_mort=J.envoyer(J.c_cylindre(156,156,0.02f,48,true));   // la mer morte
-        Materiau m7=J.mat_simple(J.RVB(0.12f,0.15f,0.12f));     // plus sombre que la mer
-        m7.alpha=0.93f;m7.eau=true;m7.sans_ombre_portee=true;m7.double_face=true;
-        mt_lac_mort=J.nouveau_mat(m7);
+        m_lac_mort=J.envoyer(J.c_cylindre(J.LAC_MORT_R,J.LAC_MORT_R,0.02f,48,true));   // la mer morte
+        Materiau mat_lac_mort=J.mat_simple(J.RVB(0.12f,0.15f,0.12f));     // plus sombre que la mer
+        mat_lac_mort.alpha=0.93f;mat_lac_mort.eau=true;mat_lac_mort.sans_ombre_portee=true;mat_lac_mort.double_face=true;
+        mt_lac_mort=J.nouveau_mat(mat_lac_mort);
     }
 
     // la rivière de Gorre : un ruban de x=-860 à x=860, 36 de large, qui suit riviere_z
@@ -1305,8 +1305,8 @@ public static class C_gorre
         float t=(float)J.temps_jeu;
         v3 blanc=J.RVB(1,1,1);
         if(cam.z>-3130)J.dessiner(m_riviere,mt_riviere,J.m4_translation(J.V3(0,-1,0)),blanc);
-        if(cam.z<-2530&&cam.z>-3940)J.dessiner(m_mer,mt_mer,J.m4_translation(J.V3(0,-0.8f,0)),blanc);
-        if(cam.z<-4150)J.dessiner(m_mer7,mt_mer,J.m4_translation(J.V3(0,-0.8f,0)),blanc);
+        if(cam.z<-2530&&cam.z>-3940)J.dessiner(m_mer,mt_mer,J.m4_translation(J.V3(0,J.NIVEAU_MER,0)),blanc);
+        if(cam.z<-4150)J.dessiner(m_mer7,mt_mer,J.m4_translation(J.V3(0,J.NIVEAU_MER,0)),blanc);
         if(cam.z<-3340&&cam.z>-4750)J.dessiner(m_lac_mort,mt_lac_mort,J.m4_translation(J.V3(600,-1.2f,-4040)),blanc);
         for(int k=0;k<nb_feux;k++)
         {
