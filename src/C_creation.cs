@@ -288,7 +288,7 @@ public static class C_creation
         J.ui_texte(x0, cy, "Étape 1 sur 2  ·  choisissez votre classe", 15f * E, J.PARCHEMIN_PALE, 0);
         cy += 44f * E;
 
-        for (int c = 0; c < 3; c++)
+        for (int c = 0; c < C_archer.NB_CLASSES; c++)
         {
             float hcarte = J.ui_mesure_paragraphe(larg - 96f * E, choix_classe_DESC[c], 14f * E, 0, 1.3f) + 60f * E;
             Zone z = new Zone(x0, cy, larg, hcarte);
@@ -300,10 +300,10 @@ public static class C_creation
                 (choisi) ? J.OR_ : J.C4(0.83f, 0.68f, 0.24f, 0.35f), J.maxf(1f, (choisi) ? 2f * E : E));
 
             // A small picture of the item matching the class
-            int pose = (c == 2) ? 23 : (c == 1) ? 17 : 14;
-            C_objets.dessiner_picto(pose, z.x + 12f * E, z.y + 14f * E, 64f * E,
-                (c == 2) ? J.RVB(0.55f, 0.40f, 0.25f) : (c == 1) ? J.RVB(0.75f, 0.78f, 0.85f) : J.RVB(0.95f, 0.75f, 0.30f),
-                (c == 2) ? J.RVB(0.45f, 1.00f, 0.60f) : J.RVB(1.00f, 0.90f, 0.50f), 1f);
+            int picto = (c == C_archer.CLASSE_DRUIDE) ? 23 : (c == C_archer.CLASSE_GUERRIER) ? 17 : 14;
+            C_objets.dessiner_picto(picto, z.x + 12f * E, z.y + 14f * E, 64f * E,
+                (c == C_archer.CLASSE_DRUIDE) ? J.RVB(0.55f, 0.40f, 0.25f) : (c == C_archer.CLASSE_GUERRIER) ? J.RVB(0.75f, 0.78f, 0.85f) : J.RVB(0.95f, 0.75f, 0.30f),
+                (c == C_archer.CLASSE_DRUIDE) ? J.RVB(0.45f, 1.00f, 0.60f) : J.RVB(1.00f, 0.90f, 0.50f), 1f);
 
             J.ui_texte(z.x + 90f * E, z.y + 12f * E, C_archer.nom_classe(c), 24f * E, (choisi) ? J.PARCHEMIN : J.OR_, 1);
             J.ui_paragraphe(z.x + 90f * E, z.y + 12f * E + 24f * E * 1.4f, larg - 100f * E,
@@ -372,7 +372,7 @@ public static class C_creation
         cy += 30f * E * 1.35f;
         
         J.ui_texte(x, cy, (premiere) ? J.fmt("Étape 2 sur 2  ·  le nom et l'apparence de votre %s",
-            (J.archer.classe == 1) ? "guerrier" : ((J.archer.classe == 2) ? "druide" : "archer")) :
+            (J.archer.classe == C_archer.CLASSE_GUERRIER) ? "guerrier" : ((J.archer.classe == C_archer.CLASSE_DRUIDE) ? "druide" : "archer")) :
             "Modifiez l'apparence de votre personnage.", 15f * E, J.PARCHEMIN_PALE, 0);
         cy += 40f * E;
 

@@ -127,7 +127,7 @@ public static class C_druide
         case 0: { var gagne = minf(archer.pv_max * .3f, archer.pv_max - archer.pv); archer.pv = minf(archer.pv_max, archer.pv + archer.pv_max * .3f); archer.soin_continu = 5; 
                hud_chiffre(add3(archer.pos, V3(.3f, 2.1f, 0)), fmt("+%d", (int)(gagne + .5f)), C4(.45f, 1, .5f, 1), 1.3f, .9f, .34f);
                son_jouer(7, archer.pos, 1f); for (int j = 0; j < 28; j++) { float a = hasard() * 6.2831855f, r = hasard_entre(.3f, .7f); etincelle(add3(archer.pos, V3(cosf_(a) * r, hasard_entre(.1f, 1.6f), sinf_(a) * r)), V3(0, hasard_entre(.6f, 1.4f), 0), hasard_entre(.8f, 1.4f), 0.03f, 1); } } break;
-        case 1: { var e = cible_visee(VITESSE_ORBE); if (e is null) { hud_annoncer("Ronces : choisissez une cible (30 m au plus).", 1.4f); return false; }
+        case 1: { var e = cible_visee(30f); if (e is null) { hud_annoncer("Ronces : choisissez une cible (30 m au plus).", 1.4f); return false; }
                int s = 0; for (int j = 0; j < MAX_RONCES; j++) { if (!ronces[j].actif) { s = j; break; } }
                ronces[s] = new Ronce { actif = true, e = indice(e), gen = e.generation, t = 4, tic = 0 }; e.entrave = maxf(e.entrave, 4f);
                son_jouer(13, e.pos, 0.9f); hud_chiffre(add3(e.pos, V3(0, 1.9f * maxf(e.echelle, 1), 0)), "Pris dans les ronces !", C4(.55f, .9f, .35f, 1), 1, .5f, .26f); } break;
@@ -136,7 +136,7 @@ public static class C_druide
         case 4: { regen_t = 12; hud_annoncer("La sève de Brocéliande vous parcourt.", 1.2f); son_jouer(7, archer.pos, 0.8f);
                for (int j = 0; j < 20; j++) etincelle(add3(archer.pos, V3(hasard_entre(-.6f, .6f), hasard_entre(0, .4f), hasard_entre(-.6f, .6f))), V3(0, hasard_entre(.8f, 1.6f), 0), 1.2f, 0.03f, 1); } break;
         case 5: {
-                var e = cible_visee(VITESSE_ORBE);
+                var e = cible_visee(30f);
                 if (e is null) { hud_annoncer("Essaim de lucioles : choisissez une cible (30 m au plus).", 1.4f); return false; }
                 Ennemi q = e;
                 archer_affliger(q, 8, archer_degats_fleche() * 0.4f, 2);

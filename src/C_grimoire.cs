@@ -92,7 +92,7 @@ public static class C_grimoire
         float cote = 22 * s;
         // Cadre façon parchemin
         J.ui_cadre(px, py, pw, ph, J.C4(0.07f, 0.06f, 0.05f, 0.96f), J.C4(0.83f, 0.68f, 0.24f, 0.75f), J.maxf(1, 2 * s));
-        J.ui_texte_centre(px + pw/2, py + 12 * s, (J.archer.classe == 1) ? "Grimoire du guerrier" : ((J.archer.classe == 2) ? "Grimoire du druide" : "Grimoire de l'archer"), 30 * s, J.OR_, 1);
+        J.ui_texte_centre(px + pw/2, py + 12 * s, (J.archer.classe == C_archer.CLASSE_GUERRIER) ? "Grimoire du guerrier" : ((J.archer.classe == C_archer.CLASSE_DRUIDE) ? "Grimoire du druide" : "Grimoire de l'archer"), 30 * s, J.OR_, 1);
         J.ui_texte_centre(px + pw/2, py + 52 * s, "Faites glisser une compétence jusqu'à une case de la barre d'action  ·  clic : la lancer", 14 * s, J.PARCHEMIN_PALE, 0);
         // Bouton fermer
         C_grimoire.ZoneG z = new C_grimoire.ZoneG(px + pw - 40 * s, py + 12 * s, 28 * s, 28 * s);
@@ -106,7 +106,7 @@ public static class C_grimoire
         float colw = (pw - 3 * cote)/2;
         float lignh = (ph - 96 * s - cote)/4;
         float taille = 64 * s;
-        int desus = -1;
+        int survolee = -1;
         for (int k = 0; k < 8; k = k + 1)
         {
             Competence c = C_archer.competence(k);
@@ -119,7 +119,7 @@ public static class C_grimoire
             bool survole = dans_g(emplacement) && (!C_barre.barre_glisse_en_cours());
             if (survole)
             {
-                desus = k;
+                survolee = k;
             }
             J.ui_cadre(x0 - 6 * s, y0, colw + 12 * s, lignh - 8 * s, J.C4(0.10f, 0.09f, 0.07f, survole ? 0.95f : 0.7f), J.C4(0.83f, 0.68f, 0.24f, survole ? 0.6f : 0.2f), J.maxf(1, s));
             // Icône dans un cadre doré
@@ -133,7 +133,7 @@ public static class C_grimoire
             float tx = x0 + taille + 14 * s;
             float tw = (colw - taille - 20 * s);
             J.ui_texte(tx, y0 + 6 * s, c.nom, 19 * s, (debloque ? J.OR_ : J.C4(0.6f, 0.55f, 0.45f, 1.0f)), 1);
-            string cout = (!debloque) ? J.fmt("Appris au niveau %d", c.niveau) : ((c.rage != 0) ? J.fmt("%d de %s  ·  recharge %d s", c.rage, (J.archer.classe == 2) ? "mana" : "rage", (int)c.recharge) : J.fmt("Recharge %d s", (int)c.recharge));
+            string cout = (!debloque) ? J.fmt("Appris au niveau %d", c.niveau) : ((c.rage != 0) ? J.fmt("%d de %s  ·  recharge %d s", c.rage, (J.archer.classe == C_archer.CLASSE_DRUIDE) ? "mana" : "rage", (int)c.recharge) : J.fmt("Recharge %d s", (int)c.recharge));
             J.ui_texte(tx, y0 + 32 * s, cout, 13 * s, (debloque ? J.C4(0.7f, 0.85f, 0.65f, 1.0f) : J.PARCHEMIN_PALE), 0);
             J.ui_paragraphe(tx, y0 + 52 * s, tw, c.desc, 13.5f * s, (debloque ? J.PARCHEMIN : J.PARCHEMIN_PALE), 0, 1.25f);
             // Touche d'action correspondante
@@ -151,9 +151,9 @@ public static class C_grimoire
             }
         }
         // Glisser-déposer vers la barre
-        if (J.plat.bouton_clic[0] && (desus >= 0))
+        if (J.plat.bouton_clic[0] && (survolee >= 0))
         {
-            C_grimoire.appui = desus;
+            C_grimoire.appui = survolee;
             C_grimoire.appui_x = J.plat.souris_x;
             C_grimoire.appui_y = J.plat.souris_y;
             J.plat.bouton_clic[0] = false;
@@ -175,7 +175,7 @@ public static class C_grimoire
         }
         if ((C_grimoire.appui >= 0) && (!J.plat.bouton[0]))
         {
-            if (C_grimoire.appui == desus)
+            if (C_grimoire.appui == survolee)
             {
                 C_archer.archer_competence(C_grimoire.appui);
             }

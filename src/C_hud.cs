@@ -284,7 +284,7 @@ public static class C_hud
         // niveau, barre de vie, barre de ressource de la classe, expérience
         float lw = 380 * E, hbar = 18 * E, hbar_xp = 8 * E, empl = 5 * E;
         float hr_w = 17 * E * 1.25f, hx_w = 13 * E * 1.25f;
-        float h_ress = archer.classe != 0 ? 10 * E + empl : 0;
+        float h_ress = archer.classe != C_archer.CLASSE_ARCHER ? 10 * E + empl : 0;
         float hp = hr_w + empl + hbar + empl + h_ress + hbar_xp + empl + hx_w + 2 * mp;
         float lp = lw + 2 * mp;
         float bx = (L - lp) / 2, by = H - 10 * E - hp;
@@ -295,17 +295,17 @@ public static class C_hud
         ui_texte(bx + mp + lw - ui_mesure(vies, 15 * E, 0), y + 2 * E, vies, 15 * E, PARCHEMIN, 0);
         y += hr_w + empl;
         ui_rect(bx + mp, y, lw, hbar, C4(0.05f, 0.05f, 0.04f, 0.90f));
-        float vue = clampf(archer.pv / archer.pv_max, 0, 1);
-        ui_rect(bx + mp, y, lw * vue, hbar, archer.pv > archer.pv_max * 0.3f ? C4(0.72f, 0.20f, 0.15f, 1f) : C4(0.90f, 0.12f, 0.08f, 1f));
-        ui_rect(bx + mp, y, lw * vue, hbar * 0.35f, C4(1, 1, 1, 0.12f));
+        float part_vie = clampf(archer.pv / archer.pv_max, 0, 1);
+        ui_rect(bx + mp, y, lw * part_vie, hbar, archer.pv > archer.pv_max * 0.3f ? C4(0.72f, 0.20f, 0.15f, 1f) : C4(0.90f, 0.12f, 0.08f, 1f));
+        ui_rect(bx + mp, y, lw * part_vie, hbar * 0.35f, C4(1, 1, 1, 0.12f));
         y += hbar + empl;
         if (h_ress > 0)
         {
             ui_rect(bx + mp, y, lw, 10 * E, C4(0.05f, 0.04f, 0.04f, 0.90f));
-            bool maga = archer.classe == 2;                       // barre bleue du mana, rouge de rage
-            float v_ress = clampf(maga ? archer.mana / maxf(archer.mana_max, 1f) : archer.rage / 100f, 0, 1);
-            ui_rect(bx + mp, y, lw * v_ress, 10 * E, maga ? C4(0.25f, 0.50f, 0.95f, 1f) : C4(0.85f, 0.28f, 0.10f, 1f));
-            string rt = maga ? fmt("Mana %d / %d", (int)archer.mana, (int)archer.mana_max) : fmt("Rage %d", (int)archer.rage);
+            bool druide = archer.classe == C_archer.CLASSE_DRUIDE;                       // barre bleue du mana, rouge de rage
+            float v_ress = clampf(druide ? archer.mana / maxf(archer.mana_max, 1f) : archer.rage / 100f, 0, 1);
+            ui_rect(bx + mp, y, lw * v_ress, 10 * E, druide ? C4(0.25f, 0.50f, 0.95f, 1f) : C4(0.85f, 0.28f, 0.10f, 1f));
+            string rt = druide ? fmt("Mana %d / %d", (int)archer.mana, (int)archer.mana_max) : fmt("Rage %d", (int)archer.rage);
             ui_texte(bx + mp + lw - ui_mesure(rt, 11 * E, 0) - 4 * E, y - 1 * E, rt, 11 * E, PARCHEMIN, 0);
             y += h_ress;
         }

@@ -74,10 +74,10 @@ public static v3 cape_point(float l,float h,float u,float t)
 	float x=u*l*0.5f*(1f+0.22f*t);
 	float z=0.110f*u*u*(1f-0.75f*lisser(0f,0.55f,t));
 	float onde=0.62f*sinf_(u*PI*2.5f+0.6f)+0.38f*sinf_(u*PI*5.3f+1.7f);
-	float teinte=0.5f+0.5f*onde;
-	z-=(0.008f+0.030f*t)*teinte*lisser(0.05f,0.6f,t);
+	float ondulation=0.5f+0.5f*onde;
+	z-=(0.008f+0.030f*t)*ondulation*lisser(0.05f,0.6f,t);
 	z-=0.060f*lisser(0.3f,1f,t);
-	float y=-h*t-0.022f*t*t*t*t*teinte;
+	float y=-h*t-0.022f*t*t*t*t*ondulation;
 	return V3(x,y,z);
 }
 public static Construction c_cape(float l,float h)
@@ -198,8 +198,8 @@ static Maillage doigt_partage(string cle,Func<Construction> faire)
 }
 public static i32 mo_main_pieces(Modele mo,i32 main,float cote,float serre,Materiau peau,List<i32> pieces)
 {
-	i32 ibub=(i32)(clampf(serre,0f,1f)*10+0.5f); float s=ibub/10f;
-	string cle=(cote>0?"d":"g")+ibub;
+	i32 serre_cran=(i32)(clampf(serre,0f,1f)*10+0.5f); float s=serre_cran/10f;
+	string cle=(cote>0?"d":"g")+serre_cran;
 	Maillage mbr; if(!main_sdf_cache.TryGetValue(cle,out mbr))
 	{
 		bool prev=collecte_suspendre(true);
@@ -335,11 +335,11 @@ public static void mo_silhouette(Modele mo,i32 parent,Silhouette sil,SilhouetteN
 		robe,V3(0,0,0));
 	N(mo,collier).ech=V3(1.020f,1f,1.030f);
 	// cou
-	i32 bou=mo_piece(mo,s.buste,envoyer(PROFIL(32,6,new float[][]{
+	i32 cou=mo_piece(mo,s.buste,envoyer(PROFIL(32,6,new float[][]{
 		K(0.620f,0.080f,0.068f,0.072f),K(0.690f,0.060f,0.056f,0.060f),
 		K(0.740f,0.054f,0.056f,0.051f,0.004f),K(0.818f,0.051f,0.053f,0.049f,0.008f) })),
 		peau,V3(0,0,0));
-	N(mo,bou).ech=V3(1f-0.13f*femme,1,1f-0.13f*femme);
+	N(mo,cou).ech=V3(1f-0.13f*femme,1,1f-0.13f*femme);
 	// tête
 	s.visage.peau=sil.peau;s.visage.poil=sil.poil;s.visage.iris=sil.iris;
 	s.visage.femme=femme;s.visage.barbe=femme>0.5f?0:sil.barbe;

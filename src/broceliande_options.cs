@@ -23,7 +23,7 @@ public static class C_options
 
     private static readonly Resolution[] RESOLUTIONS = new Resolution[] { new Resolution{largeur = 1280, hauteur = 720}, new Resolution{largeur = 1600, hauteur = 900}, new Resolution{largeur = 1920, hauteur = 1080}, new Resolution{largeur = 2560, hauteur = 1440} };
 
-    private static readonly (string Item1, string Item2, int Item3)[] ACTIONS = new (string Item1, string Item2, int Item3)[] { ("Avancer", "t_avancer", 17), ("Reculer", "t_reculer", 31),
+    private static readonly (string libelle, string cle, int defaut)[] ACTIONS = new (string libelle, string cle, int defaut)[] { ("Avancer", "t_avancer", 17), ("Reculer", "t_reculer", 31),
     ("Aller à gauche", "t_gauche", 30), ("Aller à droite", "t_droite", 32), ("Sauter", "t_sauter", 57), ("Marcher (maintenir)", "t_courir", 42),
     ("Fouiller, entrer, ouvrir", "t_interagir", 18), ("Attaquer la cible", "t_tirer", 33), ("Lever l'écu (guerrier)", "t_viser", 45), ("Feuille de personnage", "t_personnage", 46),
     ("Sac", "t_sac", 23), ("Journal de quêtes", "t_journal", 36), ("Barre d'action 1", "t_barre1", 2), ("Barre d'action 2", "t_barre2", 3),
@@ -54,7 +54,7 @@ public static class C_options
 
     private static void touches_par_defaut()
     {
-        for (int i = 0; i < 26; i++) touches_jeu[i] = ACTIONS[i].Item3;
+        for (int i = 0; i < 26; i++) touches_jeu[i] = ACTIONS[i].defaut;
     }
 
     private static float lire_reel(string t, string cle, float defaut) { return ((float)C_sauvegarde.sauvegarde_valeur(t, cle, (int)(defaut * 1000f + 0.5f))) / 1000f; }
@@ -73,8 +73,8 @@ public static class C_options
         reglages.qualite = J.MIN(J.MAX(C_sauvegarde.sauvegarde_valeur(options_charger_t, "qualite", reglages.qualite), 0), 2);
         for (int i = 0; i < 26; i++)
         {
-            int v = C_sauvegarde.sauvegarde_valeur(options_charger_t, ACTIONS[i].Item2, ACTIONS[i].Item3);
-            touches_jeu[i] = (v > 0 && v < 256) ? v : ACTIONS[i].Item3;
+            int v = C_sauvegarde.sauvegarde_valeur(options_charger_t, ACTIONS[i].cle, ACTIONS[i].defaut);
+            touches_jeu[i] = (v > 0 && v < 256) ? v : ACTIONS[i].defaut;
         }
         C_son.musique_active = reglages.vol_musique > 0.001f;
         return true;
@@ -88,7 +88,7 @@ public static class C_options
             (int)(reglages.vol_musique * 1000f + 0.5f), (int)(reglages.vol_effets * 1000f + 0.5f), (int)(reglages.sensibilite * 1000f + 0.5f),
             reglages.inverser_y ? 1 : 0, reglages.plein_ecran ? 1 : 0, reglages.resolution));
         s.Append(J.fmt("qualite %d\r\n", reglages.qualite));
-        for (int i = 0; i < 26; i++) s.Append(J.fmt("%s %d\r\n", ACTIONS[i].Item2, touches_jeu[i]));
+        for (int i = 0; i < 26; i++) s.Append(J.fmt("%s %d\r\n", ACTIONS[i].cle, touches_jeu[i]));
         J.plat_ecrire_fichier(FICHIER_OPTIONS, s.ToString());
     }
 
@@ -223,13 +223,13 @@ public static class C_options
         float rh = 31f * E;
         int visibles = (int)((panh - (yk - pany) - 110 * E) / rh);
         const int NB_ACTIONS = 26;
-        if (J.plat.molette != 0f && capture < 0) defile = J.clampf(defile - J.plat.molette, 0f, (float)J.maxf(0, NB_ACTIONS - visibles));
+        if (J.plat.molette != 0f && capture < 0) defile = J.clampf(defile - J.plat.molette, 0f, J.maxf(0, NB_ACTIONS - visibles));
         int debut = (int)defile;
         for (int i = 0; i < visibles && debut + i < NB_ACTIONS; i++)
         {
             int k = debut + i;
             float ry = yk + i * rh;
-            J.ui_texte(x2, ry + 5 * E, ACTIONS[k].Item1, 16f * E, TEXTE, 0);
+            J.ui_texte(x2, ry + 5 * E, ACTIONS[k].libelle, 16f * E, TEXTE, 0);
             string nom = J.plat_nom_touche(touches_jeu[k]);
             bool doublon = false;
             for (int j = 0; j < NB_ACTIONS; j++) if (j != k && touches_jeu[j] == touches_jeu[k]) doublon = true;
@@ -252,7 +252,7 @@ public static class C_options
         if (capture >= 0)
         {
             if (J.plat.frappe[1]) { capture = -1; J.plat.frappe[1] = false; J.plat.touche_avant[1] = true; }
-            else for (int k = 1; k < 256; k++) if (J.plat.frappe[k] && k != 87) { touches_jeu[capture] = k; capture = -1; C_son.son_interface(8, 0.7f); break; }
+            else for (int k = 1; k < 256; k++) if (J.plat.frappe[k] && k != J.T_F11) { touches_jeu[capture] = k; capture = -1; C_son.son_interface(8, 0.7f); break; }
         }
 
         // fermer

@@ -192,7 +192,7 @@ public static bool sauvegarde_charger_fichier(string FICHIER) {
         return false;
     }
     C_sauvegarde.jeu_remise_a_zero();
-    J.archer.classe = J.MIN(J.MAX(C_sauvegarde.valeur(C_sauvegarde.sauvegarde_charger_fichier_t, "classe", 0), 0), 2);
+    J.archer.classe = J.MIN(J.MAX(C_sauvegarde.valeur(C_sauvegarde.sauvegarde_charger_fichier_t, "classe", C_archer.CLASSE_ARCHER), 0), C_archer.NB_CLASSES - 1);
     J.archer.nom = C_sauvegarde.sauvegarde_texte(C_sauvegarde.sauvegarde_charger_fichier_t, "nom");
     if ((string.IsNullOrEmpty(J.archer.nom))) {
         J.archer.nom = J.tronquer(C_archer.nom_classe(J.archer.classe), 999);

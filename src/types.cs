@@ -153,29 +153,29 @@ public static class C_barre
     // Infobulle d'une compétence de la barre : même présentation que celle du menu.
     public static void barre_infobulle_competence(int k, float ax, float ay)
     {
-        float DIST = J.plat.hauteur / 1080f, W = J.plat.largeur;
+        float E = J.plat.hauteur / 1080f, W = J.plat.largeur;
         var c = C_archer.competence(k); if (c == null) return;
         string etat = J.archer.niveau < c.niveau ? J.fmt("Niveau %d requis", c.niveau)
-            : c.rage != 0 ? J.fmt("Coûte %d de %s  ·  recharge : %d s", c.rage, J.archer.classe == 2 ? "mana" : "rage", (int)c.recharge)
+            : c.rage != 0 ? J.fmt("Coûte %d de %s  ·  recharge : %d s", c.rage, J.archer.classe == C_archer.CLASSE_DRUIDE ? "mana" : "rage", (int)c.recharge)
             : J.fmt("Recharge : %d s", (int)c.recharge);
-        float bw = 340 * DIST, m = 12 * DIST;
-        float bh = m * 2 + 19 * DIST * 1.4f + J.ui_mesure_paragraphe(bw - 2 * m, c.desc, 15 * DIST, 0, 1.3f) + 15 * DIST * 1.5f;
-        float cx = J.clampf(ax - bw / 2, 8 * DIST, W - bw - 8 * DIST), cy = J.maxf(8 * DIST, ay - bh - 14 * DIST);
-        J.ui_cadre(cx, cy, bw, bh, J.C4(0.04f, 0.05f, 0.08f, 0.96f), J.C4(0.6f, 0.6f, 0.65f, 0.8f), J.maxf(1, DIST));
-        J.ui_texte(cx + m, cy + m, c.nom, 19 * DIST, J.OR_, 1);
-        float yy = cy + m + 19 * DIST * 1.4f;
-        yy += J.ui_paragraphe(cx + m, yy, bw - 2 * m, c.desc, 15 * DIST, J.PARCHEMIN, 0, 1.3f);
-        J.ui_texte(cx + m, yy + 2 * DIST, etat, 14 * DIST, J.PARCHEMIN_PALE, 0);
+        float bw = 340 * E, m = 12 * E;
+        float bh = m * 2 + 19 * E * 1.4f + J.ui_mesure_paragraphe(bw - 2 * m, c.desc, 15 * E, 0, 1.3f) + 15 * E * 1.5f;
+        float cx = J.clampf(ax - bw / 2, 8 * E, W - bw - 8 * E), cy = J.maxf(8 * E, ay - bh - 14 * E);
+        J.ui_cadre(cx, cy, bw, bh, J.C4(0.04f, 0.05f, 0.08f, 0.96f), J.C4(0.6f, 0.6f, 0.65f, 0.8f), J.maxf(1, E));
+        J.ui_texte(cx + m, cy + m, c.nom, 19 * E, J.OR_, 1);
+        float yy = cy + m + 19 * E * 1.4f;
+        yy += J.ui_paragraphe(cx + m, yy, bw - 2 * m, c.desc, 15 * E, J.PARCHEMIN, 0, 1.3f);
+        J.ui_texte(cx + m, yy + 2 * E, etat, 14 * E, J.PARCHEMIN_PALE, 0);
     }
 
     static readonly string[] barre_dessiner_TOUCHE = { "1", "2", "3", "4", "5", "6", "7", "8", "9", "0" };
 
     public static void barre_dessiner()
     {
-        float DIST = J.plat.hauteur / 1080f, W = J.plat.largeur;
+        float E = J.plat.hauteur / 1080f, W = J.plat.largeur;
         float x0, y, t, ecart; geometrie(out x0, out y, out t, out ecart);
         float larg = 10 * t + 9 * ecart;
-        J.ui_cadre(x0 - 8 * DIST, y - 8 * DIST, larg + 16 * DIST, t + 16 * DIST, J.C4(0.06f, 0.08f, 0.07f, 0.75f), J.C4(0.83f, 0.68f, 0.24f, 0.35f), J.maxf(1, DIST));
+        J.ui_cadre(x0 - 8 * E, y - 8 * E, larg + 16 * E, t + 16 * E, J.C4(0.06f, 0.08f, 0.07f, 0.75f), J.C4(0.83f, 0.68f, 0.24f, 0.35f), J.maxf(1, E));
 
         // Clic bref (< 6 px) sur une case = utilisation ; clic maintenu 6 px suivi d'un déplacement = glissement.
         bool libre = !J.plat.souris_capturee && !C_carte.grande_carte_ouverte;
@@ -203,15 +203,15 @@ public static class C_barre
             float cx = x0 + i * (t + ecart);
             bool dessus = i == case_survolee; int valeur = barre[i];
             bool glisse = glisse_val >= 0 && dessus; float val_a = glisse_src == i ? .25f : 1;
-            J.ui_cadre(cx, y, t, t, J.C4(0.04f, 0.05f, 0.04f, 0.95f), glisse ? J.C4(0.5f, 1, 0.5f, 1) : dessus ? J.C4(1, 0.92f, 0.6f, 1) : J.C4(0.83f, 0.68f, 0.24f, 0.8f), J.maxf(1, 2 * DIST));
+            J.ui_cadre(cx, y, t, t, J.C4(0.04f, 0.05f, 0.04f, 0.95f), glisse ? J.C4(0.5f, 1, 0.5f, 1) : dessus ? J.C4(1, 0.92f, 0.6f, 1) : J.C4(0.83f, 0.68f, 0.24f, 0.8f), J.maxf(1, 2 * E));
             float recharge = 0; bool hors_niveau = false; float rc = 1; int reste = -1;
             if (valeur >= 0 && valeur < 100)
             {
                 var c = C_archer.competence(valeur);
                 hors_niveau = J.archer.niveau < c.niveau;
                 recharge = C_archer.competence_recharge(valeur); rc = c.recharge;
-                bool sans_ressource = (J.archer.classe == 1 && J.archer.rage < c.rage) || (J.archer.classe == 2 && J.archer.mana < c.rage);
-                barre_picto(valeur, cx + 4 * DIST, y + 4 * DIST, t - 8 * DIST, val_a * (hors_niveau ? .25f : sans_ressource ? .45f : 1));
+                bool sans_ressource = (J.archer.classe == C_archer.CLASSE_GUERRIER && J.archer.rage < c.rage) || (J.archer.classe == C_archer.CLASSE_DRUIDE && J.archer.mana < c.rage);
+                barre_picto(valeur, cx + 4 * E, y + 4 * E, t - 8 * E, val_a * (hors_niveau ? .25f : sans_ressource ? .45f : 1));
             }
             else if (valeur >= 100)
             {
@@ -219,19 +219,19 @@ public static class C_barre
                 var d = C_objets.objet(valeur - 100);
                 if (d != null && d.type == 13) { recharge = C_objets.recharge_potion; rc = C_objets.RECHARGE_POTION; }
                 if (valeur - 100 == 168) { recharge = C_liens.rappel_recharge; rc = C_liens.RAPPEL_RECHARGE; reste = -1; }
-                barre_picto(valeur, cx + 4 * DIST, y + 4 * DIST, t - 8 * DIST, val_a * (reste == 0 ? .3f : 1));
+                barre_picto(valeur, cx + 4 * E, y + 4 * E, t - 8 * E, val_a * (reste == 0 ? .3f : 1));
             }
             if (recharge > 0 && !hors_niveau)
             {
                 float r = J.clampf(recharge / rc, 0, 1);
-                J.ui_rect(cx + 2 * DIST, y + 2 * DIST + (t - 4 * DIST) * (1 - r), t - 4 * DIST, (t - 4 * DIST) * r, J.C4(0, 0, 0, 0.6f));
+                J.ui_rect(cx + 2 * E, y + 2 * E + (t - 4 * E) * (1 - r), t - 4 * E, (t - 4 * E) * r, J.C4(0, 0, 0, 0.6f));
                 int s = (int)(recharge + 0.99f);
-                J.ui_texte_centre(cx + t / 2, y + t / 2 - 12 * DIST, s >= 60 ? J.fmt("%dm", (s + 59) / 60) : J.fmt("%d", s), 19 * DIST, J.C4(1, 1, 1, 1));
+                J.ui_texte_centre(cx + t / 2, y + t / 2 - 12 * E, s >= 60 ? J.fmt("%dm", (s + 59) / 60) : J.fmt("%d", s), 19 * E, J.C4(1, 1, 1, 1));
             }
-            if (hors_niveau) J.ui_texte_centre(cx + t / 2, y + t / 2 - 9 * DIST, J.fmt("Niv %d", C_archer.competence(valeur).niveau), 13 * DIST, J.C4(0.85f, 0.85f, 0.85f, 1));
+            if (hors_niveau) J.ui_texte_centre(cx + t / 2, y + t / 2 - 9 * E, J.fmt("Niv %d", C_archer.competence(valeur).niveau), 13 * E, J.C4(0.85f, 0.85f, 0.85f, 1));
             
-            J.ui_texte(cx + 4 * DIST, y + 2 * DIST, barre_dessiner_TOUCHE[i], 13 * DIST, J.C4(1, 1, 1, .9f));
-            if (reste >= 0) { string cs = J.fmt("%d", reste); J.ui_texte(cx + t - 5 * DIST - J.ui_mesure(cs, 13 * DIST), y + t - 18 * DIST, cs, 13 * DIST, reste == 0 ? J.C4(.9f, .3f, .3f, 1) : J.C4(1, 1, 1, 1)); }
+            J.ui_texte(cx + 4 * E, y + 2 * E, barre_dessiner_TOUCHE[i], 13 * E, J.C4(1, 1, 1, .9f));
+            if (reste >= 0) { string cs = J.fmt("%d", reste); J.ui_texte(cx + t - 5 * E - J.ui_mesure(cs, 13 * E), y + t - 18 * E, cs, 13 * E, reste == 0 ? J.C4(.9f, .3f, .3f, 1) : J.C4(1, 1, 1, 1)); }
         }
         // Infobulle : compétence, ou description exacte de l'objet (données du catalogue).
         if (case_survolee >= 0 && glisse_val < 0 && barre[case_survolee] >= 0)
@@ -245,21 +245,21 @@ public static class C_barre
                     : C_objets.repas_de(v - 100) != null ? J.fmt("Dans le sac : %d  ·  un nouveau repas remplace le précédent", C_objets.inventaire_compter(v - 100))
                     : d.type == 13 ? J.fmt("Dans le sac : %d  ·  recharge commune : %d s", C_objets.inventaire_compter(v - 100), (int)C_objets.RECHARGE_POTION)
                     : J.fmt("Dans le sac : %d", C_objets.inventaire_compter(v - 100));
-                float bw = 320 * DIST, m = 12 * DIST;
-                float bh = m * 2 + 19 * DIST * 1.4f + J.ui_mesure_paragraphe(bw - 2 * m, d.desc, 15 * DIST, 0, 1.3f) + 15 * DIST * 1.5f;
-                float cx = J.clampf(ax - bw / 2, 8 * DIST, W - bw - 8 * DIST), cy = y - bh - 14 * DIST;
-                J.ui_cadre(cx, cy, bw, bh, J.C4(0.04f, 0.05f, 0.08f, 0.96f), J.C4(0.6f, 0.6f, 0.65f, 0.8f), J.maxf(1, DIST));
-                J.ui_texte(cx + m, cy + m, d.nom, 19 * DIST, J.OR_, 1);
-                float yy = cy + m + 19 * DIST * 1.4f;
-                yy += J.ui_paragraphe(cx + m, yy, bw - 2 * m, d.desc, 15 * DIST, J.PARCHEMIN, 0, 1.3f);
-                J.ui_texte(cx + m, yy + 2 * DIST, etat, 14 * DIST, J.PARCHEMIN_PALE, 0);
+                float bw = 320 * E, m = 12 * E;
+                float bh = m * 2 + 19 * E * 1.4f + J.ui_mesure_paragraphe(bw - 2 * m, d.desc, 15 * E, 0, 1.3f) + 15 * E * 1.5f;
+                float cx = J.clampf(ax - bw / 2, 8 * E, W - bw - 8 * E), cy = y - bh - 14 * E;
+                J.ui_cadre(cx, cy, bw, bh, J.C4(0.04f, 0.05f, 0.08f, 0.96f), J.C4(0.6f, 0.6f, 0.65f, 0.8f), J.maxf(1, E));
+                J.ui_texte(cx + m, cy + m, d.nom, 19 * E, J.OR_, 1);
+                float yy = cy + m + 19 * E * 1.4f;
+                yy += J.ui_paragraphe(cx + m, yy, bw - 2 * m, d.desc, 15 * E, J.PARCHEMIN, 0, 1.3f);
+                J.ui_texte(cx + m, yy + 2 * E, etat, 14 * E, J.PARCHEMIN_PALE, 0);
             }
         }
     }
     public static void barre_dessiner_glisse()
     {
         if (glisse_val < 0) return;
-        float DIST = J.plat.hauteur / 1080f, t = 48 * DIST;
+        float E = J.plat.hauteur / 1080f, t = 48 * E;
         barre_picto(glisse_val, J.plat.souris_x - t / 2, J.plat.souris_y - t / 2, t, .85f);
     }
     public static void test_case_barre(int i, ref int px, ref int py)
