@@ -9,7 +9,7 @@ public static partial class C_archer
     // amorti : cap lissé, vitesse adoucie
     if (!C.cap_ok) { C.cap_vis = a.cap; C.cap_vis_v = 0; C.cap_ok = true; }
     else J.amortir_angle(ref C.cap_vis, ref C.cap_vis_v, a.cap, 26, dt);
-    if (J.absf(C.cap_vis) > 100f) C.cap_vis -= 6.2831855f * J.floorf_(C.cap_vis / 6.2831855f);
+    if (J.absf(C.cap_vis) > 100f) C.cap_vis -= J.TAU * J.floorf_(C.cap_vis / J.TAU);
     C.amp = J.lerpf(C.amp, clampf(v / 1.1f, 0f, 1f), J.taux(8, dt));
     C.crs = J.lerpf(C.crs, clampf((v - 2.3f) / 2.2f, 0f, 1f), J.taux(5, dt));
     C.air = J.lerpf(C.air, a.au_sol ? 0f : 1f, J.taux(a.au_sol ? 18 : 10, dt));
@@ -45,14 +45,14 @@ public static partial class C_archer
     float fq = J.lerpf(1.05f + 0.2f * v, 1.6f + 0.215f * v, C.crs);
     float j2t = v / fq;
     // en l'air les jambes ralentissent
-    a.phase += dt * 6.2831855f * j2t * (a.au_sol ? 1 : 0.35f) + dt * 0.5f * (1f - c);
+    a.phase += dt * J.TAU * j2t * (a.au_sol ? 1 : 0.35f) + dt * 0.5f * (1f - c);
     if (a.phase > 6283.1855f) a.phase -= 6283.1855f;
     float k = a.phase;
 
     J.N(C.mo, C.modele).rot.y = C.cap_vis;
     J.N(C.mo, C.modele).rot.z = C.roulis;
 
-    float pj = k / 6.2831855f; float sl = pj - J.floorf_(pj), qj = sl + 0.5f; if (qj >= 1f) qj -= 1f;
+    float pj = k / J.TAU; float sl = pj - J.floorf_(pj), qj = sl + 0.5f; if (qj >= 1f) qj -= 1f;
     float jam = c * (1f - au);
     PoseJambe p1 = jambe_melee(sl, C.crs, jam), p2 = jambe_melee(qj, C.crs, jam);
     float lrat = lisse(hauteurAuDessus / 1.15f), landT = 1f - lisse(C.air_t / 0.15f);
@@ -67,8 +67,8 @@ public static partial class C_archer
     float abd = 0.035f * c * (1f - au);
     J.N(C.mo, C.cuisse_g).rot.z = abd * J.lerpf(1f, -0.6f, p1.appui) + 0.06f * au * lrat;
     J.N(C.mo, C.cuisse_d).rot.z = -abd * J.lerpf(1f, -0.6f, p2.appui) - 0.06f * au * lrat;
-    J.N(C.mo, C.pied_g).rot.x = 1.5707964f - (p1.hanche + p1.genou) + p1.pied;
-    J.N(C.mo, C.pied_d).rot.x = 1.5707964f - (p2.hanche + p2.genou) + p2.pied;
+    J.N(C.mo, C.pied_g).rot.x = J.HALF_PI - (p1.hanche + p1.genou) + p1.pied;
+    J.N(C.mo, C.pied_d).rot.x = J.HALF_PI - (p2.hanche + p2.genou) + p2.pied;
 
     float w = J.maxf(hauteur_jambe(p1), hauteur_jambe(p2));
     // flexion de course entre deux appuis
@@ -76,7 +76,7 @@ public static partial class C_archer
     Noeud ba = J.N(C.mo, C.bassin);
     ba.pos.y = J.lerpf(w + fl, 0.98f, au);
     // balancement du bassin (latéral, lacet, roulis, tangage)
-    float u = 6.2831855f * sl;
+    float u = J.TAU * sl;
     float balancement = c * (1f - au);
     ba.pos.x = 0.021f * J.sinf_(u - 0.31f) * balancement * (1f - 0.6f * C.crs);
     float yaw = -J.RAD(J.lerpf(4.5f, 5.5f, C.crs)) * J.cosf_(u) * balancement;
@@ -85,13 +85,13 @@ public static partial class C_archer
     ba.rot.x = J.RAD(1.5f) * J.cosf_(2f * u) * balancement;
     float torse = -yaw - J.RAD(J.lerpf(6, 12f, C.crs)) * J.cosf_(u) * -balancement * 1f;
     float rig = J.lerpf(260, 340, C.crs), zet = 0.8f;
-    float wn = 6.2831855f * j2t, wnl = wn / J.sqrtf_(rig), wnt = wn / J.sqrtf_(rig * 0.8f), azet = 0.9f * zet / J.sqrtf_(0.8f);
-    float trl = J.atan2f_(2f * zet * wnl, 1f - wnl * wnl) / 6.2831855f, trt = J.atan2f_(2f * azet * wnt, 1f - wnt * wnt) / 6.2831855f;
+    float wn = J.TAU * j2t, wnl = wn / J.sqrtf_(rig), wnt = wn / J.sqrtf_(rig * 0.8f), azet = 0.9f * zet / J.sqrtf_(0.8f);
+    float trl = J.atan2f_(2f * zet * wnl, 1f - wnl * wnl) / J.TAU, trt = J.atan2f_(2f * azet * wnt, 1f - wnt * wnt) / J.TAU;
     float ampl = J.sqrtf_((1f - wnl * wnl) * (1f - wnl * wnl) + 4f * zet * zet * wnl * wnl);
     float ampt = J.sqrtf_((1f - wnt * wnt) * (1f - wnt * wnt) + 4f * azet * azet * wnt * wnt);
     float ptdl = J.lerpf(0.9f, 0.8f, C.crs);
-    float prb = -J.cosf_(6.2831855f * (sl - ptdl + trl)), prb2 = -J.cosf_(6.2831855f * (qj - ptdl + trl));
-    float pcp = -J.cosf_(6.2831855f * (sl - ptdl + trt)), pcp2 = -J.cosf_(6.2831855f * (qj - ptdl + trt));
+    float prb = -J.cosf_(J.TAU * (sl - ptdl + trl)), prb2 = -J.cosf_(J.TAU * (qj - ptdl + trl));
+    float pcp = -J.cosf_(J.TAU * (sl - ptdl + trt)), pcp2 = -J.cosf_(J.TAU * (qj - ptdl + trt));
     float ampBras = J.lerpf(2.0f, 5f, C.crs);
     float ampCoude = J.lerpf(16f, 40f, C.crs) * ampl;
     float ampCoudeT = J.lerpf(29f, 88f, C.crs), ampCoudeTAv = J.lerpf(9f, 12f, C.crs) * ampt;
@@ -123,9 +123,9 @@ public static partial class C_archer
     // micromouvements au repos : respiration
     float temps = (float)J.temps_jeu; float inRepos = (1f - c) * (1f - a.visee) * (1f - au);
     float respiration = inRepos * 0.035f * J.sinf_(temps * 0.8f), micG = 0.22f * e * (1f - au) * J.maxf(0, -bras_g) - 0.05f * e * J.maxf(0, bras_g), micD = 0.22f * e * (1f - au) * J.maxf(0, -bras_d) - 0.05f * e * J.maxf(0, bras_d);
-    J.N(C.mo, C.epaule_g).rot = J.V3(J.lerpf(bras_g + oscillation + respiration, -1.5707964f + camY, a.visee), J.lerpf(micG, 0.25f, a.visee), J.lerpf(bG + 0.02f * inRepos, 0f, a.visee));
+    J.N(C.mo, C.epaule_g).rot = J.V3(J.lerpf(bras_g + oscillation + respiration, -J.HALF_PI + camY, a.visee), J.lerpf(micG, 0.25f, a.visee), J.lerpf(bG + 0.02f * inRepos, 0f, a.visee));
     J.N(C.mo, C.coude_g).rot.x = J.lerpf(ccG - 0.06f * inRepos * (1f + J.sinf_(temps * 0.8f + 0.6f)), 0f, a.visee);
-    J.N(C.mo, C.epaule_d).rot = J.V3(J.lerpf(bras_d - oscillation - respiration, -1.5707964f + camY, a.visee), J.lerpf(-micD, -1.75f, a.visee), J.lerpf(-bG - 0.02f * inRepos, 0f, a.visee));
+    J.N(C.mo, C.epaule_d).rot = J.V3(J.lerpf(bras_d - oscillation - respiration, -J.HALF_PI + camY, a.visee), J.lerpf(-micD, -1.75f, a.visee), J.lerpf(-bG - 0.02f * inRepos, 0f, a.visee));
     J.N(C.mo, C.coude_d).rot = J.V3(J.lerpf(ccD, 0f, a.visee), 0f, J.lerpf(0f, J.lerpf(1.9f, 2.75f, a.tension), a.visee));
     J.N(C.mo, C.arc).rot.x = 0f;
     J.N(C.mo, C.poignet_g).rot.x = a.classe == CLASSE_GUERRIER ? 0f : J.lerpf(-0.55f, 0f, a.visee);
@@ -190,8 +190,8 @@ public static partial class C_archer
       float cpb = J.lerpf(-0.95f - 0.15f * c - 0.4f * e, -0.35f, ocmp) + 0.22f * octr;
       J.N(C.mo, C.coude_g).rot.x = cpb;
       float bpg = J.N(C.mo, C.epaule_g).rot.x + cpb;
-      J.N(C.mo, C.poignet_g).rot.x = -1.5707964f - bpg + J.lerpf(0.05f, 0.75f, ocmp) + 0.55f * osrt;
-      float soc = a.soin_continu > 4.6f ? J.sinf_(3.1415927f * (5f - a.soin_continu) / 0.4f) : 0f, parP = J.maxf(soc, osrt), winp = soc + osrt > 0.001f ? soc / (soc + osrt) : 1f;
+      J.N(C.mo, C.poignet_g).rot.x = -J.HALF_PI - bpg + J.lerpf(0.05f, 0.75f, ocmp) + 0.55f * osrt;
+      float soc = a.soin_continu > 4.6f ? J.sinf_(J.PI * (5f - a.soin_continu) / 0.4f) : 0f, parP = J.maxf(soc, osrt), winp = soc + osrt > 0.001f ? soc / (soc + osrt) : 1f;
       J.N(C.mo, C.epaule_d).rot = J.V3(J.lerpf(bras_d - oscillation, J.lerpf(-1.3f, -1.6f, winp), parP), 0, J.lerpf(-bG, -0.2f, parP));
       J.N(C.mo, C.coude_d).rot = J.V3(J.lerpf(ccD, J.lerpf(-0.2f, -0.6f, winp), parP), 0, 0);
       J.N(C.mo, C.tete).rot = J.V3(J.lerpf(-pit * 0.7f, -camY * 0.4f, a.visee), J.lerpf(0f, 0.22f, a.visee), 0);
@@ -223,13 +223,13 @@ public static partial class C_archer
         coD = J.lerp3(coD, J.V3(J.lerpf(-0.15f, -0.55f, t < 0.6f ? 0f : (t - 0.6f) / 0.4f), 0f, 0f), ext);
         lame = J.lerpf(lame, 0.15f, ext);
         float torsion = a.combo == 0 ? J.lerpf(-0.35f, 0.4f, clampf((t - 0.3f) / 0.35f, 0f, 1f)) : a.combo == 1 ? J.lerpf(0.35f, -0.4f, clampf((t - 0.3f) / 0.35f, 0f, 1f)) : 0f;
-        J.N(C.mo, C.buste).rot.y = torsion * J.sinf_(3.1415927f * J.minf(t * 1.2f, 1f));
+        J.N(C.mo, C.buste).rot.y = torsion * J.sinf_(J.PI * J.minf(t * 1.2f, 1f));
         if (a.combo == 2)
         {
-          J.N(C.mo, C.buste).rot.x = J.lerpf(J.N(C.mo, C.buste).rot.x, J.lerpf(-0.1f, 0.3f, clampf((t - 0.3f) / 0.3f, 0f, 1f)), J.sinf_(3.1415927f * t));
+          J.N(C.mo, C.buste).rot.x = J.lerpf(J.N(C.mo, C.buste).rot.x, J.lerpf(-0.1f, 0.3f, clampf((t - 0.3f) / 0.3f, 0f, 1f)), J.sinf_(J.PI * t));
         }
-        J.N(C.mo, C.buste).rot.x += 0.12f * J.sinf_(3.1415927f * clampf((t - 0.2f) / 0.55f, 0f, 1f));
-        J.N(C.mo, C.tete).rot.x -= 0.08f * J.sinf_(3.1415927f * clampf((t - 0.2f) / 0.55f, 0f, 1f));
+        J.N(C.mo, C.buste).rot.x += 0.12f * J.sinf_(J.PI * clampf((t - 0.2f) / 0.55f, 0f, 1f));
+        J.N(C.mo, C.tete).rot.x -= 0.08f * J.sinf_(J.PI * clampf((t - 0.2f) / 0.55f, 0f, 1f));
       }
       if (a.tourbillon > 0f)
       {
@@ -249,14 +249,14 @@ public static partial class C_archer
       J.N(C.mo, C.epaule_g).rot = J.lerp3(epG, garde, lev);
       J.N(C.mo, C.coude_g).rot = J.lerp3(J.V3(-0.35f, 0f, 0f), J.V3(-0.6f, 0f, -0.2f), lev);
       J.N(C.mo, C.ecu).pos = J.lerp3(J.V3(0.075f, -0.16f, 0.01f), J.V3(0f, -0.36f, 0.02f), lev);
-      J.N(C.mo, C.ecu).rot = J.lerp3(J.V3(0f, 0f, -1.5707964f), J.V3(0f, 0f, 0f), lev);
+      J.N(C.mo, C.ecu).rot = J.lerp3(J.V3(0f, 0f, -J.HALF_PI), J.V3(0f, 0f, 0f), lev);
       if (a.parade > 0f)
       {
         J.N(C.mo, C.buste).rot.x -= 0.06f * lev;
       }
       if (a.tourbillon > 0f)
       {
-        J.N(C.mo, C.modele).rot.y = C.cap_vis + 6.2831855f * (a.tourbillon * a.tourbillon * (3f - 2f * a.tourbillon));
+        J.N(C.mo, C.modele).rot.y = C.cap_vis + J.TAU * (a.tourbillon * a.tourbillon * (3f - 2f * a.tourbillon));
       }
     }
 
@@ -284,7 +284,7 @@ public static partial class C_archer
     if (C.cligne_t >= 0f)
     {
       C.cligne_t += dt;
-      cle = J.sinf_(3.1415927f * J.minf(C.cligne_t / 0.16f, 1f));
+      cle = J.sinf_(J.PI * J.minf(C.cligne_t / 0.16f, 1f));
       if (C.cligne_t > 0.16f) C.cligne_t = -1f;
     }
     // `YEUX_FERMES` garde les yeux fermés, `FLEXION` force une pose de test

@@ -8,7 +8,7 @@ static void dessiner_anneau_cible() {
         Construction cn = new Construction();
         int N = 48;
         for (int i=0; i <= N; i++) {
-            float t = 6.2831855f * i / N;
+            float t = J.TAU * i / N;
             J.c_sommet(cn, J.V3(J.sinf_(t) * 0.8f, 0.0f, J.cosf_(t) * 0.8f), J.V3(0.0f, 1.0f, 0.0f), J.RVB(1.0f, 1.0f, 1.0f));
             J.c_sommet(cn, J.V3(J.sinf_(t), 0.0f, J.cosf_(t)), J.V3(0.0f, 1.0f, 0.0f), J.RVB(1.0f, 1.0f, 1.0f));
         }
@@ -652,7 +652,7 @@ static void maj_pluie(float dt) {
     }
     pluie.minuterie = 0.5f;
     for (int k=0; k < 12; k++) {
-        float angle = hasard() * 6.2831855f;
+        float angle = hasard() * J.TAU;
         float rayon = J.sqrtf_(hasard()) * 5.0f;
         v3 dep = J.add3(pluie.pos, J.V3(J.cosf_(angle) * rayon, 16.0f + hasard() * 3.0f, J.sinf_(angle) * rayon));
         Fleche f = fleches[prochaine_fleche];
@@ -735,7 +735,7 @@ static void dessiner_pieges() {
         v3 o = J.V3(p.pos.x, C_monde.hauteur(p.pos.x, p.pos.z) + 0.02f, p.pos.z);
         J.dessiner(m_piege_base, mt_piege, J.m4_translation(o), J.RVB(1.0f, 1.0f, 1.0f));
         for (int k=0; k < 10; k++) {
-            float a = 6.2831855f * k / 10.0f;
+            float a = J.TAU * k / 10.0f;
             float c = p.declenche ? J.minf(1.0f, p.vie * 8.0f) : 0.0f;
             UnityEngine.Matrix4x4 mo = J.m4_mul(J.m4_translation(J.add3(o, J.V3(J.sinf_(a) * 0.24f, 0.05f, J.cosf_(a) * 0.24f))), J.m4_mul(J.m4_rot_y(a), J.m4_trs(J.V3(0.0f, 0.0f, 0.0f), J.V3(-0.3f - 1.0f * c, 0.0f, 0.0f), J.V3(1.0f, 1.0f, 1.0f))));
             J.dessiner(m_piege_dent, mt_piege, mo, J.RVB(1.0f, 1.0f, 1.0f));

@@ -117,7 +117,7 @@ if (J.touche_appuyee(J.TJ(7))) { veut_tirer = true; }
 private static void attendre_releve(float dt) {
 Archer a = J.archer;
 a.temps_mort += dt;
-Noeud r = J.N(C.mo, C.modele); r.rot.x = J.lerpf(r.rot.x, -1.5707964f, J.taux(5, dt));
+Noeud r = J.N(C.mo, C.modele); r.rot.x = J.lerpf(r.rot.x, -J.HALF_PI, J.taux(5, dt));
 a.pos.y = J.lerpf(a.pos.y, C_monde.hauteur(a.pos.x, a.pos.z) + 0.15f, J.taux(5, dt));
 maj_camera(dt);
 if (a.temps_mort > 3.5f) {
@@ -129,7 +129,7 @@ else { float cap = 0.0f;
 if (C_monde.monde_dans_douvres(a.pos.x, a.pos.z)) {
 bool vers_douvres = J.dist2d(a.pos.x, a.pos.z, 380f, -4840f) < J.dist2d(a.pos.x, a.pos.z, -40f, -4720f);
 float cx = vers_douvres ? 376f : -38f, cz = vers_douvres ? -4834f : -4718f;
-v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = 3.1415927f;
+v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = J.PI;
 archer_teleporter(cp, cap);
 C_hud.hud_annoncer(vers_douvres ? "Vous revenez à vous à Douvres." : "Vous revenez à vous au camp du roi.", 2.5f);
 }
@@ -137,7 +137,7 @@ else if (C_monde.monde_dans_norgales(a.pos.x, a.pos.z) || C_monde.monde_dans_ter
 float[] xs = C_monde.monde_dans_norgales(a.pos.x, a.pos.z) ? new[]{296f, -194f} : new[]{252f, 186f};
 float[] zs = C_monde.monde_dans_norgales(a.pos.x, a.pos.z) ? new[]{-3056f, -3082f} : new[]{-3893f, -4240f};
 int proche = J.dist2d(a.pos.x, a.pos.z, xs[0], zs[0]) < J.dist2d(a.pos.x, a.pos.z, xs[1], zs[1]) ? 0 : 1;
-v3 cp = J.V3(xs[proche], C_monde.hauteur(xs[proche], zs[proche]), zs[proche]); cap = 3.1415927f;
+v3 cp = J.V3(xs[proche], C_monde.hauteur(xs[proche], zs[proche]), zs[proche]); cap = J.PI;
 archer_teleporter(cp, cap);
 C_hud.hud_annoncer(C_monde.monde_dans_norgales(a.pos.x, a.pos.z)
 ? (proche == 0 ? "Vous revenez à vous à Caerleon." : "Vous revenez à vous sous le pommier des reines.")
@@ -147,14 +147,14 @@ else if (C_monde.monde_dans_gorre(a.pos.x, a.pos.z)) {
 /* selon la rive de la rivière : le château ou le relais */
 bool cha = a.pos.z < C_monde.riviere_z(a.pos.x);
 float cx = cha ? 46f : 328f, cz = cha ? -2636f : -2266f;
-v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = 3.1415927f;
+v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = J.PI;
 archer_teleporter(cp, cap);
 C_hud.hud_annoncer(cha ? "Vous revenez à vous au château de Gorre." : "Vous revenez à vous au relais de la Charrette.", 2.5f);
 }
 else if (C_monde.monde_dans_avalon(a.pos.x, a.pos.z)) {
 /* Avalon est une île : on revient au bac de Barinthe */
 float cx = -298f, cz = -1466f;
-v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = 3.1415927f;
+v3 cp = J.V3(cx, C_monde.hauteur(cx, cz), cz); cap = J.PI;
 archer_teleporter(cp, cap);
 C_hud.hud_annoncer("Vous revenez à vous au bac de Barinthe.", 2.5f);
 }
@@ -407,7 +407,7 @@ C.cap_ok = false; C.pos_avant = J.archer.pos; }
 public static void corps_liberer(Corps c) { if(c==null) return; J.collecte_liberer(c.maillages_modele); J.mo_liberer(c.mo); }
 public static void corps_animer(Corps c, Archer etat, float dt) {
 Corps k=C; Archer a=A; C=c; A=etat; animer(dt); Noeud r=J.N(C.mo,C.modele);
-r.rot.x=etat.mort?J.lerpf(r.rot.x,-1.5707964f,J.taux(5,dt)):0.0f; C=k; A=a;
+r.rot.x=etat.mort?J.lerpf(r.rot.x,-J.HALF_PI,J.taux(5,dt)):0.0f; C=k; A=a;
 }
 public static void corps_dessiner(Corps c, v3 pos) { J.mo_calculer(c.mo, J.m4_translation(pos)); J.mo_dessiner(c.mo, null, null); }
 public static v3 corps_point(Corps c, int quoi) { return J.mo_position(c.mo, c.tete); }

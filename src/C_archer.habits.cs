@@ -491,7 +491,7 @@ public static partial class C_archer {
         C.corde_haut = J.mo_piece(C.mo, C.arc, m_cor, mt_corde, J.V3(0f, 0f, 0f));
         C.corde_bas = J.mo_piece(C.mo, C.arc, m_cor, mt_corde, J.V3(0f, 0f, 0f));
         C.fleche_encochee = J.mo_piece(C.mo, C.arc, m_fleche, mt_fleche, J.V3(0f, 0f, 0f));
-        J.N(C.mo, C.fleche_encochee).rot.x = 3.1415927f;
+        J.N(C.mo, C.fleche_encochee).rot.x = J.PI;
         J.N(C.mo, C.fleche_encochee).visible = false;
         C.epee = J.mo_pivot(C.mo, C.coude_d, J.V3(0f, -0.31f, 0.02f));
         Materiau mt_lame_base = J.mat_simple(J.RVB(0.78f, 0.80f, 0.84f));
@@ -505,7 +505,7 @@ public static partial class C_archer {
         J.mo_piece(C.mo, C.epee, J.envoyer(J.c_boite(J.V3(0.054f, 0.64f, 0.013f))), mt_lame, J.V3(0f, -0.43f, 0f));
         J.mo_piece(C.mo, C.epee, J.envoyer(J.c_boite(J.V3(0.012f, 0.58f, 0.016f))), mt_acier, J.V3(0f, -0.41f, 0f));
         int pointe = J.mo_piece(C.mo, C.epee, J.envoyer(J.c_cylindre(0.04f, 0f, 0.1f, 4, true)), mt_lame, J.V3(0f, -0.8f, 0f));
-        J.N(C.mo, pointe).rot = J.V3(3.1415927f, 0.7853982f, 0f);
+        J.N(C.mo, pointe).rot = J.V3(J.PI, 0.7853982f, 0f);
         J.N(C.mo, pointe).ech = J.V3(1f, 1f, 0.3f);
         C.ecu = J.mo_pivot(C.mo, C.coude_g, J.V3(0.075f, -0.160f, 0.010f));
         Materiau mt_ecr = MT(0.16f, 0.28f, 0.55f, 1, 3f);

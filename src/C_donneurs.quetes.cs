@@ -224,7 +224,7 @@ public static partial class C_donneurs
             if (d.cligne_t >= 0)
             {
                 d.cligne_t += dt;
-                ferme = sinf_(3.1415927f * minf(d.cligne_t / 0.17f, 1));
+                ferme = sinf_(PI * minf(d.cligne_t / 0.17f, 1));
                 if (d.cligne_t > 0.17f) d.cligne_t = -1;
             }
             visage_cligner(d.mo, d.visage, ferme);

@@ -126,7 +126,7 @@ public static class C_druide
         {
         case 0: { var gagne = minf(archer.pv_max * .3f, archer.pv_max - archer.pv); archer.pv = minf(archer.pv_max, archer.pv + archer.pv_max * .3f); archer.soin_continu = 5; 
                hud_chiffre(add3(archer.pos, V3(.3f, 2.1f, 0)), fmt("+%d", (int)(gagne + .5f)), C4(.45f, 1, .5f, 1), 1.3f, .9f, .34f);
-               son_jouer(7, archer.pos, 1f); for (int j = 0; j < 28; j++) { float a = hasard() * 6.2831855f, r = hasard_entre(.3f, .7f); etincelle(add3(archer.pos, V3(cosf_(a) * r, hasard_entre(.1f, 1.6f), sinf_(a) * r)), V3(0, hasard_entre(.6f, 1.4f), 0), hasard_entre(.8f, 1.4f), 0.03f, 1); } } break;
+               son_jouer(7, archer.pos, 1f); for (int j = 0; j < 28; j++) { float a = hasard() * TAU, r = hasard_entre(.3f, .7f); etincelle(add3(archer.pos, V3(cosf_(a) * r, hasard_entre(.1f, 1.6f), sinf_(a) * r)), V3(0, hasard_entre(.6f, 1.4f), 0), hasard_entre(.8f, 1.4f), 0.03f, 1); } } break;
         case 1: { var e = cible_visee(30f); if (e is null) { hud_annoncer("Ronces : choisissez une cible (30 m au plus).", 1.4f); return false; }
                int s = 0; for (int j = 0; j < MAX_RONCES; j++) { if (!ronces[j].actif) { s = j; break; } }
                ronces[s] = new Ronce { actif = true, e = indice(e), gen = e.generation, t = 4, tic = 0 }; e.entrave = maxf(e.entrave, 4f);
@@ -147,11 +147,11 @@ public static class C_druide
             }
         case 6: { int fr = 0; for (int j = 0; j < MAX_ENNEMIS; j++) { var e = ennemis[j]; if (!ennemi_hostile(e) || e.instance != en_instance) continue; var d = sub3(e.pos, archer.pos); d.y = 0; float l = len3(d); if (l > 7) continue;
                            var n = l > .01f ? mul3(d, 1 / l) : V3(0, 0, 1); archer_toucher(e, archer_degats_fleche() * 1.5f, add3(e.pos, V3(0, 0.9f * maxf(e.echelle, 1), 0)), 1, n); if (ennemi_hostile(e)) { ennemi_secouer(e, n, 2.2f); e.entrave = maxf(e.entrave, 1f); } fr++; }
-                  for (int j = 0; j < 60; j++) { float a = j * 6.2831855f / 60; etincelle(add3(archer.pos, V3(cosf_(a) * 0.8f, 0.15f, sinf_(a) * 0.8f)), V3(cosf_(a) * 9, hasard_entre(.5f, 2f), sinf_(a) * 9), 0.7f, 0.04f, 2); }
+                  for (int j = 0; j < 60; j++) { float a = j * TAU / 60; etincelle(add3(archer.pos, V3(cosf_(a) * 0.8f, 0.15f, sinf_(a) * 0.8f)), V3(cosf_(a) * 9, hasard_entre(.5f, 2f), sinf_(a) * 9), 0.7f, 0.04f, 2); }
                   son_jouer(24, archer.pos, 1.2f); hud_annoncer(fr != 0 ? fmt("Courroux de Brocéliande : %d créature%s frappée%s", fr, fr > 1 ? "s" : "", fr > 1 ? "s" : "") : "Courroux de Brocéliande", 1.2f); } break;
         case 7: { var gagne = minf(archer.pv_max * .6f, archer.pv_max - archer.pv); archer.pv = minf(archer.pv_max, archer.pv + archer.pv_max * .6f);
                hud_chiffre(add3(archer.pos, V3(.3f, 2.1f, 0)), fmt("+%d", (int)(gagne + .5f)), C4(.5f, .8f, 1, 1), 1.4f, 1, .38f);
-               for (int j = 0; j < 40; j++) { float a = hasard() * 6.2831855f, r = hasard_entre(.2f, .9f); etincelle(add3(archer.pos, V3(cosf_(a) * r, hasard_entre(2.2f, 2.8f), sinf_(a) * r)), V3(0, hasard_entre(-1.6f, -.8f), 0), 1.4f, 0.032f, 8); }
+               for (int j = 0; j < 40; j++) { float a = hasard() * TAU, r = hasard_entre(.2f, .9f); etincelle(add3(archer.pos, V3(cosf_(a) * r, hasard_entre(2.2f, 2.8f), sinf_(a) * r)), V3(0, hasard_entre(-1.6f, -.8f), 0), 1.4f, 0.032f, 8); }
                son_jouer(6, archer.pos, 0.7f); hud_annoncer("La Dame du Lac veille sur vous.", 1.4f); } break;
         case 2: { var ap = add3(archer.pos, V3(sinf_(archer.cap + 1.2f) * 1.5f, 0, cosf_(archer.cap + 1.2f) * 1.5f));
                // Dans l'instance, le sol est à 0, et non à la hauteur de la grande carte.
@@ -239,7 +239,7 @@ public static class C_druide
             float r0 = 0.42f * ech, hmax = 0.75f * ech * pousse * fanes;
             for (int b = 0; b < 7; b++)
             {
-                float a0 = b * 6.2831855f / 7 + 0.3f;
+                float a0 = b * TAU / 7 + 0.3f;
                 var pr = add3(e.pos, V3(cosf_(a0) * r0, 0, sinf_(a0) * r0));
                 for (int sgt = 1; sgt <= 4; sgt++)
                 {

@@ -99,7 +99,7 @@ public static partial class C_ennemis {
     int tronc = J.mo_piece(m, corps, J.envoyer(J.PROFIL(40, 8, new float[][] { J.K(-0.62f, 0.05f, 0.05f, 0.05f, 0), J.K(-0.56f, 0.18f, 0.17f, 0.2f, 0),
       J.K(-0.38f, 0.25f, 0.25f, 0.27f, 0), J.K(-0.08f, 0.27f, 0.27f, 0.31f, 0), J.K(0.22f, 0.28f, 0.26f, 0.37f, 0), J.K(0.42f, 0.24f, 0.22f, 0.31f, 0),
       J.K(0.56f, 0.16f, 0.15f, 0.19f, 0) })), poil, J.V3(0, 0.6f, 0));
-    J.N(m, tronc).rot.x = 1.5707964f;
+    J.N(m, tronc).rot.x = J.HALF_PI;
     int criniere = J.mo_piece(m, corps, J.envoyer(J.c_ellipsoide(0.06f, 0.08f, 0.5f, 24)), crin, J.V3(0, 0.94f, 0.08f));
     J.N(m, criniere).rot.x = 0.12f;
     int tete = g.tete = J.mo_pivot(m, corps, J.V3(0, 0.66f, 0.5f));
@@ -218,7 +218,7 @@ public static partial class C_ennemis {
     Maillage clou = J.envoyer(J.PROFIL(6, 2, new float[][] { J.K(0, 0.012f, 0.012f, 0.012f, 0), J.K(0.05f, 0.002f, 0.002f, 0.002f, 0) }));
     for (int k = 0; k < 3; k++) {
       int c = J.mo_piece(m, gourdin, clou, os, J.V3(0, 0.52f + k * 0.05f, 0));
-      J.N(m, c).rot = J.V3(0, k * 2.1f, 1.5707964f);
+      J.N(m, c).rot = J.V3(0, k * 2.1f, J.HALF_PI);
     }
   }
 
@@ -248,7 +248,7 @@ public static partial class C_ennemis {
     int tronc = J.mo_piece(m, corps, J.envoyer(J.PROFIL(32, 8, new float[][] { J.K(-0.62f, 0.04f, 0.04f, 0.04f, 0), J.K(-0.54f, 0.14f, 0.14f, 0.15f, 0),
       J.K(-0.3f, 0.17f, 0.15f, 0.18f, 0), J.K(0, 0.18f, 0.16f, 0.19f, 0), J.K(0.24f, 0.21f, 0.21f, 0.21f, 0), J.K(0.42f, 0.19f, 0.19f, 0.2f, 0),
       J.K(0.56f, 0.12f, 0.12f, 0.12f, 0) })), poil, J.V3(0, 0.66f, 0));
-    J.N(m, tronc).rot.x = 1.5707964f;
+    J.N(m, tronc).rot.x = J.HALF_PI;
     J.mo_piece(m, corps, J.envoyer(J.c_ellipsoide(0.19f, 0.2f, 0.17f, 18)), clair, J.V3(0, 0.74f, 0.4f));
     J.mo_piece(m, corps, J.envoyer(J.c_ellipsoide(0.07f, 0.06f, 0.42f, 16)), sombre, J.V3(0, 0.84f, -0.05f));
     int tete = g.tete = J.mo_pivot(m, corps, J.V3(0, 0.82f, 0.56f));
@@ -267,7 +267,7 @@ public static partial class C_ennemis {
       int r = J.mo_piece(m, tete, oreille, poil, J.V3(s * 0.065f, 0.085f, -0.03f));
       J.N(m, r).rot = J.V3(-0.15f, 0, -s * 0.3f);
       int c = J.mo_piece(m, tete, croc, dents, J.V3(s * 0.024f, -0.07f, 0.24f));
-      J.N(m, c).rot.x = 3.1415927f;
+      J.N(m, c).rot.x = J.PI;
     }
     Maillage cuisse = J.envoyer(J.PROFIL(16, 4, new float[][] { J.K(-0.31f, 0.03f, 0.036f, 0.036f, 0), J.K(-0.22f, 0.038f, 0.045f, 0.045f, 0),
       J.K(-0.04f, 0.06f, 0.07f, 0.07f, 0), J.K(0.05f, 0.07f, 0.08f, 0.08f, 0) }));
@@ -338,7 +338,7 @@ public static partial class C_ennemis {
       J.mo_piece(m, genou, mollet, chausses, J.V3(0, 0, 0));
       J.mo_piece(m, genou, tige, bottes, J.V3(0, 0, 0));
       int p = J.mo_piece(m, genou, pied, bottes, J.V3(0, -0.47f, 0));
-      J.N(m, p).rot.x = 1.5707964f;
+      J.N(m, p).rot.x = J.HALF_PI;
       if (s > 0) { g.jambe_g = hanche; g.genou_g = genou; }
       else { g.jambe_d = hanche; g.genou_d = genou; }
     }
@@ -376,7 +376,7 @@ public static partial class C_ennemis {
       int coude = J.mo_pivot(m, epaule, J.V3(0, -0.3f, 0));
       J.mo_piece(m, coude, coude_m, tunique, J.V3(0, 0, 0));
       J.mo_piece(m, coude, avant_bras, gants, J.V3(0, 0, 0));
-      C_silhouette.mo_main(m, coude, J.V3(0, -0.275f, 0.004f), s, s > 0 ? 0.55f : 0.9f, s > 0 ? 1.05f : 1.5707964f, gants);
+      C_silhouette.mo_main(m, coude, J.V3(0, -0.275f, 0.004f), s, s > 0 ? 0.55f : 0.9f, s > 0 ? 1.05f : J.HALF_PI, gants);
       if (s > 0) { g.bras_g = epaule; g.coude_g = coude; }
       else { g.bras_d = epaule; g.coude_d = coude; }
     }
@@ -400,7 +400,7 @@ public static partial class C_ennemis {
     int tronc = J.mo_piece(m, corps, J.envoyer(J.PROFIL(36, 8, new float[][] { J.K(-0.92f, 0.08f, 0.08f, 0.08f, 0), J.K(-0.84f, 0.3f, 0.3f, 0.3f, 0),
       J.K(-0.6f, 0.44f, 0.4f, 0.44f, 0), J.K(-0.2f, 0.47f, 0.42f, 0.47f, 0), J.K(0.2f, 0.5f, 0.44f, 0.54f, 0), J.K(0.5f, 0.48f, 0.42f, 0.52f, 0),
       J.K(0.72f, 0.36f, 0.34f, 0.36f, 0), J.K(0.86f, 0.2f, 0.2f, 0.2f, 0) })), poil, J.V3(0, 0.98f, 0));
-    J.N(m, tronc).rot.x = 1.5707964f;
+    J.N(m, tronc).rot.x = J.HALF_PI;
     J.mo_piece(m, corps, J.envoyer(J.c_ellipsoide(0.36f, 0.24f, 0.4f, 20)), sombre, J.V3(0, 1.38f, 0.32f));
     J.mo_piece(m, corps, J.envoyer(J.c_ellipsoide(0.4f, 0.34f, 0.3f, 18)), poil, J.V3(0, 1f, 0.62f));
     int tete = g.tete = J.mo_pivot(m, corps, J.V3(0, 1.18f, 0.9f));
@@ -475,10 +475,10 @@ public static partial class C_ennemis {
       J.mo_piece(m, hanche, cuisse, plates, J.V3(0, 0, 0));
       int genou = J.mo_pivot(m, hanche, J.V3(0, -0.47f, 0));
       int gn = J.mo_piece(m, genou, genouillere, noir, J.V3(0, 0.01f, 0.012f));
-      J.N(m, gn).rot.x = -1.5707964f;
+      J.N(m, gn).rot.x = -J.HALF_PI;
       J.mo_piece(m, genou, greve, noir, J.V3(0, 0, 0));
       int p = J.mo_piece(m, genou, soleret, noir, J.V3(0, -0.47f, 0));
-      J.N(m, p).rot.x = 1.5707964f;
+      J.N(m, p).rot.x = J.HALF_PI;
       if (s > 0) { g.jambe_g = hanche; g.genou_g = genou; }
       else { g.jambe_d = hanche; g.genou_d = genou; }
     }
@@ -535,13 +535,13 @@ public static partial class C_ennemis {
       int coude = J.mo_pivot(m, epaule, J.V3(0, -0.3f, 0));
       J.mo_piece(m, coude, coude_m, noir, J.V3(0, 0, 0));
       J.mo_piece(m, coude, avant_bras, noir, J.V3(0, 0, 0));
-      C_silhouette.mo_main(m, coude, J.V3(0, -0.275f, 0.004f), s, s > 0 ? 0.55f : 0.9f, s > 0 ? 1.05f : 1.5707964f, noir);
+      C_silhouette.mo_main(m, coude, J.V3(0, -0.275f, 0.004f), s, s > 0 ? 0.55f : 0.9f, s > 0 ? 1.05f : J.HALF_PI, noir);
       if (s > 0) { g.bras_g = epaule; g.coude_g = coude; }
       else { g.bras_d = epaule; g.coude_d = coude; }
     }
     chev_arme = epee(m, g.coude_d, -0.31f, 0.95f, lame, cuir);
     chev_ecu = J.mo_pivot(m, g.coude_g, J.V3(0.08f, -0.14f, 0.02f));
-    J.N(m, chev_ecu).rot = J.V3(0, 0, 1.5707964f);
+    J.N(m, chev_ecu).rot = J.V3(0, 0, J.HALF_PI);
     J.mo_piece(m, chev_ecu, J.envoyer(J.c_ellipsoide(0.3f, 0.025f, 0.42f, 24)), tabard, J.V3(0, 0, -0.08f));
     J.mo_piece(m, chev_ecu, J.envoyer(J.c_ellipsoide(0.315f, 0.02f, 0.435f, 24)), acier, J.V3(0, -0.006f, -0.08f));
     J.mo_piece(m, chev_ecu, J.envoyer(J.c_ellipsoide(0.1f, 0.012f, 0.1f, 16)), pourpre, J.V3(0, 0.026f, -0.04f));
@@ -595,7 +595,7 @@ public static partial class C_ennemis {
     }
     J.mo_piece(m, corps, J.envoyer(J.c_boite(J.V3(0.03f, 0.2f, 0.02f))), os, J.V3(0, 1.3f, 0.105f));
     int clavicule = J.mo_piece(m, corps, J.envoyer(J.c_cylindre(0.017f, 0.017f, 0.42f, 6, true)), os, J.V3(0, 1.47f, 0.01f));
-    J.N(m, clavicule).rot.z = 1.5707964f;
+    J.N(m, clavicule).rot.z = J.HALF_PI;
     J.mo_piece(m, corps, J.envoyer(J.c_cylindre(0.02f, 0.022f, 0.13f, 8, true)), os, J.V3(0, 1.55f, 0.01f));
     int crane = g.tete = J.mo_pivot(m, corps, J.V3(0, 1.67f, 0.02f));
     J.mo_piece(m, crane, J.envoyer(J.c_ellipsoide(0.1f, 0.11f, 0.115f, 20)), os, J.V3(0, 0.03f, -0.01f));
@@ -644,7 +644,7 @@ public static partial class C_ennemis {
       case GARDIEN_OS: {
         epee(m, g.coude_d, -0.29f, 0.72f, bronze, bois);
         int bouclier = J.mo_pivot(m, g.coude_g, J.V3(0.075f, -0.13f, 0.02f));
-        J.N(m, bouclier).rot.z = 1.5707964f;
+        J.N(m, bouclier).rot.z = J.HALF_PI;
         J.mo_piece(m, bouclier, J.envoyer(J.c_cylindre(0.38f, 0.38f, 0.05f, 24, true)), fer, J.V3(0, 0, 0));
         J.mo_piece(m, bouclier, J.envoyer(J.c_cylindre(0.4f, 0.4f, 0.03f, 24, true)), bronze, J.V3(0, -0.015f, 0));
         J.mo_piece(m, bouclier, J.envoyer(J.c_ellipsoide(0.08f, 0.05f, 0.08f, 12)), bronze, J.V3(0, 0.035f, 0));
@@ -742,7 +742,7 @@ public static partial class C_ennemis {
       e.origine = pos;
       e.camp = camp;
       e.ronde = pos;
-      e.cap = hasard() * 6.2831855f;
+      e.cap = hasard() * J.TAU;
       e.echelle = 1;
       int s = S.niv_min + (int)(hasard() * (S.niv_max - S.niv_min + 1)) % (S.niv_max - S.niv_min + 1);
       ennemi_fixer_niveau(e, s);
@@ -847,9 +847,9 @@ public static partial class C_ennemis {
     int collier = J.mo_piece(m, e.tete, parer_alpha_anneau, parer_alpha_fer, J.V3(0, -0.02f, -0.12f));
     J.N(m, collier).rot.x = 1.2707963f;
     for (int k = 0; k < 6; k++) {
-      float a = k * 6.2831855f / 6;
+      float a = k * J.TAU / 6;
       int p = J.mo_piece(m, collier, parer_alpha_pointe, parer_alpha_fer, J.V3(J.cosf_(a) * 0.13f, 0, J.sinf_(a) * 0.13f));
-      J.N(m, p).rot = J.V3(0, -a, -1.5707964f);
+      J.N(m, p).rot = J.V3(0, -a, -J.HALF_PI);
     }
   }
 
@@ -973,7 +973,7 @@ public static partial class C_ennemis {
       }
       J.mo_piece(m, e.tete, ennemi_creer_elite_cercle, ennemi_creer_elite_m, J.V3(0, 0.13f, 0));
       for (int k = 0; k < 6; k++) {
-        float a = k * 6.2831855f / 6;
+        float a = k * J.TAU / 6;
         J.mo_piece(m, e.tete, ennemi_creer_elite_pointe, ennemi_creer_elite_m, J.V3(J.cosf_(a) * 0.15f, 0.15f, J.sinf_(a) * 0.15f));
       }
       return e;
@@ -987,9 +987,9 @@ public static partial class C_ennemis {
       }
       J.mo_piece(m, e.tete, ennemi_creer_elite_couronne, ennemi_creer_elite_or, J.V3(0, 0.17f, 0));
       for (int k = 0; k < 8; k++) {
-        float a = k * 6.2831855f / 8;
+        float a = k * J.TAU / 8;
         int pf = J.mo_piece(m, e.tete, ennemi_creer_elite_fleuron, ennemi_creer_elite_or, J.V3(J.cosf_(a) * 0.14f, 0.22f, J.sinf_(a) * 0.14f));
-        J.N(m, pf).rot = J.V3(0, -a + 1.5707964f, 0.7853982f);
+        J.N(m, pf).rot = J.V3(0, -a + J.HALF_PI, 0.7853982f);
       } return e; }
     if (chef == 9) { ennemi_teinter(e, J.RVB(1.9f, 1.9f, 2f)); return e; }  // Blanchecrins
     if (chef == 10) { parer_gaudin(e); ennemi_teinter(e, J.RVB(0.7f, 0.5f, 0.38f)); return e; }  // Malduit l'Écorcheur
@@ -1140,11 +1140,11 @@ public static partial class C_ennemis {
     tr.rot.x = J.lerpf(tr.rot.x, -J.atan2f_(av - ar, 1) * pente, J.taux(6, dt));
     float lent = J.minf(1, e.vitesse / marche), vite = J.clampf((e.vitesse - 2) / 4, 0, 1);
     e.phase += dt * (2 + e.vitesse * 2.4f);
-    float foul = 0.45f * lent + 0.25f * vite, dec = J.lerpf(3.1415927f, 1.5707964f, vite);
+    float foul = 0.45f * lent + 0.25f * vite, dec = J.lerpf(J.PI, J.HALF_PI, vite);
     J.N(m, e.pattes[0]).rot.x = J.sinf_(e.phase) * foul;
     J.N(m, e.pattes[3]).rot.x = J.sinf_(e.phase + dec * (1 - vite)) * foul;  // galop : diagonales
-    J.N(m, e.pattes[1]).rot.x = J.sinf_(e.phase + 3.1415927f) * foul;
-    J.N(m, e.pattes[2]).rot.x = J.sinf_(e.phase + 3.1415927f + dec * (1 - vite)) * foul;
+    J.N(m, e.pattes[1]).rot.x = J.sinf_(e.phase + J.PI) * foul;
+    J.N(m, e.pattes[2]).rot.x = J.sinf_(e.phase + J.PI + dec * (1 - vite)) * foul;
     // les jarrets : le talon se lève à la fin de l'appui
     for (int k = 0; k < 4; k++) if (e.jarrets[k] >= 0) {
       float ph = e.phase + anim_quadrupede_dephasage[k] + (k >= 2 ? dec * (1 - vite) : 0);
@@ -1155,7 +1155,7 @@ public static partial class C_ennemis {
     float pai = e.etat == E_IDLE ? 1 : 0;  // au repos : la bête baisse la tête
     Noeud tt = J.N(m, e.tete);
     float coup_t = 0;
-    if (e.coup > 0) { e.coup = J.maxf(0, e.coup - dt * 2.2f); coup_t = J.sinf_((1 - e.coup) * 3.1415927f) * 0.5f; }
+    if (e.coup > 0) { e.coup = J.maxf(0, e.coup - dt * 2.2f); coup_t = J.sinf_((1 - e.coup) * J.PI) * 0.5f; }
     tt.rot.x = J.lerpf(tt.rot.x, 0.55f * pai + J.sinf_(e.phase * 0.5f) * 0.04f - 0.15f * vite + coup_t, J.taux(8, dt));
     J.N(m, e.queue).rot.z = J.sinf_((float)J.temps_jeu * (e.espece == LOUP_GRIS ? 5 : 12)) * (e.espece == LOUP_GRIS ? 0.25f : e.espece == OURS ? 0.1f : 0.5f);
   }
@@ -1194,8 +1194,8 @@ public static partial class C_ennemis {
       if (e.coup > 0) {  // le coup d'arme : frappe puis retour
         e.coup = J.maxf(0, e.coup - dt * 2.2f);
         float k = 1 - e.coup;
-        bd.rot.x = k < 0.5f ? -2.6f * J.sinf_(k * 3.1415927f) : J.lerpf(-2.6f, 0.4f, (k - 0.5f) * 2);
-        if (e.coude_d >= 0) J.N(m, e.coude_d).rot.x = k < 0.5f ? -1.3f * J.sinf_(k * 3.1415927f * 2 * 0.5f) : J.lerpf(-1.3f, -0.1f, (k - 0.5f) * 2);
+        bd.rot.x = k < 0.5f ? -2.6f * J.sinf_(k * J.PI) : J.lerpf(-2.6f, 0.4f, (k - 0.5f) * 2);
+        if (e.coude_d >= 0) J.N(m, e.coude_d).rot.x = k < 0.5f ? -1.3f * J.sinf_(k * J.PI * 2 * 0.5f) : J.lerpf(-1.3f, -0.1f, (k - 0.5f) * 2);
       } else {
         bd.rot.x = J.lerpf(bd.rot.x, s * 0.5f - (charge ? 0.6f : 0), J.taux(8, dt));
         // le coude plie avec le balancier, davantage en combat
@@ -1225,7 +1225,7 @@ public static partial class C_ennemis {
     if (e.secousse <= 0) { n.rot = J.V3(0, 0, 0); n.pos = J.V3(0, 0, 0); return; }
     e.secousse = J.maxf(0, e.secousse - dt);
     float t = 1 - e.secousse / DUREE_SECOUSSE;  // 0 à l'impact, 1 au retour
-    float w = J.sinf_(3.1415927f * J.minf(1, t * 1.6f)) * J.expf_(-t * 1.5f);  // un aller-retour amorti
+    float w = J.sinf_(J.PI * J.minf(1, t * 1.6f)) * J.expf_(-t * 1.5f);  // un aller-retour amorti
     float inc = ESP[e.espece].quadrupede ? 0.16f : 0.26f;
     n.rot.x = inc * w * e.sec_avant;     // dans l'axe du trait
     n.rot.z = -inc * 0.8f * w * e.sec_cote;
@@ -1257,7 +1257,7 @@ public static partial class C_ennemis {
       float chute = ease_chute((t - 0.12f) / 0.42f);         // puis la chute
       float cote = e.sec_cote >= 0 ? 1 : -1;
       corps.pos.y = J.lerpf(-0.12f * fleche, e.espece == LOUP_GRIS ? 0.2f : e.espece == OURS ? 0.5f : 0.26f, chute) - rebond(t - 0.54f);
-      corps.rot.z = -cote * (1.5707964f * chute + rebond(t - 0.54f) * 2);   // s'étale d'un côté
+      corps.rot.z = -cote * (J.HALF_PI * chute + rebond(t - 0.54f) * 2);   // s'étale d'un côté
       corps.rot.x = 0;
       for (int i = 0; i < 4; i++) {
         J.N(m, e.pattes[i]).rot.x = J.lerpf(J.N(m, e.pattes[i]).rot.x, (i < 2 ? .5f : -.4f) * (1 - chute) + 0.25f * chute, J.taux(6, dt));
@@ -1282,7 +1282,7 @@ public static partial class C_ennemis {
       float chute = ease_chute((t - 0.15f) / 0.5f);  // déséquilibre d'abord, chute après
       float sub = rebond(t - 0.65f);                 // rebond à l'atterrissage
       corps.pos.y = J.lerpf(-0.16f * spasme, 0.14f, chute);
-      corps.rot.x = choc * (-1.5707964f * chute - sub);
+      corps.rot.x = choc * (-J.HALF_PI * chute - sub);
       if (e.genou_g >= 0) { J.N(m, e.genou_g).rot.x = J.lerpf(1.1f * spasme, 0.45f, chute); J.N(m, e.genou_d).rot.x = J.lerpf(0.9f * spasme, 0.2f, chute); }
       J.N(m, e.jambe_g).rot.x = J.lerpf(-0.5f * spasme, -0.15f, chute); J.N(m, e.jambe_d).rot.x = J.lerpf(-0.35f * spasme, 0.05f, chute);
       float spasme_b = J.lisser(0.1f, 0.6f, t);
@@ -1314,7 +1314,7 @@ public static partial class C_ennemis {
       case E_IDLE:
         if (e.minuterie <= 0) {  // piétine, puis repart
           e.etat = E_WANDER;
-          float a = hasard() * 6.2831855f, r2 = hasard_entre(3, 12);
+          float a = hasard() * J.TAU, r2 = hasard_entre(3, 12);
           e.destination = J.add3(e.origine, J.V3(J.cosf_(a) * r2, 0, J.sinf_(a) * r2));
           e.minuterie = 12;
         } break;
@@ -1452,7 +1452,7 @@ public static partial class C_ennemis {
         if (d_j < S.aggro && voit_j) alerter_famille(e);
         else if (e.minuterie <= 0) {
           if (e.instance) { if (J.len3(J.sub3(e.ronde, e.origine)) > 1) { e.etat = E_WANDER_HOSTILE; e.destination = J.len3(J.sub3(e.pos, e.origine)) < 1.5f ? e.ronde : e.origine; e.minuterie = 25; } else { e.minuterie = hasard_entre(3, 7); e.cap += hasard_entre(-1.2f, 1.2f); } }  // en instance : ronde entre deux points, ou sur place
-          else { e.etat = E_WANDER_HOSTILE; float a = hasard() * 6.2831855f, r2 = (e.espece == OURS ? hasard_entre(2, 7) : e.espece == LOUP_GRIS ? hasard_entre(2, 5.5f) : hasard_entre(3, 12)) * 2; e.destination = J.add3(e.camp, J.V3(J.cosf_(a) * r2, 0, J.sinf_(a) * r2)); e.minuterie = 10; }
+          else { e.etat = E_WANDER_HOSTILE; float a = hasard() * J.TAU, r2 = (e.espece == OURS ? hasard_entre(2, 7) : e.espece == LOUP_GRIS ? hasard_entre(2, 5.5f) : hasard_entre(3, 12)) * 2; e.destination = J.add3(e.camp, J.V3(J.cosf_(a) * r2, 0, J.sinf_(a) * r2)); e.minuterie = 10; }
         }
         break;
       case E_WANDER_HOSTILE:
@@ -1569,7 +1569,7 @@ public static partial class C_ennemis {
       if (e.invoque) { e.actif = false; J.mo_liberer(e.mo); continue; }
       if (!J.est_boss(e.espece) || !J.ennemi_vivant(e)) continue;
       e.pv = e.pv_max; e.pos = e.origine; e.etat = E_IDLE_HOSTILE; e.phase_boss = 1; e.invocations = 0;
-      e.charge = 0; e.coup = 0; e.t_hors = 0; e.perdu = 0; e.vitesse = 0; e.cap = 3.1415927f;
+      e.charge = 0; e.coup = 0; e.t_hors = 0; e.perdu = 0; e.vitesse = 0; e.cap = J.PI;
     }
     J.raz(dalles);
   }
@@ -1637,7 +1637,7 @@ public static partial class C_ennemis {
         e.t_dalles = 5.5f / mult;
         for (int k = 0; k < 4; k++) {
           v3 c = J.archer.pos;
-          if (k != 0) { float a = hasard() * 6.2831855f, r2 = hasard_entre(2.5f, 4.5f); c = J.add3(c, J.V3(J.cosf_(a) * r2, 0, J.sinf_(a) * r2)); }
+          if (k != 0) { float a = hasard() * J.TAU, r2 = hasard_entre(2.5f, 4.5f); c = J.add3(c, J.V3(J.cosf_(a) * r2, 0, J.sinf_(a) * r2)); }
           if (C_instance.instance_solide(J.V3(c.x, 1, c.z))) continue;
           for (int i = 0; i < dalles.Length; i++) if (!dalles[i].actif) { dalles[i] = new Dalle(true, J.V3(c.x, 0, c.z), 0, false); break; }
         }
@@ -1919,7 +1919,7 @@ public static partial class C_ennemis {
     (39, new DefChef("Melehan", "Melehan, fils de Mordred", CHEVALIER, 70, 1.32f, 9f, 2.8f, 12500)),
   });
 
-  static readonly float[] anim_quadrupede_dephasage = { 0, 3.1415927f, 3.1415927f, 0 };
+  static readonly float[] anim_quadrupede_dephasage = { 0, J.PI, J.PI, 0 };
   static Trait[] traits = J.nouveaux<Trait>(16);
   static Dalle[] dalles = J.nouveaux<Dalle>(12);
 

@@ -96,7 +96,7 @@ public static class C_habitants
             s.coude[0] = V3(-0.95f, 0f, -0.95f); s.coude[1] = V3(-0.9f, 0f, 0.9f);
             s.serre[0] = 0.5f; s.serre[1] = 0.6f;
         }
-        s.tourne[0] = s.tourne[1] = 3.1415927f;
+        s.tourne[0] = s.tourne[1] = PI;
         SilhouetteNoeuds sn = new SilhouetteNoeuds();
         C_silhouette.mo_silhouette(h.mo, -1, s, sn);
         h.corps = sn.racine; h.tete = sn.tete; h.visage = sn.visage;
@@ -166,7 +166,7 @@ public static class C_habitants
             if (h.cligne_t >= 0f)
             {
                 h.cligne_t += dt;
-                ferme = sinf_(3.1415927f * minf(h.cligne_t / 0.17f, 1f));
+                ferme = sinf_(PI * minf(h.cligne_t / 0.17f, 1f));
                 if (h.cligne_t > 0.17f) h.cligne_t = -1f;
             }
             visage_cligner(h.mo, h.visage, ferme);

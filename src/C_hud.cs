@@ -110,7 +110,7 @@ public static class C_hud
     {
         float dist = dot3(sub3(p, scene.cam_pos), norm3(sub3(scene.cam_cible, scene.cam_pos)));
         devant = dist > 0.3f;
-        return plat.hauteur / (2f * (float)System.Math.Tan(scene.fov * 3.1415927f / 360f)) / maxf(dist, 0.3f);
+        return plat.hauteur / (2f * (float)System.Math.Tan(scene.fov * PI / 360f)) / maxf(dist, 0.3f);
     }
 
     // etiquette_monde : texte centré sur un point du monde, hauteur de police en mètres du monde

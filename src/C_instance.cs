@@ -263,7 +263,7 @@ public static class C_instance
         v3 pb = J.V3(o + TRONE.x, 0f, TRONE.z);
         Ennemi b = C_ennemis.ennemi_creer(BOSS[n], pb, pb);
         C_ennemis.DefBoss D = null;
-        if (b != null) { b.instance = true; C_ennemis.ennemi_fixer_niveau(b, b.niveau); b.cap = 3.1415927f; D = C_ennemis.boss_de(b); }
+        if (b != null) { b.instance = true; C_ennemis.ennemi_fixer_niveau(b, b.niveau); b.cap = J.PI; D = C_ennemis.boss_de(b); }
         for (int k = 0; k < GARDES.GetLength(0); k++)
         {
             int cx = GARDES[k, 0], cz = GARDES[k, 1];

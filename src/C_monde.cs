@@ -18,7 +18,7 @@ public static partial class C_monde
 				// Nénuphars : rosettes plates
 				if (rnd() > 0.04f) continue;
 				float ech = rnd_entre(0.6f, 1.3f);
-				inst.modele = J.m4_trs(J.V3(x, -0.338f, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(ech, 1f, ech));
+				inst.modele = J.m4_trs(J.V3(x, -0.338f, z), J.V3(0, rnd() * J.TAU, 0), J.V3(ech, 1f, ech));
 				v3 teinte = J.mul3(J.RVB(0.5f, 0.75f, 0.4f), 0.7f + rnd() * 0.3f);
 				inst.couleur = J.V4(teinte.x, teinte.y, teinte.z, 1f);
 				lys.Ajout(inst);
@@ -27,7 +27,7 @@ public static partial class C_monde
 			{
 				// Roseaux le long des berges
 				float ech = rnd_entre(0.8f, 1.5f);
-				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(ech * 0.8f, ech, ech * 0.8f));
+				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * J.TAU, 0), J.V3(ech * 0.8f, ech, ech * 0.8f));
 				v3 teinte = J.mul3(J.lerp3(J.RVB(0.6f, 0.68f, 0.38f), J.RVB(0.78f, 0.7f, 0.42f), rnd()), 0.75f + rnd() * 0.25f);
 				inst.couleur = J.V4(teinte.x, teinte.y, teinte.z, 1f);
 				roseaux.Ajout(inst);
@@ -36,7 +36,7 @@ public static partial class C_monde
 			{
 				// Herbe haute des prairies humides
 				float ech = rnd_entre(0.6f, 1.1f);
-				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(ech, ech * 0.9f, ech));
+				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * J.TAU, 0), J.V3(ech, ech * 0.9f, ech));
 				v3 teinte = J.mul3(J.RVB(0.72f, 0.72f, 0.5f), 0.6f + rnd() * 0.3f);
 				inst.couleur = J.V4(teinte.x, teinte.y, teinte.z, 1f);
 				herbe.Ajout(inst);
@@ -85,7 +85,7 @@ public static partial class C_monde
 			if (t > 0.12f && rnd() < 0.6f)
 			{
 				float e = rnd_entre(0.6f, 1.15f);
-				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
+				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * J.TAU, 0), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
 				v3 t2 = J.hsv(0.88f + rnd() * 0.08f, 0.1f, 0.8f + rnd() * 0.25f);
 				inst.couleur = J.V4(t2.x, t2.y, t2.z, 1f);
 				bruyere.Ajout(inst);
@@ -94,7 +94,7 @@ public static partial class C_monde
 			else
 			{
 				float e = rnd_entre(0.55f, 1.05f);
-				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(e, e * 0.75f, e));
+				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * J.TAU, 0), J.V3(e, e * 0.75f, e));
 				v3 t2 = J.mul3(J.lerp3(J.RVB(0.95f, 1f, 0.72f), J.RVB(1.1f, 1.02f, 0.78f), rnd()), 0.68f + rnd() * 0.25f);
 				inst.couleur = J.V4(t2.x, t2.y, t2.z, 1f);
 				herbe.Ajout(inst);
@@ -128,7 +128,7 @@ public static partial class C_monde
 			float z = rz + signe * rnd_entre(11f, 15f);
 			float hy = hauteur(x, z);
 			poser_trs(1, J.c_roc(rnd_entre(1.5f, 3.2f), rnd_entre(2.5f, 5f), rnd_entre(1.4f, 2.6f), J.hasard_u32(ref C_monde.rng), 0.5f),
-				J.V3(x, hy - 1.5f, z), J.V3(rnd() * 0.2f, rnd() * 6.2831855f, rnd() * 0.2f), J.V3(1, 1, 1), sombre);
+				J.V3(x, hy - 1.5f, z), J.V3(rnd() * 0.2f, rnd() * J.TAU, rnd() * 0.2f), J.V3(1, 1, 1), sombre);
 		}
 	}
 
@@ -155,7 +155,7 @@ public static partial class C_monde
 				if (t > 0.18f && rnd() < 0.55f)
 				{
 					float e = rnd_entre(0.6f, 1.15f);
-					inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
+					inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * J.TAU, 0), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
 					v3 t2 = J.hsv(0.88f + rnd() * 0.08f, 0.1f, 0.8f + rnd() * 0.25f);
 					inst.couleur = J.V4(t2.x, t2.y, t2.z, 1f);
 					bruyere.Ajout(inst);
@@ -163,7 +163,7 @@ public static partial class C_monde
 				else
 				{
 					float e = rnd_entre(0.6f, 1.15f);
-					inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
+					inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * J.TAU, 0), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
 					v3 t2 = J.hsv(0.18f + rnd() * 0.1f, 0.1f, 0.85f + rnd() * 0.25f);
 					inst.couleur = J.V4(t2.x, t2.y, t2.z, 1f);
 					herbe.Ajout(inst);
@@ -174,7 +174,7 @@ public static partial class C_monde
 				// le reste : herbe sèche éparse
 				if (rnd() > 0.35f) continue;
 				float e = rnd_entre(0.5f, 1f);
-				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(e, e * 0.7f, e));
+				inst.modele = J.m4_trs(J.V3(x, y, z), J.V3(0, rnd() * J.TAU, 0), J.V3(e, e * 0.7f, e));
 				v3 t2 = J.mul3(J.lerp3(J.RVB(1.1f, 0.98f, 0.7f), J.RVB(0.9f, 0.86f, 0.75f), rnd()), 0.6f + rnd() * 0.2f);
 				inst.couleur = J.V4(t2.x, t2.y, t2.z, 1f);
 				seche.Ajout(inst);
@@ -231,7 +231,7 @@ public static partial class C_monde
 			Instance inst; inst = new Instance();
 			// herbe ou ajoncs
 			float e = rnd_entre(0.6f, 1.15f);
-			inst.modele = J.m4_trs(J.V3(x, y0, z), J.V3(0, rnd() * 6.2831855f, 0), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
+			inst.modele = J.m4_trs(J.V3(x, y0, z), J.V3(0, rnd() * J.TAU, 0), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
 			if (J.fbm2(x * 0.04f, z * 0.04f, 113, 2) > 0.28f && rnd() < 0.5f)
 			{
 				v3 t2 = J.hsv(0.13f + rnd() * 0.03f, 0.55f, 0.95f + rnd() * 0.2f);
@@ -266,7 +266,7 @@ public static partial class C_monde
 			float sx = rnd_entre(0.6f, c7 ? 2.2f : 1.4f), sy = rnd_entre(0.4f, c7 ? 1.6f : 1f);
 			v3 pos = J.V3(x, y + sy * 0.25f, z);
 			poser_trs(1, J.c_roc(sx, sy, sx * rnd_entre(0.7f, 1.1f), J.hasard_u32(ref C_monde.rng), 0.5f),
-				pos, J.V3(rnd() * 0.3f, rnd() * 6.2831855f, rnd() * 0.3f), J.V3(1, 1, 1), c7 ? ruine : gris);
+				pos, J.V3(rnd() * 0.3f, rnd() * J.TAU, rnd() * 0.3f), J.V3(1, 1, 1), c7 ? ruine : gris);
 			J.obstacle(x, z, sx * 0.85f, sy * 1.3f, y);
 		}
 	}
@@ -276,7 +276,7 @@ public static partial class C_monde
 	{
 		for (int essai = 0; essai < 60; essai++)
 		{
-			float a = hasard() * 6.2831855f, k = hasard_entre(18f, 45f);
+			float a = hasard() * J.TAU, k = hasard_entre(18f, 45f);
 			float x = J.archer.pos.x + J.cosf_(a) * k, z = J.archer.pos.z + J.sinf_(a) * k;
 			if (J.absf(x) > 795f || z > 395f) continue;
 			if (hauteur(x, z) < -0.40000004f) continue;
@@ -294,7 +294,7 @@ public static partial class C_monde
 	{
 		for (int essai = 0; essai < 40; essai++)
 		{
-			float a = hasard() * 6.2831855f, k = hasard_entre(5f, 26f);
+			float a = hasard() * J.TAU, k = hasard_entre(5f, 26f);
 			float x = 160f + J.cosf_(a) * k, z = 120f + 4f + J.sinf_(a) * k;
 			if (C_monde.gene(x, z, 0.8f)) continue;
 			if (J.dist2d(x, z, J.archer.pos.x, J.archer.pos.z) < 12f) continue;
@@ -364,7 +364,7 @@ public static partial class C_monde
 		CampSup c = CAMPS[k];
 		for (int essai = 0; essai < 40; essai++)
 		{
-			float a = hasard() * 6.2831855f, r = hasard_entre(c.rmin, c.rmax);
+			float a = hasard() * J.TAU, r = hasard_entre(c.rmin, c.rmax);
 			float x = c.x + J.cosf_(a) * r, z = c.z + J.sinf_(a) * r;
 			if (C_monde.gene(x, z, 0.9f)) continue;
 			if (J.dist2d(x, z, J.archer.pos.x, J.archer.pos.z) < 14f) continue;
@@ -397,7 +397,7 @@ public static partial class C_monde
 		float rmin = (espece == C_ennemis.OURS ? 3f : espece == C_ennemis.LOUP_GRIS ? 1.5f : 2.5f) * 2f, rmax = (espece == C_ennemis.OURS ? 9f : espece == C_ennemis.LOUP_GRIS ? 5f : 11f) * 2f;
 		for (int essai = 0; essai < 40; essai++)
 		{
-			float a = hasard() * 6.2831855f, r = hasard_entre(rmin, rmax);
+			float a = hasard() * J.TAU, r = hasard_entre(rmin, rmax);
 			float x = cx + J.cosf_(a) * r, z = cz + J.sinf_(a) * r;
 			if (C_monde.gene(x, z, espece == C_ennemis.OURS ? 2f : 0.8f)) continue;
 			if (J.dist2d(x, z, J.archer.pos.x, J.archer.pos.z) < 14f) continue;

@@ -9,13 +9,13 @@ public static partial class C_monde
         /* huit tentes pointues autour du feu */
         for (int i = 0; i < 8; i++ )
         {
-            float a = i * 6.2831855f / 8f + 0.4f;
+            float a = i * J.TAU / 8f + 0.4f;
             float tx = cx + J.cosf_(a) * 17f, tz = cz + J.sinf_(a) * 17f;
             float hh = hauteur(tx, tz);
             v3 couleur_tente = (i % 2 == 0) ? J.RVB(0.55f, 0.17f, 0.10f) : J.RVB(0.45f, 0.33f, 0.18f);
             /* toile conique ouverte : base large, point en haut */
             poser_trs(3, J.PROFIL(7, 4,
-             new float[][] { J.K(0f, 1.6f, 1.6f, 1.6f, 0f), J.K(0.9f, 1.15f, 1.15f, 1.15f, 0f), J.K(1.9f, 0.50f, 0.50f, 0.50f, 0f), J.K(2.4f, 0.06f, 0.06f, 0.06f, 0f) }), J.V3(tx, hh - 0.05f, tz), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(1f, 1f, 1f), couleur_tente);
+             new float[][] { J.K(0f, 1.6f, 1.6f, 1.6f, 0f), J.K(0.9f, 1.15f, 1.15f, 1.15f, 0f), J.K(1.9f, 0.50f, 0.50f, 0.50f, 0f), J.K(2.4f, 0.06f, 0.06f, 0.06f, 0f) }), J.V3(tx, hh - 0.05f, tz), J.V3(0f, rnd() * J.TAU, 0f), J.V3(1f, 1f, 1f), couleur_tente);
             /* mat de faiteau */
             poser_trs(2, J.c_cylindre(0.04f, 0.05f, 1.0f, 6, true), J.V3(tx, hh + 2.6f, tz), J.V3(0f, 0f, 0.15f), J.V3(1f, 1f, 1f), bois_fonce);
             J.obstacle(tx, tz, 1.6f, 2.50f, hh);
@@ -24,14 +24,14 @@ public static partial class C_monde
         /* bûches du foyer */
         for (int k = 0; k < 6; k++)
         {
-            float a = k * 6.2831855f / 6f;
+            float a = k * J.TAU / 6f;
             poser_trs(2, J.c_cylindre(0.08f, 0.10f, 1.0f, 6, true), J.V3(cx + J.cosf_(a) * 0.30f, h_c + 0.18f, cz + J.sinf_(a) * 0.30f), J.V3(0f, -a, 1.1f), J.V3(1f, 1f, 1f), J.RVB(0.3f, 0.2f, 0.12f));
         }
 
         /* un cercle de pierres grises autour du foyer */
         for (int k = 0; k < 9; k++)
         {
-            float a = k * 6.2831855f / 9f;
+            float a = k * J.TAU / 9f;
             poser_trs(1, J.c_roc(0.18f, 0.12f, 0.15f, (uint)(600 + k), 0.5f), J.V3(cx + J.cosf_(a) * 0.75f, h_c + 0.05f, cz + J.sinf_(a) * 0.75f), J.V3(0f, a, 0f), J.V3(1f, 1f, 1f), GRIS_PIERRE);
         }
 
@@ -58,7 +58,7 @@ public static partial class C_monde
         float a_var = J.atan2f_(52f - cz, 64f - cx);
         for (int i = 0; i < 92; i++)
         {
-            float a = i * 6.2831855f / 92f;
+            float a = i * J.TAU / 92f;
             if (J.absf(J.angle_vers(a, a_var)) < 0.35f) continue;
             float r = 34f + rnd_entre(-0.4f, 0.4f);
             float x = cx + J.cosf_(a) * r, z = cz + J.sinf_(a) * r;
@@ -70,7 +70,7 @@ public static partial class C_monde
         /* chaudrons, barriques et tonnelets couchés */
         for (int k = 0; k < 14; k++)
         {
-            float a = rnd() * 6.2831855f;
+            float a = rnd() * J.TAU;
             float r = rnd_entre(6f, 24f);
             float x = cx + J.cosf_(a) * r, z = cz + J.sinf_(a) * r;
             float h = hauteur(x, z);
@@ -84,7 +84,7 @@ public static partial class C_monde
             else
             {
                 /* barrique / tonnelet couché */
-                poser_trs(2, J.c_boite(J.V3(0.8f, 0.7f, 0.8f)), J.V3(x, h + 0.35f, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(1f, 1f, 1f), bois_fonce);
+                poser_trs(2, J.c_boite(J.V3(0.8f, 0.7f, 0.8f)), J.V3(x, h + 0.35f, z), J.V3(0f, rnd() * J.TAU, 0f), J.V3(1f, 1f, 1f), bois_fonce);
                 J.obstacle(x, z, 0.55f, 0.7f, h);
             }
         }
@@ -111,13 +111,13 @@ public static partial class C_monde
     static void rocher(float x, float z, float r, float h, v3 couleur)
     {
         float hh = hauteur(x, z);
-        poser_trs(1, J.c_roc(r, h, r * rnd_entre(0.75f, 1.1f), J.hasard_u32(ref rng), 0.55f), J.V3(x, hh + h * 0.3f, z), J.V3(rnd() * 0.3f, rnd() * 6.2831855f, rnd() * 0.3f), J.V3(1f, 1f, 1f), couleur);
+        poser_trs(1, J.c_roc(r, h, r * rnd_entre(0.75f, 1.1f), J.hasard_u32(ref rng), 0.55f), J.V3(x, hh + h * 0.3f, z), J.V3(rnd() * 0.3f, rnd() * J.TAU, rnd() * 0.3f), J.V3(1f, 1f, 1f), couleur);
         J.obstacle(x, z, r * 0.85f, h * 1.3f, hh);
     }
 
     static void arbre_mort(float x, float z)
     {
-        float hh = hauteur(x, z), taille = rnd_entre(0.8f, 1.2f), rot = rnd() * 6.2831855f;
+        float hh = hauteur(x, z), taille = rnd_entre(0.8f, 1.2f), rot = rnd() * J.TAU;
         v3 gris = J.RVB(0.33f, 0.28f, 0.24f);
         poser_trs(2, J.PROFIL(8, 3,
          new float[][] { J.K(0f, 0.32f, 0.32f, 0.32f, 0f), J.K(0.5f, 0.20f, 0.20f, 0.20f, 0f), J.K(3.6f, 0.12f, 0.12f, 0.12f, 0f), J.K(4.4f, 0.03f, 0.03f, 0.03f, 0f)}), J.V3(x, hh - 0.1f, z), J.V3(0.05f, rot, 0.04f), J.V3(taille, taille, taille), gris);
@@ -136,13 +136,13 @@ public static partial class C_monde
         Tab<Instance> t_herbe = new Tab<Instance>(), t_bruyere = new Tab<Instance>();
         for (int i = 0; i < 16000; i++)
         {
-            float a = rnd() * 6.2831855f, d = J.sqrtf_(rnd()) * 68f;
+            float a = rnd() * J.TAU, d = J.sqrtf_(rnd()) * 68f;
             float x = 36f + J.cosf_(a) * d, z = 272f + J.sinf_(a) * d;
             if (sur_chemin(x, z) && rnd() < 0.9f) continue;
             if (J.dist2d(x, z, 48f, 328f) < 8f) continue;          /* rien dans la bouche des catacombes */
             float hh = hauteur(x, z), e = rnd_entre(0.6f, 1.15f);
             Instance ins = new Instance();
-            ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
+            ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * J.TAU, 0f), J.V3(e, e * rnd_entre(0.8f, 1.2f), e));
             bool b = J.fbm2(x * 0.05f, z * 0.05f, 41, 3) > -0.05f && rnd() < 0.7f;
             v3 c = b ? J.hsv(0.86f + rnd() * 0.08f, 0.12f, 0.8f + rnd() * 0.25f)      /* bruyère en touffes */
                      : J.mul3(J.RVB(0.85f, 0.8f, 0.58f), 0.65f + rnd() * 0.3f);       /* herbe rase, roussie */
@@ -157,7 +157,7 @@ public static partial class C_monde
         g_bruyere = J.groupe_creer(J.envoyer(touffe_cartes(0.6f, 0.38f)), J.nouveau_mat(mat_b), t_bruyere.d, t_bruyere.n);
         for (int i = 0; i < 40; i++)
         {   /* des blocs gris sur la lande */
-            float a = rnd() * 6.2831855f, d = rnd_entre(12f, 62f);
+            float a = rnd() * J.TAU, d = rnd_entre(12f, 62f);
             float x = 36f + J.cosf_(a) * d, z = 272f + J.sinf_(a) * d;
             if (sur_chemin_large(x, z) || J.dist2d(x, z, 48f, 328f) < 14f || gene(x, z, 3f)) continue;
             rocher(x, z, rnd_entre(0.6f, 1.6f), rnd_entre(0.5f, 1.2f), GRIS_PIERRE);
@@ -200,20 +200,20 @@ public static partial class C_monde
         float cx = -224f, cz = -104f, h_c = hauteur(cx, cz);
         for (int i = 0; i < 5; i++)
         {
-            float a = i * 6.2831855f / 5f + 0.3f;
+            float a = i * J.TAU / 5f + 0.3f;
             float tx = cx + J.cosf_(a) * 11f, tz = cz + J.sinf_(a) * 11f, hh = hauteur(tx, tz);
             v3 toile = i % 2 == 0 ? J.RVB(0.42f, 0.38f, 0.26f) : J.RVB(0.30f, 0.33f, 0.22f);
-            poser_trs(3, J.PROFIL(6, 3, new float[][] { J.K(0f, 1.5f, 1.5f, 1.5f, 0f), J.K(0.9f, 1.0f, 1.0f, 1.0f, 0f), J.K(2.1f, 0.05f, 0.05f, 0.05f, 0f) }), J.V3(tx, hh - 0.05f, tz), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(1f, 1f, 1f), toile);
+            poser_trs(3, J.PROFIL(6, 3, new float[][] { J.K(0f, 1.5f, 1.5f, 1.5f, 0f), J.K(0.9f, 1.0f, 1.0f, 1.0f, 0f), J.K(2.1f, 0.05f, 0.05f, 0.05f, 0f) }), J.V3(tx, hh - 0.05f, tz), J.V3(0f, rnd() * J.TAU, 0f), J.V3(1f, 1f, 1f), toile);
             J.obstacle(tx, tz, 1.5f, 2.1f, hh);
         }
         for (int k = 0; k < 6; k++)
         {   /* bûches du foyer */
-            float a = k * 6.2831855f / 6f;
+            float a = k * J.TAU / 6f;
             poser_trs(2, J.c_cylindre(0.08f, 0.10f, 1.0f, 6, true), J.V3(cx + J.cosf_(a) * 0.30f, h_c + 0.18f, cz + J.sinf_(a) * 0.30f), J.V3(0f, -a, 1.1f), J.V3(1f, 1f, 1f), J.RVB(0.3f, 0.2f, 0.12f));
         }
         for (int k = 0; k < 8; k++)
         {   /* un cercle de pierres autour du foyer */
-            float a = k * 6.2831855f / 8f;
+            float a = k * J.TAU / 8f;
             poser_trs(1, J.c_roc(0.18f, 0.12f, 0.15f, (uint)(980 + k), 0.5f), J.V3(cx + J.cosf_(a) * 0.75f, h_c + 0.05f, cz + J.sinf_(a) * 0.75f), J.V3(0f, a, 0f), J.V3(1f, 1f, 1f), GRIS_PIERRE);
         }
         for (int i = 0; i < 4; i++) pos_flammes_lande[i] = J.V3(cx + (i % 2) * 0.12f - 0.06f, h_c + 0.15f, cz + (i / 2) * 0.12f - 0.06f);
@@ -221,9 +221,9 @@ public static partial class C_monde
         J.obstacle(cx, cz, 0.9f, 1.0f, h_c);
         for (int k = 0; k < 6; k++)
         {   /* caisses et tonneaux du butin */
-            float a = rnd() * 6.2831855f, r = rnd_entre(4f, 8f);
+            float a = rnd() * J.TAU, r = rnd_entre(4f, 8f);
             float x = cx + J.cosf_(a) * r, z = cz + J.sinf_(a) * r, hh = hauteur(x, z);
-            poser_trs(2, k % 2 == 0 ? J.c_boite(J.V3(0.7f, 0.6f, 0.7f)) : J.c_cylindre(0.32f, 0.32f, 0.8f, 10, true), J.V3(x, hh + (k % 2 == 0 ? 0.3f : 0.4f), z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.36f, 0.25f, 0.15f));
+            poser_trs(2, k % 2 == 0 ? J.c_boite(J.V3(0.7f, 0.6f, 0.7f)) : J.c_cylindre(0.32f, 0.32f, 0.8f, 10, true), J.V3(x, hh + (k % 2 == 0 ? 0.3f : 0.4f), z), J.V3(0f, rnd() * J.TAU, 0f), J.V3(1f, 1f, 1f), J.RVB(0.36f, 0.25f, 0.15f));
             J.obstacle(x, z, 0.5f, 0.8f, hh);
         }
 
@@ -254,7 +254,7 @@ public static partial class C_monde
             if (i % 3 == 0)
             {   /* fougère */
                 float k = rnd_entre(0.9f, 1.7f);
-                ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(k, k * rnd_entre(0.8f, 1.3f), k));
+                ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * J.TAU, 0f), J.V3(k, k * rnd_entre(0.8f, 1.3f), k));
                 v3 c = J.mul3(J.RVB(0.55f, 0.85f, 0.50f), 0.7f + rnd() * 0.3f);
                 ins.couleur = J.V4(c.x, c.y, c.z, 1f);
                 t_fougere.Ajout(ins);
@@ -263,7 +263,7 @@ public static partial class C_monde
             {
                 /* herbe du gaste */
                 float k = rnd_entre(0.6f, 1.1f);
-                ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(k, k * 0.9f, k));
+                ins.modele = J.m4_trs(J.V3(x, hh, z), J.V3(0f, rnd() * J.TAU, 0f), J.V3(k, k * 0.9f, k));
                 v3 c = J.mul3(J.RVB(0.62f, 0.72f, 0.50f), 0.6f + rnd() * 0.25f);
                 ins.couleur = J.V4(c.x, c.y, c.z, 1f);
                 t_herbe.Ajout(ins);
@@ -296,7 +296,7 @@ public static partial class C_monde
 
         /* un tronc abattu en travers, à mi-chemin */
         float xc = -173f, zc = -731f, hc = hauteur(xc, zc);
-        poser_trs(2, J.c_cylindre(0.42f, 0.50f, 6.5f, 10, true), J.V3(xc, hc + 0.42f, zc), J.V3(1.5707964f, 0.7f, 0.05f), J.V3(1f, 1f, 1f), J.RVB(0.32f, 0.25f, 0.18f));
+        poser_trs(2, J.c_cylindre(0.42f, 0.50f, 6.5f, 10, true), J.V3(xc, hc + 0.42f, zc), J.V3(J.HALF_PI, 0.7f, 0.05f), J.V3(1f, 1f, 1f), J.RVB(0.32f, 0.25f, 0.18f));
         J.obstacle(xc - 1.3f, zc + 1.6f, 0.6f, 1f, hc);
         J.obstacle(xc, zc, 0.6f, 1f, hc);
         J.obstacle(xc + 1.3f, zc - 1.6f, 0.6f, 1f, hc);
@@ -304,16 +304,16 @@ public static partial class C_monde
         /* crânes et ossements d'anciens gobelins */
         for (int i = 0; i < 16; i++)
         {
-            float a = rnd() * 6.2831855f, r = rnd_entre(0.5f, 10f);
+            float a = rnd() * J.TAU, r = rnd_entre(0.5f, 10f);
             float x = -165f + J.cosf_(a) * r, z = -715f + J.sinf_(a) * r;
             if (i % 4 == 0)
             {   /* crâne blanchi */
-                poser_trs(0, J.c_ellipsoide(0.12f, 0.10f, 0.13f, 10), J.V3(x, hauteur(x, z) + 0.08f, z), J.V3(0f, rnd() * 6.2831855f, 0.4f), J.V3(1f, 1f, 1f), J.RVB(0.84f, 0.80f, 0.68f));
+                poser_trs(0, J.c_ellipsoide(0.12f, 0.10f, 0.13f, 10), J.V3(x, hauteur(x, z) + 0.08f, z), J.V3(0f, rnd() * J.TAU, 0.4f), J.V3(1f, 1f, 1f), J.RVB(0.84f, 0.80f, 0.68f));
             }
             else
             {
                 /* fragments d'os, blanchis */
-                poser_trs(0, J.c_cylindre(0.03f, 0.035f, rnd_entre(0.3f, 0.55f), 6, true), J.V3(x, hauteur(x, z) + 0.03f, z), J.V3(1.5707964f, rnd() * 6.2831855f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.84f, 0.80f, 0.68f));
+                poser_trs(0, J.c_cylindre(0.03f, 0.035f, rnd_entre(0.3f, 0.55f), 6, true), J.V3(x, hauteur(x, z) + 0.03f, z), J.V3(J.HALF_PI, rnd() * J.TAU, 0f), J.V3(1f, 1f, 1f), J.RVB(0.84f, 0.80f, 0.68f));
             }
         }
 
@@ -324,23 +324,23 @@ public static partial class C_monde
             v3 mauve_sombre = J.RVB(0.10f, 0.09f, 0.11f);
             for (int i = 0; i < 7; i++)
             {   /* sept tentes de toile sombre autour du feu */
-                float a = i * 6.2831855f / 7f + 0.4f;
+                float a = i * J.TAU / 7f + 0.4f;
                 float tx = cx + J.cosf_(a) * 16f, tz = cz + J.sinf_(a) * 16f;
                 float hh = hauteur(tx, tz);
                 v3 toile = (i % 2 == 0) ? J.RVB(0.24f, 0.12f, 0.30f) : mauve_sombre;
-                poser_trs(3, J.PROFIL(12, 4, new float[][] { J.K(0f, 1.9f, 1.9f, 1.9f, 0f), J.K(1.1f, 1.85f, 1.85f, 1.85f, 0f), J.K(1.25f, 1.6f, 1.6f, 1.6f, 0f), J.K(2.8f, 0.08f, 0.08f, 0.08f, 0f) }), J.V3(tx, hh - 0.05f, tz), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(1f, 1f, 1f), toile);
+                poser_trs(3, J.PROFIL(12, 4, new float[][] { J.K(0f, 1.9f, 1.9f, 1.9f, 0f), J.K(1.1f, 1.85f, 1.85f, 1.85f, 0f), J.K(1.25f, 1.6f, 1.6f, 1.6f, 0f), J.K(2.8f, 0.08f, 0.08f, 0.08f, 0f) }), J.V3(tx, hh - 0.05f, tz), J.V3(0f, rnd() * J.TAU, 0f), J.V3(1f, 1f, 1f), toile);
                 poser_trs(2, J.c_cylindre(0.04f, 0.05f, 1.2f, 6, true), J.V3(tx, hh + 3.2f, tz), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois_fonce);
                 poser_trs(3, J.c_boite(J.V3(0.5f, 0.22f, 0.02f)), J.V3(tx + 0.26f, hh + 3.6f, tz), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.45f, 0.14f, 0.55f));
                 J.obstacle(tx, tz, 1.9f, 2.8f, hh);
             }
             for (int k = 0; k < 6; k++)
             {   /* bûches du foyer */
-                float a = k * 6.2831855f / 6f;
+                float a = k * J.TAU / 6f;
                 poser_trs(2, J.c_cylindre(0.08f, 0.10f, 1.0f, 6, true), J.V3(cx + J.cosf_(a) * 0.30f, h_c + 0.18f, cz + J.sinf_(a) * 0.30f), J.V3(0f, -a, 1.1f), J.V3(1f, 1f, 1f), J.RVB(0.26f, 0.18f, 0.10f));
             }
             for (int k = 0; k < 8; k++)
             {   /* un cercle de pierres grises autour du foyer */
-                float a = k * 6.2831855f / 8f;
+                float a = k * J.TAU / 8f;
                 poser_trs(1, J.c_roc(0.18f, 0.12f, 0.15f, (uint)(700 + k), 0.5f), J.V3(cx + J.cosf_(a) * 0.75f, h_c + 0.05f, cz + J.sinf_(a) * 0.75f), J.V3(0f, a, 0f), J.V3(1f, 1f, 1f), GRIS_PIERRE);
             }
             for (int i = 0; i < 4; i++) pos_flammes_felons[i] = J.V3(cx + (i % 2) * 0.12f - 0.06f, h_c + 0.15f, cz + (i / 2) * 0.12f - 0.06f);
@@ -352,7 +352,7 @@ public static partial class C_monde
             float gx = cx + 3.5f, gz = cz + 2.5f, hg = hauteur(gx, gz);
             for (int s = -1; s <= 1; s += 2)
                 poser_trs(2, J.c_cylindre(0.05f, 0.06f, 1.5f, 6, true), J.V3(gx + s * 0.9f, hg + 0.75f, gz), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois_fonce);
-            poser_trs(2, J.c_cylindre(0.04f, 0.04f, 2.0f, 6, true), J.V3(gx, hg + 1.3f, gz), J.V3(0f, 0f, 1.5707964f), J.V3(1f, 1f, 1f), bois_fonce);
+            poser_trs(2, J.c_cylindre(0.04f, 0.04f, 2.0f, 6, true), J.V3(gx, hg + 1.3f, gz), J.V3(0f, 0f, J.HALF_PI), J.V3(1f, 1f, 1f), bois_fonce);
             for (int s = 0; s < 4; s++)   /* cordes */
             {
                 float sx = gx - 0.6f + s * 0.4f;
@@ -366,15 +366,15 @@ public static partial class C_monde
             float ex = cx - 3f, ez = cz + 3.5f, he = hauteur(ex, ez);
             poser_trs(2, J.c_cylindre(0.06f, 0.07f, 4.5f, 8, true), J.V3(ex, he + 2.25f, ez), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), bois_fonce);
             poser_trs(3, J.c_boite(J.V3(1f, 1.5f, 0.02f)), J.V3(ex + 0.52f, he + 3.6f, ez), J.V3(0f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.06f, 0.05f, 0.07f));
-            poser_trs(3, J.c_cylindre(0.3f, 0.3f, 0.026f, 20, true), J.V3(ex + 0.52f, he + 3.7f, ez + 0.01f), J.V3(1.5707964f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.50f, 0.15f, 0.62f));
-            poser_trs(3, J.c_cylindre(0.25f, 0.25f, 0.03f, 20, true), J.V3(ex + 0.62f, he + 3.74f, ez + 0.03f), J.V3(1.5707964f, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.06f, 0.05f, 0.07f));
+            poser_trs(3, J.c_cylindre(0.3f, 0.3f, 0.026f, 20, true), J.V3(ex + 0.52f, he + 3.7f, ez + 0.01f), J.V3(J.HALF_PI, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.50f, 0.15f, 0.62f));
+            poser_trs(3, J.c_cylindre(0.25f, 0.25f, 0.03f, 20, true), J.V3(ex + 0.62f, he + 3.74f, ez + 0.03f), J.V3(J.HALF_PI, 0.2f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.06f, 0.05f, 0.07f));
             J.obstacle(ex, ez, 0.2f, 4.5f, he);
 
             /* palissade de pieux tout autour, ouverte du côté du chemin */
             float a_var = J.atan2f_(-800f - cz, 0f - cx);
             for (int i = 0; i < 80; i++)
             {
-                float a = i * 6.2831855f / 80f;
+                float a = i * J.TAU / 80f;
                 if (J.absf(J.angle_vers(a, a_var)) < 0.4f) continue;
                 float r = 30f + rnd_entre(-0.4f, 0.4f);
                 float x = cx + J.cosf_(a) * r, z = cz + J.sinf_(a) * r;
@@ -409,7 +409,7 @@ public static partial class C_monde
             float jx = mx + cdx * 14f, jz = mz + cdz * 14f;
             for (int i = 0; i < 11; i++)
             {
-                float a = i * 6.2831855f / 11f + 0.2f;
+                float a = i * J.TAU / 11f + 0.2f;
                 if (J.absf(J.angle_vers(a, J.atan2f_(cdz, cdx))) < 0.3f ||
                  J.absf(J.angle_vers(a, J.atan2f_(-cdz, -cdx))) < 0.3f ) continue;
                 float hx = jx + J.cosf_(a) * 10f, hz = jz + J.sinf_(a) * 10f;
@@ -429,11 +429,11 @@ public static partial class C_monde
             /* des buissons en arc derrière le tertre */
             for (int i = 0; i < 9; i++)
             {
-                float a = ccap + 3.1415927f + (i - 4) * 0.33f, r = rnd_entre(6.8f, 8.2f);
+                float a = ccap + J.PI + (i - 4) * 0.33f, r = rnd_entre(6.8f, 8.2f);
                 float hx = mx + J.sinf_(a) * r, hz = mz + J.cosf_(a) * r;
                 if (J.dist2d(hx, hz, sx, sz) < 2.5f) continue;
                 float hh = hauteur(hx, hz), e = rnd_entre(0.7f, 1.1f);
-                poser_trs(9, J.c_roc(0.9f, 0.75f, 0.9f, (uint)(950 + i), 0.6f), J.V3(hx, hh + 0.35f * e, hz), J.V3(0f, rnd() * 6.2831855f, 0f), J.V3(e, e, e), J.RVB(0.10f, 0.25f, 0.10f));
+                poser_trs(9, J.c_roc(0.9f, 0.75f, 0.9f, (uint)(950 + i), 0.6f), J.V3(hx, hh + 0.35f * e, hz), J.V3(0f, rnd() * J.TAU, 0f), J.V3(e, e, e), J.RVB(0.10f, 0.25f, 0.10f));
                 for (int s = 0; s < 3; s++)   /* des baies rouges */
                     poser_trs(0, J.c_ellipsoide(0.045f, 0.045f, 0.045f, 6), J.V3(hx + rnd_entre(-0.5f, 0.5f) * e, hh + (0.55f + rnd() * 0.4f) * e, hz + rnd_entre(-0.5f, 0.5f) * e), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.75f, 0.05f, 0.04f));
             }

@@ -16,7 +16,7 @@ public static partial class C_monde
     private static void placer_sire_keu()
     {
         v3 pk = C_ville.ville_point(-104, 9);
-        C_pnj.pnj_init(pk, 3.1415927f);
+        C_pnj.pnj_init(pk, J.PI);
         J.obstacle(pk.x, pk.z, .45f, 2, pk.y);
 
         v3 pm = C_ville.ville_point(-104, -9);
@@ -288,7 +288,7 @@ public static partial class C_monde
         if (n >= 5 || !monde_dans_gaste(J.archer.pos.x, J.archer.pos.z)) return;
         for (int t = 0; t < 40; t++)
         {
-            float ang = hasard() * 6.2831855f, r = hasard_entre(30f, 60f);
+            float ang = hasard() * J.TAU, r = hasard_entre(30f, 60f);
             float x = J.archer.pos.x + J.cosf_(ang) * r, z = J.archer.pos.z + J.sinf_(ang) * r;
             if (z > -470 || z < -1140 || J.absf(x) > 740) continue;
             if (J.dist2d(x, z, 170, -835) < 60 || J.dist2d(x, z, -20, -995) < 45 || J.dist2d(x, z, -165f, -715f) < 60 || gene(x, z, 2f)) continue;

@@ -7,7 +7,7 @@ public static partial class C_monde {
     static Construction touffe_cartes(float larg, float haut) {
         Construction c = new Construction();
         for (int k = 0; k < 3; k++) {
-            float t = k * 3.14159265f / 3f + 0.2f;
+            float t = k * PI / 3f + 0.2f;
             v3 dos = V3(cosf_(t) * larg * 0.5f, 0, sinf_(t) * larg * 0.5f);
             v3 au_sol = V3(0, -0.03f, 0);   // légèrement enfoncée : pas de liseré au sol
             carte(c, au_sol, dos, V3(0, haut, 0), V3(0, -3f, 0), 0.85f, 0.55f, 1f);
@@ -45,7 +45,7 @@ public static partial class C_monde {
         { 8.8f, 0.30f, 1.0f, 2.8f, 9, 7 } };      // trapu
     static float rnd_veg() { return (hasard_u32(ref rng_veg) & 0xFFFFFF) / (float)0x1000000; }
     // un axe au hasard, pour tourner les cartes d'un bouquet
-    static v3 arbre_axe() { float t = rnd_veg() * 6.2831855f, e = (rnd_veg() * 2 - 1) * 1.5f; return V3(cosf_(e) * cosf_(t), sinf_(e), cosf_(e) * sinf_(t)); }
+    static v3 arbre_axe() { float t = rnd_veg() * TAU, e = (rnd_veg() * 2 - 1) * 1.5f; return V3(cosf_(e) * cosf_(t), sinf_(e), cosf_(e) * sinf_(t)); }
 
     // Un feuillu, pied à l'origine, haut d'environ 7 m : tronc et branches dans `bois`, bouquets de feuilles
     // (trois cartes croisées chacun) sur la couronne dans `feuillage`.
@@ -63,7 +63,7 @@ public static partial class C_monde {
         }
         int nb = (int)arbre_feuillu_F[variante, 5];
         for (int b = 0; b < nb; b++) {   // les bouquets : plus sombres au creux et dessous
-            float t = rnd_veg() * 6.2831855f, e = (rnd_veg() * 2 - 1) * 1.3f, f = 0.55f + 0.45f * sqrtf_(rnd_veg());
+            float t = rnd_veg() * TAU, e = (rnd_veg() * 2 - 1) * 1.3f, f = 0.55f + 0.45f * sqrtf_(rnd_veg());
             v3 p = add3(centre, V3(cosf_(e) * cosf_(t) * rx * f, sinf_(e) * ry * f, cosf_(e) * sinf_(t) * rx * f));
             float s = 1.2f + rx * 0.25f + rnd_veg() * 0.5f, ombre = 0.35f + 0.4f * f + 0.15f * sinf_(e);
             for (int k = 0; k < 3; k++) {
@@ -83,7 +83,7 @@ public static partial class C_monde {
         for (int e = 0; e < ne; e++) {
             float t = e / (ne - 1f), y = lerpf(y0, H - 0.9f, t), re = lerpf(R, 0.45f, t) * (0.9f + rnd_veg() * 0.2f);
             for (int k = 0; k < nc; k++) {
-                float a = (k + rnd_veg() * 0.4f) * 6.2831855f / nc + e * 0.7f;
+                float a = (k + rnd_veg() * 0.4f) * TAU / nc + e * 0.7f;
                 v3 dir = V3(cosf_(a), 0, sinf_(a)), cote = V3(-sinf_(a), 0, cosf_(a));
                 carte(feuillage, V3(0, y + re * 0.2f, 0), mul3(cote, re * 0.45f), add3(mul3(dir, re), V3(0, -re * 0.45f, 0)), V3(0, y - 1, 0), 0.7f, 0.4f, 1);
             }
@@ -129,7 +129,7 @@ public static partial class C_monde {
             bool pres = sqrtf_(x * x + z * z) < 32;       // le camp au centre doit rester dégagé
             if (pres || !libre(x, z)) continue;
             arbres++;
-            float y = hauteur(x, z); float s = 0.85f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
+            float y = hauteur(x, z); float s = 0.85f + rnd() * 0.6f; float yaw = rnd() * TAU;
             bool sapin = rnd() < 0.25f + 0.5f * lisser(260, 60, l);
             var ins = new Instance();
             ins.modele = m4_trs(V3(x, y, z), V3(0, yaw, 0), V3(s, s * rnd_entre(0.92f, 1.1f), s));
@@ -158,7 +158,7 @@ public static partial class C_monde {
             if (pres) continue;
             places++;
             fg_ajout(cx, cz);
-            float y = hauteur(cx, cz); float s = 0.95f + rnd() * 0.55f; float yaw = rnd() * 6.2831855f;
+            float y = hauteur(cx, cz); float s = 0.95f + rnd() * 0.55f; float yaw = rnd() * TAU;
             bool sapin = rnd() < 0.6f;
             var ins = new Instance();
             ins.modele = m4_trs(V3(cx, y, cz), V3(0, yaw, 0), V3(s, s * rnd_entre(0.95f, 1.15f), s));
@@ -189,7 +189,7 @@ public static partial class C_monde {
             if (pres) continue;
             places++;
             fg_ajout(cx, cz);
-            float y = hauteur(cx, cz); float s = 0.80f + rnd() * 0.5f; float yaw = rnd() * 6.2831855f;
+            float y = hauteur(cx, cz); float s = 0.80f + rnd() * 0.5f; float yaw = rnd() * TAU;
             var ins = new Instance();
             ins.modele = m4_trs(V3(cx, y - 0.10f, cz), V3(rnd_entre(-0.06f, 0.06f), yaw, rnd_entre(-0.06f, 0.06f)),
                                 V3(s * 1.15f, s * rnd_entre(0.80f, 0.95f), s * 1.15f));
@@ -205,7 +205,7 @@ public static partial class C_monde {
         for (int places = 0, essais = 0; places < 3400 && essais < 90000; essais++) {
             float x = rnd_entre(-820, 820), z = rnd_entre(-2840, -2030);
             bool dans = dist2d(x, z, -230, -2330) < 95;
-            if (essais % 4 == 0) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * 95; x = -230 + cosf_(t) * d; z = -2330 + sinf_(t) * d; dans = true; }
+            if (essais % 4 == 0) { float t = rnd() * TAU; float d = sqrtf_(rnd()) * 95; x = -230 + cosf_(t) * d; z = -2330 + sinf_(t) * d; dans = true; }
             if (fg_pres(x, z, dans ? 5f : 7f) || !libre(x, z) || sur_chemin_large(x, z)) continue;
             if (z > -2200 && absf(x - 330) > 40) continue;
             if (z > -2030) continue;
@@ -216,7 +216,7 @@ public static partial class C_monde {
             if (pres) continue;
             places++;
             fg_ajout(x, z);
-            float y = hauteur(x, z); float s = 0.9f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
+            float y = hauteur(x, z); float s = 0.9f + rnd() * 0.6f; float yaw = rnd() * TAU;
             bool sapin = rnd() < (dans ? 0.85f : 0.68f);
             var ins = new Instance();
             ins.modele = m4_trs(V3(x, y - 0.05f, z), V3(0, yaw, 0), V3(s, s * rnd_entre(1f, 1.25f), s));
@@ -238,7 +238,7 @@ public static partial class C_monde {
             float pr = bande == 6 ? 150 : bande == 5 ? 165 : 125;
             for (int places = 0, essais = 0; places < fh && essais < 90000; essais++) {
                 float x = rnd_entre(-820, 820), z = rnd_entre(cz1 - 10, cz0 - 10);
-                if (essais % 3 == 0) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * pr; x = px + cosf_(t) * d; z = pz + sinf_(t) * d; }
+                if (essais % 3 == 0) { float t = rnd() * TAU; float d = sqrtf_(rnd()) * pr; x = px + cosf_(t) * d; z = pz + sinf_(t) * d; }
                 bool dans = dist2d(x, z, px, pz) < pr;
                 if (fg_pres(x, z, dans ? 5.5f : 7.5f) || !libre(x, z) || sur_chemin_large(x, z)) continue;
                 if (z > seuil + 30f && absf(x - mi_x) > 40) continue;
@@ -251,7 +251,7 @@ public static partial class C_monde {
                 if (pres) continue;
                 places++;
                 fg_ajout(x, z);
-                float s = 0.95f + rnd() * 0.6f; float yaw = rnd() * 6.2831855f;
+                float s = 0.95f + rnd() * 0.6f; float yaw = rnd() * TAU;
                 float hr0 = rnd(), hr = bande == 6 ? (dans ? 0.75f : 0.3f) : bande == 5 ? (dans ? 0.4f : 0.35f) : (dans ? 0.25f : 0.15f);
                 bool sapin = hr0 < hr;
                 var ins = new Instance();
@@ -303,7 +303,7 @@ public static partial class C_monde {
         var fleurs = new Tab<Instance>();
         for (int i = 0; i < 190000; i++) {
             float x, z;
-            if (i < 110000) { float t = rnd() * 6.2831855f; float d = sqrtf_(rnd()) * 240; x = cosf_(t) * d; z = sinf_(t) * d; }
+            if (i < 110000) { float t = rnd() * TAU; float d = sqrtf_(rnd()) * 240; x = cosf_(t) * d; z = sinf_(t) * d; }
             else {
                 x = rnd_entre(-780, 780); z = rnd_entre(-370, 380);
                 // … hors du disque central, déjà semé.
@@ -318,7 +318,7 @@ public static partial class C_monde {
             if (sur_chemin(x, z) && rnd() < 0.92f) continue;
             float s = 0.6f + rnd() * 0.7f;
             var ins = new Instance();
-            ins.modele = m4_trs(V3(x, y, z), V3(0, rnd() * 6.2831855f, 0), V3(s, s * rnd_entre(0.7f, 1.2f), s));
+            ins.modele = m4_trs(V3(x, y, z), V3(0, rnd() * TAU, 0), V3(s, s * rnd_entre(0.7f, 1.2f), s));
             bool jaune = rnd() < 0.07f;
             v3 col = jaune ? RVB(1.0f, 1.0f, 1.0f) : hsv(0.16f + rnd() * 0.12f, 0.1f, 0.8f + rnd() * 0.3f);
             ins.couleur = V4(col.x, col.y, col.z, 1);
@@ -335,7 +335,7 @@ public static partial class C_monde {
     static void construire_cercle() {
 		const float r = 10f;
 		for (int k = 0; k < 11; k++) {
-			float t = k / 11f * 6.2831855f; float x0 = 64 + cosf_(t) * r; float z0 = 52 + sinf_(t) * r;
+			float t = k / 11f * TAU; float x0 = 64 + cosf_(t) * r; float z0 = 52 + sinf_(t) * r;
 			float h0 = 2.6f + rnd() * 1.6f;
 			float y0 = hauteur(x0, z0);
 			poser_trs(1, c_roc(0.6f, h0 * 0.56f, 0.36f, (uint)(31 + k), 0.6f), V3(x0, y0 + h0 / 2 - 0.3f, z0), V3((rnd()-0.5f)*0.12f, -t, (rnd()-0.5f)*0.12f), V3(1, 1, 1), GRIS_PIERRE);
@@ -359,12 +359,12 @@ public static partial class C_monde {
 		poser_trs(4, c_cylindre(4.4f, 4.4f + 0.3f, 9, 18, false), V3(-80, y0 + 4.5f, 96), V3(0, 0, 0), V3(1, 1, 1), RVB(0.62f, 0.62f, 0.68f));
 		for (int k = 0; k < 18; k++) {
 			if (k % 2 == 1 || rnd() < 0.3f) continue;
-			float t = k / 18f * 6.2831855f;
+			float t = k / 18f * TAU;
 			float x0 = -80 + cosf_(t) * 4.4f, z0 = 96 + sinf_(t) * 4.4f;
 			poser_trs(1, c_boite(V3(1.2f, 1.0f, 0.8f)), V3(x0, y0 + 9.5f, z0), V3(0, -t, 0), V3(1, 1, 1), GRIS_PIERRE);
 		}
 		for (int k = 0; k < 14; k++) {
-			float t = rnd() * 6.2831855f, rr = 5.4f + rnd() * 4; float x0 = -80 + cosf_(t) * rr, z0 = 96 + sinf_(t) * rr;
+			float t = rnd() * TAU, rr = 5.4f + rnd() * 4; float x0 = -80 + cosf_(t) * rr, z0 = 96 + sinf_(t) * rr;
 			v3 tp = V3(0.6f + rnd(), 0.4f + rnd() * 0.5f, 0.6f + rnd());
 			poser_trs(1, c_roc(tp.x*0.55f, tp.y*0.6f, tp.z*0.55f, (uint)(100 + k), 0.5f), V3(x0, hauteur(x0, z0) + 0.12f, z0), V3(rnd(), rnd() * 3, rnd()), V3(1, 1, 1), GRIS_PIERRE);
 		}
@@ -384,7 +384,7 @@ public static partial class C_monde {
 			float x0 = construire_cibles_pos[k, 0], z0 = construire_cibles_pos[k, 1];
 			float y0 = hauteur(x0, z0);
 			var m = m4_trs(V3(x0, y0, z0), V3(0, atan2f_(-x0, -z0), 0), V3(1, 1, 1));   // tournée vers l'origine
-			for (int r = 0; r < 5; r++) poser(0, c_cylindre(construire_cibles_r[r], construire_cibles_r[r], r == 0 ? 0.16f : 0.02f, 32, true), m4_mul(m, m4_trs(V3(0, 1.35f, 0.08f + r * 0.012f), V3(1.5707964f, 0, 0), V3(1, 1, 1))), couleurs[r]);
+			for (int r = 0; r < 5; r++) poser(0, c_cylindre(construire_cibles_r[r], construire_cibles_r[r], r == 0 ? 0.16f : 0.02f, 32, true), m4_mul(m, m4_trs(V3(0, 1.35f, 0.08f + r * 0.012f), V3(HALF_PI, 0, 0), V3(1, 1, 1))), couleurs[r]);
 			for (int s = 0; s < 2; s++) { float dx = s == 0 ? -0.5f : 0.5f; poser(0, c_boite(V3(0.1f, 1.9f, 0.1f)), m4_mul(m, m4_trs(V3(dx, 0.9f, -0.1f), V3(0, 0, -dx * 0.25f), V3(1, 1, 1))), bois); }
 			cibles[nb_cibles].t = m; cibles[nb_cibles].inv = m4_inverse_affine(m); nb_cibles++;
 			obstacle(x0, z0, 0.6f, 2.2f, y0);

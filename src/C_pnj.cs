@@ -100,7 +100,7 @@ public static class C_pnj
         s.epaule = new v3[] { V3(-0.28f, 0f, 0.12f), V3(-0.28f, 0f, -0.12f) };
         s.coude = new v3[] { V3(-1.05f, 0f, -0.95f), V3(-1.00f, 0f,  0.90f) };
         s.serre = new float[] { 0.45f, 0.6f };
-        s.tourne = new float[] { 3.14159265f, 3.14159265f };
+        s.tourne = new float[] { PI, PI };
 
         SilhouetteNoeuds n = new SilhouetteNoeuds();
         C_silhouette.mo_silhouette(mo, -1, s, n);
@@ -124,7 +124,7 @@ public static class C_pnj
         }
         // Un médaillon doré sur la poitrine
         int medaillon = mo_piece(mo, racine, envoyer(c_cylindre(0.032f, 0.032f, 0.008f, 24, true)), or, V3(0, 1.40f, 0.168f));
-        N(mo, medaillon).rot.x = 1.5707964f;
+        N(mo, medaillon).rot.x = HALF_PI;
         mo_piece(mo, racine, envoyer(c_ellipsoide(0.016f, 0.016f, 0.006f, 16)), robe, V3(0, 1.40f, 0.173f));
     }
 
@@ -154,7 +154,7 @@ public static class C_pnj
         clignement -= dt;
         if (clignement <= 0f && cligne_t < 0f) { cligne_t = 0f; clignement = 2.5f + 3f * (0.5f + 0.5f * sinf_(temps * 7.3f)); }
         float cl = 0f;
-        if (cligne_t >= 0f) { cligne_t += dt; cl = sinf_(3.14159265f * minf(cligne_t / 0.17f, 1f)); if (cligne_t > 0.17f) cligne_t = -1f; }
+        if (cligne_t >= 0f) { cligne_t += dt; cl = sinf_(PI * minf(cligne_t / 0.17f, 1f)); if (cligne_t > 0.17f) cligne_t = -1f; }
         visage_cligner(mo, visage, cl);
         v3 avant = V3(-sinf_(rotation), 0f, -cosf_(rotation));
         mt_cape.flottement = add3(mul3(avant, 0.012f), V3(0.006f, 0f, 0f));

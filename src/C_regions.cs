@@ -56,12 +56,12 @@ public static class C_regions
     static void lueur(v3 p, v3 c, float portee, float force) { if (nb_lueurs < MAX_LUEURS) lueurs[nb_lueurs++] = new Lueur(p, c, portee, force); }
     static void rocher(float x, float z, float r, float h, v3 c)
     {
-        pt(1, J.c_roc(r, h, r * rre(0.75f, 1.1f), J.hasard_u32(ref rng_r), 0.55f), P(x, z, h * 0.3f), J.V3(rr() * 0.3f, rr() * 6.2831855f, rr() * 0.3f), c);
+        pt(1, J.c_roc(r, h, r * rre(0.75f, 1.1f), J.hasard_u32(ref rng_r), 0.55f), P(x, z, h * 0.3f), J.V3(rr() * 0.3f, rr() * J.TAU, rr() * 0.3f), c);
         J.obstacle(x, z, r * 0.85f, h * 1.3f, C_monde.hauteur(x, z));
     }
     static void arbre_mort(float x, float z, float e)
     {
-        float yaw = rr() * 6.2831855f; v3 b = J.RVB(0.30f, 0.27f, 0.24f);
+        float yaw = rr() * J.TAU; v3 b = J.RVB(0.30f, 0.27f, 0.24f);
         C_monde.decor_poser(2, J.PROFIL(8, 3, new float[][] { J.K(0.0f, 0.32f, 0.32f, 0.32f), J.K(0.5f, 0.20f, 0.20f, 0.20f), J.K(3.6f, 0.12f, 0.12f, 0.12f), J.K(4.4f, 0.03f, 0.03f, 0.03f) }), J.m4_trs(P(x, z, -0.1f), J.V3(0.05f, yaw, 0.04f), J.V3(e, e, e)), b);
         for (int b2 = 0; b2 < 4; b2++)
         {
@@ -72,27 +72,27 @@ public static class C_regions
     }
     static void feu(float x, float z)
     {
-        for (int i = 0; i < 6; i++) { float a = i * 6.2831855f / 6; pt(2, J.c_cylindre(0.08f, 0.10f, 1.0f, 6, true), P(x + J.cosf_(a) * 0.3f, z + J.sinf_(a) * 0.3f, 0.18f), J.V3(0, -a, 1.1f), J.RVB(0.30f, 0.20f, 0.12f)); }
-        for (int i = 0; i < 9; i++) { float a = i * 6.2831855f / 9; pt(1, J.c_roc(0.18f, 0.12f, 0.15f, (uint)(700 + i), 0.5f), P(x + J.cosf_(a) * 0.75f, z + J.sinf_(a) * 0.75f, 0.05f), J.V3(0, a, 0), GRANIT); }
+        for (int i = 0; i < 6; i++) { float a = i * J.TAU / 6; pt(2, J.c_cylindre(0.08f, 0.10f, 1.0f, 6, true), P(x + J.cosf_(a) * 0.3f, z + J.sinf_(a) * 0.3f, 0.18f), J.V3(0, -a, 1.1f), J.RVB(0.30f, 0.20f, 0.12f)); }
+        for (int i = 0; i < 9; i++) { float a = i * J.TAU / 9; pt(1, J.c_roc(0.18f, 0.12f, 0.15f, (uint)(700 + i), 0.5f), P(x + J.cosf_(a) * 0.75f, z + J.sinf_(a) * 0.75f, 0.05f), J.V3(0, a, 0), GRANIT); }
         if (nb_feux < MAX_FEUX_R) feux[nb_feux++] = P(x, z, 0.15f);
         J.obstacle(x, z, 0.9f, 1, C_monde.hauteur(x, z));
     }
     static void tente(float x, float z, v3 toile, float e)
     {
-        C_monde.decor_poser(3, J.PROFIL(7, 4, new float[][] { J.K(0.0f, 1.6f, 1.6f, 1.6f), J.K(0.9f, 1.15f, 1.15f, 1.15f), J.K(1.9f, 0.5f, 0.5f, 0.5f), J.K(2.4f, 0.06f, 0.06f, 0.06f) }), J.m4_trs(P(x, z, -0.05f), J.V3(0, rr() * 6.2831855f, 0), J.V3(e, e, e)), toile);
+        C_monde.decor_poser(3, J.PROFIL(7, 4, new float[][] { J.K(0.0f, 1.6f, 1.6f, 1.6f), J.K(0.9f, 1.15f, 1.15f, 1.15f), J.K(1.9f, 0.5f, 0.5f, 0.5f), J.K(2.4f, 0.06f, 0.06f, 0.06f) }), J.m4_trs(P(x, z, -0.05f), J.V3(0, rr() * J.TAU, 0), J.V3(e, e, e)), toile);
         pt(2, J.c_cylindre(0.04f, 0.05f, 1.0f, 6, true), P(x, z, 2.6f * e), J.V3(0, 0, 0.15f), BOIS);
         J.obstacle(x, z, 1.6f * e, 2.5f * e, C_monde.hauteur(x, z));
     }
     static void caisse(float x, float z, float t)
     {
-        pt(2, J.c_boite(J.V3(t, t * 0.85f, t)), P(x, z, t * 0.42f), J.V3(0, rr() * 6.2831855f, 0), J.RVB(0.50f, 0.36f, 0.22f));
+        pt(2, J.c_boite(J.V3(t, t * 0.85f, t)), P(x, z, t * 0.42f), J.V3(0, rr() * J.TAU, 0), J.RVB(0.50f, 0.36f, 0.22f));
         J.obstacle(x, z, t * 0.6f, t * 0.85f, C_monde.hauteur(x, z));
     }
-    static void sac_grain(float x, float z) { pt(0, J.c_ellipsoide(0.30f, 0.36f, 0.26f, 10), P(x, z, 0.3f), J.V3(0, rr() * 6.2831855f, 0.1f), J.RVB(0.78f, 0.70f, 0.50f)); }
+    static void sac_grain(float x, float z) { pt(0, J.c_ellipsoide(0.30f, 0.36f, 0.26f, 10), P(x, z, 0.3f), J.V3(0, rr() * J.TAU, 0.1f), J.RVB(0.78f, 0.70f, 0.50f)); }
     static void banniere(float x, float z, float h, v3 fond, v3 motif)
     {
         pt(2, J.c_cylindre(0.05f, 0.07f, h, 6, true), P(x, z, h / 2), J.V3(0, 0, 0), BOIS_SOMBRE);
-        UnityEngine.Matrix4x4 b = J.m4_trs(P(x, z, h - 0.9f), J.V3(0, rr() * 6.2831855f, 0), J.V3(1, 1, 1));
+        UnityEngine.Matrix4x4 b = J.m4_trs(P(x, z, h - 0.9f), J.V3(0, rr() * J.TAU, 0), J.V3(1, 1, 1));
         C_monde.decor_poser(3, J.c_boite(J.V3(1.1f, 1.5f, 0.04f)), J.m4_mul(b, J.m4_translation(J.V3(0.6f, 0, 0))), fond);
         C_monde.decor_poser(0, J.c_ellipsoide(0.3f, 0.36f, 0.03f, 12), J.m4_mul(b, J.m4_translation(J.V3(0.6f, 0.1f, 0))), motif);
         J.obstacle(x, z, 0.15f, h, C_monde.hauteur(x, z));
@@ -124,12 +124,12 @@ public static class C_regions
     }
     static void barque(float x, float z, float rot, float y)
     {
-        pt(2, J.PROFIL(10, 2, new float[][] { J.K(-1.8f, 0.05f, 0.05f, 0.05f), J.K(-1.2f, 0.50f, 0.32f, 0.50f), J.K(1.0f, 0.55f, 0.35f, 0.55f), J.K(1.8f, 0.05f, 0.05f, 0.05f) }), J.V3(x, y, z), J.V3(1.5707964f, rot, 0), BOIS_SOMBRE);
+        pt(2, J.PROFIL(10, 2, new float[][] { J.K(-1.8f, 0.05f, 0.05f, 0.05f), J.K(-1.2f, 0.50f, 0.32f, 0.50f), J.K(1.0f, 0.55f, 0.35f, 0.55f), J.K(1.8f, 0.05f, 0.05f, 0.05f) }), J.V3(x, y, z), J.V3(J.HALF_PI, rot, 0), BOIS_SOMBRE);
         J.obstacle(x, z, 1.1f, 1, y - 1);
     }
     static void pommier(float x, float z, float e)
     {
-        float b = C_monde.hauteur(x, z), yaw = rr() * 6.2831855f;
+        float b = C_monde.hauteur(x, z), yaw = rr() * J.TAU;
         pt(2, J.PROFIL(8, 3, new float[][] { J.K(0.0f, 0.22f * e, 0.22f * e, 0.22f * e), J.K(1.4f * e, 0.15f * e, 0.15f * e, 0.15f * e), J.K(2.3f * e, 0.1f * e, 0.1f * e, 0.1f * e) }), J.V3(x, b - 0.05f, z), J.V3(0.08f, yaw, 0.05f), J.RVB(0.36f, 0.28f, 0.20f));
         for (int i = 0; i < 5; i++)
         {
@@ -138,7 +138,7 @@ public static class C_regions
         }
         for (int i = 0; i < 14; i++)
         {
-            float a = rr() * 6.2831855f, d = rre(0.6f, 1.6f) * e;
+            float a = rr() * J.TAU, d = rre(0.6f, 1.6f) * e;
             pt(6, J.c_ellipsoide(0.09f, 0.10f, 0.09f, 8), J.V3(x + J.cosf_(a) * d, b + rre(1.9f, 3.4f) * e, z + J.sinf_(a) * d), J.V3(0, 0, 0), J.RVB(1, 1, 1));
         }
         J.obstacle(x, z, 0.4f * e, 4 * e, b);
@@ -173,13 +173,13 @@ public static class C_regions
         for (int i = 0; i < 4; i++) sac_grain(X + 2 + i * 0.7f, Z + 2.2f + (i & 1) * 0.5f);
         caisse(X + 1, Z + 10, 0.9f); caisse(X + 2.2f, Z + 10.6f, 0.7f);
         pt(2, J.c_boite(J.V3(1.6f, 0.5f, 2.8f)), P(X - 4, Z - 4, 0.5f), J.V3(0.6f, 0.4f, 0.3f), BOIS);
-        pt(2, J.c_cylindre(0.55f, 0.55f, 0.1f, 12, true), P(X - 3, Z - 6, 0.5f), J.V3(1.5707964f, 0.3f, 0), BOIS_SOMBRE);
+        pt(2, J.c_cylindre(0.55f, 0.55f, 0.1f, 12, true), P(X - 3, Z - 6, 0.5f), J.V3(J.HALF_PI, 0.3f, 0), BOIS_SOMBRE);
         J.obstacle(X - 4, Z - 4, 1.4f, 1.2f, C_monde.hauteur(X - 4, Z - 4));
 
         float cx = X + 30, cz = Z - 50;
         for (int i = 0; i < 5; i++)
         {
-            float a = i * 6.2831855f / 5 + 0.3f;
+            float a = i * J.TAU / 5 + 0.3f;
             tente(cx + J.cosf_(a) * 11, cz + J.sinf_(a) * 11, (i & 1) != 0 ? J.RVB(0.42f, 0.30f, 0.20f) : J.RVB(0.50f, 0.38f, 0.26f), rre(0.85f, 1.05f));
         }
         feu(cx, cz);
@@ -204,16 +204,16 @@ public static class C_regions
         for (int i = 0; i < 8; i++)
         {
             float x = X - 20 + rre(-10, 10), z = Z - 30 + rre(-8, 8), b = C_monde.hauteur(x, z);
-            pt(11, J.c_boite(J.V3(rre(1, 1.6f), rre(0.7f, 1.0f), rre(1, 1.8f))), J.V3(x, b + 0.45f, z), J.V3(0, rr() * 6.2831855f, 0), CALCAIRE);
+            pt(11, J.c_boite(J.V3(rre(1, 1.6f), rre(0.7f, 1.0f), rre(1, 1.8f))), J.V3(x, b + 0.45f, z), J.V3(0, rr() * J.TAU, 0), CALCAIRE);
             J.obstacle(x, z, 0.9f, 1, b);
         }
         float x0 = X - 8, z0 = Z - 22, b0 = C_monde.hauteur(x0, z0);
         for (int s = -1; s <= 1; s += 2) pt(2, J.c_cylindre(0.10f, 0.12f, 4.2f, 6, true), J.V3(x0 + s * 1.2f, b0 + 2, z0), J.V3(0, 0, s * 0.25f), BOIS);
-        pt(2, J.c_cylindre(0.25f, 0.25f, 2.6f, 10, true), J.V3(x0, b0 + 3.4f, z0), J.V3(0, 0, 1.5707964f), BOIS_SOMBRE);
+        pt(2, J.c_cylindre(0.25f, 0.25f, 2.6f, 10, true), J.V3(x0, b0 + 3.4f, z0), J.V3(0, 0, J.HALF_PI), BOIS_SOMBRE);
         J.obstacle(x0, z0, 1.4f, 4, b0);
 
         float cx = X - 30, cz = Z - 50;
-        for (int i = 0; i < 6; i++) { float a = i * 6.2831855f / 6; tente(cx + J.cosf_(a) * 10, cz + J.sinf_(a) * 10, (i & 1) != 0 ? J.RVB(0.50f, 0.45f, 0.38f) : J.RVB(0.38f, 0.42f, 0.50f), rre(0.9f, 1.15f)); }
+        for (int i = 0; i < 6; i++) { float a = i * J.TAU / 6; tente(cx + J.cosf_(a) * 10, cz + J.sinf_(a) * 10, (i & 1) != 0 ? J.RVB(0.50f, 0.45f, 0.38f) : J.RVB(0.38f, 0.42f, 0.50f), rre(0.9f, 1.15f)); }
         feu(cx, cz);
         banniere(cx + 3, cz + 2, 5.5f, J.RVB(0.22f, 0.30f, 0.55f), J.RVB(0.92f, 0.92f, 0.90f));
         banniere(cx - 4, cz - 3, 5.5f, J.RVB(0.22f, 0.30f, 0.55f), J.RVB(0.92f, 0.92f, 0.90f));
@@ -262,11 +262,11 @@ public static class C_regions
         mare(X + 18, Z + 14, 7); mare(X - 22, Z + 6, 5); mare(X + 6, Z - 24, 6); mare(X - 14, Z - 18, 4);
         for (int i = 0; i < 16; i++)
         {
-            float a = rr() * 6.2831855f, d = rre(14, 40);
+            float a = rr() * J.TAU, d = rre(14, 40);
             arbre_mort(X + J.cosf_(a) * d, Z + J.sinf_(a) * d, rre(0.9f, 1.3f));
         }
         float cx = X, cz = Z;
-        for (int i = 0; i < 4; i++) { float a = i * 6.2831855f / 4 + 0.6f; tente(cx + J.cosf_(a) * 8, cz + J.sinf_(a) * 8, (i & 1) != 0 ? J.RVB(0.20f, 0.18f, 0.22f) : VIOLET, 1.0f); }
+        for (int i = 0; i < 4; i++) { float a = i * J.TAU / 4 + 0.6f; tente(cx + J.cosf_(a) * 8, cz + J.sinf_(a) * 8, (i & 1) != 0 ? J.RVB(0.20f, 0.18f, 0.22f) : VIOLET, 1.0f); }
         feu(cx, cz);
         banniere(cx + 2.5f, cz - 3, 5.5f, VIOLET, J.RVB(0.05f, 0.05f, 0.06f));
         float mx = cx + 30, mz = cz + 4, mh = C_monde.hauteur(mx, mz);
@@ -284,7 +284,7 @@ public static class C_regions
     }
     static void bac()
     {
-        float X = -300, Z = -1470; hutte(X + 9, Z + 4, 2.2f, -1.5707964f);
+        float X = -300, Z = -1470; hutte(X + 9, Z + 4, 2.2f, -J.HALF_PI);
         ponton(X - 4, Z - 2, X - 4, Z - 22, 0.05f);
         barque(X - 6, Z - 20, 0.1f, -0.2f);
         for (int i = 0; i < 2; i++)
@@ -306,17 +306,17 @@ public static class C_regions
         for (int i = 0; i < 3; i++)
         {
             float x = X + rre(-20, 20), z = Z + rre(-20, 20), b = C_monde.hauteur(x, z);
-            pt(2, J.PROFIL(10, 2, new float[][] { J.K(-1.8f, 0.05f, 0.05f, 0.05f), J.K(-1.2f, 0.50f, 0.32f, 0.50f), J.K(1.0f, 0.55f, 0.35f, 0.55f), J.K(1.8f, 0.05f, 0.05f, 0.05f) }), J.V3(x, b + 0.2f, z), J.V3(-1.5707964f, rr() * 6.2831855f, 0), BOIS_GRIS);
+            pt(2, J.PROFIL(10, 2, new float[][] { J.K(-1.8f, 0.05f, 0.05f, 0.05f), J.K(-1.2f, 0.50f, 0.32f, 0.50f), J.K(1.0f, 0.55f, 0.35f, 0.55f), J.K(1.8f, 0.05f, 0.05f, 0.05f) }), J.V3(x, b + 0.2f, z), J.V3(-J.HALF_PI, rr() * J.TAU, 0), BOIS_GRIS);
             J.obstacle(x, z, 1.1f, 1, b);
         }
         for (int i = 0; i < 10; i++)
         {
-            float a = rr() * 6.2831855f, d = rre(10, 34);
+            float a = rr() * J.TAU, d = rre(10, 34);
             arbre_mort(X + J.cosf_(a) * d, Z + J.sinf_(a) * d, rre(0.8f, 1.2f));
         }
         for (int i = 0; i < 6 && nb_follets < 10; i++)
         {
-            float a = i * 6.2831855f / 6, d = rre(8, 24);
+            float a = i * J.TAU / 6, d = rre(8, 24);
             feux_follets[nb_follets++] = P(X + J.cosf_(a) * d, Z + J.sinf_(a) * d, 1.2f);
         }
     }
@@ -345,7 +345,7 @@ public static class C_regions
         float b = C_monde.hauteur(X, Z), demi_cote = 3.2f, H = 13;
         for (int i = 0; i < 4; i++)
         {
-            float ang = i * 3.1415927f / 2, cs = J.sinf_(ang), cc = J.cosf_(ang);
+            float ang = i * J.PI / 2, cs = J.sinf_(ang), cc = J.cosf_(ang);
             if (i == 0)
             {
                 // face sud percée : deux piliers + linteau
@@ -356,14 +356,14 @@ public static class C_regions
             }
             pt(11, J.c_boite(J.V3(2 * demi_cote + 0.8f, H, 0.8f)), J.V3(X + cs * demi_cote, b + H / 2 - 0.5f, Z + cc * demi_cote), J.V3(0, ang, 0), CALCAIRE);
         }
-        for (int i = 0; i < 4; i++) { float a = i * 3.1415927f / 2 + 0.7853982f; J.obstacle(X + J.sinf_(a) * demi_cote * 1.2f, Z + J.cosf_(a) * demi_cote * 1.2f, 1.2f, H, b); }
+        for (int i = 0; i < 4; i++) { float a = i * J.PI / 2 + 0.7853982f; J.obstacle(X + J.sinf_(a) * demi_cote * 1.2f, Z + J.cosf_(a) * demi_cote * 1.2f, 1.2f, H, b); }
         for (int i = 0; i < 3; i++) J.obstacle(X + (i - 1) * 2.4f, Z - demi_cote, 1, H, b);
         for (int s = -1; s <= 1; s += 2) J.obstacle(X + s * demi_cote, Z, 1, H, b);
         pt(8, J.c_cylindre(0.6f, 0.6f, 0.02f, 16, true), J.V3(X, b + 0.06f, Z), J.V3(0, 0, 0), J.RVB(1, 1, 1));
         lueur(J.V3(X, b + 2.5f, Z), J.RVB(0.85f, 0.95f, 1), 10, 1.6f);
 
         float hx = X + 6, hz = Z + 68;
-        hutte(hx + 4, hz + 2, 2, 3.1415927f);
+        hutte(hx + 4, hz + 2, 2, J.PI);
         float ex = hx - 4, ez = hz, eh = C_monde.hauteur(ex, ez);
         pt(2, J.PROFIL(8, 3, new float[][] { J.K(0.0f, 0.18f, 0.18f, 0.18f), J.K(1.2f, 0.12f, 0.12f, 0.12f), J.K(2.2f, 0.06f, 0.06f, 0.06f) }), J.V3(ex, eh, ez), J.V3(0.15f, 0, 0.1f), J.RVB(0.34f, 0.28f, 0.22f));
         for (int i = 0; i < 6; i++) pt(0, J.c_ellipsoide(0.7f, 0.5f, 0.7f, 8), J.V3(ex + rre(-0.8f, 0.8f), eh + rre(1.8f, 2.6f), ez + rre(-0.8f, 0.8f)), J.V3(0, 0, 0), J.RVB(0.92f, 0.90f, 0.88f));
@@ -375,7 +375,7 @@ public static class C_regions
         float X = -470, Z = -1790;
         for (int i = 0; i < 16; i++)
         {
-            float a = i * 6.2831855f / 16;
+            float a = i * J.TAU / 16;
             colonne(X + J.cosf_(a) * 16, Z + J.sinf_(a) * 16, 5.5f, MARBRE, (i % 3) == 1);
         }
         float b = C_monde.hauteur(X, Z);
@@ -385,16 +385,16 @@ public static class C_regions
         lueur(J.V3(X, b + 1.6f, Z), J.RVB(0.75f, 0.35f, 1), 12, 1.8f);
         for (int i = 0; i < 18; i++)
         {
-            float a = rr() * 6.2831855f, d = rre(22, 58), x = X + J.cosf_(a) * d, z = Z + J.sinf_(a) * d;
+            float a = rr() * J.TAU, d = rre(22, 58), x = X + J.cosf_(a) * d, z = Z + J.sinf_(a) * d;
             if (C_monde.hauteur(x, z) < -0.15f) continue;
             pommier(x, z, rre(0.9f, 1.2f));
         }
         for (int i = 0; i < 6; i++)
         {
-            float a = i * 6.2831855f / 6 + 0.25f;
+            float a = i * J.TAU / 6 + 0.25f;
             float x = X + J.cosf_(a) * 30, z = Z + J.sinf_(a) * 30, y = C_monde.hauteur(x, z);
             pt(1, J.c_boite(J.V3(0.8f, 2.6f, 0.5f)), J.V3(x, y + 1.1f, z), J.V3(0.03f, a, 0.02f), GRANIT);
-            pt(12, J.c_boite(J.V3(0.4f, 1.6f, 0.02f)), J.V3(x + J.cosf_(a) * 0.26f, y + 1.3f, z + J.sinf_(a) * 0.26f), J.V3(0, a + 1.5707964f, 0), J.RVB(1, 1, 1));
+            pt(12, J.c_boite(J.V3(0.4f, 1.6f, 0.02f)), J.V3(x + J.cosf_(a) * 0.26f, y + 1.3f, z + J.sinf_(a) * 0.26f), J.V3(0, a + J.HALF_PI, 0), J.RVB(1, 1, 1));
             J.obstacle(x, z, 0.6f, 2.6f, y);
         }
         float kx = X - 14, kz = Z - 26;
@@ -416,7 +416,7 @@ public static class C_regions
         }
         for (int i = 0; i < 9; i++)
         {
-            float a = i * 6.2831855f / 9 + 0.15f;
+            float a = i * J.TAU / 9 + 0.15f;
             if (i == 0) continue; // arrivée dégagée
             float x = X + J.sinf_(a) * 13, z = Z + J.cosf_(a) * 13, y = C_monde.hauteur(x, z);
             pt(9, J.c_boite(J.V3(1.2f, 4.2f, 0.8f)), J.V3(x, y + 1.8f, z), J.V3(0.04f, a, 0.03f), J.RVB(0.42f, 0.52f, 0.48f));
@@ -457,7 +457,7 @@ public static class C_regions
         Construction roue = new Construction();
         for (int i = 0; i < 12; i++)
         {
-            float a = i * 6.2831855f / 12;
+            float a = i * J.TAU / 12;
             Construction rayon = J.c_boite(J.V3(0.12f, 0.9f, 1.4f));
             J.c_ajouter(roue, rayon, J.m4_trs(J.V3(0, J.cosf_(a) * 2.0f, J.sinf_(a) * 2.0f), J.V3(a, 0, 0), J.V3(1, 1, 1)), BOIS);
             J.c_liberer(rayon);

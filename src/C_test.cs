@@ -841,7 +841,7 @@ public static class C_test {
                 J.plat.touche[17] = true;
                 for (int v = 0; v < ncase * ncase; v++) { for (int d = 0; d < 16; d++) { for (int p = 0; p < 2; p++) {
                     C_archer.archer_teleporter(C_instance.instance_test_centre(v % ncase, v / ncase), 0f);
-                    J.archer.cam_lacet = d * 6.2831855f / 16f + 0.05f;
+                    J.archer.cam_lacet = d * J.TAU / 16f + 0.05f;
                     var av = J.archer.pos; nessais++;
                     for (int k = 0; k < 50; k++) {
                         J.plat.touche[42] = (k % 20) < 14; J.plat.touche[57] = p != 0 && (k % 9) == 0;

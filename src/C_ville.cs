@@ -342,7 +342,7 @@ public static class C_ville {
 
     static void ch_meurtrieres(float u, float w, float r, float y, int n, float decal) {
         for (int k = 0; k < n; k++) {
-            float ang = decal + (float)k / n * 6.2831855f;
+            float ang = decal + (float)k / n * J.TAU;
             pt(7, J.c_boite(J.V3(0.12f, 1.5f, 0.32f)), CH(u + J.cosf_(ang) * (r - 0.02f), y, w + J.sinf_(ang) * (r - 0.02f)), J.V3(0f, -ang, 0f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
         }
     }
@@ -360,9 +360,9 @@ public static class C_ville {
             pt(6, J.c_cylindre(r + 1.02f, r + 1.06f, 0.18f, 24, false), CH(u, h + 1.2f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
             ch_drapeau(u, h + 1.15f + ht - 0.3f, w, 2.2f, 0.4f);
         } else {
-            int n = (int)(6.2831855f * (r + 0.3f) / 2.2f);
+            int n = (int)(J.TAU * (r + 0.3f) / 2.2f);
             for (int k = 0; k < n; k++) {
-                float ang = (float)k / n * 6.2831855f;
+                float ang = (float)k / n * J.TAU;
                 pt(11, J.c_boite(J.V3(0.6f, 1.3f, 1.2f)), CH(u + J.cosf_(ang) * (r + 0.25f), h + 1.8f, w + J.sinf_(ang) * (r + 0.25f)), J.V3(0f, -ang, 0f), J.V3(1f, 1f, 1f), PIERRE_CAMELOT);
             }
         }
@@ -392,7 +392,7 @@ public static class C_ville {
         bool long_u = J.absf(u1 - u0) > J.absf(w1 - w0);
         float lg = long_u ? J.absf(u1 - u0) : J.absf(w1 - w0);
         float prof = long_u ? J.absf(w1 - w0) : J.absf(u1 - u0);
-        pt(10, c_prisme(lg, prof, y1 - y0, true), CH((u0 + u1) / 2f, y0, (w0 + w1) / 2f), J.V3(0f, long_u ? 0f : 1.5707964f, 0f), J.V3(1f, 1f, 1f), c);
+        pt(10, c_prisme(lg, prof, y1 - y0, true), CH((u0 + u1) / 2f, y0, (w0 + w1) / 2f), J.V3(0f, long_u ? 0f : J.HALF_PI, 0f), J.V3(1f, 1f, 1f), c);
     }
 
     static void ch_fenetres(float u0, float w0, float u1, float w1, float y, int n, float larg, float haut) {
@@ -402,7 +402,7 @@ public static class C_ville {
             float u = J.lerpf(u0, u1, t);
             float w = J.lerpf(w0, w1, t);
             pt(7, J.c_boite(long_u ? J.V3(larg, haut, 0.1f) : J.V3(0.1f, haut, larg)), CH(u, y, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
-            pt(7, J.c_cylindre(larg / 2f, larg / 2f, 0.1f, 10, true), CH(u, y + haut / 2f, w), J.V3(long_u ? 1.5707964f : 0f, 0f, long_u ? 0f : 1.5707964f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
+            pt(7, J.c_cylindre(larg / 2f, larg / 2f, 0.1f, 10, true), CH(u, y + haut / 2f, w), J.V3(long_u ? J.HALF_PI : 0f, 0f, long_u ? 0f : J.HALF_PI), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
             pt(11, J.c_boite(long_u ? J.V3(larg + 0.5f, 0.2f, 0.3f) : J.V3(0.3f, 0.2f, larg + 0.5f)), CH(u, y - haut / 2f - 0.1f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), PIERRE_SOMBRE);
         }
     }
@@ -432,7 +432,7 @@ public static class C_ville {
         for (int k = -nb; k <= nb; k++) {
             float w = k * 0.6f;
             pt(5, J.c_boite(J.V3(0.1f, 1.4f, 0.1f)), CH(GU - 1.6f, PH - 0.5f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.28f, 0.28f, 0.3f));
-            pt(5, J.c_cylindre(0.005f, 0.07f, 0.35f, 6, true), CH(GU - 1.6f, PH - 1.37f, w), J.V3(3.1415927f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.28f, 0.28f, 0.3f));
+            pt(5, J.c_cylindre(0.005f, 0.07f, 0.35f, 6, true), CH(GU - 1.6f, PH - 1.37f, w), J.V3(J.PI, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.28f, 0.28f, 0.3f));
         }
         pt(5, J.c_boite(J.V3(0.12f, 0.12f, PL * 2f)), CH(GU - 1.6f, PH - 0.4f, 0f), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(0.28f, 0.28f, 0.3f));
         for (int s = -1; s <= 1; s += 2) {
@@ -502,11 +502,11 @@ public static class C_ville {
             pt(11, J.c_cylindre(2.85f, 2.4f, 0.8f, 16, true), CH(u, dh + 4.2f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), PIERRE_SOMBRE);
             pt(14, J.c_cylindre(0.05f, 3.1f, 7.5f, 16, true), CH(u, dh + 4.6f + 3.75f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), ARDOISE);
             pt(6, J.c_ellipsoide(0.18f, 0.18f, 0.18f, 10), CH(u, dh + 12.4f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
-            ch_meurtrieres(u, w, 2.55f, dh - 3f, 4, 0.7853982f + ((k & 1) != 0 ? 0f : 1.5707964f));
+            ch_meurtrieres(u, w, 2.55f, dh - 3f, 4, 0.7853982f + ((k & 1) != 0 ? 0f : J.HALF_PI));
         }
         // La porte du donjon et son perron.
         ch_boite(7, du0 - 0.12f, -1.5f, du0 - 0.02f, 1.5f, 1.8f, 5.6f, J.RVB(1f, 1f, 1f));
-        pt(7, J.c_cylindre(1.5f, 1.5f, 0.1f, 14, true), CH(du0 - 0.07f, 5.6f, 0f), J.V3(0f, 0f, 1.5707964f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
+        pt(7, J.c_cylindre(1.5f, 1.5f, 0.1f, 14, true), CH(du0 - 0.07f, 5.6f, 0f), J.V3(0f, 0f, J.HALF_PI), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
         ch_boite(2, du0 - 0.2f, -1.3f, du0 - 0.1f, 1.3f, 1.8f, 5.2f, BOIS_CHATEAU);
         ch_boite(11, du0 - 0.35f, -2f, du0, -1.5f, 1.6f, 7.1f, PIERRE_SOMBRE);
         ch_boite(11, du0 - 0.35f, 1.5f, du0, 2f, 1.6f, 7.1f, PIERRE_SOMBRE);
@@ -573,7 +573,7 @@ public static class C_ville {
         for (int s = -1; s <= 1; s += 2) {
             pt(2, J.c_boite(J.V3(0.18f, 2.4f, 0.18f)), CH(pu + s * 1.15f, 2.2f, pw), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), BOIS_CHATEAU);
         }
-        pt(2, J.c_cylindre(0.1f, 0.1f, 2.5f, 8, true), CH(pu, 2.9f, pw), J.V3(0f, 0f, 1.5707964f), J.V3(1f, 1f, 1f), BOIS_CHATEAU);
+        pt(2, J.c_cylindre(0.1f, 0.1f, 2.5f, 8, true), CH(pu, 2.9f, pw), J.V3(0f, 0f, J.HALF_PI), J.V3(1f, 1f, 1f), BOIS_CHATEAU);
         ch_toit(pu - 1.6f, pw - 1.2f, pu + 1.6f, pw + 1.2f, 3.3f, 4.4f, ARDOISE);
         J.obstacle(OX + pu, OZ + pw, 1.45f, 1f, ch_y0);
 
@@ -713,7 +713,7 @@ public static class C_ville {
         pb(M, 11, J.V3(x, 2.24f, z + 0.15f), J.V3(larg - 0.2f, 1.7199999f, 0.5f), PIERRE_CAMELOT);
         pb(M, 7, J.V3(x, 0.75f, z + 0.37f), J.V3(larg - 0.3f, 0.9f, 0.04f), J.RVB(1f, 1f, 1f));
         for (int k = 0; k < 2; k++) {
-            pm(M, 2, J.c_cylindre(0.07f, 0.07f, larg * 0.55f, 8, true), J.V3(x, 0.36f + k * 0.1f, z + 0.05f - k * 0.08f), J.V3(0f, k * 0.5f, 1.5707964f), J.RVB(0.28f, 0.18f, 0.1f));
+            pm(M, 2, J.c_cylindre(0.07f, 0.07f, larg * 0.55f, 8, true), J.V3(x, 0.36f + k * 0.1f, z + 0.05f - k * 0.08f), J.V3(0f, k * 0.5f, J.HALF_PI), J.RVB(0.28f, 0.18f, 0.1f));
         }
         pm(M, 5, J.c_ellipsoide(0.2f, 0.18f, 0.2f, 12), J.V3(x + larg * 0.22f, 0.62f, z), J.V3(0f, 0f, 0f), J.RVB(0.15f, 0.15f, 0.16f));
         float fx = 0f;
@@ -843,8 +843,8 @@ public static class C_ville {
             }
             for (int k = 0; k < 3; k++) {
                 float w = -0.7f + k * 1.3f;
-                pm(M, 2, J.c_cylindre(0.38f, 0.38f, 0.75f, 12, true), J.V3(-sens * (iw - 0.45f), 0.8f, w), J.V3(1.5707964f, 0f, 0f), BOIS_CHATEAU);
-                pm(M, 2, J.c_cylindre(0.39f, 0.39f, 0.06f, 12, true), J.V3(-sens * (iw - 0.45f), 0.8f, w - 0.3f), J.V3(1.5707964f, 0f, 0f), J.RVB(0.2f, 0.2f, 0.22f));
+                pm(M, 2, J.c_cylindre(0.38f, 0.38f, 0.75f, 12, true), J.V3(-sens * (iw - 0.45f), 0.8f, w), J.V3(J.HALF_PI, 0f, 0f), BOIS_CHATEAU);
+                pm(M, 2, J.c_cylindre(0.39f, 0.39f, 0.06f, 12, true), J.V3(-sens * (iw - 0.45f), 0.8f, w - 0.3f), J.V3(J.HALF_PI, 0f, 0f), J.RVB(0.2f, 0.2f, 0.22f));
             }
             for (int k = 0; k < 3; k++) {
                 meuble_obstacle(cu, cw, zu, zw, comptoir, -0.9f + k * 1.7f, 0.65f, 1.2f);
@@ -1053,9 +1053,9 @@ public static class C_ville {
                 pb(M, 2, J.V3(-W / 2f + 0.8f + k * 1.6f, hr - 0.05f, -D / 2f - saillie / 2f), J.V3(0.16f, 0.16f, saillie + 0.1f), POUTRES);
             }
             colombages(M, W + 0.2f, hr, hr + he, -D / 2f - saillie, J.hasard_u32(ref g) % 2u == 0u);
-            colombages(J.m4_mul(M, J.m4_rot_y(3.1415927f)), W + 0.2f, hr, hr + he, -D / 2f, false);
+            colombages(J.m4_mul(M, J.m4_rot_y(J.PI)), W + 0.2f, hr, hr + he, -D / 2f, false);
             for (int s = -1; s <= 1; s += 2) {
-                colombages(J.m4_mul(M, J.m4_rot_y(s * 3.1415927f / 2f)), prof, hr, hr + he, -(W + 0.2f) / 2f, false);
+                colombages(J.m4_mul(M, J.m4_rot_y(s * J.PI / 2f)), prof, hr, hr + he, -(W + 0.2f) / 2f, false);
             }
             int nb_fenetres = J.MAX(1, (int)(W / 2.6f));
             for (int k = 0; k < nb_fenetres; k++) {
@@ -1085,8 +1085,8 @@ public static class C_ville {
             float tl = prof + 2f * debord;
             float tp = W + 2f * debord;
             float th = tp * 0.55f;
-            pm(M, lot_toit, c_prisme(tl, tp, th, false), J.V3(0f, y_toit, z_et), J.V3(0f, 1.5707964f, 0f), tuile);
-            pm(M, 13, c_prisme(prof, W + 0.2f, th * (W + 0.2f) / tp, true), J.V3(0f, y_toit, z_et), J.V3(0f, 1.5707964f, 0f), enduit);
+            pm(M, lot_toit, c_prisme(tl, tp, th, false), J.V3(0f, y_toit, z_et), J.V3(0f, J.HALF_PI, 0f), tuile);
+            pm(M, 13, c_prisme(prof, W + 0.2f, th * (W + 0.2f) / tp, true), J.V3(0f, y_toit, z_et), J.V3(0f, J.HALF_PI, 0f), enduit);
             float hp = th * (W + 0.2f) / tp;
             pb(M, 2, J.V3(0f, y_toit + hp / 2f, -D / 2f - saillie - 0.05f), J.V3(0.17f, hp, 0.1f), POUTRES);
             float lg = J.sqrtf_(W / 2f * (W / 2f) + hp * hp);
@@ -1203,7 +1203,7 @@ public static class C_ville {
             at_piece(k, 2, J.c_cylindre(0.35f, 0.38f, 0.55f, 12, true), 1.5f, 0.27f, 11f, J.V3(0f, 0f, 0f), BOIS_CHATEAU);
             at_boite(k, 5, 1.5f, 0.68f, 11f, J.V3(0.32f, 0.26f, 0.5f), FER);
             at_boite(k, 5, 1.5f, 0.88f, 11f, J.V3(0.42f, 0.16f, 0.95f), FER);
-            at_piece(k, 5, J.c_cylindre(0.01f, 0.12f, 0.45f, 8, true), 1.5f, 0.88f, 11f + 0.68f * cote, J.V3(1.5707964f * cote, 0f, 0f), FER);
+            at_piece(k, 5, J.c_cylindre(0.01f, 0.12f, 0.45f, 8, true), 1.5f, 0.88f, 11f + 0.68f * cote, J.V3(J.HALF_PI * cote, 0f, 0f), FER);
             at_obstacle(k, 1.5f, 11f, 0.5f, 1f);
             tonneau(k, 4f, 12.5f, 1.1f, J.RVB(0.45f, 0.32f, 0.2f));
             at_piece(k, 5, J.c_cylindre(0.4f, 0.4f, 0.02f, 12, true), 4f, 1f, 12.5f, J.V3(0f, 0f, 0f), J.RVB(0.15f, 0.22f, 0.25f));
@@ -1240,7 +1240,7 @@ public static class C_ville {
             }
             at_obstacle(k, -4.5f, 18f, 1.5f, 2.2f);
             for (int s = 0; s < 3; s++) {
-                at_piece(k, 0, J.c_cylindre(0.22f, 0.22f, 0.9f, 10, true), 5.5f, 0.22f + s * 0.42f, 9f + (s == 2 ? 0.2f : 0f), J.V3(0f, 0f, 1.5707964f), CUIR_C);
+                at_piece(k, 0, J.c_cylindre(0.22f, 0.22f, 0.9f, 10, true), 5.5f, 0.22f + s * 0.42f, 9f + (s == 2 ? 0.2f : 0f), J.V3(0f, 0f, J.HALF_PI), CUIR_C);
             }
             at_obstacle(k, 5.5f, 9f, 0.6f, 1f);
             return;
@@ -1288,7 +1288,7 @@ public static class C_ville {
             at_piece(k, 5, J.PROFIL(14, 3, new float[][] { J.K(0f, 0.2f, 0.2f, 0.2f, 0f), J.K(0.25f, 0.55f, 0.55f, 0.55f, 0f), J.K(0.7f, 0.5f, 0.5f, 0.5f, 0f) }), -4f, 0.15f, 12f, J.V3(0f, 0f, 0f), FER);
             at_piece(k, 8, J.c_cylindre(0.47f, 0.47f, 0.02f, 14, true), -4f, 0.8f, 12f, J.V3(0f, 0f, 0f), J.RVB(0.3f, 1f, 0.35f));
             for (int s = 0; s < 6; s++) {
-                at_piece(k, 2, J.c_cylindre(0.05f, 0.06f, 0.8f, 6, true), -4f + J.cosf_(s * 1.05f) * 0.4f, 0.1f, 12f + J.sinf_(s * 1.05f) * 0.4f, J.V3(1.5707964f, s * 1.05f, 0f), BOIS_CHATEAU);
+                at_piece(k, 2, J.c_cylindre(0.05f, 0.06f, 0.8f, 6, true), -4f + J.cosf_(s * 1.05f) * 0.4f, 0.1f, 12f + J.sinf_(s * 1.05f) * 0.4f, J.V3(J.HALF_PI, s * 1.05f, 0f), BOIS_CHATEAU);
             }
             pos_chaudron = AT(k, -4f, 1.1f, 12f);
             at_obstacle(k, -4f, 12f, 0.7f, 1f);
@@ -1345,12 +1345,12 @@ public static class C_ville {
                 at_piece(k, 2, J.c_boite(J.V3(0.22f, 5f, 0.22f)), -2f + s * 1.1f, 2.4f, 14f, J.V3(0f, 0f, s * 0.22f), BOIS_CHATEAU);
             }
             at_boite(k, 2, -2f, 4.6f, 14f, J.V3(1.2f, 0.2f, 0.25f), BOIS_CHATEAU);
-            at_piece(k, 2, J.c_cylindre(0.75f, 0.75f, 0.12f, 18, true), -2f, 4.95f, 14f, J.V3(1.5707964f, 0f, 0f), BOIS_CHATEAU);
+            at_piece(k, 2, J.c_cylindre(0.75f, 0.75f, 0.12f, 18, true), -2f, 4.95f, 14f, J.V3(J.HALF_PI, 0f, 0f), BOIS_CHATEAU);
             at_boite(k, 5, -2f, 2.6f, 14f, J.V3(0.03f, 4.6f, 0.03f), J.RVB(0.5f, 0.45f, 0.35f));
             at_obstacle(k, -2f, 14f, 1.8f, 5f);
             at_boite(k, 2, 3f, 0.75f, 9f, J.V3(1.3f, 0.7f, 1.9f), J.RVB(0.38f, 0.27f, 0.17f));
             for (int r = 0; r < 4; r++) {
-                at_piece(k, 5, J.c_cylindre(0.28f, 0.28f, 0.1f, 12, true), 3f + ((r & 1) != 0 ? 0.7f : -0.7f), 0.3f, 9f + ((r & 2) != 0 ? 0.6f : -0.6f), J.V3(0f, 0f, 1.5707964f), FER);
+                at_piece(k, 5, J.c_cylindre(0.28f, 0.28f, 0.1f, 12, true), 3f + ((r & 1) != 0 ? 0.7f : -0.7f), 0.3f, 9f + ((r & 2) != 0 ? 0.6f : -0.6f), J.V3(0f, 0f, J.HALF_PI), FER);
             }
             for (int r = 0; r < 5; r++) {
                 at_piece(k, 1, J.c_roc(0.3f, 0.22f, 0.28f, (uint)(700 + r), 0.6f), 2.7f + r % 2 * 0.5f, 1.15f, 8.4f + r * 0.3f, J.V3(0f, r, 0f), r % 2 != 0 ? J.RVB(0.75f, 0.48f, 0.3f) : J.RVB(0.5f, 0.45f, 0.42f));
@@ -1399,7 +1399,7 @@ public static class C_ville {
                 pm(M, 0, J.c_ellipsoide(0.2f, 0.11f, 0.13f, 10), J.V3(x, 0.99f, -0.1f), J.V3(0f, f * 0.4f, 0f), J.RVB(0.7f, 0.48f, 0.22f));
                 break;
             case 2:
-                pm(M, 3, J.c_cylindre(0.12f, 0.12f, 0.9f, 10, true), J.V3(x, 1.02f, 0f), J.V3(1.5707964f, 0f, 0f), VOLETS[f % 5]);
+                pm(M, 3, J.c_cylindre(0.12f, 0.12f, 0.9f, 10, true), J.V3(x, 1.02f, 0f), J.V3(J.HALF_PI, 0f, 0f), VOLETS[f % 5]);
                 break;
             case 3:
                 pm(M, 0, J.c_ellipsoide(0.16f, 0.13f, 0.16f, 10), J.V3(x, 1.02f, -0.1f), J.V3(0f, 0f, 0f), J.RVB(0.4f, 0.58f, 0.25f));
@@ -1419,10 +1419,10 @@ public static class C_ville {
         float w = PLACE.w;
         pt(11, J.c_cylindre(3.2f, 3.4f, 0.8f, 8, true), CH(u, 0.2f, w), J.V3(0f, 0.3926991f, 0f), J.V3(1f, 1f, 1f), PIERRE_CAMELOT);
         for (int k = 0; k < 8; k++) {
-            float ang = 0.3926991f + k * 3.1415927f / 4f + 0.3926991f;
+            float ang = 0.3926991f + k * J.PI / 4f + 0.3926991f;
             float r = 3.3f * J.cosf_(0.3926991f);
             float lg = 6.6f * J.sinf_(0.3926991f);
-            pt(11, J.c_boite(J.V3(lg + 0.12f, 0.32f, 0.36f)), CH(u + J.cosf_(ang) * r, 0.75f, w + J.sinf_(ang) * r), J.V3(0f, -ang + 1.5707964f, 0f), J.V3(1f, 1f, 1f), PIERRE_CAMELOT);
+            pt(11, J.c_boite(J.V3(lg + 0.12f, 0.32f, 0.36f)), CH(u + J.cosf_(ang) * r, 0.75f, w + J.sinf_(ang) * r), J.V3(0f, -ang + J.HALF_PI, 0f), J.V3(1f, 1f, 1f), PIERRE_CAMELOT);
         }
         pt(11, J.c_cylindre(0.35f, 0.45f, 2.4f, 12, true), CH(u, 1.4f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), PIERRE_SOMBRE);
         pt(11, J.PROFIL(16, 3, new float[][] { J.K(0f, 0.25f, 0.25f, 0.25f, 0f), J.K(0.2f, 1f, 1f, 1f, 0f), J.K(0.32f, 1.05f, 1.05f, 1.05f, 0f) }), CH(u, 2.4f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f), PIERRE_CAMELOT);
@@ -1449,7 +1449,7 @@ public static class C_ville {
         float ew = r.w - r.hw - 0.9f;
         ch_boite(2, eu - 0.06f, ew - 1.6f, eu + 0.06f, ew, 3.6f, 3.72f, BOIS_CHATEAU);
         ch_boite(0, eu - 0.55f, ew - 1.25f, eu + 0.55f, ew - 1.2f, 2.55f, 3.5f, J.RVB(0.12f, 0.1f, 0.08f));
-        pt(6, J.c_ellipsoide(0.32f, 0.3f, 0.04f, 12), CH(eu, 3.02f, ew - 1.22f), J.V3(0f, 1.5707964f, 0f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
+        pt(6, J.c_ellipsoide(0.32f, 0.3f, 0.04f, 12), CH(eu, 3.02f, ew - 1.22f), J.V3(0f, J.HALF_PI, 0f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
         // Les tables de la terrasse.
         for (int k = 0; k < 2; k++) {
             float tu = r.u + (k != 0 ? 3.5f : -1f);
@@ -1480,12 +1480,12 @@ public static class C_ville {
         ch_fenetres(u0 + 3f, w0 - 0.05f, u1 - 1f, w0 - 0.05f, 5.2f, 3, 1.1f, 3.4f);
         ch_fenetres(u0 + 3f, w1 + 0.05f, u1 - 1f, w1 + 0.05f, 5.2f, 3, 1.1f, 3.4f);
         // La rosace du chevet.
-        pt(8, J.c_cylindre(1f, 1f, 0.06f, 16, true), CH(u1 + 0.04f, 6.5f, r.w), J.V3(0f, 0f, 1.5707964f), J.V3(1f, 1f, 1f), J.RVB(0.9f, 0.6f, 0.25f));
-        pt(6, J.c_cylindre(1.12f, 1.12f, 0.04f, 16, true), CH(u1 + 0.02f, 6.5f, r.w), J.V3(0f, 0f, 1.5707964f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
+        pt(8, J.c_cylindre(1f, 1f, 0.06f, 16, true), CH(u1 + 0.04f, 6.5f, r.w), J.V3(0f, 0f, J.HALF_PI), J.V3(1f, 1f, 1f), J.RVB(0.9f, 0.6f, 0.25f));
+        pt(6, J.c_cylindre(1.12f, 1.12f, 0.04f, 16, true), CH(u1 + 0.02f, 6.5f, r.w), J.V3(0f, 0f, J.HALF_PI), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
         // Le portail et ses marches.
         float pu = r.u + 3f;
         ch_boite(7, pu - 1.3f, w0 - 0.08f, pu + 1.3f, w0 - 0.02f, 0f, 3.6f, J.RVB(1f, 1f, 1f));
-        pt(7, J.c_cylindre(1.3f, 1.3f, 0.06f, 14, true), CH(pu, 3.6f, w0 - 0.05f), J.V3(1.5707964f, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
+        pt(7, J.c_cylindre(1.3f, 1.3f, 0.06f, 14, true), CH(pu, 3.6f, w0 - 0.05f), J.V3(J.HALF_PI, 0f, 0f), J.V3(1f, 1f, 1f), J.RVB(1f, 1f, 1f));
         ch_boite(2, pu - 1.1f, w0 - 0.14f, pu + 1.1f, w0 - 0.08f, 0f, 3.3f, BOIS_CHATEAU);
         ch_boite(11, pu - 1.9f, w0 - 0.5f, pu + 1.9f, w0 - 0.1f, 0f, 5.4f, PIERRE_SOMBRE);
         ch_boite(7, pu - 1.3f, w0 - 0.55f, pu + 1.3f, w0 - 0.49f, 0f, 3.6f, J.RVB(1f, 1f, 1f));
@@ -1706,11 +1706,11 @@ public static class C_ville {
             J.dessiner(m_eau_bassin, mt_eau_f, J.m4_trs(CH(u, 0.79f, w), J.V3(0f, 0.3926991f, 0f), J.V3(1f, 1f, 1f)), blanc);
             J.dessiner(m_eau_vasque, mt_eau_f, J.m4_trs(CH(u, 2.73f, w), J.V3(0f, 0f, 0f), J.V3(1f, 1f, 1f)), blanc);
             for (int k = 0; k < 6; k++) {
-                float ang = k * 6.2831855f / 6f + 0.3f;
+                float ang = k * J.TAU / 6f + 0.3f;
                 filet(CH(u, 3.3f, w), J.V3(J.cosf_(ang), 0f, J.sinf_(ang)), 0.55f, 1.6f, 2.74f, t, k);
             }
             for (int k = 0; k < 8; k++) {
-                float ang = k * 6.2831855f / 8f;
+                float ang = k * J.TAU / 8f;
                 filet(CH(u + J.cosf_(ang) * 1.04f, 2.72f, w + J.sinf_(ang) * 1.04f), J.V3(J.cosf_(ang), 0f, J.sinf_(ang)), 0.7f, 0.15f, 0.8f, t, 10 + k);
             }
         }
@@ -1860,7 +1860,7 @@ public static class C_ville {
     public static v3 ville_atelier(int metier, ref float rot) {
         int k = atelier_de(metier);
         int cote = ATELIERS[k].cote;
-        rot = cote > 0 ? 0f : 3.1415927f;
+        rot = cote > 0 ? 0f : J.PI;
         return ville_point(at_u(k, ville_atelier_POS[k, 0]), at_w(k, ville_atelier_POS[k, 1]));
     }
 
@@ -1884,7 +1884,7 @@ public static class C_ville {
             rot = J.atan2f_(sens * I.zw, -sens * I.zu);
             return J.V3(x, I.y0, z);
         }
-        rot = 3.1415927f;
+        rot = J.PI;
         return ville_point(AUBERGE.u, AUBERGE.w - AUBERGE.hw - 1.5f);
     }
 

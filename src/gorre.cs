@@ -38,14 +38,14 @@ public static class C_gorre
     static void rocher(float x,float z,float r,float h,v3 c)
     {
         pt(1,J.c_roc(r,h,r*rre(0.75f,1.1f),J.hasard_u32(ref rng_g),0.55f),
-           P(x,z,h*0.3f),J.V3(rr()*0.3f,rr()*6.2831855f,rr()*0.3f),c);
+           P(x,z,h*0.3f),J.V3(rr()*0.3f,rr()*J.TAU,rr()*0.3f),c);
         J.obstacle(x,z,r*0.85f,h*1.3f,C_monde.hauteur(x,z));
     }
 
     // arbre mort : tronc nu et branches longues
     static void arbre_mort(float x,float z,float e)
     {
-        float rot=rr()*6.2831855f;
+        float rot=rr()*J.TAU;
         v3 bois=J.RVB(0.27f,0.25f,0.23f);
         C_monde.decor_poser(2,J.PROFIL(8,3,J.K(0,0.32f,0.32f,0.32f),J.K(0.5f,0.2f,0.2f,0.2f),J.K(3.6f,0.12f,0.12f,0.12f),J.K(4.4f,0.03f,0.03f,0.03f)),
             J.m4_trs(P(x,z,-0.1f),J.V3(0.05f,rot,0.04f),J.V3(e,e,e)),bois);
@@ -62,12 +62,12 @@ public static class C_gorre
     {
         for(int k=0;k<6;k++)
         {
-            float a=k*6.2831855f/6;
+            float a=k*J.TAU/6;
             pt(2,J.c_cylindre(0.08f,0.1f,1,6,true),P(x+J.cosf_(a)*0.3f,z+J.sinf_(a)*0.3f,0.18f),J.V3(0,-a,1.1f),J.RVB(0.3f,0.2f,0.12f));
         }
         for(int k=0;k<9;k++)
         {
-            float a=k*6.2831855f/9;
+            float a=k*J.TAU/9;
             pt(1,J.c_roc(0.18f,0.12f,0.15f,(uint)(2900+k),0.5f),P(x+J.cosf_(a)*0.75f,z+J.sinf_(a)*0.75f,0.05f),J.V3(0,a,0),GRANIT);
         }
         if(nb_feux<MAX_FEUX_G)feux[nb_feux++]=P(x,z,0.15f);
@@ -79,7 +79,7 @@ public static class C_gorre
         pt(5,J.c_cylindre(0.45f,0.3f,0.35f,12,true),P(x,z,1.05f),J.V3(0,0,0),J.RVB(0.3f,0.3f,0.32f));
         for(int k=0;k<3;k++)
         {
-            float a=k*6.2831855f/3;
+            float a=k*J.TAU/3;
             pt(5,J.c_cylindre(0.03f,0.03f,1,5,true),P(x+J.cosf_(a)*0.25f,z+J.sinf_(a)*0.25f,0.45f),J.V3(J.cosf_(a)*0.25f,0,-J.sinf_(a)*0.25f),J.RVB(0.25f,0.25f,0.27f));
         }
         if(nb_feux<MAX_FEUX_G)feux[nb_feux++]=P(x,z,1.2f);
@@ -90,7 +90,7 @@ public static class C_gorre
     static void tente(float x,float z,v3 toile,float e)
     {
         C_monde.decor_poser(3,J.PROFIL(7,4,J.K(0,1.6f,1.6f,1.6f),J.K(0.9f,1.15f,1.15f,1.15f),J.K(1.9f,0.5f,0.5f,0.5f),J.K(2.4f,0.06f,0.06f,0.06f)),
-            J.m4_trs(P(x,z,-0.05f),J.V3(0,rr()*6.2831855f,0),J.V3(e,e,e)),toile);
+            J.m4_trs(P(x,z,-0.05f),J.V3(0,rr()*J.TAU,0),J.V3(e,e,e)),toile);
         pt(2,J.c_cylindre(0.04f,0.05f,1,6,true),P(x,z,2.6f*e),J.V3(0,0,0.15f),BOIS);
         J.obstacle(x,z,1.6f*e,2.5f*e,C_monde.hauteur(x,z));
     }
@@ -98,10 +98,10 @@ public static class C_gorre
     // pavillon d'apparat à huit bandes autour d'un mât
     static void pavillon(float x,float z,v3 a,v3 b,float e)
     {
-        float mg=C_monde.hauteur(x,z),rot=rr()*6.2831855f;
+        float mg=C_monde.hauteur(x,z),rot=rr()*J.TAU;
         for(int k=0;k<8;k++)   // huit bandes autour du mât : la géométrie du pavillon
         {
-            float an=rot+k*6.2831855f/8;
+            float an=rot+k*J.TAU/8;
             pt(3,J.c_boite(J.V3(1.32f*e,2.4f*e,0.04f)),
                J.V3(x+J.sinf_(an)*2.85f*e,mg+1.15f*e,z+J.cosf_(an)*2.85f*e),J.V3(0,an,0),(k&1)!=0?a:b);
         }
@@ -115,7 +115,7 @@ public static class C_gorre
     static void banniere(float x,float z,float h,v3 fond,v3 motif)
     {
         pt(2,J.c_cylindre(0.05f,0.07f,h,6,true),P(x,z,h/2),J.V3(0,0,0),BOIS_SOMBRE);
-        float mg=C_monde.hauteur(x,z),rot=rr()*6.2831855f;
+        float mg=C_monde.hauteur(x,z),rot=rr()*J.TAU;
         // le motif épousé contre l'étoffe, en aplat par-dessus
         UnityEngine.Matrix4x4 o=J.m4_trs(P(x,z,h-0.9f),J.V3(0,rot,0),J.V3(1,1,1));
         C_monde.decor_poser(3,J.c_boite(J.V3(1.1f,1.5f,0.04f)),J.m4_mul(o,J.m4_translation(J.V3(0.6f,0,0))),fond);
@@ -137,7 +137,7 @@ public static class C_gorre
 
     static void caisse(float x,float z,float t)
     {
-        pt(2,J.c_boite(J.V3(t,t*0.85f,t)),P(x,z,t*0.42f),J.V3(0,rr()*6.2831855f,0),J.RVB(0.5f,0.36f,0.22f));
+        pt(2,J.c_boite(J.V3(t,t*0.85f,t)),P(x,z,t*0.42f),J.V3(0,rr()*J.TAU,0),J.RVB(0.5f,0.36f,0.22f));
         J.obstacle(x,z,t*0.6f,t*0.85f,C_monde.hauteur(x,z));
     }
 
@@ -186,7 +186,7 @@ public static class C_gorre
         for(int q=-1;q<=1;q+=2)
         {
             C_monde.decor_poser(2,J.c_boite(J.V3(0.08f,0.5f,2.6f)),J.m4_mul(ma,J.m4_translation(J.V3(0.72f*q,1.25f,0))),BOIS_SOMBRE);
-            C_monde.decor_poser(2,J.c_cylindre(0.62f,0.62f,0.1f,12,true),J.m4_mul(ma,J.m4_trs(J.V3(0.86f*q,0.62f,0.2f),J.V3(0,0,1.5707964f),J.V3(1,1,1))),BOIS_SOMBRE);
+            C_monde.decor_poser(2,J.c_cylindre(0.62f,0.62f,0.1f,12,true),J.m4_mul(ma,J.m4_trs(J.V3(0.86f*q,0.62f,0.2f),J.V3(0,0,J.HALF_PI),J.V3(1,1,1))),BOIS_SOMBRE);
             C_monde.decor_poser(2,J.c_boite(J.V3(0.08f,0.08f,2.4f)),J.m4_mul(ma,J.m4_trs(J.V3(0.45f*q,0.55f,2.3f),J.V3(0.35f,0,0),J.V3(1,1,1))),BOIS);
         }
         J.obstacle(x,z,1.5f,1.6f,mg);
@@ -267,7 +267,7 @@ public static class C_gorre
         // gravats, tentes et feux des mineurs
         for(int k=0;k<6;k++)
         {
-            float a=rr()*6.2831855f,d=rre(8,16);
+            float a=rr()*J.TAU,d=rre(8,16);
             rocher(tx+J.cosf_(a)*d,tz+J.sinf_(a)*d,rre(0.8f,1.4f),rre(0.6f,1),J.RVB(0.6f,0.62f,0.68f));
         }
         tente(tx-6,tz-8,J.RVB(0.45f,0.42f,0.38f),1);
@@ -282,19 +282,19 @@ public static class C_gorre
         float cx=-230,cz=-2330;
         for(int k=0;k<5;k++)
         {
-            float a=k*6.2831855f/5+0.3f;
+            float a=k*J.TAU/5+0.3f;
             float x=cx+J.cosf_(a)*9,z=cz+J.sinf_(a)*9,mg=C_monde.hauteur(x,z);
             // gibet : deux montants, la traverse, la corde et le pendu
             for(int s=-1;s<=1;s+=2)
                 pt(2,J.c_boite(J.V3(0.25f,4.4f,0.25f)),J.V3(x+J.sinf_(a)*1.3f*s,mg+2.1f,z-J.cosf_(a)*1.3f*s),J.V3(0,a,0),BOIS_GRIS);
-            pt(2,J.c_boite(J.V3(0.25f,0.25f,3.2f)),J.V3(x,mg+4.2f,z),J.V3(0,a+1.5707964f,0),BOIS_GRIS);
+            pt(2,J.c_boite(J.V3(0.25f,0.25f,3.2f)),J.V3(x,mg+4.2f,z),J.V3(0,a+J.HALF_PI,0),BOIS_GRIS);
             pt(0,J.c_cylindre(0.02f,0.02f,1.4f,4,true),J.V3(x,mg+3.4f,z),J.V3(0,0,0),J.RVB(0.55f,0.48f,0.34f));
             pt(5,J.c_cylindre(0.35f,0.35f,1.2f,8,false),J.V3(x,mg+2.3f,z),J.V3(0,0,0),J.RVB(0.28f,0.27f,0.27f));
             J.obstacle(x,z,1.4f,4.4f,mg);
         }
         for(int k=0;k<10;k++)
         {
-            float a=rr()*6.2831855f,r=rre(14,30);
+            float a=rr()*J.TAU,r=rre(14,30);
             arbre_mort(cx+J.cosf_(a)*r,cz+J.sinf_(a)*r,rre(0.9f,1.3f));
         }
         feu(cx+2,cz+3);
@@ -305,7 +305,7 @@ public static class C_gorre
         float cx=90,cz=-2385;
         for(int k=0;k<28;k++)   // muret circulaire, ouvert sur deux segments
         {
-            float a0=k*6.2831855f/28,a1=(k+1)*6.2831855f/28;
+            float a0=k*J.TAU/28,a1=(k+1)*J.TAU/28;
             if(k==3||k==4)continue;
             float x0=cx+J.cosf_(a0)*26,z0=cz+J.sinf_(a0)*26,x1=cx+J.cosf_(a1)*26,z1=cz+J.sinf_(a1)*26;
             float dx=x1-x0,dz=z1-z0,long_=J.sqrtf_(dx*dx+dz*dz),rot=J.atan2f_(dx,dz);
@@ -368,7 +368,7 @@ public static class C_gorre
         // sur la rive nord
         float gz=z+RIV_DEMI_G+6,gmg=C_monde.hauteur(x,gz);
         pt(6,J.c_boite(J.V3(5,0.4f,0.55f)),J.V3(x,gmg+0.15f,gz),J.V3(0,0,0),J.RVB(1,1,1));
-        pt(2,J.c_cylindre(0.2f,0.2f,2.8f,8,true),J.V3(x+1.6f,gmg+0.2f,gz+1.7f),J.V3(1.5707964f,0,0),J.RVB(0.3f,0.16f,0.1f));
+        pt(2,J.c_cylindre(0.2f,0.2f,2.8f,8,true),J.V3(x+1.6f,gmg+0.2f,gz+1.7f),J.V3(J.HALF_PI,0,0),J.RVB(0.3f,0.16f,0.1f));
         pt(6,J.c_ellipsoide(0.4f,0.35f,0.4f,10),J.V3(x+1.6f,gmg+0.25f,gz+3.3f),J.V3(0,0,0),J.RVB(1,1,1));
         for(int s=-1;s<=1;s+=2)   // deux socles et leurs pierres sur la rive sud
         {
@@ -430,7 +430,7 @@ public static class C_gorre
         palissade(cx,cz,36,3.4415927f,9.124778f,3.8f);
         for(int k=0;k<6;k++)
         {
-            float a=k*6.2831855f/6+0.5f;
+            float a=k*J.TAU/6+0.5f;
             pavillon(cx+J.cosf_(a)*20,cz+J.sinf_(a)*20,SABLE_,GUEULES,rre(0.85f,1));
         }
         banniere(cx-34,cz+6,6,SABLE_,GUEULES);banniere(cx-34,cz-6,6,SABLE_,GUEULES);
@@ -456,7 +456,7 @@ public static class C_gorre
         pt(4,J.c_cylindre(7.8f,7.8f,1.2f,22,true),J.V3(x,mg+29.6f,z),J.V3(0,0,0),pierre);
         for(int k=0;k<14;k++)
         {
-            float a=k*6.2831855f/14;
+            float a=k*J.TAU/14;
             pt(4,J.c_boite(J.V3(1.1f,1.4f,0.7f)),J.V3(x+J.cosf_(a)*7.4f,mg+30.7f,z+J.sinf_(a)*7.4f),J.V3(0,-a,0),pierre);
         }
         pt(14,J.PROFIL(22,2,J.K(0,8.2f,8.2f,8.2f),J.K(11,0.1f,0.1f,0.1f)),J.V3(x,mg+31.2f,z),J.V3(0,0,0),J.RVB(0.32f,0.16f,0.42f));
@@ -475,7 +475,7 @@ public static class C_gorre
         lueur(J.V3(x+J.sinf_(rot)*9,mg+3,z+J.cosf_(rot)*9),J.RVB(0.7f,0.3f,1),14,1.8f);
         for(int k=0;k<8;k++)
         {
-            float a=rr()*6.2831855f,d=rre(18,30);
+            float a=rr()*J.TAU,d=rre(18,30);
             rocher(x+J.cosf_(a)*d,z+J.sinf_(a)*d,rre(1,2.2f),rre(1,2),SOMBRE);
         }
     }
@@ -530,18 +530,18 @@ public static class C_gorre
     {
         barque(x,z,y,rot,l,coque);
         pt(2,J.c_cylindre(0.14f,0.18f,l*0.6f,8,true),J.V3(x,y+l*0.33f,z),J.V3(0,0,0),BOIS_SOMBRE);
-        pt(3,J.c_boite(J.V3(l*0.32f,l*0.3f,0.05f)),J.V3(x,y+l*0.42f,z),J.V3(0,rot+1.5707964f,0),voile);
+        pt(3,J.c_boite(J.V3(l*0.32f,l*0.3f,0.05f)),J.V3(x,y+l*0.42f,z),J.V3(0,rot+J.HALF_PI,0),voile);
         if(croix.x+croix.y+croix.z>0)
         {
-            pt(0,J.c_boite(J.V3(l*0.06f,l*0.22f,0.06f)),J.V3(x,y+l*0.42f,z),J.V3(0,rot+1.5707964f,0),croix);
-            pt(0,J.c_boite(J.V3(l*0.2f,l*0.05f,0.06f)),J.V3(x,y+l*0.46f,z),J.V3(0,rot+1.5707964f,0),croix);
+            pt(0,J.c_boite(J.V3(l*0.06f,l*0.22f,0.06f)),J.V3(x,y+l*0.42f,z),J.V3(0,rot+J.HALF_PI,0),croix);
+            pt(0,J.c_boite(J.V3(l*0.2f,l*0.05f,0.06f)),J.V3(x,y+l*0.46f,z),J.V3(0,rot+J.HALF_PI,0),croix);
         }
     }
 
     static void menhir(float x,float z,float h,v3 c)
     {
         pt(1,J.c_roc(rre(0.7f,1),h,rre(0.5f,0.8f),J.hasard_u32(ref rng_g),0.35f),P(x,z,h*0.42f),
-           J.V3(rre(-0.05f,0.05f),rr()*6.2831855f,rre(-0.05f,0.05f)),c);
+           J.V3(rre(-0.05f,0.05f),rr()*J.TAU,rre(-0.05f,0.05f)),c);
         J.obstacle(x,z,0.8f,h,C_monde.hauteur(x,z));
     }
 
@@ -554,17 +554,17 @@ public static class C_gorre
            J.V3(x,mg-0.1f,z),J.V3(0.04f,0,0.03f),ecorce);
         for(int k=0;k<5;k++)
         {
-            float a=k*6.2831855f/5+0.4f;
+            float a=k*J.TAU/5+0.4f;
             pt(2,J.c_cylindre(0.08f,0.2f,3.2f,7,true),J.V3(x+J.cosf_(a)*1.2f,mg+4.6f,z+J.sinf_(a)*1.2f),J.V3(0,-a,0.95f),ecorce);
         }
         for(int k=0;k<7;k++)   // le feuillage
         {
-            float a=k*6.2831855f/7,d=k==0?0:2.6f;
+            float a=k*J.TAU/7,d=k==0?0:2.6f;
             pt(0,J.c_ellipsoide(2.6f,1.8f,2.6f,12),J.V3(x+J.cosf_(a)*d,mg+6+k%2*0.6f,z+J.sinf_(a)*d),J.V3(0,a,0),J.RVB(0.32f,0.5f,0.2f));
         }
         for(int k=0;k<28;k++)  // les pommes
         {
-            float a=rr()*6.2831855f,d=rre(1.5f,4.4f);
+            float a=rr()*J.TAU,d=rre(1.5f,4.4f);
             pt(0,J.c_ellipsoide(0.12f,0.12f,0.12f,6),J.V3(x+J.cosf_(a)*d,mg+rre(4.6f,7.2f),z+J.sinf_(a)*d),J.V3(0,0,0),J.RVB(0.75f,0.12f,0.08f));
         }
         J.obstacle(x,z,0.9f,6,mg);
@@ -581,7 +581,7 @@ public static class C_gorre
             float a=2.4f+k*0.7f;
             float bx=x+J.cosf_(a)*7,bz=z+J.sinf_(a)*7,bmg=C_monde.hauteur(bx,bz);
             pt(11,J.c_boite(J.V3(1.1f,0.6f,1)),J.V3(bx,bmg+0.25f,bz),J.V3(0,-a,0),PIERRE_GORRE);
-            pt(11,J.c_boite(J.V3(1.1f,1.4f,0.25f)),J.V3(bx+J.cosf_(a)*0.45f,bmg+0.9f,bz+J.sinf_(a)*0.45f),J.V3(0,-a+1.5707964f,0),PIERRE_GORRE);
+            pt(11,J.c_boite(J.V3(1.1f,1.4f,0.25f)),J.V3(bx+J.cosf_(a)*0.45f,bmg+0.9f,bz+J.sinf_(a)*0.45f),J.V3(0,-a+J.HALF_PI,0),PIERRE_GORRE);
             J.obstacle(bx,bz,0.7f,1,bmg);
         }
         lueur(J.V3(x,mg+2,z),J.RVB(0.75f,0.45f,1),9,0.9f);
@@ -609,7 +609,7 @@ public static class C_gorre
         float ox=C_monde.cote_x(cz);
         for(int s=-1;s<=1;s+=2)for(float zz=cz+s*9,x=cx+R+4;x<ox+22;x+=4)
             pt(11,J.c_boite(J.V3(4.05f,3.2f,3.4f)),J.V3(x,-1.8999999f,zz),J.V3(0,0,0),PIERRE_GORRE);
-        bateau(ox+12,cz,-0.5f,1.5707964f,14,J.RVB(0.36f,0.24f,0.15f),J.RVB(0.88f,0.84f,0.74f),GUEULES);
+        bateau(ox+12,cz,-0.5f,J.HALF_PI,14,J.RVB(0.36f,0.24f,0.15f),J.RVB(0.88f,0.84f,0.74f),GUEULES);
         barque(ox+4,cz+16,-0.65f,0.3f,6,J.RVB(0.4f,0.28f,0.18f));
         barque(ox+8,cz-17,-0.65f,-0.2f,6,J.RVB(0.4f,0.28f,0.18f));
         for(int k=0;k<6;k++)caisse(cx+R+6+k*2.5f,cz+(k%2==0?6:-6),rre(0.8f,1.1f));
@@ -620,12 +620,12 @@ public static class C_gorre
         float cx=-540,cz=-3150;
         for(int k=0;k<7;k++)
         {
-            float a=k*6.2831855f/7+rr()*0.3f,d=rre(12,26);
+            float a=k*J.TAU/7+rr()*0.3f,d=rre(12,26);
             menhir(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,rre(2,3.6f),GRANIT);
         }
         for(int k=0;k<8;k++)
         {
-            float a=rr()*6.2831855f,d=rre(30,60);
+            float a=rr()*J.TAU,d=rre(30,60);
             arbre_mort(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,rre(0.9f,1.3f));
         }
     }
@@ -655,7 +655,7 @@ public static class C_gorre
         float cx=-60,cz=-3280,mg=C_monde.hauteur(cx,cz);
         for(int k=0;k<13;k++)
         {
-            float a=k*6.2831855f/13;
+            float a=k*J.TAU/13;
             menhir(cx+J.cosf_(a)*16,cz+J.sinf_(a)*16,rre(3.6f,4.8f),J.RVB(0.55f,0.55f,0.54f));
         }
         // la table de pierre au centre
@@ -735,18 +735,18 @@ public static class C_gorre
         // ossements épars
         for(int k=0;k<14;k++)
         {
-            float a=rr()*6.2831855f,d=rre(4,30);
+            float a=rr()*J.TAU,d=rre(4,30);
             pt(0,J.c_cylindre(0.06f,0.05f,rre(0.6f,1.1f),5,true),P(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,0.05f),
-               J.V3(1.5707964f,rr()*6.2831855f,0),J.RVB(0.85f,0.82f,0.74f));
+               J.V3(J.HALF_PI,rr()*J.TAU,0),J.RVB(0.85f,0.82f,0.74f));
         }
         for(int k=0;k<4;k++)
         {
-            float a=rr()*6.2831855f,d=rre(6,30);
-            pt(0,J.c_ellipsoide(0.16f,0.18f,0.2f,8),P(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,0.1f),J.V3(0,rr()*6.2831855f,0),J.RVB(0.85f,0.82f,0.74f));
+            float a=rr()*J.TAU,d=rre(6,30);
+            pt(0,J.c_ellipsoide(0.16f,0.18f,0.2f,8),P(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,0.1f),J.V3(0,rr()*J.TAU,0),J.RVB(0.85f,0.82f,0.74f));
         }
         for(int k=0;k<10;k++)
         {
-            float a=rr()*6.2831855f,d=rre(10,40);
+            float a=rr()*J.TAU,d=rre(10,40);
             arbre_mort(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,rre(1,1.4f));
         }
     }
@@ -768,12 +768,12 @@ public static class C_gorre
         bateau(x,z,-0.6f,1.7207963f,24,J.RVB(0.5f,0.42f,0.3f),J.RVB(0.94f,0.92f,0.86f),GUEULES);
         // la passerelle depuis la rive
         for(float k=0;k<16;k++)
-            pt(2,J.c_boite(J.V3(1.4f,0.08f,0.9f)),J.V3(448+k,J.maxf(C_monde.hauteur(448+k,z),-1.2f)+0.3f,z),J.V3(0,1.5707964f,0),BOIS_GRIS);
+            pt(2,J.c_boite(J.V3(1.4f,0.08f,0.9f)),J.V3(448+k,J.maxf(C_monde.hauteur(448+k,z),-1.2f)+0.3f,z),J.V3(0,J.HALF_PI,0),BOIS_GRIS);
         pt(6,J.c_boite(J.V3(1.2f,0.9f,2)),J.V3(x,2.2f,z+2),J.V3(0,0.15f,0),J.RVB(1,1,1));
         lueur(J.V3(x,3.8f,z),J.RVB(1,0.85f,0.5f),18,1.6f);
         for(int k=0;k<6;k++)
         {
-            float a=rr()*6.2831855f,d=rre(8,22);
+            float a=rr()*J.TAU,d=rre(8,22);
             arbre_mort(420+J.cosf_(a)*d,z+J.sinf_(a)*d,rre(0.8f,1.2f));
         }
     }
@@ -812,7 +812,7 @@ public static class C_gorre
         float cx=-260,cz=-4260,mg=C_monde.hauteur(cx,cz);
         for(int k=0;k<9;k++)
         {
-            float a=k*6.2831855f/9;
+            float a=k*J.TAU/9;
             menhir(cx+J.cosf_(a)*11,cz+J.sinf_(a)*11,rre(2.6f,3.4f),J.RVB(0.5f,0.48f,0.46f));
         }
         // la lance plantée : hampe, fer, et le filet rouge qui en coule
@@ -856,7 +856,7 @@ public static class C_gorre
         palissade(cx,cz,38,3.4415927f,9.124778f,3.8f);
         for(int k=0;k<7;k++)
         {
-            float a=k*6.2831855f/7+0.4f;
+            float a=k*J.TAU/7+0.4f;
             pavillon(cx+J.cosf_(a)*21,cz+J.sinf_(a)*21,AZUR,OR_G,rre(0.85f,1.05f));
         }
         pavillon(cx+6,cz-2,OR_G,AZUR,1.25f);
@@ -950,7 +950,7 @@ public static class C_gorre
             float x=cx+i*3.5f,z=cz+12+j*4;
             float mgc=C_monde.hauteur(x,z);
             pt(1,J.c_boite(J.V3(0.2f,1.2f,0.7f)),J.V3(x,mgc+0.5f,z),J.V3(0,0,rre(-0.1f,0.1f)),J.lerp3(pierre,GRANIT,rr()));
-            pt(1,J.c_boite(J.V3(0.2f,0.18f,0.6f)),J.V3(x,mgc+0.95f,z),J.V3(1.5707964f,0,0),J.lerp3(pierre,GRANIT,rr()));
+            pt(1,J.c_boite(J.V3(0.2f,0.18f,0.6f)),J.V3(x,mgc+0.95f,z),J.V3(J.HALF_PI,0,0),J.lerp3(pierre,GRANIT,rr()));
             J.obstacle(x,z,0.4f,1.2f,mgc);
         }
         // les maisons du vieux bourg (toiture à deux eaux) qui serrent l'abbaye
@@ -960,7 +960,7 @@ public static class C_gorre
         for(int k=0;k<5;k++)
         {
             float x=cx-26+k*2.4f,z=cz-12;
-            pt(2,J.c_cylindre(0.18f,0.2f,rre(2.5f,4.5f),6,true),P(x,z,0.3f),J.V3(1.2707963f,rr()*6.2831855f,0),vitrail);
+            pt(2,J.c_cylindre(0.18f,0.2f,rre(2.5f,4.5f),6,true),P(x,z,0.3f),J.V3(1.2707963f,rr()*J.TAU,0),vitrail);
         }
     }
 
@@ -999,7 +999,7 @@ public static class C_gorre
         int q;
         for(q=0;q<6;q++)
             pt(2,J.c_cylindre(0.14f,0.16f,rre(3,6),6,true),
-               P(cx+rre(-3,4),cz+rre(-3,3),0.4f),J.V3(rre(0.6f,1.4f),rr()*6.2831855f,rre(-0.3f,0.3f)),J.RVB(0.12f,0.1f,0.09f));
+               P(cx+rre(-3,4),cz+rre(-3,3),0.4f),J.V3(rre(0.6f,1.4f),rr()*J.TAU,rre(-0.3f,0.3f)),J.RVB(0.12f,0.1f,0.09f));
         // l'appentis écroulé
         float rx=cx+16,rz=cz-10,rmg=C_monde.hauteur(rx,rz);
         for(int s=-1;s<=1;s+=2)
@@ -1019,7 +1019,7 @@ public static class C_gorre
         J.obstacle(cx+8,cz+10,1.5f,1.2f,C_monde.hauteur(cx+8,cz+10));
         for(int k=0;k<4;k++)
         {
-            float a=rr()*6.2831855f,d=rre(18,30);
+            float a=rr()*J.TAU,d=rre(18,30);
             arbre_mort(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,rre(0.9f,1.2f));
         }
     }
@@ -1068,7 +1068,7 @@ public static class C_gorre
         for(int k=0;k<4;k++)
         {
             float x=gx-rre(4,14),z=oz+rre(-40,40);
-            pt(2,J.c_ellipsoide(1.2f,0.7f,3,12),J.V3(x,C_monde.hauteur(x,z)+0.1f,z),J.V3(rre(0.6f,1.2f),rr()*6.2831855f,0.3f),BOIS_SOMBRE);
+            pt(2,J.c_ellipsoide(1.2f,0.7f,3,12),J.V3(x,C_monde.hauteur(x,z)+0.1f,z),J.V3(rre(0.6f,1.2f),rr()*J.TAU,0.3f),BOIS_SOMBRE);
             J.obstacle(x,z,1.6f,1,C_monde.hauteur(x,z));
         }
         for(int k=0;k<18;k++)      // les pieux noirs
@@ -1080,7 +1080,7 @@ public static class C_gorre
         for(int k=0;k<10;k++)      // bois flottés
         {
             float x=gx-rre(2,20),z=oz+rre(-45,45);
-            pt(2,J.c_cylindre(0.12f,0.15f,rre(1.5f,3.5f),6,true),P(x,z,0.12f),J.V3(1.5707964f,rr()*6.2831855f,0),BOIS_GRIS);
+            pt(2,J.c_cylindre(0.12f,0.15f,rre(1.5f,3.5f),6,true),P(x,z,0.12f),J.V3(J.HALF_PI,rr()*J.TAU,0),BOIS_GRIS);
         }
     }
 
@@ -1105,7 +1105,7 @@ public static class C_gorre
         float ox=C_monde.cote7_x(cz);
         for(int s=-1;s<=1;s+=2)for(float zz=cz+s*9,x=cx+44+4;x<ox+22;x+=4)
             pt(11,J.c_boite(J.V3(4.05f,3.2f,3.4f)),J.V3(x,-1.8999999f,zz),J.V3(0,0,0),PIERRE_GORRE);
-        bateau(ox+12,cz,-0.5f,1.5707964f,16,J.RVB(0.36f,0.24f,0.15f),GUEULES,OR_G);
+        bateau(ox+12,cz,-0.5f,J.HALF_PI,16,J.RVB(0.36f,0.24f,0.15f),GUEULES,OR_G);
         bateau(ox+30,cz+22,-0.5f,1.8707964f,18,J.RVB(0.32f,0.22f,0.14f),GUEULES,OR_G);
         barque(ox+4,cz+16,-0.65f,0.3f,6,J.RVB(0.4f,0.28f,0.18f));
         for(int k=0;k<6;k++)caisse(cx+44+6+k*2.5f,cz+(k%2==0?6:-6),rre(0.8f,1.1f));
@@ -1116,22 +1116,22 @@ public static class C_gorre
         float cx=420,cz=-5080;
         for(int k=0;k<10;k++)
         {
-            float a=rr()*6.2831855f,d=rre(10,40);
+            float a=rr()*J.TAU,d=rre(10,40);
             rocher(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,rre(1.2f,2.6f),rre(1,2.4f),CRAIE);
         }
         // bois épars sur le chemin
         for(int k=0;k<10;k++)
         {
-            float a=rr()*6.2831855f,d=rre(3,16);
+            float a=rr()*J.TAU,d=rre(3,16);
             pt(0,J.c_cylindre(0.05f,0.04f,rre(0.5f,1),5,true),P(cx+20+J.cosf_(a)*d,cz-10+J.sinf_(a)*d,0.05f),
-               J.V3(1.5707964f,rr()*6.2831855f,0),J.RVB(0.85f,0.82f,0.74f));
+               J.V3(J.HALF_PI,rr()*J.TAU,0),J.RVB(0.85f,0.82f,0.74f));
         }
         // le phare : tour, lanterne et sa flamme
         float lx=cx+30,lz=cz+70,lmg=C_monde.hauteur(lx,lz);
         pt(11,J.c_cylindre(4.4f,5,18,8,true),J.V3(lx,lmg+8.5f,lz),J.V3(0,0.3926991f,0),CRAIE);
         pt(11,J.c_cylindre(3.2f,3.6f,3,8,true),J.V3(lx,lmg+19,lz),J.V3(0,0.3926991f,0),CRAIE);
         for(int k=0;k<4;k++)
-            pt(7,J.c_boite(J.V3(0.9f,1.8f,0.05f)),J.V3(lx+J.sinf_(k*3.1415927f/2)*4.6f,lmg+6+k*3,lz+J.cosf_(k*3.1415927f/2)*4.6f),J.V3(0,k*3.1415927f/2,0),J.RVB(1,1,1));
+            pt(7,J.c_boite(J.V3(0.9f,1.8f,0.05f)),J.V3(lx+J.sinf_(k*J.PI/2)*4.6f,lmg+6+k*3,lz+J.cosf_(k*J.PI/2)*4.6f),J.V3(0,k*J.PI/2,0),J.RVB(1,1,1));
         if(nb_feux<MAX_FEUX_G)feux[nb_feux++]=J.V3(lx,lmg+20.6f,lz);
         lueur(J.V3(lx,lmg+21,lz),J.RVB(1,0.6f,0.25f),26,2);
         J.obstacle(lx,lz,5,18,lmg);
@@ -1176,7 +1176,7 @@ public static class C_gorre
         brasero(cx-6,cz+10);brasero(cx+6,cz+10);
         for(int k=0;k<7;k++)   // sept pavillons en arc
         {
-            float a=-1.5707964f+(k-3)*0.55f;
+            float a=-J.HALF_PI+(k-3)*0.55f;
             pavillon(cx+J.cosf_(a)*46,cz+J.sinf_(a)*46,POURPRE,ARGENT,rre(0.85f,1));
         }
         // deux postes de guet en bois
@@ -1192,9 +1192,9 @@ public static class C_gorre
         // six mantelets en arc
         for(int k=0;k<6;k++)
         {
-            float a=1.5707964f+(k-2.5f)*0.35f;
+            float a=J.HALF_PI+(k-2.5f)*0.35f;
             float x=cx+J.cosf_(a)*32,z=cz+J.sinf_(a)*32,mgc=C_monde.hauteur(x,z);
-            pt(2,J.c_boite(J.V3(3.2f,2.2f,0.25f)),J.V3(x,mgc+1,z),J.V3(0.2f,-a+1.5707964f,0),BOIS_SOMBRE);
+            pt(2,J.c_boite(J.V3(3.2f,2.2f,0.25f)),J.V3(x,mgc+1,z),J.V3(0.2f,-a+J.HALF_PI,0),BOIS_SOMBRE);
             J.obstacle(x,z,1.6f,2.2f,mgc);
         }
         feu(cx-30,cz+30);feu(cx+34,cz+20);feu(cx-10,cz-42);
@@ -1218,8 +1218,8 @@ public static class C_gorre
         charrette(cx+20,cz+6,0.9f);charrette(cx-30,cz-4,-1.2f);charrette(cx+46,cz-14,0.3f);
         for(int k=0;k<10;k++)      // débris épars
         {
-            float a=rr()*6.2831855f,d=rre(6,40);
-            pt(5,J.c_boite(J.V3(0.6f,0.04f,0.9f)),P(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,0.04f),J.V3(0,rr()*6.2831855f,0),J.lerp3(POURPRE,GUEULES,rr()));
+            float a=rr()*J.TAU,d=rre(6,40);
+            pt(5,J.c_boite(J.V3(0.6f,0.04f,0.9f)),P(cx+J.cosf_(a)*d,cz+J.sinf_(a)*d,0.04f),J.V3(0,rr()*J.TAU,0),J.lerp3(POURPRE,GUEULES,rr()));
         }
         feu(cx-20,cz-46);feu(cx+18,cz-50);
         // un petit camp à l'écart

@@ -142,7 +142,7 @@ public static class C_fiche
         if (sac_seul) return;
         mise_en_page();
         float fov = 30f;
-        float moit = (float)Math.Tan(fov * 3.1415927f / 360f);
+        float moit = (float)Math.Tan(fov * J.PI / 360f);
         float echelle_femme = C_archer.apparence.femme != 0 ? 0.96f : 1f;
         float elvg = 2.08f * echelle_femme;
         float dist = elvg / (2f * moit);

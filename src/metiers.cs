@@ -203,27 +203,27 @@ public static class C_metiers
             {
                 case G_SAUGE:      // hors de la lande
                 {
-                    float t = alea() * 6.2831855f, r = 50 + alea() * 250;
+                    float t = alea() * TAU, r = 50 + alea() * 250;
                     x = cosf_(t) * r; z = sinf_(t) * r;
                     if (C_monde.monde_dans_lande(x, z)) continue;
                     break;
                 }
                 case G_LUNE:       // une seule clairière
                 {
-                    float t = alea() * 6.2831855f, r = sqrtf_(alea()) * 68;   // disque uniforme
+                    float t = alea() * TAU, r = sqrtf_(alea()) * 68;   // disque uniforme
                     x = 36 + cosf_(t) * r; z = 272 + sinf_(t) * r;
                     break;
                 }
                 case G_MANDRAGORE: // petites clairières, plus rares
                 {
                     int  c  = (int)(alea() * 3) % 3;
-                    float t = alea() * 6.2831855f, r = 14 + alea() * 24;
+                    float t = alea() * TAU, r = 14 + alea() * 24;
                     x = semer_C[c, 0] + cosf_(t) * r; z = semer_C[c, 1] + sinf_(t) * r;
                     break;
                 }
                 case G_CUIVRE:     // hors de la lande
                 {
-                    float t = alea() * 6.2831855f, r = 70 + alea() * 280;
+                    float t = alea() * TAU, r = 70 + alea() * 280;
                     x = cosf_(t) * r; z = sinf_(t) * r;
                     if (C_monde.monde_dans_lande(x, z)) continue;
                     break;
@@ -231,18 +231,18 @@ public static class C_metiers
                 default:           // FER : autour de deux foyers
                     if (alea() < 0.55f)
                     {
-                        float t = alea() * 6.2831855f, r = 68 * (0.6f + 0.5f * alea());
+                        float t = alea() * TAU, r = 68 * (0.6f + 0.5f * alea());
                         x = 36 + cosf_(t) * r; z = 272 + sinf_(t) * r;
                     }
                     else
                     {
-                        float t = alea() * 6.2831855f, r = 36 + alea() * 60;
+                        float t = alea() * TAU, r = 36 + alea() * 60;
                         x = -224 + cosf_(t) * r; z = -104 + sinf_(t) * r;
                     }
                     break;
             }
             if (!place_libre(x, z)) continue;
-            gis[nb_gis++] = new Gisement { genre = genre, pos = V3(x, C_monde.hauteur(x, z), z), rot = alea() * 6.2831855f };
+            gis[nb_gis++] = new Gisement { genre = genre, pos = V3(x, C_monde.hauteur(x, z), z), rot = alea() * TAU };
             fait++;
         }
     }
@@ -256,7 +256,7 @@ public static class C_metiers
         Construction p = null;
         for (int k = 0; k < 7; k++)
         {
-            float a = k * 6.2831855f / 7 + 0.3f * (k & 1);
+            float a = k * TAU / 7 + 0.3f * (k & 1);
             p = c_ellipsoide(0.035f, 0.012f, 0.11f, 10);
             c_ajouter(c, p, m4_trs(V3(sinf_(a) * 0.09f, 0.03f + 0.02f * (k & 1), cosf_(a) * 0.09f),
                       V3(-0.35f, a, 0), V3(1, 1, 1)), mul3(feuille, 0.85f + 0.3f * (k % 3) / 2));
@@ -264,7 +264,7 @@ public static class C_metiers
         }
         for (int k = 0; k < nb_fleurs; k++)
         {
-            float a = k * 6.2831855f / nb_fleurs + 0.7f;
+            float a = k * TAU / nb_fleurs + 0.7f;
             float r = 0.04f + 0.03f * (k & 1);
             float h = hauteur_tige * (0.8f + 0.25f * (k * 7 % 3) / 2);
             p = c_cylindre(0.006f, 0.008f, h, 5);

@@ -88,7 +88,7 @@ public static class C_son
     }
     static void passe_bas(float[] d, int n, float coupure)
     {
-        float a = 1 - J.expf_(-6.2831855f * coupure / FREQ), y = 0;
+        float a = 1 - J.expf_(-J.TAU * coupure / FREQ), y = 0;
         for (int i = 0; i < n; i++) { y += a * (d[i] - y); d[i] = y; }
     }
     static void normaliser(float[] d, int n, float crete)
@@ -127,7 +127,7 @@ public static class C_son
             {
                 float t = i / (float)FREQ;
                 float f = 150 * J.expf_(-t * 6) + 70;
-                ph += 6.2831855f * f / FREQ;
+                ph += J.TAU * f / FREQ;
                 d[i] = J.sinf_(ph) * env(t, 0.002f, 0.07f) * 0.9f + bruit() * env(t, 0.01f, 0.12f) * 0.25f;
             }
             float[] noise = nouveau(0.45f, ref n);
@@ -153,7 +153,7 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                ph += 6.2831855f * (95 - 40 * t) / FREQ;
+                ph += J.TAU * (95 - 40 * t) / FREQ;
                 d[i] = J.sinf_(ph) * env(t, 0.001f, 0.05f) + bruit() * env(t, 0.0005f, 0.012f) * 0.6f;
             }
             passe_bas(d, n, 2500);
@@ -165,7 +165,7 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                d[i] = (J.sinf_(6.2831855f * 320 * t) * 0.7f + J.sinf_(6.2831855f * 710 * t) * 0.4f) * env(t, 0.0005f, 0.03f) + bruit() * env(t, 0.0003f, 0.006f) * 0.5f;
+                d[i] = (J.sinf_(J.TAU * 320 * t) * 0.7f + J.sinf_(J.TAU * 710 * t) * 0.4f) * env(t, 0.0005f, 0.03f) + bruit() * env(t, 0.0003f, 0.006f) * 0.5f;
             }
             normaliser(d, n, 0.7f);
             sons[2] = new Echantillon(d, n);
@@ -186,7 +186,7 @@ public static class C_son
                 for (int i = 0; i + st < n; i++)
                 {
                     float t = i / (float)FREQ;
-                    d[i + st] += (J.sinf_(6.2831855f * f * t) + 0.5f * J.sinf_(6.2831855f * f * 2.76f * t)) * env(t, 0.0005f, 0.06f);
+                    d[i + st] += (J.sinf_(J.TAU * f * t) + 0.5f * J.sinf_(J.TAU * f * 2.76f * t)) * env(t, 0.0005f, 0.06f);
                 }
             }
             normaliser(d, n, 0.55f);
@@ -199,7 +199,7 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                if (t > 0.12f) d[i] += J.sinf_(6.2831855f * 2600 * (t - 0.12f)) * env(t - 0.12f, 0.001f, 0.08f) * 0.4f;
+                if (t > 0.12f) d[i] += J.sinf_(J.TAU * 2600 * (t - 0.12f)) * env(t - 0.12f, 0.001f, 0.08f) * 0.4f;
             }
             normaliser(d, n, 0.5f);
             sons[5] = new Echantillon(d, n);
@@ -214,7 +214,7 @@ public static class C_son
                 {
                     float t = i / (float)FREQ;
                     float f = notes1[s];
-                    d[i + st] += (J.sinf_(6.2831855f * f * t) + 0.4f * J.sinf_(6.2831855f * f * 2 * t) + 0.25f * J.sinf_(6.2831855f * f * 3.01f * t)) * env(t, 0.003f, 0.5f);
+                    d[i + st] += (J.sinf_(J.TAU * f * t) + 0.4f * J.sinf_(J.TAU * f * 2 * t) + 0.25f * J.sinf_(J.TAU * f * 3.01f * t)) * env(t, 0.003f, 0.5f);
                 }
             }
             normaliser(d, n, 0.6f);
@@ -229,7 +229,7 @@ public static class C_son
                 for (int i = 0; i + st < n && i < 7056; i++)
                 {
                     float t = i / (float)FREQ;
-                    ph += 6.2831855f * (180 + 260 * t + 30 * J.sinf_(t * 90)) / FREQ;
+                    ph += J.TAU * (180 + 260 * t + 30 * J.sinf_(t * 90)) / FREQ;
                     d[i + st] += J.sinf_(ph) * env(t, 0.01f, 0.05f);
                 }
             }
@@ -240,7 +240,7 @@ public static class C_son
         { // sons[8] : deboitee de fleche
             float[] d = nouveau(0.04f, ref n);
             for (int i = 0; i < n; i++)
-            { float t = i / (float)FREQ; d[i] = J.sinf_(6.2831855f * 1800 * t) * env(t, 0.0005f, 0.006f); }
+            { float t = i / (float)FREQ; d[i] = J.sinf_(J.TAU * 1800 * t) * env(t, 0.0005f, 0.006f); }
             normaliser(d, n, 0.4f);
             sons[8] = new Echantillon(d, n);
         }
@@ -297,7 +297,7 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                ph += 6.2831855f * (140 - 60 * t) / FREQ;
+                ph += J.TAU * (140 - 60 * t) / FREQ;
                 d[i] = J.sinf_(ph) * env(t, 0.003f, 0.06f) + bruit() * env(t, 0.001f, 0.02f) * 0.7f;
             }
             passe_bas(d, n, 1600);
@@ -310,7 +310,7 @@ public static class C_son
             {
                 float t = i / (float)FREQ;
                 d[i] = bruit() * env(t, 0.0005f, 0.015f)
-                    + (J.sinf_(6.2831855f * 1870 * t) * 0.5f + J.sinf_(6.2831855f * 2790 * t) * 0.35f + J.sinf_(6.2831855f * 4100 * t) * 0.2f) * env(t, 0.001f, 0.12f);
+                    + (J.sinf_(J.TAU * 1870 * t) * 0.5f + J.sinf_(J.TAU * 2790 * t) * 0.35f + J.sinf_(J.TAU * 4100 * t) * 0.2f) * env(t, 0.001f, 0.12f);
             }
             normaliser(d, n, 0.65f);
             sons[13] = new Echantillon(d, n);
@@ -343,7 +343,7 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                d[i] = bruit() * env(t, 0.02f, 0.05f) * 0.7f + J.sinf_(6.2831855f * 3100 * t) * env(t, 0.001f, 0.03f) * 0.3f;
+                d[i] = bruit() * env(t, 0.02f, 0.05f) * 0.7f + J.sinf_(J.TAU * 3100 * t) * env(t, 0.001f, 0.03f) * 0.3f;
             }
             passe_bas(d, n, 4000);
             normaliser(d, n, 0.45f);
@@ -371,7 +371,7 @@ public static class C_son
             {
                 float t = i / (float)FREQ;
                 float fr = 900 * J.expf_(-t * 3) + 200;
-                phr += 6.2831855f * fr / FREQ;
+                phr += J.TAU * fr / FREQ;
                 r[i] = (J.sinf_(phr) + 0.3f * J.sinf_(phr * 2)) * env(t, 0.01f, 0.18f);
             }
             passe_bas(r, n, 2500);
@@ -421,7 +421,7 @@ public static class C_son
                 for (int i = 0; i + st < n && i < 3000; i++)
                 {
                     float t = i / (float)FREQ;
-                    d[i + st] += (J.sinf_(6.2831855f * f * t) * 0.6f + bruit() * 0.5f) * env(t, 0.0003f, 0.012f);
+                    d[i + st] += (J.sinf_(J.TAU * f * t) * 0.6f + bruit() * 0.5f) * env(t, 0.0003f, 0.012f);
                 }
             }
             passe_bas(d, n, 5000);
@@ -437,7 +437,7 @@ public static class C_son
                 for (int i = 0; i + st < n && i < 3500; i++)
                 {
                     float t = i / (float)FREQ;
-                    d[i + st] += (J.sinf_(6.2831855f * f * t) * 0.5f + bruit() * 0.5f) * env(t, 0.0003f, 0.015f) * (1 - k / 30f);
+                    d[i + st] += (J.sinf_(J.TAU * f * t) * 0.5f + bruit() * 0.5f) * env(t, 0.0003f, 0.015f) * (1 - k / 30f);
                 }
             }
             passe_bas(d, n, 4500);
@@ -450,11 +450,11 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                float f = 600 + 2200 * J.sinf_(3.1415927f * J.clampf(t / 0.3f, 0, 1));
-                float k = 6.2831855f * f / FREQ;
+                float f = 600 + 2200 * J.sinf_(J.PI * J.clampf(t / 0.3f, 0, 1));
+                float k = J.TAU * f / FREQ;
                 b0 += k * (bruit() - b0 - b1 * 0.3f);
                 b1 += k * b0;
-                d[i] = b1 * J.sinf_(3.1415927f * J.clampf(t / 0.3f, 0, 1));
+                d[i] = b1 * J.sinf_(J.PI * J.clampf(t / 0.3f, 0, 1));
             }
             normaliser(d, n, 0.45f);
             sons[23] = new Echantillon(d, n);
@@ -464,7 +464,7 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                d[i] = bruit() * env(t, 0.0003f, 0.01f) * 0.8f + (J.sinf_(6.2831855f * 620 * t) * 0.5f + J.sinf_(6.2831855f * 1490 * t) * 0.4f + J.sinf_(6.2831855f * 2300 * t) * 0.25f) * env(t, 0.001f, 0.14f);
+                d[i] = bruit() * env(t, 0.0003f, 0.01f) * 0.8f + (J.sinf_(J.TAU * 620 * t) * 0.5f + J.sinf_(J.TAU * 1490 * t) * 0.4f + J.sinf_(J.TAU * 2300 * t) * 0.25f) * env(t, 0.001f, 0.14f);
             }
             normaliser(d, n, 0.6f);
             sons[24] = new Echantillon(d, n);
@@ -475,7 +475,7 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                ph += 6.2831855f * (55 - 15 * t) / FREQ;
+                ph += J.TAU * (55 - 15 * t) / FREQ;
                 d[i] = J.sinf_(ph) * env(t, 0.003f, 0.3f) + bruit() * env(t, 0.001f, 0.12f) * 0.9f;
             }
             passe_bas(d, n, 900);
@@ -487,13 +487,13 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                d[i] = bruit() * J.sinf_(3.1415927f * t / 1.6f) * 0.6f;
+                d[i] = bruit() * J.sinf_(J.PI * t / 1.6f) * 0.6f;
             }
             passe_bas(d, n, 900);
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                d[i] += (J.sinf_(2 * 3.1415927f * 220 * t + 3 * J.sinf_(18.849556f * t)) * 0.3f + J.sinf_(2 * 3.1415927f * 330 * t) * 0.2f) * env(t, 0.2f, 0.6f);
+                d[i] += (J.sinf_(2 * J.PI * 220 * t + 3 * J.sinf_(18.849556f * t)) * 0.3f + J.sinf_(2 * J.PI * 330 * t) * 0.2f) * env(t, 0.2f, 0.6f);
             }
             normaliser(d, n, 0.55f);
             sons[26] = new Echantillon(d, n);
@@ -518,7 +518,7 @@ public static class C_son
         { // sons[28] : declic souris / sons[29] : declic clavier
             float[] d = nouveau(0.1f, ref n);
             for (int i = 0; i < n; i++)
-            { float t = i / (float)FREQ; d[i] = (bruit() * 0.7f + J.sinf_(6.2831855f * 180 * t) * 0.5f) * env(t, 0.002f, 0.018f); }
+            { float t = i / (float)FREQ; d[i] = (bruit() * 0.7f + J.sinf_(J.TAU * 180 * t) * 0.5f) * env(t, 0.002f, 0.018f); }
             passe_bas(d, n, 2200);
             normaliser(d, n, 0.5f);
             sons[28] = new Echantillon(d, n);
@@ -526,9 +526,9 @@ public static class C_son
             for (int i = 0; i < n; i++)
             {
                 float t = i / (float)FREQ;
-                float coup = (J.sinf_(6.2831855f * 90 * t) + 0.5f * J.sinf_(6.2831855f * 140 * t)) * env(t, 0.001f, 0.05f)
+                float coup = (J.sinf_(J.TAU * 90 * t) + 0.5f * J.sinf_(J.TAU * 140 * t)) * env(t, 0.001f, 0.05f)
                     + bruit() * env(t, 0.0005f, 0.012f) * 0.8f;
-                float tinte = (J.sinf_(6.2831855f * 1320 * t) + 0.6f * J.sinf_(6.2831855f * 1980 * t + 0.4f) + 0.35f * J.sinf_(6.2831855f * 2970 * t)) * env(t, 0.004f, 0.16f);
+                float tinte = (J.sinf_(J.TAU * 1320 * t) + 0.6f * J.sinf_(J.TAU * 1980 * t + 0.4f) + 0.35f * J.sinf_(J.TAU * 2970 * t)) * env(t, 0.004f, 0.16f);
                 d[i] = coup * 0.9f + tinte * 0.45f;
             }
             normaliser(d, n, 0.85f);
@@ -543,7 +543,7 @@ public static class C_son
                 float f = 70 + 45 * J.lisser(0.15f, 0.5f, t) - 20 * t + 9 * J.sinf_(t * 23);
                 ph += f / FREQ;
                 float saw = 2 * (ph - J.floorf_(ph)) - 1 + bruit() * (0.45f + 0.3f * J.sinf_(t * 40));
-                float fc = 6.2831855f * (300 + 250 * J.lisser(0.1f, 0.5f, t)) / FREQ;
+                float fc = J.TAU * (300 + 250 * J.lisser(0.1f, 0.5f, t)) / FREQ;
                 b0 += fc * (saw - b0 - b1 * 0.4f);
                 b1 += fc * b0;
                 d[i] = b1 * env(t, 0.08f, 0.45f);
@@ -651,8 +651,8 @@ public static class C_son
                 float coul = 1 - caverne * 0.5f, bourd = 0;
                 for (int b = 0; b < 3; b++)
                 {
-                    bourdon_ph[b] += 6.2831855f * remplir_fr[b] * coul / FREQ;
-                    if (bourdon_ph[b] > 6.2831855f) bourdon_ph[b] -= 6.2831855f;
+                    bourdon_ph[b] += J.TAU * remplir_fr[b] * coul / FREQ;
+                    if (bourdon_ph[b] > J.TAU) bourdon_ph[b] -= J.TAU;
                     bourd += J.sinf_(bourdon_ph[b]) * (b == 1 ? 0.5f : 0.7f);
                 }
                 bourd *= (0.035f + 0.03f * caverne) * vol_musique * (0.75f + 0.25f * J.sinf_(t_musique * 0.4f));
@@ -667,7 +667,7 @@ public static class C_son
             if (goutte_t >= 0)
             {
                 float tg = goutte_t;
-                goutte_ph += 6.2831855f * goutte_f * (1 + 1.2f * J.expf_(-tg * 40)) / FREQ;
+                goutte_ph += J.TAU * goutte_f * (1 + 1.2f * J.expf_(-tg * 40)) / FREQ;
                 float so = J.sinf_(goutte_ph) * env(tg, 0.001f, 0.05f) * 0.06f;
                 gg += so * (1 - goutte_pan) * 0.5f; gdr += so * (1 + goutte_pan) * 0.5f;
                 goutte_t += 1 / (float)FREQ;
@@ -683,8 +683,8 @@ public static class C_son
             {
                 float tt = oiseau_t;
                 float f = oiseau_f * (1 + 0.25f * J.sinf_(tt * 55)) * (1 + 0.4f * (tt * 6 - J.floorf_(tt * 6)));
-                oiseau_ph += 6.2831855f * f / FREQ;
-                float en = J.sinf_(3.1415927f * J.clampf(tt / 0.5f, 0, 1)) * (0.5f + 0.5f * J.sinf_(tt * 38));
+                oiseau_ph += J.TAU * f / FREQ;
+                float en = J.sinf_(J.PI * J.clampf(tt / 0.5f, 0, 1)) * (0.5f + 0.5f * J.sinf_(tt * 38));
                 float so = J.sinf_(oiseau_ph) * en * 0.035f;
                 sg += so * (1 - oiseau_pan) * 0.5f; sd += so * (1 + oiseau_pan) * 0.5f;
                 oiseau_t += 1 / (float)FREQ;
