@@ -91,8 +91,8 @@ public static partial class C_monde
     static readonly float[,] carte_uv = { { 0, 1 }, { 1, 1 }, { 1, 0 }, { 0, 0 } };
 
     // bois regroupés en 7 maillages partagés (un par groupe)
-    static Groupe[] g_bois = new Groupe[7];
-    static Groupe[] g_feuillage = new Groupe[7];
+    static Groupe[] g_bois = new Groupe[NB_FEUILLUS + NB_SAPINS];
+    static Groupe[] g_feuillage = new Groupe[NB_FEUILLUS + NB_SAPINS];
     static readonly float[] construire_cibles_r = { 0.8f, 0.66f, 0.5f, 0.34f, 0.2f };
     static readonly float[,] construire_cibles_pos = { { 6f, 16f }, { -7f, 20f }, { 14f, 24f }, { -15f, 11f }, { 0f, 30f }, { 20f, 10f } };
 

@@ -465,7 +465,7 @@ public static partial class C_monde
                 J.dessiner(m_lots[i], mt_lots[i], id, w);
 
         /* les forêts : 7 paires bois/feuillage */
-        for (i = 0; i < 7; i++)
+        for (i = 0; i < NB_FEUILLUS + NB_SAPINS; i++)
         {
             if (g_bois[i] != null) J.dessiner_groupe(g_bois[i]);
             if (g_feuillage[i] != null) J.dessiner_groupe(g_feuillage[i]);

@@ -136,13 +136,13 @@ public static partial class C_monde {
             if (sapin) {
                 v3 col = hsv(0.30f + rnd() * 0.08f, 0.08f, 0.9f + rnd() * 0.15f);
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int variante = 4 + (int)(hasard_u32(ref rng) % 3);
+                int variante = NB_FEUILLUS + (int)(hasard_u32(ref rng) % NB_SAPINS);
                 inst[variante].Ajout(ins);
                 obstacle(x, z, 0.4f * s, 8 * s, y);
             } else {
                 v3 col = rnd() < 0.08f ? RVB(1.45f, 1f, 0.42f) : hsv(0.10f + rnd() * 0.14f, 0.1f, 0.88f + rnd() * 0.2f);
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int variante = (int)(hasard_u32(ref rng) % 4);
+                int variante = (int)(hasard_u32(ref rng) % NB_FEUILLUS);
                 inst[variante].Ajout(ins);
                 obstacle(x, z, 0.5f * s, 7 * s, y);
             }
@@ -165,13 +165,13 @@ public static partial class C_monde {
             if (sapin) {
                 v3 col = hsv(0.33f + rnd() * 0.06f, 0.1f, 0.62f + rnd() * 0.12f);
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int variante = 4 + (int)(hasard_u32(ref rng) % 3);
+                int variante = NB_FEUILLUS + (int)(hasard_u32(ref rng) % NB_SAPINS);
                 inst[variante].Ajout(ins);
                 obstacle(cx, cz, 0.4f * s, 8 * s, y);
             } else {
                 v3 col = hsv(0.13f + rnd() * 0.08f, 0.22f, 0.58f + rnd() * 0.12f);
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int variante = (int)(hasard_u32(ref rng) % 4);
+                int variante = (int)(hasard_u32(ref rng) % NB_FEUILLUS);
                 inst[variante].Ajout(ins);
                 obstacle(cx, cz, 0.5f * s, 7 * s, y);
             }
@@ -196,7 +196,7 @@ public static partial class C_monde {
             bool sapin = rnd() < 0.12f;   // pins rares
             v3 col = sapin ? hsv(0.36f, 0.06f, 0.55f + rnd() * 0.1f) : hsv(0.20f + rnd() * 0.06f, 0.05f, 0.7f + rnd() * 0.15f);
             ins.couleur = V4(col.x, col.y, col.z, 1);
-            int variante = (int)(sapin ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+            int variante = (int)(sapin ? NB_FEUILLUS + (hasard_u32(ref rng) % NB_SAPINS) : hasard_u32(ref rng) % NB_FEUILLUS);
             inst[variante].Ajout(ins);
             obstacle(cx, cz, 0.45f * s, 7 * s, y);
         }
@@ -222,7 +222,7 @@ public static partial class C_monde {
             ins.modele = m4_trs(V3(x, y - 0.05f, z), V3(0, yaw, 0), V3(s, s * rnd_entre(1f, 1.25f), s));
             v3 col = sapin ? hsv(0.35f + rnd() * 0.05f, 0.12f, (dans ? 0.5f : 0.62f) + rnd() * 0.12f) : hsv(0.17f + rnd() * 0.05f, 0.05f, 0.92f + rnd() * 0.15f);
             ins.couleur = V4(col.x, col.y, col.z, 1);
-            int variante = (int)(sapin ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+            int variante = (int)(sapin ? NB_FEUILLUS + (hasard_u32(ref rng) % NB_SAPINS) : hasard_u32(ref rng) % NB_FEUILLUS);
             inst[variante].Ajout(ins);
             obstacle(x, z, (sapin ? 0.4f : 0.45f) * s, 8 * s, y);
         }
@@ -260,7 +260,7 @@ public static partial class C_monde {
                        : bande == 5 ? (sapin ? hsv(0.34f + rnd() * 0.05f, 0.10f, 0.60f + rnd() * 0.14f) : hsv(0.15f + rnd() * 0.10f, 0.12f, 0.78f + rnd() * 0.20f))
                        :              (sapin ? hsv(0.25f, 0.08f, 0.40f + rnd() * 0.12f) : hsv(0.10f + rnd() * 0.05f, 0.30f, 0.48f + rnd() * 0.15f));
                 ins.couleur = V4(col.x, col.y, col.z, 1);
-                int variante = (int)(sapin ? 4 + (hasard_u32(ref rng) % 3) : hasard_u32(ref rng) % 4);
+                int variante = (int)(sapin ? NB_FEUILLUS + (hasard_u32(ref rng) % NB_SAPINS) : hasard_u32(ref rng) % NB_FEUILLUS);
                 inst[variante].Ajout(ins);
                 obstacle(x, z, (sapin ? 0.4f : 0.5f) * s, 8 * s, y);
             }
@@ -269,7 +269,7 @@ public static partial class C_monde {
 
     // Arbres de la Forêt 3.2.3 : placement (lu dans le fichier ou tiré puis écrit), matières, groupes.
     static void construire_foret() {
-        Tab<Instance>[] inst = nouveaux<Tab<Instance>>(7); raz(inst);
+        Tab<Instance>[] inst = nouveaux<Tab<Instance>>(NB_FEUILLUS + NB_SAPINS); raz(inst);
         string f = System.IO.Path.Combine(dossier_jeu, "broceliande-foret-3.2.3.bin");
         if (!foret_lire(f, inst)) { uint rng0 = rng; int n0 = obstacles.n; foret_placer(inst); foret_ecrire(f, inst, rng0, n0); }
         Materiau mat_bois;
@@ -285,14 +285,14 @@ public static partial class C_monde {
         Materiau mat_aiguilles;
         var mp = mf.Clone(); mp.vegetal = 2; mp.translucide = 0.25f; mp.vent = 0.006f; mp.rugosite = 0.8f;
         mat_aiguilles = nouveau_mat(mp);
-        for (int k = 0; k < 7; k++) {
+        for (int k = 0; k < NB_FEUILLUS + NB_SAPINS; k++) {
             Construction cb = new Construction(), cf = new Construction();
-            if (k < 4) arbre_feuillu(k, cb, cf); else arbre_sapin(k - 4, cb, cf);
+            if (k < NB_FEUILLUS) arbre_feuillu(k, cb, cf); else arbre_sapin(k - NB_FEUILLUS, cb, cf);
             if (inst[k].n == 0) { c_liberer(cb); c_liberer(cf); continue; }
             Instance[] a = new Instance[inst[k].n];
             for (int i = 0; i < inst[k].n; i++) { a[i] = inst[k].d[i]; a[i].couleur = V4(1, 1, 1, 1); }
             g_bois[k] = groupe_creer(envoyer(cb), mat_bois, a, inst[k].n);
-            g_feuillage[k] = groupe_creer(envoyer(cf), k < 4 ? mat_feuilles : mat_aiguilles, inst[k].d, inst[k].n);
+            g_feuillage[k] = groupe_creer(envoyer(cf), k < NB_FEUILLUS ? mat_feuilles : mat_aiguilles, inst[k].d, inst[k].n);
         }
     }
 
