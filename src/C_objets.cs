@@ -5,7 +5,7 @@ public static class C_objets
     // ================================================================== //
     //  DEFINITIONS — catalogue, emplacements, pictogrammes               //
     // ================================================================== //
-    const int NB_EMP = 12, NB_SAC = 24, STACK_LIMITE = 20, E_BUTIN_MAX = 6;
+    const int NB_EMP = 12, NB_SAC = 24, STACK_LIMITE = 20, E_BUTIN_MAX = 8;
     const int EMP_ARME = 11, OBJ_PIERRE_RAPPEL = 168;
     const int TYPE_DIVERS = 10, TYPE_MATERIAU = 11, TYPE_POTION = 13, TYPE_HERBE = 24, TYPE_MINERAI = 25;
     const int CLS_GUERRIER = 1, CLS_DRUIDE = 2;

@@ -35,7 +35,7 @@ public class Ennemi
 	public int[] jarrets = new int[4];
 	public float secousse, sec_avant, sec_cote;
 	public int nb_butin;
-	public int[] butin = new int[6];
+	public int[] butin = new int[8];
 	public int deniers;
 	public bool elite;
 	public float echelle;
